@@ -1,0 +1,10 @@
+namespace ObroMex.Core.Enums
+{
+    public enum AlertDialogButtonTheme
+    {
+        Normal,
+        Light,
+        Dark
+    }
+
+}

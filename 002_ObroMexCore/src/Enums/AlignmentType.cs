@@ -1,0 +1,5 @@
+namespace ObroMex.Core.Enums
+{
+    public enum AlignmentType { Start, Center, End }
+
+}

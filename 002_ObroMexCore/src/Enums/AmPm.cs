@@ -1,0 +1,7 @@
+namespace ObroMex.Core.Enums
+{
+    public enum AmPm
+    {
+        Am, Pm, Both
+    }
+}

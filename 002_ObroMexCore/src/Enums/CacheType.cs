@@ -1,0 +1,10 @@
+namespace ObroMex.Core.Enums
+{
+    public enum CacheType
+    {
+        UserAccount,
+        LocalMachine,
+        Secure,
+        Memory
+    }
+}

@@ -1,0 +1,10 @@
+namespace ObroMex.Core.Enums
+{
+    public enum CardTabs
+    {
+        Events,
+        Chart,
+        Details,
+        Members
+    }
+}

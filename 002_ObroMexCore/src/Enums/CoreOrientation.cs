@@ -1,0 +1,8 @@
+namespace ObroMex.Core.Enums
+{
+    public enum CoreOrientation
+    {
+        Portrait,
+        Landscape,
+    }
+}

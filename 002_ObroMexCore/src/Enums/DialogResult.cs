@@ -1,0 +1,9 @@
+namespace ObroMex.Core.Enums
+{
+    public enum DialogResult
+    {
+        None,
+        Cancel,
+        Set
+    }
+}

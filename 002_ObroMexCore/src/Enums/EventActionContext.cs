@@ -1,0 +1,8 @@
+namespace ObroMex.Core.Enums
+{
+    public enum EventActionContext
+    {
+        Events,
+        Report
+    }
+}

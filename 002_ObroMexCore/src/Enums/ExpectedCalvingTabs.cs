@@ -1,0 +1,8 @@
+namespace ObroMex.Core.Enums
+{
+    public enum ExpectedCalvingTabs
+    {
+        Graph,
+        Report
+    }
+}

@@ -1,0 +1,8 @@
+namespace ObroMex.Core.Enums
+{
+    public enum LedStatus
+    {
+        On,
+        Off
+    }
+}

@@ -1,0 +1,10 @@
+namespace ObroMex.Core.Enums
+{
+    public enum ReportListType
+    {
+        AnimalList,
+        GroupList,
+        CulledList,
+        BranchList
+    }
+}

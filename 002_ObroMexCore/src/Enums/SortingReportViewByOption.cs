@@ -1,0 +1,14 @@
+namespace ObroMex.Core.Enums
+{
+    /// <summary>
+    /// Chooses how sorting report rows are grouped or ordered.
+    /// </summary>
+    public enum SortingReportViewByOption
+    {
+        SortingReason,
+
+        Group,
+
+        AnimalNumber
+    }
+}

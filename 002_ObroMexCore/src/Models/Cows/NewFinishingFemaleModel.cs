@@ -1,0 +1,9 @@
+namespace ObroMex.Core.Models.Cows
+{
+    /// <summary>
+    /// Adds no members to FinishingAnimalModel.
+    /// </summary>
+    public class NewFinishingFemaleModel : FinishingAnimalModel
+    {
+    }
+}

@@ -1,0 +1,14 @@
+using System.ComponentModel;
+
+namespace ObroMex.Core.Models.Enums
+{
+    /// <summary>
+    /// Dairy is 0 and the default mode.
+    /// </summary>
+    [DefaultValue(Dairy)]
+    public enum FarmMode
+    {
+        Dairy,
+        Beef
+    }
+}

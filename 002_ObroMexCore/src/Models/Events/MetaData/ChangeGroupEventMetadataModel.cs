@@ -1,0 +1,12 @@
+namespace ObroMex.Core.Models.Events.MetaData
+{
+    using System.Collections.Generic;
+
+    /// <summary>
+    /// The groups offered when changing an animal's group.
+    /// </summary>
+    public class ChangeGroupEventMetadataModel : BaseMetadataModel
+    {
+        public List<GroupsMetaDataModel> Groups { get; set; }
+    }
+}

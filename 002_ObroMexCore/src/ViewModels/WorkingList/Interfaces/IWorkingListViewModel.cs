@@ -1,0 +1,7 @@
+namespace ObroMex.Core.ViewModels.WorkingList.Interfaces
+{
+    public interface IWorkingListViewModel
+    {
+        string ViewTitle { get; }
+    }
+}

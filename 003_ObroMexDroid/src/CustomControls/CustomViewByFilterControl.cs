@@ -1,0 +1,44 @@
+using Android.Content;
+using Android.Runtime;
+using Android.Util;
+using Android.Views;
+using MvvmCross.Platforms.Android.Binding.Views;
+
+
+namespace ObroMex.Droid.CustomControls
+{
+    /// <summary>
+    /// Frame control that inflates the review view-by layout into itself.
+    /// </summary>
+    public class CustomViewByFilterControl :MvxFrameControl
+    {
+        #region Ctors
+
+        public CustomViewByFilterControl(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+            // Every constructor inflates the same layout, so the control is filled however it is
+            // created.
+            Initialize();
+        }
+
+        protected CustomViewByFilterControl(System.IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
+        {
+            Initialize();
+        }
+
+        public CustomViewByFilterControl(int templateId, Context context, IAttributeSet attrs) : base(templateId, context, attrs)
+        {
+            Initialize();
+        }
+
+        #endregion
+
+        #region Methods
+
+        private void Initialize()
+        {
+            Inflate(Context, Resource.Layout.reviewViewByCutomControl, this);
+        }
+        #endregion
+    }
+}
