@@ -1,6 +1,6 @@
 using ObroMex.Core.IProviders;
 using ObroMex.Core.Infra;
-using ObroMex.Core.Infra.AppConsts;
+using static ObroMex.Core.Infra.AppConsts;
 using ObroMex.Core.Infra.Localisation;
 using ObroMex.Core.Interfaces;
 using ObroMex.Core.Providers;

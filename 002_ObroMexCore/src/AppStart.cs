@@ -1,6 +1,5 @@
 using ObroMex.Core.IProviders;
 using ObroMex.Core.Infra;
-using ObroMex.Core.Infra.AppConsts;
 using MvvmCross.Exceptions;
 using MvvmCross.Navigation;
 using MvvmCross.ViewModels;

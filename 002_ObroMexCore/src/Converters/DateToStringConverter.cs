@@ -27,7 +27,7 @@ namespace ObroMex.Core.Converters
                     // registered at that moment.
                     IDateTimeProvider dateTimeProvider = Mvx.IoCProvider.Resolve<IDateTimeProvider>();
 
-                    dateResString = dateTimeProvider.GetDateTimeFormatted(value.Value.Date);
+                    dateResString = dateTimeProvider.GetDateFormatted(value.Value.Date);
                 }
 
             }

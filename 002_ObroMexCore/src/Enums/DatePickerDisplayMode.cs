@@ -4,6 +4,7 @@ namespace ObroMex.Core.Enums
     {
         Default,
         DateOnly,
-        TimeOnly
+        TimeOnly,
+        DateAndTime
     }
 }

@@ -3,6 +3,7 @@ namespace ObroMex.Core.Enums
     public enum DeviceOperationSystem
     {
         IOS,
-        Android
+        Android,
+        UWP
     }
 }

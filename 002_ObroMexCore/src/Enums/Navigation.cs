@@ -14,6 +14,7 @@ namespace ObroMex.Core.Enums
         CowCardEvents,
         SpecialField,
         GroupRoutineRuminationGraph,
-        GroupRoutineActivityGraph
+        GroupRoutineActivityGraph,
+        Chart
     }
 }

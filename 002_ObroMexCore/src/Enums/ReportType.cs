@@ -11,5 +11,6 @@ namespace ObroMex.Core.Enums
         Full,
         Long,
         Short,
+        None
     }
 }

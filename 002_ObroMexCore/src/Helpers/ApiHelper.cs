@@ -53,7 +53,7 @@ namespace ObroMex.Core.Helpers
         /// Resolution is always "Hour". Empty or null series, events and days are omitted, and the
         /// keys keep their capital letters.
         /// </summary>
-        public static Dictionary<string, string> GetGraphDataQueryParameters(string series, string events, string days)
+        public static Dictionary<string, string> GetGraphDataQueryParameters(string series, string events, string days = null)
         {
             var queryParmeters = new Dictionary<string, string>
             {

@@ -271,7 +271,7 @@ namespace ObroMex.Core.Helpers
                 return null;
             }
 
-            return InitAutoCompleteControl(infoMetadata, animalDetailModel.Name, animalDetailModel.Value?.Name, animalDetailModel.Metadata, model => model.DisplayInfo, model => model.Id == animalDetailModel.Value?.Id, model => { animalDetailModel.Value = model; }, false, NumericType.None);
+            return InitAutoCompleteControl<SireModel>(infoMetadata, animalDetailModel.Name, animalDetailModel.Value?.Name, animalDetailModel.Metadata, model => model.DisplayInfo, model => model.Id == animalDetailModel.Value?.Id, model => { animalDetailModel.Value = model; }, false, NumericType.None);
         }
 
         private static PropertyWrapperBase InitDamProperty(AnimalInfoMetaDataModel infoMetadata, DetailDamModel animalDetailModel)
@@ -281,7 +281,7 @@ namespace ObroMex.Core.Helpers
                 return null;
             }
 
-            return InitAutoCompleteControl(infoMetadata, animalDetailModel.Name, animalDetailModel.Value?.Name, animalDetailModel.Metadata, model => model.Name, model => model.Id == animalDetailModel.Value?.Id, model => { animalDetailModel.Value = model; },
+            return InitAutoCompleteControl<DamModel>(infoMetadata, animalDetailModel.Name, animalDetailModel.Value?.Name, animalDetailModel.Metadata, model => model.Name, model => model.Id == animalDetailModel.Value?.Id, model => { animalDetailModel.Value = model; },
                 false, NumericType.None);
         }
 
@@ -324,7 +324,7 @@ namespace ObroMex.Core.Helpers
 
             // The current tag is added to the suggestions so it stays selectable, and typed text
             // becomes a new TagModel that carries only a TagNumber.
-            return InitAutoCompleteControl(infoMetadata, animalDetailModel.Name, animalDetailModel.Value?.TagNumber, animalDetailModel.Metadata, model => model.TagNumber, model => model.Id == animalDetailModel.Value?.Id, model => { animalDetailModel.Value = new TagModel { TagNumber = model }; },
+            return InitAutoCompleteControl<TagModel>(infoMetadata, animalDetailModel.Name, animalDetailModel.Value?.TagNumber, animalDetailModel.Metadata, model => model.TagNumber, model => model.Id == animalDetailModel.Value?.Id, model => { animalDetailModel.Value = new TagModel { TagNumber = model }; },
                 list =>
                 {
                     if (animalDetailModel.Value != null)
@@ -399,7 +399,7 @@ namespace ObroMex.Core.Helpers
             }
             // Any non-Text edit type becomes an animal search field with integer entry, and the
             // current value is added to the suggestions.
-            return InitAutoCompleteControl(infoMetadata, animalDetailModel.Name, strValue, animalDetailModel.Metadata, model => model, model => model == animalDetailModel.Value, model => { animalDetailModel.Value = model; },
+            return InitAutoCompleteControl<string>(infoMetadata, animalDetailModel.Name, strValue, animalDetailModel.Metadata, model => model, model => model == animalDetailModel.Value, model => { animalDetailModel.Value = model; },
                 list =>
                 {
                     if (!string.IsNullOrEmpty(animalDetailModel.Value))

@@ -159,7 +159,7 @@ namespace ObroMex.Core.Helpers
         /// The type parameter shadows the ErrorModel class, so here ErrorModel means any
         /// ErrorModelBase subtype. An empty header key falls back to General_Failed.
         /// </summary>
-        public static void ShowErrorModel<ErrorModel>(WebResult<ErrorModel> res, string headerTranslationKey, string titleFont = null, string bodyFont = null, string leftTitleImage = null) where ErrorModel : ErrorModelBase
+        public static void ShowErrorModel<ErrorModel>(WebResult<ErrorModel> res, string headerTranslationKey = null, string titleFont = null, string bodyFont = null, string leftTitleImage = null) where ErrorModel : ErrorModelBase
         {
             string errorMsg = "";
             string header = "";

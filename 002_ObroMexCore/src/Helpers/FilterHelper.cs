@@ -1,5 +1,5 @@
 using System;
-using ObroMex.Core.Converters.StaticConverters;
+using static ObroMex.Core.Converters.StaticConverters;
 using ObroMex.Core.Interfaces;
 using ObroMex.Core.Models.Enums;
 using ObroMex.Core.Models.Filters;

@@ -3,8 +3,6 @@ using System.Linq;
 using ObroMex.Core.Infra;
 using ObroMex.Core.Infra.ExtensionMethods;
 using ObroMex.Core.Interfaces;
-using ObroMex.Core.Interfaces.CoreIterfaces;
-using ObroMex.Core.Services.API.Repositories.APIModals;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Reflection;
@@ -111,7 +109,7 @@ namespace ObroMex.Core.Helpers
         /// Makes a deep copy by round-tripping through JSON on a worker thread. Only members that
         /// Json.NET serializes survive the copy.
         /// </summary>
-        public static Task<T> CloneObjectAsync<T>(object toCopy)
+        public static Task<T> CloneObjectAsync<T>(T toCopy)
         {
             return Task.Run(() =>
                 JsonConvert.DeserializeObject<T>(JsonConvert.SerializeObject(toCopy)));

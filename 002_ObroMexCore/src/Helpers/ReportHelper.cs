@@ -80,7 +80,7 @@ namespace ObroMex.Core.Helpers
                 case LactationStatuses.Heifer:
                     // Heifer is the only status whose icon depends on the farm plan: dairy farms
                     // use one icon and every other plan uses the beef one.
-                    icon = Mvx.IoCProvider.Resolve<ILoginService>().FarmModePlan == FarmModePlan.Dairy ? "status_heifer" : "status_heifer_beef";
+                    icon = Mvx.IoCProvider.Resolve<ILoginService>().FarmModePlan == FarmMode.Dairy ? "status_heifer" : "status_heifer_beef";
                     break;
                 case LactationStatuses.HeiferFinishing:
                     icon = "status_heifer_beef";

@@ -1,6 +1,5 @@
 using ObroMex.Core.Converters;
 using ObroMex.Core.Enums;
-using ObroMex.Core.Extensions;
 using ObroMex.Core.Infra;
 using ObroMex.Core.Interfaces;
 using ObroMex.Core.Models.Enums;
@@ -11,8 +10,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using ObroMex.Core.Infra.ExtensionMethods;
-using ObroMex.Core.Interfaces.Translation;
-using ObroMex.Core.ViewModels.NewGate.SearchModule;
 using MvvmCross;
 
 namespace ObroMex.Core.Helpers
@@ -45,14 +42,14 @@ namespace ObroMex.Core.Helpers
             {
                 searchSuggestions = showAllOnEmptyText ? suggestionsList : new List<SelectItemModel<T>>();
             }
-            else if (mode == SearchMode.Normal)
+            else if (mode == SearchMode.Contains)
             {
                 searchSuggestions = suggestionsList.Where(i => (i.Caption ?? "").ToUpper().Contains(term.ToUpper()))
                     .ToList();
             }
             else
             {
-                // Any mode other than Normal only matches captions that begin with the term.
+                // Any mode other than Contains only matches captions that begin with the term.
                 searchSuggestions = suggestionsList
                     .Where(i => (i.Caption ?? "").ToUpper().StartsWith(term.ToUpper(), StringComparison.Ordinal))
                     .ToList();
@@ -61,7 +58,7 @@ namespace ObroMex.Core.Helpers
             return searchSuggestions;
         }
 
-        public static List<SelectItemModel<T>> GetSearchSuggestions<T>(IEnumerable<T> list, Func<T, string> getCaption)
+        public static List<SelectItemModel<T>> GetSearchSuggestions<T>(this IEnumerable<T> list, Func<T, string> getCaption)
         {
             if (list == null)
             {
@@ -79,7 +76,7 @@ namespace ObroMex.Core.Helpers
             }).ToList();
         }
 
-        public static List<SelectItemModel<T>> GetSelectItemsSource<T>(IEnumerable<T> list, Func<T, string> getCaption)
+        public static List<SelectItemModel<T>> GetSelectItemsSource<T>(this IEnumerable<T> list, Func<T, string> getCaption)
         {
             if (list == null)
             {

@@ -3,7 +3,6 @@ using ObroMex.Core.Interfaces;
 using System;
 using System.ComponentModel;
 using System.Reflection;
-using ObroMex.Core.Extensions;
 
 namespace ObroMex.Core.Helpers
 {

@@ -181,7 +181,7 @@ namespace ObroMex.Core.Helpers
                 // that is larger, so they clear the event icons.
                 _smallCircleImgMargin = Math.Max(60, _smallCircleImgSize + 15);
             }
-            else if (os == DeviceOperationSystem.iOS)
+            else if (os == DeviceOperationSystem.IOS)
             {
                 _strokeWidth = Math.Min(20f, (float)Math.Round(deviceRect.Height * 0.05));
                 _circleSize = _rectSize * 0.70f - _strokeWidth;

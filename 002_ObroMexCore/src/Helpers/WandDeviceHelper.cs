@@ -82,7 +82,7 @@ namespace ObroMex.Core.Helpers
         /// </summary>
         public static WandType GetWandType(string wandName)
         {
-            if (RegexHelper.StartWith(wandName, AppConsts.Wand.AllflexStartingNames))
+            if (RegexHelper.StartWith(wandName, AppConsts.Wand.ValbelioStartingNames))
             {
                 return WandType.Allflex;
             }

@@ -14,7 +14,7 @@ namespace ObroMex.Core.IProviders
         /// <summary>
         /// The list and the error arrive together, so check the error before using the list.
         /// </summary>
-        Task<(List<BluetoothDeviceModel>, BluetoothError)> GetPairedList();
+        Task<(List<BluetoothDeviceModel> pairedList, BluetoothError err)> GetPairedList();
 
         Task<BluetoothError> Connect(string address);
 
@@ -25,7 +25,7 @@ namespace ObroMex.Core.IProviders
         /// <summary>
         /// Data is returned as a string, together with the error of the read.
         /// </summary>
-        Task<(string, BluetoothError)> ReadData();
+        Task<(string data, BluetoothError err)> ReadData();
 
         Task GoToSettings();
     }

@@ -125,14 +125,14 @@ namespace ObroMex.Core.Infra
 
             public static string GetLicenseAgreementLink(Models.Enums.FarmMode farmMode)
             {
-                var url = farmMode == Models.Enums.FarmMode.DairyFarm ? "http://www.vendor.example/end-user-system-license-agreement/legal.html#END-USER" :
+                var url = farmMode == Models.Enums.FarmMode.Dairy ? "http://www.vendor.example/end-user-system-license-agreement/legal.html#END-USER" :
                                "http://www.vendor.example/END-USER-SYSTEM-LICENSE-AGREEMENT-beef/legal-beef.html#END-USER";
 
                 return url;
             }
             public static string GetTermsOfUseLink(Models.Enums.FarmMode farmMode, Models.System.BizModel.BizModelState bizModel)
             {
-                var url = farmMode == Models.Enums.FarmMode.DairyFarm ? bizModel == Models.System.BizModel.BizModelState.Go ? "http://www.vendor.example/end-user-system-license-agreement/legal.html#TERMS-OF-USE-GO-MODEL" :
+                var url = farmMode == Models.Enums.FarmMode.Dairy ? bizModel == Models.System.BizModel.BizModelState.Go ? "http://www.vendor.example/end-user-system-license-agreement/legal.html#TERMS-OF-USE-GO-MODEL" :
                                bizModel == Models.System.BizModel.BizModelState.Up ? "http://www.vendor.example/END-USER-SYSTEM-LICENSE-AGREEMENT/legal.html#TERMS-OF-USE-UP-MODEL" : "http://www.vendor.example/END-USER-SYSTEM-LICENSE-AGREEMENT/legal.html" : bizModel == Models.System.BizModel.BizModelState.Go ? "http://www.vendor.example/END-USER-SYSTEM-LICENSE-AGREEMENT-beef/legal-beef.html#TERMS-OF-USE-GO-MODEL" :
                                bizModel == Models.System.BizModel.BizModelState.Up ? "http://www.vendor.example/END-USER-SYSTEM-LICENSE-AGREEMENT-beef/legal-beef.html#TERMS-OF-USE-UP-MODEL" : "http://www.vendor.example/END-USER-SYSTEM-LICENSE-AGREEMENT-beef/legal-beef.html";
 
@@ -140,7 +140,7 @@ namespace ObroMex.Core.Infra
             }
             public static string GetPrivacyPolicyLink(Models.Enums.FarmMode farmMode)
             {
-                var url = farmMode == Models.Enums.FarmMode.DairyFarm ? "http://www.vendor.example/end-user-system-license-agreement/legal.html#privacy" :
+                var url = farmMode == Models.Enums.FarmMode.Dairy ? "http://www.vendor.example/end-user-system-license-agreement/legal.html#privacy" :
                                "http://www.vendor.example/END-USER-SYSTEM-LICENSE-AGREEMENT-beef/legal-beef.html#privacy";
 
                 return url;

@@ -10,13 +10,13 @@ namespace ObroMex.Core.Interfaces
     /// </summary>
     public interface IWandService
     {
-        Task<(List<BluetoothDeviceModel>, BluetoothError)> GetPairedListAsync();
+        Task<(List<BluetoothDeviceModel> pairedDevices, BluetoothError bluetoothError)> GetPairedListAsync();
 
         Task<BluetoothError> ConnectAsync(string address);
 
         Task DisconnectAsync();
 
-        Task<(string, BluetoothError)> ReadDataAsync();
+        Task<(string data, BluetoothError bluetoothError)> ReadDataAsync();
 
         Task GoToSettingsAsync();
 

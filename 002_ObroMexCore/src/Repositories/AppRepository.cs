@@ -11,11 +11,9 @@ using ObroMex.Core.ViewModels;
 using ObroMex.Core.ViewModels.AnimalList;
 using ObroMex.Core.ViewModels.Chart;
 using ObroMex.Core.ViewModels.Dev;
-using ObroMex.Core.ViewModels.DossierView.DossierViewModels;
 using ObroMex.Core.ViewModels.General;
 using ObroMex.Core.ViewModels.Reports;
 using ObroMex.Core.ViewModels.Settings;
-using ObroMex.Core.ViewModels.Settings.PasswordSettingsViewModels;
 using ObroMex.Core.ViewModels.SortingGate.SortingReport;
 using ObroMex.Core.ViewModels.SortingGate.SortingScheduler;
 using MvvmCross;
@@ -148,7 +146,7 @@ namespace ObroMex.Core.Repositories
                             Parameters = bizModelRepository.FillUrlParameters(loginService.LoginData.ContactUsUrl, "ContactUs"),
 							NavigationAction = () =>
 							{
-                                analyticBizModelProvider.TrackView("contact_us", isFinishingPackage: bizModelRepository.IsFinishingPackage);
+                                analyticBizModelProvider.TrackView("contact_us", isCoexistEntity: bizModelRepository.IsFinishingPackage);
 							}
                         });
                     }

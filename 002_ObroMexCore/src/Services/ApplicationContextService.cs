@@ -1,6 +1,5 @@
 using ObroMex.Core.IProviders;
 using ObroMex.Core.Infra;
-using ObroMex.Core.Infra.AppConsts;
 using ObroMex.Core.Interfaces;
 using MvvmCross;
 using System.Threading.Tasks;

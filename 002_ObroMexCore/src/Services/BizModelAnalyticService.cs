@@ -16,17 +16,17 @@ namespace ObroMex.Core.Services
         private string CoexistEntityAnalyticPrefix { get; set; } = string.Empty;
 
         /// <summary>
-        /// Only OldProp and CoexistenceProp set the "finishing_" prefix; NewProp keeps the current
+        /// Only Finishing and Coexist set the "finishing_" prefix; Breeding keeps the current
         /// prefix, and any other package throws.
         /// </summary>
         public void SetBizModelPlan(IBizModelRepository applicationModel)
         {
             switch (applicationModel.ApplicationPackage)
             {
-                case ApplicationPackage.NewProp:
+                case ApplicationPackage.Breeding:
                     break;
-                case ApplicationPackage.OldProp:
-                case ApplicationPackage.CoexistenceProp:
+                case ApplicationPackage.Finishing:
+                case ApplicationPackage.Coexist:
                     CoexistEntityAnalyticPrefix = "finishing_";
                     break;
                 default: throw new ArgumentOutOfRangeException();

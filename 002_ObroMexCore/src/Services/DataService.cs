@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using ObroMex.Core.Enums;
-using ObroMex.Core.Exceptions;
 using ObroMex.Core.Helpers;
 using ObroMex.Core.Infra.ExtensionMethods;
 using ObroMex.Core.Interfaces;
@@ -193,7 +192,7 @@ namespace ObroMex.Core.Services
             // true only favorites remain. Example: three cached reports, one Finishing and one
             // favorite Breeding, with favoriteOnly true leaves one report.
             if (res != null && res.Data.IsNotNullOrEmpty())
-                res.Data = res.Data.Where(x => x.Category != ReportCategories.Finishing && (!favoriteOnly || x.IsFavorite)).ToList();
+                res.Data = res.Data.Where(x => x.Category != ReportCategory.Finishing && (!favoriteOnly || x.IsFavorite)).ToList();
 
             return res;
         });

@@ -197,7 +197,7 @@ namespace ObroMex.Core.Services
                     10000,
                     5000,
                     -1,
-                    e => { Mvx.IoCProvider.Resolve<IDebugTraceProvider>().Info($"Local cache Finish Timer"); });
+                    e => { Mvx.IoCProvider.Resolve<IDebugTraceProvider>().Info("LocalCacheService", "Local cache Finish Timer"); });
         }
 
         public void StopListening()

@@ -79,7 +79,7 @@ namespace ObroMex.Core.Services
         {
             // Messages pass only when their level is at or above MinVerbosityLevel; for example, a
             // minimum of warning drops Info but keeps Warn.
-            if (MinVerbosityLevel > VerbosityLevel.mvlInfo)
+            if (MinVerbosityLevel > VerbosityLevel.Info)
                 return;
 
             _logProviders?.ForEach(provider => provider.Info(tag, text));
@@ -92,7 +92,7 @@ namespace ObroMex.Core.Services
         /// <param name="text"></param>
         public void Warn(string tag, string text)
         {
-            if (MinVerbosityLevel > VerbosityLevel.mvlWarning)
+            if (MinVerbosityLevel > VerbosityLevel.Warn)
                 return;
 
             _logProviders?.ForEach(provider => provider.Warn(tag, text));

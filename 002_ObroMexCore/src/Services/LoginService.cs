@@ -1,11 +1,9 @@
 using ObroMex.Core.Enums;
 using ObroMex.Core.Helpers;
 using ObroMex.Core.Infra;
-using ObroMex.Core.Infra.Analytics;
 using ObroMex.Core.Infra.ExtensionMethods;
 using ObroMex.Core.Interfaces;
 using ObroMex.Core.IProviders;
-using ObroMex.Core.Models.BizModels;
 using ObroMex.Core.Models.Enums;
 using ObroMex.Core.Models.Infra;
 using ObroMex.Core.Models.Search;
@@ -65,7 +63,7 @@ namespace ObroMex.Core.Services
 
 
             var ipTicker = Mvx.IoCProvider.Resolve<IIpTicker>();
-            var isEnable = await CacheHelper.GetObject<bool>("DirectIpEnabled", cacheType: CacheType.UserAccount, defaultValue: true);
+            var isEnable = await CacheHelper.GetObject<bool>("DirectIpEnabled", cacheType: CacheType.UserAccount, fallBackValue: true);
             ipTicker.IsEnable = isEnable;
 
             // Runs only after AppEnvironment has been restored, because the address is derived
@@ -324,7 +322,7 @@ namespace ObroMex.Core.Services
             {
                 // On failure the error details come from the authorization call, even when it was
                 // the configuration call that failed.
-                resConfiguration.HandleFailure(errorMessage: resLoginAuthorized.ErrorMessage, statusCode: resLoginAuthorized.StatusCode,
+                resConfiguration.HandleFailure(null, errorMessage: resLoginAuthorized.ErrorMessage, statusCode: resLoginAuthorized.StatusCode,
                     requestBody: resLoginAuthorized.RequestBody, responeseBody: resLoginAuthorized.ResponeseBody,
                      url: resLoginAuthorized.Url, method: "GET");
             }

@@ -1,9 +1,6 @@
 using ObroMex.Core.Models;
-using ObroMex.Core.Models.Animal;
 using ObroMex.Core.Models.Enums;
-using ObroMex.Core.Models.Health;
 using ObroMex.Core.Models.Infra;
-using ObroMex.Core.Models.Vet;
 
 namespace ObroMex.Core.Services
 {

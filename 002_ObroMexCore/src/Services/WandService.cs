@@ -45,12 +45,12 @@ namespace ObroMex.Core.Services
             var result = await _bluetoothProvider.GetPairedList();
             // An empty paired list with no error is reported as NoPairedWand; otherwise devices
             // are filtered to wands by name and the result may be empty.
-            if (result.bluetoothError == BluetoothError.None && result.pairedDevices?.Count == 0)
+            if (result.err == BluetoothError.None && result.pairedList?.Count == 0)
             {
                 return (new List<BluetoothDeviceModel>(), BluetoothError.NoPairedWand);
             }
 
-            return (result.pairedDevices?.Where(paired => WandDeviceHelper.IsWandByName(paired.Name)).ToList(), result.bluetoothError);
+            return (result.pairedList?.Where(paired => WandDeviceHelper.IsWandByName(paired.Name)).ToList(), result.err);
         }
 
         public async Task<BluetoothError> ConnectAsync(string address)

@@ -85,7 +85,7 @@ namespace ObroMex.Core.Services
         {
             // Good quality means at least one reported bandwidth above 1,000,000; on UWP, Wi-Fi
             // being on is treated as good.
-            if (_deviceInfoProvider.GetDeviceOperationSystem() != Enums.OperatingSystem.UWP)
+            if (_deviceInfoProvider.GetDeviceOperationSystem() != DeviceOperationSystem.UWP)
                 return CrossConnectivity.Current.Bandwidths.Any(speed => speed > 1_000_000);
 
             return true;

@@ -1,6 +1,5 @@
 using ObroMex.Core.Infra;
 using ObroMex.Core.Interfaces;
-using ObroMex.Core.Models.Action;
 using ObroMex.Core.Models.Enums;
 using ObroMex.Core.Models.Infra;
 using ObroMex.Core.Models.WorkingList;

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using ObroMex.Core.Enums;
 using ObroMex.Core.Infra.ExtensionMethods;
-using ObroMex.Core.Infra.Helpers;
 using ObroMex.Core.Models.Infra;
 using ObroMex.Core.Models.Reports;
 using ObroMex.Core.Models.Wrappers;

@@ -14,23 +14,13 @@ using ObroMex.Core.ViewModels.Cards.CowCard;
 using ObroMex.Core.ViewModels.Cards.BranchCard;
 using ObroMex.Core.ViewModels.Cards;
 using ObroMex.Core.ViewModels.Cards.GroupCard;
-using ObroMex.Core.ViewModels.Dashboard.DashboardHealth;
-using ObroMex.Core.ViewModels.Dashboard.DashboardHeatDetection;
-using ObroMex.Core.ViewModels.Dashboard.DashboardCalvings;
-using ObroMex.Core.ViewModels.Dashboard.DashboardDigest;
-using ObroMex.Core.ViewModels.Dashboard.DashboardRuminationOnline;
-using ObroMex.Core.ViewModels.Epds;
 using ObroMex.Core.Interfaces;
 using ObroMex.Core.ViewModels.General;
-using ObroMex.Core.ViewModels.Data.Filters;
 using ObroMex.Core.ViewModels.WorkingList;
 using ObroMex.Core.Enums;
-using ObroMex.Core.ViewModels.Data;
 using ObroMex.Core.Models.Enums;
 using ObroMex.Core.Models.System.Login;
-using ObroMex.I18n;
 using ObroMex.Core.Models.Search;
-using ObroMex.Core.Models.Filtering;
 using System.Windows.Input;
 
 namespace ObroMex.Core.ViewModels

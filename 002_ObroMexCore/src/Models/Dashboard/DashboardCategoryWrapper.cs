@@ -8,7 +8,6 @@ using ObroMex.Core.Helpers;
 using ObroMex.Core.Models.Reports;
 using ObroMex.Core.Models.Reports.Enums;
 using ObroMex.Core.Resources;
-using ObroMex.Core.ViewModels.Grids.DataGrid.Report;
 using MvvmCross.Commands;
 
 namespace ObroMex.Core.Models.Dashboard

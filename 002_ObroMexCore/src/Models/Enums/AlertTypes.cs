@@ -13,6 +13,10 @@ namespace ObroMex.Core.Models.Enums
         GroupRoutine,
         Distress,
         Update,
-        System
+        System,
+        Warning,
+        Alert,
+        Critical,
+        Error
     }
 }

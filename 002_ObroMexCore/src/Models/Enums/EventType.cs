@@ -157,5 +157,11 @@ namespace ObroMex.Core.Models.Enums
         /// When a natural breeding is recorded automatically.
         /// </summary>
         AutomaticNaturalBreeding,
+        NFC_UPDATE_RFID,
+        NFC_REPLACE_RFID,
+        NFC_UPDATE_COW_ID,
+        NFC_REPLACE_COW_ID,
+        RFidTag,
+        RenrevelTag
     }
 }

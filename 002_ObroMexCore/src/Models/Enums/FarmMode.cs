@@ -9,6 +9,10 @@ namespace ObroMex.Core.Models.Enums
     public enum FarmMode
     {
         Dairy,
-        Beef
+        Beef,
+        Farm,
+        Lab,
+        RFidAndRENREVEL,
+        SolutionAdvice
     }
 }

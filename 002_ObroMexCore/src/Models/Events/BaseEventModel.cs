@@ -5,7 +5,7 @@ using Newtonsoft.Json;
 namespace ObroMex.Core.Models.Events
 {
     using Helpers;
-    using System;
+    using global::System;
 
     /// <summary>
     /// Common fields of every animal event; the dates are read from epoch values by

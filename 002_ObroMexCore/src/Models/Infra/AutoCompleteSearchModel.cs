@@ -25,7 +25,7 @@ namespace ObroMex.Core.Models.Infra
         /// be registered in the IoC container.
         /// </summary>
         private readonly IBizModelRepository _bizModelRepo = MvvmCross.Mvx.IoCProvider.Resolve<IBizModelRepository>();
-        public AutoCompleteSearchModel(bool isAnimals)
+        public AutoCompleteSearchModel(bool isAnimals = false)
         {
             Suggestions = new ObservableCollection<SelectItemModel<T>>();
             // Assigning SuggestionsList runs a filter pass before _isAnimals is set, so this first

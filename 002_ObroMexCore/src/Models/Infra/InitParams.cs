@@ -17,6 +17,6 @@ namespace ObroMex.Core.Models.Infra
         /// handling.
         /// </summary>
         [JsonConverter(typeof(Converters.StringEnumNotExistConverter))]
-        public Enums.Navigation NavigationParams { get; set; }
+        public ObroMex.Core.Enums.Navigation NavigationParams { get; set; }
     }
 }

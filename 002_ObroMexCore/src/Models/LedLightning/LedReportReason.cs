@@ -1,7 +1,6 @@
 using ObroMex.Core.Converters;
 using ObroMex.Core.Models.LedLightning.API;
 using ObroMex.Core.Models.Reports.Enums;
-using ObroMex.Core.Models.Tasks.Enums;
 
 namespace ObroMex.Core.Models.LedLightning
 {

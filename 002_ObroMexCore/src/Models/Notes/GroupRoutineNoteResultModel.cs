@@ -39,7 +39,7 @@ namespace ObroMex.Core.Models.Notes
                     });
                 }
             }
-            catch(System.Exception e)
+            catch(global::System.Exception e)
             {
                 Mvx.IoCProvider.Resolve<ILogService>().HandleException(e);
             }

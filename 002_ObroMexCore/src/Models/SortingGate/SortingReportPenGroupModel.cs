@@ -1,4 +1,3 @@
-using ObroMex.Core.ViewModels.Modal.ListSearch;
 using System.Collections.ObjectModel;
 
 namespace ObroMex.Core.Models.SortingGate

@@ -1,4 +1,3 @@
-using ObroMex.Core.ViewModels.Modal.ListSearch;
 using MvvmCross.ViewModels;
 using System.Collections.ObjectModel;
 

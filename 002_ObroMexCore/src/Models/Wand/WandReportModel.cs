@@ -1,4 +1,4 @@
-using ObroMex.Core.Converters.StaticConverters;
+using static ObroMex.Core.Converters.StaticConverters;
 using ObroMex.Core.Enums;
 using ObroMex.Core.Helpers;
 

@@ -6,7 +6,6 @@ using ObroMex.Core.Models.Cows;
 using ObroMex.Core.Models.Group;
 using ObroMex.Core.Models.Led;
 using ObroMex.Core.Models.SortingGate;
-using ObroMex.Core.Models.Task;
 using ObroMex.Core.Models.WorkingList.ApiModels;
 using MvvmCross.ViewModels;
 

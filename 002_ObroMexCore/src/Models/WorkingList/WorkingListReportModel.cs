@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using ObroMex.Core.Converters.StaticConverters;
+using static ObroMex.Core.Converters.StaticConverters;
 using ObroMex.Core.Models.WorkingList.ApiModels;
 
 namespace ObroMex.Core.Models.WorkingList

@@ -4,7 +4,6 @@ using System;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
 using ObroMex.Core.Converters;
-using ObroMex.Core.Extensions;
 using ObroMex.Core.Infra;
 using ObroMex.Core.IProviders;
 using ObroMex.Core.Models.Chart.Setup;

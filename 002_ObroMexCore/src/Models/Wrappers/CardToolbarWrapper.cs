@@ -27,7 +27,7 @@ namespace ObroMex.Core.Models.Wrappers
     /// <summary>
     /// The left and right texts start empty and the icons start null.
     /// </summary>
-    public CardToolbarWrapper(ICommand onClickLeftIcon, string leftIconColor, string rightIconColor)
+    public CardToolbarWrapper(ICommand onClickLeftIcon, string leftIconColor, string rightIconColor = null)
     {
       FilterIcon = "filter_add";
       OnClickLeftIcon = onClickLeftIcon;

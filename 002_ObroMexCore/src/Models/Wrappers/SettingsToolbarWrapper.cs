@@ -3,7 +3,6 @@ using MvvmCross.Navigation;
 using MvvmCross.ViewModels;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using ObroMex.Core.Extensions;
 using ObroMex.Core.Infra;
 using ObroMex.Core.IProviders;
 

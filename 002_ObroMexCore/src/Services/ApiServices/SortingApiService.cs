@@ -44,7 +44,7 @@ namespace ObroMex.Core.Services.ApiServices
             }
             // Only the report reply is read from a "result" property; the other calls here use the
             // whole response.
-            return ApiHelper.HttpServiceInstance.GetAsync<SortingReportResponseModel>(url, queries, nameOfResultDataProperty: "result");
+            return ApiHelper.HttpServiceInstance.GetAsync<SortingReportResponseModel>(url, queries, path: "result");
         }
 
         public Task<WebResult<SortingGateMetaDataModel>> GetSortingGateMetaData()

@@ -346,14 +346,14 @@ namespace ObroMex.Core.ViewModels.About
                     plans = About
                         .OrderedPopulationPlan
                         .Plans
-                        .Where(plan => plan.Value != ApplicationPlan.NA && plan.Value != ApplicationPlan.FinishingNone && plan.Plan != Population.NA)
+                        .Where(plan => plan.Value != ApplicationPlan.None && plan.Value != ApplicationPlan.FinishingNone && plan.Plan != Population.None)
                         .ToDictionary(plan => plan.Plan, plan => plan.Value);
                 }
                 else
                 {
                     plans = About
                         .PopulationPlans
-                        .Where(plan => plan.Value != ApplicationPlan.NA && plan.Value != ApplicationPlan.FinishingNone && plan.Key != Population.NA)
+                        .Where(plan => plan.Value != ApplicationPlan.None && plan.Value != ApplicationPlan.FinishingNone && plan.Key != Population.None)
                         .ToDictionary(plan => plan.Key, plan => plan.Value);
                 }
 

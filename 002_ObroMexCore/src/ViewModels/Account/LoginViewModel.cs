@@ -235,7 +235,7 @@ namespace ObroMex.Core.ViewModels.Account
 
                 IsLoading = true;
                 // Writes the cache key with no value before new credentials are stored.
-                await CacheHelper.InsertObject<string>("LastNetworkIp");
+                await CacheHelper.InsertObject<string>("LastNetworkIp", null);
                 // Credentials are stored before the call because Login reads them from the login
                 // service instead of taking arguments.
                 await AppServices.LoginService.SetLocalSetting(UserName, Password, FarmID);
@@ -338,7 +338,7 @@ namespace ObroMex.Core.ViewModels.Account
                 {
                     await AppServices.LoginService.Logout(false);
 
-                    AppServices.CompatibiltyService.ShowClientUpdateVersionDialog();
+                    AppServices.CompatibiltyService.ShowClientUpdateVersionDialog(null);
                     return;
                 }
 

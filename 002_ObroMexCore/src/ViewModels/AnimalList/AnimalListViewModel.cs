@@ -40,9 +40,8 @@ namespace ObroMex.Core.ViewModels.AnimalList
             var isBeef = AppServices.LoginService.FarmModePlan == FarmMode.Beef;
             if (isBeef || AppServices.LoginService.LoginData.BizModeParameters.YoungStockApplicationBundle == Models.System.BizModel.ApplicationPlan.YoungStock)
             {
-                // The entity type is captured here so the lambda below sends beef or dairy male to
-                // the add screen.
-                var entityType = isBeef ? EntityTypes.BeefMale : EntityTypes.DairyMale;
+                // The add screen tells beef from dairy by the farm mode; the lambda sends a male.
+                var entityType = EntityTypes.Male;
                 actionList.Add(new EventActionModel
                 {
                     EventAction = async () => await AddAnimal(entityType),

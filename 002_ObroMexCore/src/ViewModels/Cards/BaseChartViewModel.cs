@@ -14,7 +14,6 @@ using ObroMex.Core.Models.Chart.Enums;
 using ObroMex.Core.Models.Chart.Setup;
 using ObroMex.Core.Models.Chart.Setup.Branch;
 using ObroMex.Core.Models.Chart.Setup.Cow;
-using ObroMex.Core.Models.Chart.Setup.Farm;
 using ObroMex.Core.Models.Chart.Setup.Group;
 using ObroMex.Core.Models.Infra;
 using ObroMex.Core.Models.NavigationsArgs;

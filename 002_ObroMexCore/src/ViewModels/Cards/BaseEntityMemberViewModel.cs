@@ -1,7 +1,7 @@
 namespace ObroMex.Core.ViewModels.Cards
 {
 	using System.Threading.Tasks;
-	using Infra.ExtensionMethods;
+	using ObroMex.Core.Infra.ExtensionMethods;
 	using Models.Reports;
 	using ViewModels.Reports;
 

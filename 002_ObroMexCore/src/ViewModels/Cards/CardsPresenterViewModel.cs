@@ -8,7 +8,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using CowCard;
 using Enums;
-using Infra.ExtensionMethods;
+using ObroMex.Core.Infra.ExtensionMethods;
 using Messages;
 using Models.Enums;
 using Models.Infra;

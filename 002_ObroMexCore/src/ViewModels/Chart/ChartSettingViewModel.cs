@@ -14,24 +14,6 @@ using MvvmCross.ViewModels;
 
 namespace ObroMex.Core.ViewModels.Chart
 {
-    
-    public interface IChartSettingViewModel<T> where T:BaseSetupModel
-    {
-        string GetSelectedSeriesString();
-        List<SetupInfoWrapper> GetSeriesInfoWrapper();
-        void BuildLegend();
-        GraphType ChartGraphType { get; }
-
-        bool HasSetup { get; }
-        T ProtectedSetupModel { get; }
-        List<ChartLegendItem> LegendItems { get; set; }
-
-        void SetSetupModel(BaseSetupModel setupModel);
-        Task Copy();
-        bool DidDataChange();
-        bool SetData(string json);
-        void ResetToOriginal();
-    }
     public abstract class ChartSettingViewModel<T> : MvxNotifyPropertyChanged,
         IChartSettingViewModel<T> where T : BaseSetupModel
     {

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using ObroMex.Core.Infra;
-using ObroMex.Core.Infra.AppConsts;
+using static ObroMex.Core.Infra.AppConsts;
 using ObroMex.Core.Models.Infra;
 using ObroMex.Core.Models.Infra.Interface;
 using ObroMex.Core.Resources;

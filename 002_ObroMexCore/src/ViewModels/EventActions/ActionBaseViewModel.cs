@@ -235,7 +235,7 @@ namespace ObroMex.Core.ViewModels.EventActions
                 // In create mode the date and time are combined, for example the 5th plus 09:15.
                 // In edit mode only StartDate is sent, with StartTime ignored. Any other ViewMode
                 // sends nothing and leaves the response null.
-                if (ViewMode == ViewMode.Create)
+                if (ViewMode == ViewMode.New)
                 {
                     eventModel.StartDateTime = StartDate.Add(StartTime);
                     response = await AppServices.DataService.CreateEvent(eventModel);

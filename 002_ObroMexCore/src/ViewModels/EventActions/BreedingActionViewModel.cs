@@ -6,7 +6,6 @@ using System.Windows.Input;
 using ObroMex.Core.Enums;
 using ObroMex.Core.Helpers;
 using ObroMex.Core.Infra.ExtensionMethods;
-using ObroMex.Core.Infra.Interfaces;
 using ObroMex.Core.Models.Chart.Setup;
 using ObroMex.Core.Models.Cows;
 using ObroMex.Core.Models.Enums;

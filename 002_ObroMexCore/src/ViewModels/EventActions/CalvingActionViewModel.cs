@@ -6,7 +6,6 @@ using System.Windows.Input;
 using ObroMex.Core.Enums;
 using ObroMex.Core.Helpers;
 using ObroMex.Core.Infra.ExtensionMethods;
-using ObroMex.Core.Infra.Interfaces;
 using ObroMex.Core.Messages;
 using ObroMex.Core.Models.Chart.Setup;
 using ObroMex.Core.Models.Enums;
@@ -194,7 +193,7 @@ namespace ObroMex.Core.ViewModels.EventActions
                     Sex = Sex.Female,
                     Condition = Condition.Alive,
                     DestinationGroup = _metaData?.NewbornsGroups
-                        .FirstOrDefault(c => c.IsDefault)?.Id
+                        .FirstOrDefault(c => c.IsDefault)?.Id ?? 0
                 };
             }
 

@@ -1,7 +1,6 @@
 using System.Threading.Tasks;
 using ObroMex.Core.Enums;
 using ObroMex.Core.Infra.ExtensionMethods;
-using ObroMex.Core.Infra.Interfaces;
 using ObroMex.Core.Models.Enums;
 using ObroMex.Core.Models.Events.NonLactation;
 using ObroMex.Core.Models.Infra;

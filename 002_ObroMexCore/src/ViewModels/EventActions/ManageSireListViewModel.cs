@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
-using static ObroMex.Core.Helpers.Constants;
 
 namespace ObroMex.Core.ViewModels.EventActions
 {

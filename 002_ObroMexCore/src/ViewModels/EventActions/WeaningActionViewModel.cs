@@ -5,7 +5,6 @@ using ObroMex.Core.Helpers;
 using ObroMex.Core.Models.Events.MetaData;
 using ObroMex.Core.Models.Events.NonLactation;
 using ObroMex.Core.Models.Infra;
-using ObroMex.Core.ViewModels.Events.Lactation;
 
 namespace ObroMex.Core.ViewModels.EventActions
 {

@@ -54,7 +54,7 @@ namespace ObroMex.Core.ViewModels.General
         /// <summary>
         /// Yes and no actions are supplied once here and cannot be replaced later.
         /// </summary>
-        public YesNoDialogViewModel(Func<Task> yesFunction, Func<Task> noFunction)
+        public YesNoDialogViewModel(Func<Task> yesFunction, Func<Task> noFunction = null)
         {
             _yesFunction = yesFunction;
             _noFunction = noFunction;

@@ -3,7 +3,6 @@ using ObroMex.Core.Helpers;
 using ObroMex.Core.Infra;
 using ObroMex.Core.Infra.ExtensionMethods;
 using ObroMex.Core.Interfaces;
-using ObroMex.Core.Localization;
 using ObroMex.Core.Models.Infra;
 using ObroMex.Core.Models.KPI;
 using ObroMex.Core.Models.KPI.Wrappers;

@@ -4,7 +4,6 @@ using ObroMex.Core.Converters;
 using ObroMex.Core.Enums;
 using ObroMex.Core.Helpers;
 using ObroMex.Core.IProviders;
-using ObroMex.Core.Models.Breeding;
 using ObroMex.Core.Models.Details;
 using MvvmCross;
 using MvvmCross.Commands;

@@ -542,7 +542,7 @@ namespace ObroMex.Core.ViewModels.Reports
             // Only visible columns, meaning those with a display type and not Hidden or HiddenRef,
             // are offered for sorting and filtering.
             var columnsToHidden = ReportResponse.Columns
-                .Where(c => c.DisplayType != ReportColumnDisplayType.None && c.Type != ReportColumnType.Hidden && c.Type != ReportColumnType.HiddenRef)
+                .Where(c => c.DisplayType != ReportType.None && c.Type != ReportColumnType.Hidden && c.Type != ReportColumnType.HiddenRef)
                 .ToList();
 
             //init sort & filter
@@ -602,7 +602,7 @@ namespace ObroMex.Core.ViewModels.Reports
             // ToDictionary needs unique column keys. One cell per response key keeps them unique,
             // unless two keys share a column.
             rowModel.DisplayCells = cells.ToDictionary(v => v.ColumnKey, v => v);
-            rowModel.NavigationAction = (r) => NavigationAction(r).SafeFireAndForget(disableWarning: true);
+            rowModel.NavigationAction = (r) => NavigationAction(r).SafeFireAndForget();
             rowModel.ReportDisplayType = ReportDisplayType;
 
             var actionList = GetRowActonList(rowModel);
@@ -1300,7 +1300,7 @@ namespace ObroMex.Core.ViewModels.Reports
                         EntityId = item.NavigationId.Value,
                         EntityName = item.DisplayTitle
                     }),
-                    OperationType = CurrentItem == ApplicationPackage.Finishing ? BeefOperationType.Finishing : BeefOperationType.Cow,
+                    OperationType = CurrentItem == ApplicationPackage.Finishing ? BeefOperationType.BeefFinishing : BeefOperationType.BeefBreeding,
                 };
 
                 // A report-level navigation applies to all rows. SpecialField or null falls back
@@ -1327,7 +1327,7 @@ namespace ObroMex.Core.ViewModels.Reports
             base.OnNavigateTo();
 
             if (EnableRefresh)
-                RefreshData().SafeFireAndForget(disableWarning: true);
+                RefreshData().SafeFireAndForget();
         }
 
         public override void OnNavigateFrom()

@@ -272,7 +272,7 @@ namespace ObroMex.Core.ViewModels.Reports
 		/// </summary>
 		private async void ReportsChanged()
 		{
-			var result = await AppServices.DataService.GetAllReports(fromServer:false);
+			var result = await AppServices.DataService.GetAllReports(favoriteOnly: false);
 
 			if (!result.HasError && result.HasData)
 			{

@@ -1,5 +1,4 @@
 using ObroMex.Core.Converters;
-using ObroMex.Core.Extentions;
 using ObroMex.Core.Helpers;
 using ObroMex.Core.Infra;
 using ObroMex.Core.Models.Infra.Interface;
@@ -76,7 +75,7 @@ namespace ObroMex.Core.ViewModels.Reports
                     }
                     break;
                 case ReportCategory.Group:
-                    if (plan > Models.System.BizModel.ApplicationPlan.None && plan < Models.System.BizModel.ApplicationPlan.Standard)
+                    if (plan > Models.System.BizModel.ApplicationPlan.None && plan < Models.System.BizModel.ApplicationPlan.Premium)
                     {
                         var daysLeft = premiumTrialInfo.RemainingDays;
                         if (daysLeft.HasValue)

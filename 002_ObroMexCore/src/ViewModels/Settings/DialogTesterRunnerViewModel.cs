@@ -240,22 +240,22 @@ namespace ObroMex.Core.ViewModels.Settings
       string alertTitle = TextSource["WandError_NoConnection"];
       string alertMessage = TextSource["WandError_FailedToConnect"];
       string confirmationText = TextSource["WandError_Retry"];
-      WandErrorDialogViewModel wandFailedToConnectDialog = new WandErrorDialogViewModel(alertTitle, alertMessage, callback: null, confirmationText, showBluetoothIcon: true);
+      WandErrorDialogViewModel wandFailedToConnectDialog = new WandErrorDialogViewModel(alertTitle, alertMessage, buttonAction: null, confirmationText, buttonIsVisible: true);
       DialogList.Add(new DialogTesterModel(wandFailedToConnectDialog, "Wand Error Failed To Connect"));
 
       alertMessage = TextSource["WandError_NoPairedWand"];
       confirmationText = TextSource["WandError_PairUsingBluetooth"];
-      WandErrorDialogViewModel wandNotPairedDialog = new WandErrorDialogViewModel(alertTitle, alertMessage, callback: null, confirmationText, showBluetoothIcon: true);
+      WandErrorDialogViewModel wandNotPairedDialog = new WandErrorDialogViewModel(alertTitle, alertMessage, buttonAction: null, confirmationText, buttonIsVisible: true);
       DialogList.Add(new DialogTesterModel(wandNotPairedDialog, "Wand Error Not Paired"));
 
       alertMessage = TextSource["WandError_BluetoothIsOff"];
       confirmationText = TextSource["WandError_TurnOnBluetooth"];
-      WandErrorDialogViewModel bluetoothIsOff = new WandErrorDialogViewModel(alertTitle, alertMessage, callback: null, confirmationText, showBluetoothIcon: true);
+      WandErrorDialogViewModel bluetoothIsOff = new WandErrorDialogViewModel(alertTitle, alertMessage, buttonAction: null, confirmationText, buttonIsVisible: true);
       DialogList.Add(new DialogTesterModel(bluetoothIsOff, "Wand Error Bluetooth Is Off"));
 
       alertMessage = TextSource["WandError_WandNotCompatible"];
       confirmationText = TextSource["WandError_SelectDifferentWand"];
-      WandErrorDialogViewModel wandNotCompatibleDialog = new WandErrorDialogViewModel(alertTitle, alertMessage, callback: null, confirmationText, showBluetoothIcon: false);
+      WandErrorDialogViewModel wandNotCompatibleDialog = new WandErrorDialogViewModel(alertTitle, alertMessage, buttonAction: null, confirmationText, buttonIsVisible: false);
       DialogList.Add(new DialogTesterModel(wandNotCompatibleDialog, "Wand Error Not Compatible"));
 
       WandUnsupportedActionViewModel wandNotSupportedActionDialog = new WandUnsupportedActionViewModel();
@@ -291,7 +291,7 @@ namespace ObroMex.Core.ViewModels.Settings
         EidTagNumber = "5678",
       };
       WandResultItemDialogViewModel resultItemWorkingListDialog = new WandResultItemDialogViewModel(
-        wandResultReportItem, WandActionType.WorkingList, isOpenInEdit: false);
+        wandResultReportItem, WandActionType.WorkingList, workMode: false);
       DialogList.Add(new DialogTesterModel(resultItemWorkingListDialog, "Wand Result Item Action"));
 
       WandMiniCowCardViewModel miniAnimalCardDialog = new WandMiniCowCardViewModel(new WorkingListAnimalData()
@@ -354,7 +354,7 @@ namespace ObroMex.Core.ViewModels.Settings
 
         await Task.Delay(_millisecondsDelay);
 
-        AppServices.NotifyUserProvider.ShowHideNetWorkError(netWorkError: true);
+        AppServices.NotifyUserProvider.ShowHideNetWorkError(hide: false);
       };
       DialogList.Add(new DialogTesterModel(networkDialog, "Network Dialog"));
     }

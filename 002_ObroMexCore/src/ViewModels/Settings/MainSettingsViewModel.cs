@@ -83,7 +83,7 @@ namespace ObroMex.Core.ViewModels.Settings
             }
 
             // Shown only for the SolutionAdvice farm mode with the Premium bundle.
-            if (AppServices.LoginService.FarmModePlan == FarmModePlan.SolutionAdvice
+            if (AppServices.LoginService.FarmModePlan == Models.Enums.FarmMode.SolutionAdvice
                 && AppServices.LoginService.LoginData.BizModeParameters.ApplicationBundle == ApplicationPlan.Premium)
             {
                 SettingsMenuItems.Add(new SettingsItemModel

@@ -9,7 +9,6 @@ using ObroMex.Core.Infra;
 using ObroMex.Core.Models.Wrappers;
 using ObroMex.Core.Models.Chart.Setup;
 using ObroMex.Core.Models.Infra;
-using ObroMex.Core.Resources.Fonts;
 using ObroMex.Core.Resources.Strings;
 using ObroMex.Core.ViewModels.Settings;
 using MvvmCross.Commands;

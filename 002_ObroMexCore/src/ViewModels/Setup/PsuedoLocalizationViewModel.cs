@@ -158,7 +158,7 @@ namespace ObroMex.Core.ViewModels.Setup
                 // Menu titles are reloaded from the new localization service.
                 AppServices.AppRepository.SetMenuItems(TextSource);
 
-                await AppServices.GetIocDependcy<INavigationService>().CloseViewModel(this);
+                await Infra.AppServices.GetIocDependcy<INavigationService>().CloseViewModel(this);
                 AppServices.ApplicationProvider.HideKeyBoard();
             }
         }

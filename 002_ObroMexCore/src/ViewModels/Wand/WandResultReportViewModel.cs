@@ -1,7 +1,6 @@
 using ObroMex.Core.Enums;
 using ObroMex.Core.Helpers;
 using ObroMex.Core.Interfaces;
-using ObroMex.Core.Models.Analytics;
 using ObroMex.Core.Models.Enums;
 using ObroMex.Core.Models.Infra;
 using ObroMex.Core.Models.Wand;
@@ -200,7 +199,7 @@ namespace ObroMex.Core.ViewModels.Wand
             PairedWandDevicesList = results.Item1 ?? new List<BluetoothDeviceModel>();
             if (startWandReads)
             {
-                if (results.Item2 == BluetoothError.NoError)
+                if (results.Item2 == BluetoothError.None)
                 {
                     await StartWandReads();
                 }
@@ -403,7 +402,7 @@ namespace ObroMex.Core.ViewModels.Wand
                 // new reader is made so handlers are not doubled.
                 _wandReader.OnNewReadItem += WandReader_OnNewReadItem;
                 BluetoothError connectResult = await _wandReader.Connect();
-                if (connectResult != BluetoothError.NoError)
+                if (connectResult != BluetoothError.None)
                 {
                     await HandleWandError(connectResult);
                 }

@@ -113,7 +113,7 @@ namespace ObroMex.Core.ViewModels.WorkingList
                     // Only entities of type Group are offered, out of everything the data service
                     // returns.
                     groups = response.Data?.Result?
-                        .Where(e => e.EntityType == Enums.EntityTypes.Group)
+                        .Where(e => e.EntityType == Models.Enums.EntityTypes.Group)
                         .Select(e => e).ToList();
                 }
             }

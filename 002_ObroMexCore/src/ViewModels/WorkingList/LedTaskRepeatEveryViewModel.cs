@@ -1,4 +1,5 @@
 using ObroMex.Core.Models;
+using ObroMex.Core.Models.Infra;
 using ObroMex.Core.Models.SortingGate;
 using ObroMex.Core.Models.SortingGate.Wrappers;
 using ObroMex.Core.ViewModels.SortingGate.SortingTask.Shared;

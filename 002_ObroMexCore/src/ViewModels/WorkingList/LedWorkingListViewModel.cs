@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 
 using ObroMex.Core.Enums;
-using ObroMex.Core.Infra.ApiConsumer.Exceptions;
+using ObroMex.Core.Infra.ExtensionMethods;
 using ObroMex.Core.Models.Infra;
 using ObroMex.Core.Models.Led;
 using ObroMex.Core.Models.WorkingList;

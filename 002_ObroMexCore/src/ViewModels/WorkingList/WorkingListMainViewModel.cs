@@ -8,8 +8,6 @@ using ObroMex.Core.Enums;
 using ObroMex.Core.Interfaces;
 using ObroMex.Core.Models.Enums;
 using ObroMex.Core.Models.Infra;
-using ObroMex.Core.Models.Measurements.ListItems;
-using ObroMex.Core.Models.Navigation;
 using ObroMex.Core.Models.Search;
 using ObroMex.Core.Models.WorkingList;
 using ObroMex.Core.Models.WorkingList.Wrappers;
@@ -154,7 +152,7 @@ namespace ObroMex.Core.ViewModels.WorkingList
                 {
                     // Runs before FetchWorkingLists because the name lookup there reads this list.
                     _animalsSource = animalsResult.Data?.Result?
-                        .Where(e => e.EntityType == EntityTypes.Female || 
+                        .Where(e => e.EntityType == EntityTypes.Cow || 
                                     e.EntityType == EntityTypes.Male ||
                                     e.EntityType == EntityTypes.YoungStock)
                         .Select(e => e)

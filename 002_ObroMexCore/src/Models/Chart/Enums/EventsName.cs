@@ -45,6 +45,7 @@ namespace ObroMex.Core.Models.Chart.Enums
 
         WeanedCalfEvent,
 
-        AutomaticNaturalBreedingEvent
+        AutomaticNaturalBreedingEvent,
+        noevents
     }
 }

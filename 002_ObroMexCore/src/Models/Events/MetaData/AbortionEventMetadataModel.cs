@@ -1,7 +1,7 @@
 namespace ObroMex.Core.Models.Events.MetaData
 {
     using Enums;
-    using System.Collections.Generic;
+    using global::System.Collections.Generic;
     using Models;
 
     /// <summary>

@@ -1,6 +1,6 @@
 namespace ObroMex.Core.Models.Events.MetaData
 {
-    using System.Collections.Generic;
+    using global::System.Collections.Generic;
 
     /// <summary>
     /// The reasons offered when culling.

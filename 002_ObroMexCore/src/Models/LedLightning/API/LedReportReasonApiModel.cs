@@ -1,6 +1,5 @@
 using ObroMex.Core.Converters;
 using ObroMex.Core.Models.Reports.Enums;
-using ObroMex.Core.Models.Tasks.Enums;
 using Newtonsoft.Json;
 
 namespace ObroMex.Core.Models.LedLightning.API

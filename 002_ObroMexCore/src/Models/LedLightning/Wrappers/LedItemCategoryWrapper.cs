@@ -1,4 +1,3 @@
-using ObroMex.Core.Extentions;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using MvvmCross.Commands;

@@ -14,7 +14,7 @@ namespace ObroMex.Core.Models.Reports.Enums
         Maintenance,
         Group,
         YoungStock,
-        Finishing
-
+        Finishing,
+        BeefOperations
     }
 }

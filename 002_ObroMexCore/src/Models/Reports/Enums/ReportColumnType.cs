@@ -23,6 +23,12 @@ namespace ObroMex.Core.Models.Reports.Enums
         AnimalsToInspectReasons,
         Action,
         Hidden,
-        DynamicLocalization
+        DynamicLocalization,
+        Decimal,
+        TimeSpan,
+        Int,
+        DateTimeAndHour,
+        HourFormat,
+        Percentage
     }
 }

@@ -12,6 +12,9 @@ namespace ObroMex.Core.Models.Reports.Enums
         Tag,
         Group,
         Animal,
-        Branch
+        Branch,
+        Cow,
+        Male,
+        Female
     }
 }

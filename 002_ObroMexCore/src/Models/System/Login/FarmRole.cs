@@ -17,6 +17,9 @@ namespace ObroMex.Core.Models.System.Login
         Admin,
         SystemUser,
         SupportUser,
-        SuperUser
+        SuperUser,
+        AreaManager,
+        Ultrasound,
+        SelectedZvs
     }
 }

@@ -2,7 +2,6 @@ using ObroMex.Core.Converters;
 using ObroMex.Core.Models.Enums;
 using ObroMex.Core.Models.System.About;
 using ObroMex.Core.Models.System.BizModel;
-using ObroMex.Core.Models.Weather;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 

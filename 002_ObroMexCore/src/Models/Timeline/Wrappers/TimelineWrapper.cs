@@ -71,7 +71,7 @@ namespace ObroMex.Core.Models.Timeline.Wrappers
 
         public string LactationTranslation
         {
-            get => LactationStatus != LactationStatuses.Unknown ? _localizationService.TextSource[$"Enum_LactationStatuses_{LactationStatus}"] : "";
+            get => LactationStatus != LactationStatuses.None ? _localizationService.TextSource[$"Enum_LactationStatuses_{LactationStatus}"] : "";
         }
 
         /// <summary>

@@ -5,7 +5,6 @@ using ObroMex.Core.Interfaces;
 using ObroMex.Core.Models.Cows;
 using ObroMex.Core.Models.Enums;
 using ObroMex.Core.Models.WorkingList;
-using ObroMex.Core.ViewModels.Animals;
 using MvvmCross.Navigation;
 
 namespace ObroMex.Core.Models.Wand.WandReaders

@@ -108,7 +108,7 @@ namespace ObroMex.Core.Models.Wand.WandReaders
 
                     // Days in milk are filled only for breeding animals; other operation types
                     // leave DimOrAge unset.
-                    if (foundedSearchEntity.OperationType == OperationTypes.Breeding)
+                    if (foundedSearchEntity.OperationType == BeefOperationType.BeefBreeding)
                     {
                         var animalTimelineResponse = await AppServices.DataService.GetAnimalTimelineBreeding(foundedSearchEntity.EntityId);
                         if (animalTimelineResponse.HasData)

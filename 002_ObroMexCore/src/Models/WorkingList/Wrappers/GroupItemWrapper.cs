@@ -22,7 +22,7 @@ namespace ObroMex.Core.Models.WorkingList.Wrappers
         public MvvmCross.Commands.IMvxCommand RemoveGroupCommand => 
             new MvvmCross.Commands.MvxCommand(() =>
             {
-                ((_parent?.GetType().GetProperty("RemoveGroupCommand")?.GetValue(_parent)) as System.Windows.Input.ICommand)?.Execute(Group);
+                ((_parent?.GetType().GetProperty("RemoveGroupCommand")?.GetValue(_parent)) as global::System.Windows.Input.ICommand)?.Execute(Group);
             });
     }
 }

@@ -62,25 +62,25 @@ namespace ObroMex.Core.Models.WorkingList.Wrappers
             RemoveFunc?.Invoke(Item);
         }
 
-        private System.Windows.Input.ICommand _toggleCommand;
-        private System.Windows.Input.ICommand _selectCommand;
-        private System.Windows.Input.ICommand _removeCommand;
+        private global::System.Windows.Input.ICommand _toggleCommand;
+        private global::System.Windows.Input.ICommand _selectCommand;
+        private global::System.Windows.Input.ICommand _removeCommand;
         
         /// <summary>
         /// Each command is created on first access and reused after that, so bindings always see
         /// the same instance.
         /// </summary>
-        public System.Windows.Input.ICommand ToggleCommand
+        public global::System.Windows.Input.ICommand ToggleCommand
         {
             get => _toggleCommand ?? (_toggleCommand = new MvxAsyncCommand(OnToggle));
         }
 
-        public System.Windows.Input.ICommand SelectCommand
+        public global::System.Windows.Input.ICommand SelectCommand
         {
             get => _selectCommand ?? (_selectCommand = new MvxAsyncCommand(OnSelected));
         }
 
-        public System.Windows.Input.ICommand RemoveCommand
+        public global::System.Windows.Input.ICommand RemoveCommand
         {
             get => _removeCommand ?? (_removeCommand = new MvxCommand(OnRemoved));
         }

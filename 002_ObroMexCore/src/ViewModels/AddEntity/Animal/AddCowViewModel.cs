@@ -173,7 +173,7 @@ namespace ObroMex.Core.ViewModels.AddEntity.Animal
                 IsBreedingBranchFemale = !IsFinishingAnimal && IsFemale;
                 // The RENREVEL tag field is hidden only for a breeding-branch male or young bull on a
                 // farm whose plan is not RFidAndRENREVEL. Females and finishing animals always see it.
-                AddRenrevelTagIsVisible = AppServices.LoginService.FarmModePlan == FarmModePlan.RFidAndRENREVEL
+                AddRenrevelTagIsVisible = AppServices.LoginService.FarmModePlan == FarmMode.RFidAndRENREVEL
                                      || !IsMale || IsFinishingAnimal;
 
                 ChangeImgs();

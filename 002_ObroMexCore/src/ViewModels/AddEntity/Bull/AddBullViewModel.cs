@@ -768,7 +768,7 @@ namespace ObroMex.Core.ViewModels.AddEntity.Bull
                             {
                                 Key = branch.ToString(),
                                 Value = TextSource[
-                                    $"Enum_{typeof(Branch).Name}_{branch}"]
+                                    $"Enum_{typeof(Models.Enums.Branch).Name}_{branch}"]
                             });
                         }
 

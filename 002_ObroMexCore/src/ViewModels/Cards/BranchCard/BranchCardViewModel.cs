@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using ObroMex.Core.Enums;
 using ObroMex.Core.Helpers;
 using ObroMex.Core.Infra.ExtensionMethods;
-using ObroMex.Core.Infra.Tools;
 using ObroMex.Core.Models.Branches;
 using ObroMex.Core.Models.Enums;
 using ObroMex.Core.Models.System.BizModel;

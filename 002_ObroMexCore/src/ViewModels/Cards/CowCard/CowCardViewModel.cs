@@ -126,7 +126,7 @@ namespace ObroMex.Core.ViewModels.Cards.CowCard
                 EntityInfo = animalInfoModel.Data;
                 Title = EntityInfo.AnimalName;
                 ToolbarViewModel.RightIcon = ReportHelper.GetLactationStatus(EntityInfo.Status.GetValueOrDefault());
-                EntityType = EntityInfo.Sex == AnimalSex.Bull ? EntityTypes.Bull : EntityTypes.Cow;
+                EntityType = EntityInfo.Sex == Sex.Male ? EntityTypes.Male : EntityTypes.Cow;
                 EntityApplicationPlan = EntityInfo.Plan;
                 IsFinishingEntity = EntityInfo.Plan == Models.System.BizModel.ApplicationPlan.Finishing;
                 // The Chart tab is removed or restored on each load, because plan and sex can

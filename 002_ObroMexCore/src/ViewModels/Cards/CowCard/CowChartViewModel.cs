@@ -9,10 +9,8 @@ using ObroMex.Core.Infra.ExtensionMethods;
 using ObroMex.Core.Interfaces.ApiServices;
 using ObroMex.Core.Models.Chart;
 using ObroMex.Core.Models.Chart.Enums;
-using ObroMex.Core.Models.Extensions;
 using ObroMex.Core.Models.Infra;
 using ObroMex.Core.Services;
-using ObroMex.Core.Utilities;
 using ObroMex.Core.ViewModels.Chart;
 
 namespace ObroMex.Core.ViewModels.Cards.CowCard

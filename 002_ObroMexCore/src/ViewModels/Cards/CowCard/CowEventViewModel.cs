@@ -20,7 +20,7 @@ namespace ObroMex.Core.ViewModels.Cards.CowCard
     using System.Threading.Tasks;
     using System.Windows.Input;
     using ObroMex.Core.Helpers;
-    using Infra.ExtensionMethods;
+    using ObroMex.Core.Infra.ExtensionMethods;
 
     /// <summary>
     /// View model for one cow's event list and lifecycle timeline. It also owns the action list of

@@ -16,7 +16,7 @@ namespace ObroMex.Core.ViewModels.Cards.CowCard
     using ObroMex.Core.Models.Infra;
     using ObroMex.Core.ViewModels.EventActions;
     using ObroMex.Core.Enums;
-    using Infra.ExtensionMethods;
+    using ObroMex.Core.Infra.ExtensionMethods;
     using MvvmCross.Commands;
     using MvvmCross.Plugin.Messenger;
     using Newtonsoft.Json;

@@ -12,7 +12,7 @@ using CowCard;
 using Enums;
 using global::MvvmCross.Commands;
 using global::MvvmCross.ViewModels;
-using Infra.ExtensionMethods;
+using ObroMex.Core.Infra.ExtensionMethods;
 using Models.Chart.Enums;
 using Models.Enums;
 using Models.Group;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using ObroMex.Core.Extensions.RegistrationRelated;
 using ObroMex.Core.Infra.ExtensionMethods;
 using ObroMex.Core.Interfaces.ApiServices;
 using ObroMex.Core.Models.Chart;

@@ -468,7 +468,7 @@ namespace ObroMex.Core.ViewModels.Cards.GroupCard
             List<KeyValueModel<string, string>> branchesSourceList = new List<KeyValueModel<string, string>>();
             if (_parentGroupCard.IsFinishingEntity)
             {
-                WebResult<GroupMetadataFinishingRequestModel> controlData = await AppServices.DataService.GetGroupFinishingMetaData();
+                WebResult<GroupsFinisingMetaDataModel> controlData = await AppServices.DataService.GetGroupFinishingMetaData();
                 if (controlData.Data?.GroupMetadata?.Branches != null)
                 {
                     foreach (var branch in controlData.Data.GroupMetadata.Branches)
@@ -483,7 +483,7 @@ namespace ObroMex.Core.ViewModels.Cards.GroupCard
             }
             else
             {
-                WebResult<GroupMetadataBreedingRequestModel> controlData = await AppServices.DataService.GetGroupBreedingMetaData();
+                WebResult<GroupsBreedingMetaDataModel> controlData = await AppServices.DataService.GetGroupBreedingMetaData();
                 if (controlData.Data?.GroupMetadata?.Branches != null)
                 {
                     foreach (Branch? branch in controlData.Data.GroupMetadata.Branches)

@@ -5,7 +5,6 @@ using ObroMex.Core.Models.Enums;
 using ObroMex.Core.Models.Events.MetaData;
 using ObroMex.Core.Models.Events.NonLactation.Tags;
 using ObroMex.Core.Models.Infra;
-using ObroMex.Core.Validators;
 using ObroMex.Core.ViewModels.NFC;
 using MvvmCross;
 

@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using ObroMex.Core.Models.Enums;
 using ObroMex.Core.Models.Events.MetaData;
 using ObroMex.Core.Models.Events.NonLactation.Tags;
-using ObroMex.Core.Validators;
 
 namespace ObroMex.Core.ViewModels.EventActions.Tags
 {

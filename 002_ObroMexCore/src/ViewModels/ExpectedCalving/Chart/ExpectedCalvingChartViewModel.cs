@@ -86,7 +86,7 @@ namespace ObroMex.Core.ViewModels.ExpectedCalving.Chart
 
             var items = new List<ChartTypeItem>();
 
-            var option = new ChartTypeItem(GraphType.ExpectedCalving)
+            var option = new ChartTypeItem(GraphType.ExpectedCalving, 0)
             {
                 IsLast = true
             };

@@ -3,6 +3,8 @@ namespace ObroMex.Core.ViewModels.LedLightning.Reports
     using Interfaces;
     using Models.LedLightning;
     using Models.Wrappers;
+    using System.Linq;
+    using Helpers;
     using System.Collections.Generic;
     using System.Threading.Tasks;
     using System.Windows.Input;
@@ -81,24 +83,24 @@ namespace ObroMex.Core.ViewModels.LedLightning.Reports
         public override async Task Initialize()
         {
             await base.Initialize();
-            ShowLoader = true;
-            var response = await AppServices.DataService.GetLedReport();
+            IsLoading = true;
+            var response = await AppServices.DataService.GetLedLightningReport();
             if (response.HasError)
             {
-                HandleError(response.ApiError);
+                ErrorHelper.ShowInternalServerError();
                 return;
             }
 
             if (response.Data != null)
             {
-                LedReportItems = response.Data.LedItems;
+                LedReportItems = response.Data.Animals?.Select(a => new LedReportItem(a)).ToList();
             }
 
             SetupToolbar();
             // The tabs are set up only after the toolbar, so the toolbar count reflects the same
             // LedReportItems the tabs build from.
             await InitDataInTabs();
-            ShowLoader = false;
+            IsLoading = false;
         }
 
         public override void OnNavigateFrom()

@@ -12,9 +12,7 @@ using ObroMex.Core.Models.Reports.Enums;
 using ObroMex.Core.Resources.Localization;
 using ObroMex.Core.ViewModels.Setup.Filters.FilterDailogs;
 using MvvmCross.Commands;
-using MvvmCross.Logging;
 using ObroMex.Core.Messages;
-using ObroMex.Core.Services.Toolbar;
 
 namespace ObroMex.Core.ViewModels.Setup.Filters
 {

@@ -87,7 +87,7 @@ namespace ObroMex.Core.ViewModels.SortingGate.SortingReport
             {
                 var themes = ReportHelper.GetThemesByReportName(animalItem.AnimalSortingReason?.MainReason);
 
-                SortingReasons.Add(new AnimalItemSortingReason {Reason = $"{TextSource[animalItem.AnimalSortingReason?.MainReason]} {animalItem.AnimalSortingReason?.Time}", TextColor = animalItem.AnimalItemTextColor, IconName = themes.Icon, TintColor = themes.Color});
+                SortingReasons.Add(new AnimalItemSortingReason {Reason = $"{TextSource[animalItem.AnimalSortingReason?.MainReason]} {animalItem.AnimalSortingReason?.Time}", TextColor = animalItem.AnimalItemTextColor, IconName = themes.Icon, TintColor = themes.TileColor});
             }
             
             if (animalItem.AnimalSortingReason?.OtherReason != null)
@@ -98,7 +98,7 @@ namespace ObroMex.Core.ViewModels.SortingGate.SortingReport
                     
                     // Other reasons always use the default grey, not the animal's text color, so
                     // only the main reason shows the sorted-before highlight.
-                    SortingReasons.Add(new AnimalItemSortingReason {Reason = TextSource[tag], TextColor = "#59595C", IconName = themes.Icon, TintColor = themes.Color});
+                    SortingReasons.Add(new AnimalItemSortingReason {Reason = TextSource[tag], TextColor = "#59595C", IconName = themes.Icon, TintColor = themes.TileColor});
                 }
             }
         }

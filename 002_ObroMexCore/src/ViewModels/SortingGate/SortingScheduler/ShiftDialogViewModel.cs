@@ -12,7 +12,6 @@ using ObroMex.Core.Infra.ExtensionMethods;
 using ObroMex.Core.Interfaces;
 using ObroMex.Core.Models.Infra;
 using ObroMex.Core.Models.SortingGate;
-using ObroMex.Core.Models.Songantal.Options.Extensions;
 using ObroMex.Core.ViewModels.SortingGate.SortingTask;
 
 using MvvmCross.Commands;

@@ -18,8 +18,6 @@ using ObroMex.Core.Models.Enums;
 using ObroMex.Core.Models.Infra;
 using ObroMex.Core.Models.Search;
 using ObroMex.Core.Models.SortingGate;
-using ObroMex.Core.Models.Songantal.Options.Extensions;
-using ObroMex.Core.Models.System.Extensions;
 using ObroMex.Core.ViewModels.SortingGate.SortingTask;
 
 namespace ObroMex.Core.ViewModels.SortingGate.SortingScheduler
@@ -279,6 +277,31 @@ namespace ObroMex.Core.ViewModels.SortingGate.SortingScheduler
             {
                 await OpenDialog(cell, isPastShift);
             }
+        }
+
+        /// <summary>
+        /// Loads the cell's tasks from the server and shows them in the shift dialog; on a failed
+        /// load the dialog is not opened.
+        /// </summary>
+        private async Task OpenDialog(SortingSchedulerCustomAppointment cell, bool isPastShift)
+        {
+            var tasksResult = await AppServices.DataService.GetSortingTasks(cell.SortingTasks.Select(t => t.Id.ToString()).ToList());
+            if (!tasksResult.SucessWithData)
+            {
+                return;
+            }
+
+            var dialog = new ShiftDialogViewModel(cell.SortingTasks, GetGroupName)
+            {
+                ShiftId = cell.ShiftId,
+                ShiftDate = cell.ShiftDate,
+                CurrentDate = SchedulerModel.CurrentDate,
+                IsPastShift = isPastShift,
+                Title = cell.ShiftName,
+                GroupedTasks = new System.Collections.ObjectModel.ObservableCollection<SortingTaskModel>(tasksResult.Data.Tasks ?? new List<SortingTaskModel>())
+            };
+            await dialog.Initialize();
+            SortingShiftViewModel = dialog;
         }
 
         private string GetGroupName(int id)

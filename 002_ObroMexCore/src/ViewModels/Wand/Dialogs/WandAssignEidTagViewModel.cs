@@ -1,4 +1,3 @@
-using ObroMex.Core.Extensions;
 using ObroMex.Core.Models.Enums;
 using ObroMex.Core.Models.Wand;
 using ObroMex.Core.Models.Wand.WandReaders;

@@ -41,7 +41,7 @@ namespace ObroMex.Core.ViewModels.Wand.Dialogs
             set => SetProperty(ref _buttonIsVisible, value);
         }
 
-        public WandErrorDialogViewModel(string title, string errorMessage, Func<Task> buttonAction, string buttonText, bool buttonIsVisible)
+        public WandErrorDialogViewModel(string title, string errorMessage, Func<Task> buttonAction, string buttonText, bool buttonIsVisible = true)
         {
             ErrorTitle = title;
             ErrorMessage = errorMessage;

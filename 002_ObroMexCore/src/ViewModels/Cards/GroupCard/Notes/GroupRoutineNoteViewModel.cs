@@ -166,14 +166,16 @@ namespace ObroMex.Core.ViewModels.Cards.GroupCard.Notes
             {
                 IsLoading = true;
 
-                var metadataResult = await AppServices.DataService.RetrieveGroupRoutineMetadata();
+                var metadataResult = NavigationParameter.BooleanValue
+                    ? await AppServices.DataService.GetGroupRoutineNoteMetaDataFinishing()
+                    : await AppServices.DataService.GetGroupRoutineNoteMetaData();
                 if (metadataResult.HasError)
                 {
                     ErrorMessage = ErrorHelper.SetError(metadataResult.ErrorMessage);
                     return;
                 }
 
-                var groupsResult = await AppServices.DataService.GetGroupRoutineNotesGroups();
+                var groupsResult = await AppServices.DataService.GetSearchEntities();
                 if (groupsResult.HasError)
                 {
                     ErrorMessage = ErrorHelper.SetError(groupsResult.ErrorMessage);
@@ -181,17 +183,17 @@ namespace ObroMex.Core.ViewModels.Cards.GroupCard.Notes
                 }
                 // Only entries of type Group are passed on as group choices. Other entity types
                 // are dropped.
-                var groupsMetadata = groupsResult.Content
+                var groupsMetadata = groupsResult.Data.Result
                     .Where(i => i.EntityType == EntityTypes.Group)
                     .ToList();
 
-                _isFinishing = Parameter.BooleanValue;
-                GroupRoutineNoteMetadata = metadataResult.Content;
+                _isFinishing = NavigationParameter.BooleanValue;
+                GroupRoutineNoteMetadata = metadataResult.Data;
                 // The note must be built before the suggestions are wired up, because
                 // InitSuggestionsList resets InfoSearch. In edit mode the text loaded here sits in
                 // InfoSearch while that reset runs.
-                await InitNote(groupsMetadata, GroupRoutineNoteMetadata.CategoryCodes);
-                InitSuggestionsList(GroupRoutineNoteMetadata.Suggestions);
+                await InitNote(groupsMetadata, GroupRoutineNoteMetadata.Groups);
+                InitSuggestionsList(GroupRoutineNoteMetadata.Names);
             }
             catch (Exception e)
             {

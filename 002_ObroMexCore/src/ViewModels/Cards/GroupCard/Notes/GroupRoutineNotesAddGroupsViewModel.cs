@@ -6,7 +6,6 @@ using ObroMex.Core.Models.Responses;
 using ObroMex.Core.Models.Search;
 using ObroMex.Core.Models.WorkingList;
 using ObroMex.Core.Models.WorkingList.Wrappers;
-using ObroMex.Core.Services.API.Interfaces;
 using MvvmCross.Commands;
 using System;
 using System.Collections.Generic;

@@ -78,17 +78,18 @@ namespace ObroMex.Core.ViewModels.Cards.GroupCard.Notes
             // The list loads from the finishing or regular endpoint depending on IsFinishing. This
             // must match the flag passed to the note screen.
             var result = IsFinishing
-                ? await AppServices.DataService.GetGroupRoutineNotesFinishing()
-                : await AppServices.DataService.GetGroupRoutineNotes();
+                ? await AppServices.DataService.GetNotesListFinishing()
+                : await AppServices.DataService.GetNotesList();
+            var groupRoutineNotes = result.Data == null ? new List<GroupRoutineNoteModel>() : await result.Data.GetNotesListAsync();
 
             // On error or an empty result, Notes keeps its old contents. Deleting the last note
             // therefore leaves the previous list on screen.
             if (result.HasError == false &&
-                result.Content != null &&
-                result.Content.GroupRoutineNotes.Any())
+                result.Data != null &&
+                groupRoutineNotes.Any())
             {
                 var tasks = new List<Task<ExpendableListItemWrapper<GroupRoutineNoteModel>>>();
-                result.Content.GroupRoutineNotes.ForEach(r=>tasks.Add(ConvertToNoteWrapper(r)));
+                groupRoutineNotes.ForEach(r=>tasks.Add(ConvertToNoteWrapper(r)));
                 // Each wrapper is built on the thread pool. Task.WhenAll returns the results in
                 // the same order as the input, so the list order is kept.
                 var results = await Task.WhenAll(tasks);

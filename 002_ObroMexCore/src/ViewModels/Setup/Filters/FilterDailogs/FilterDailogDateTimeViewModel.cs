@@ -171,7 +171,7 @@ namespace ObroMex.Core.ViewModels.Setup.Filters.FilterDailogs
                 AppServices.LogService.LogInfoAndBreak("Only date or date time filter type is allowed");
             }
             PropertyType = type;
-            DateTimeMode = PropertyType == FilterType.DateTime ? DatePickerDisplayMode.DateAndTime : DatePickerDisplayMode.Date;
+            DateTimeMode = PropertyType == FilterType.DateTime ? DatePickerDisplayMode.DateAndTime : DatePickerDisplayMode.DateOnly;
 
             var filterConditionType = typeof(FilterCondition);
             var filteredValues = Enum.GetValues(filterConditionType).Cast<FilterCondition>().ToList();

@@ -7,7 +7,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
-using ObroMex.Core.Extensions;
 using ObroMex.Core.Helpers;
 using ObroMex.Core.Infra;
 using MvvmCross.Commands;

@@ -6,16 +6,12 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using MvvmCross.Commands;
 using ObroMex.Core.Enums;
-using ObroMex.Core.Extensions;
 using ObroMex.Core.Helpers;
 using ObroMex.Core.Models.Enums;
 using ObroMex.Core.Models.Infra;
 using ObroMex.Core.Models.Search;
 using ObroMex.Core.Models.WorkingList;
 using ObroMex.Core.Models.WorkingList.Wrappers;
-using ObroMex.Core.ViewModels.SortingGate.SortingTask.ArrivalSteps;
-using ObroMex.Core.ViewModels.SortingGate.SortingTask.ArrivalSteps.Lots;
-using ObroMex.Core.ViewModels.SortingGate.SortingTask.ArrivalSteps.Specs;
 
 namespace ObroMex.Core.ViewModels.SortingGate.SortingTask.Shared
 {

@@ -1,6 +1,5 @@
 using System;
 using MvvmCross.ViewModels;
-using ObroMex.Core.ViewModels.SortingGate.SortingTask.ArrivalSteps;
 
 namespace ObroMex.Core.ViewModels.SortingGate.SortingTask.Shared
 {

@@ -69,8 +69,8 @@ namespace ObroMex.Core.ViewModels.SortingGate.SortingTask.Shared
                 RaisePropertyChanged(nameof(WithRepetitions));
 
                 _sortingTaskViewModel.SortingTaskModel.Schedule.WithRepetitions = _withRepetitions;
-                _sortingTaskViewModel.SortingTaskModel.Schedule.Type = _withRepetitions ? ScheduleTypeModel.Recurring
-                    : ScheduleTypeModel.Once;
+                _sortingTaskViewModel.SortingTaskModel.Schedule.Type = _withRepetitions ? ScheduleTypeModel.Repeat
+                    : ScheduleTypeModel.Single;
 
 
                 //if it was cleared, and we select reps
@@ -134,8 +134,8 @@ namespace ObroMex.Core.ViewModels.SortingGate.SortingTask.Shared
                     // A day choice only makes the schedule Recurring when repetitions are also on;
                     // otherwise it stays Once even with RepeatDays set.
                     _sortingTaskViewModel.SortingTaskModel.Schedule.Type = (_daySelectedItem?.Model != RepeatsForOption.Null && _withRepetitions)
-                        ? ScheduleTypeModel.Recurring
-                        : ScheduleTypeModel.Once;
+                        ? ScheduleTypeModel.Repeat
+                        : ScheduleTypeModel.Single;
 
                     //shift can be turned on only if with repetition is true
                     _sortingTaskViewModel.SortingTaskModel.Schedule.WithRepetitions = _withRepetitions;

@@ -18,7 +18,7 @@ namespace ObroMex.Core.ViewModels.SortingGate.SortingTask.Validators
                 return false;
             }
 
-            if (currentSortingTaskModel.Report == SortingGateReportModel.None)
+            if (currentSortingTaskModel.Report == SortingReportType.Null)
             {
                 return false;
             }

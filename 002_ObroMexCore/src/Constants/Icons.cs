@@ -1,0 +1,9 @@
+using ObroMex.Core.Infra;
+
+namespace ObroMex.Core.Constants
+{
+    public static class Icons
+    {
+        public const string COW = AppConsts.IconVectors.Cow;
+    }
+}

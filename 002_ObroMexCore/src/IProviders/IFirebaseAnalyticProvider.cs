@@ -1,0 +1,8 @@
+using ObroMex.Core.Interfaces;
+
+namespace ObroMex.Core.IProviders
+{
+    public interface IFirebaseAnalyticProvider : IAnalytic
+    {
+    }
+}
