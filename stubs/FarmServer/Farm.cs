@@ -1,0 +1,946 @@
+// Stand-in for the farm server (host): the one farm held in memory and the endpoints the app calls.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using ObroMex.Core.Models.Enums;
+using ObroMex.Core.Models.Outbox;
+
+namespace FarmServer
+{
+    internal class Farm
+    {
+        private readonly object _lock = new object();
+        private readonly JObject _farm;
+        private readonly JObject _licence = new JObject();
+        private readonly Dictionary<string, int> _outbox = new Dictionary<string, int>();
+        private readonly List<JObject> _softwareBatch = new List<JObject>();
+        private readonly List<(string Method, string[] Parts, Func<Request, (int, JToken)> Run)> _routes = new List<(string, string[], Func<Request, (int, JToken)>)>();
+
+        public Farm(JObject farm)
+        {
+            _farm = farm;
+            foreach (var key in Enum.GetNames(typeof(OutboxKey)))
+            {
+                _outbox[key] = 1;
+            }
+            Routes();
+        }
+
+        public IReadOnlyList<JObject> SoftwareBatchRequests
+        {
+            get
+            {
+                lock (_lock)
+                {
+                    return _softwareBatch.ToList();
+                }
+            }
+        }
+
+        public void SetLicence(JObject licence)
+        {
+            lock (_lock)
+            {
+                _licence.Merge(licence);
+                Bump(nameof(OutboxKey.Login), nameof(OutboxKey.PremiumTrialStarts));
+            }
+        }
+
+        private string FarmId => (string)_farm["farmId"];
+
+        public (int, JToken) Handle(Request r, string user, string pass, string farmIdHeader)
+        {
+            lock (_lock)
+            {
+                if (r.Method == "POST" && r.Path.Equals("/SoftwareBatch", StringComparison.OrdinalIgnoreCase))
+                {
+                    // The identity service is reached with the farm id as both user and password.
+                    if (!Same(user, FarmId) || !Same(pass, FarmId))
+                    {
+                        return (401, Error("Unauthorized"));
+                    }
+                    _softwareBatch.Add(r.Obj);
+                    return (200, new JObject { ["requestId"] = _softwareBatch.Count, ["version"] = r.Obj["Version"] ?? r.Obj["version"] });
+                }
+                r.User = Users().FirstOrDefault(u => Same(user, $"{u["username"]}_{FarmId}_IL01") && (string)u["password"] == pass);
+                if (r.User == null || !Same(farmIdHeader, FarmId))
+                {
+                    return (401, Error("Unauthorized"));
+                }
+                var segs = r.Path.Split('/', StringSplitOptions.RemoveEmptyEntries);
+                foreach (var route in _routes)
+                {
+                    if (route.Method != r.Method || route.Parts.Length != segs.Length)
+                    {
+                        continue;
+                    }
+                    var args = new List<string>();
+                    var ok = true;
+                    for (var i = 0; i < segs.Length && ok; i++)
+                    {
+                        if (route.Parts[i] == "*")
+                        {
+                            ok = int.TryParse(segs[i], out _);
+                            args.Add(segs[i]);
+                        }
+                        else
+                        {
+                            ok = Same(route.Parts[i], segs[i]);
+                        }
+                    }
+                    if (ok)
+                    {
+                        r.Args = args.ToArray();
+                        return route.Run(r);
+                    }
+                }
+                return (404, Error("No such endpoint: " + r.Method + " " + r.Path));
+            }
+        }
+
+        private void On(string method, string template, Func<Request, (int, JToken)> run)
+        {
+            _routes.Add((method, template.Split('/', StringSplitOptions.RemoveEmptyEntries).Select(p => p.StartsWith("{") ? "*" : p).ToArray(), run));
+        }
+
+        private void Routes()
+        {
+            // Sign-in, configuration, licence terms, outbox.
+            On("GET", "/v2/auth/login", r => Ok(new JObject { ["authorized"] = true, ["isEulaRequired"] = Eula()["approved"]?.Value<bool>() != true, ["failures"] = new JArray() }));
+            On("GET", "/v4/auth/configuration", r => Ok(Configuration(r)));
+            On("GET", "/v2/auth/eula", r => Ok(Eula()));
+            On("POST", "/v2/auth/eula", r =>
+            {
+                Eula()["approved"] = r.Obj.GetValue("approved", StringComparison.OrdinalIgnoreCase)?.Value<bool?>() ?? false;
+                return (200, new JObject());
+            });
+            On("GET", "/system/herdmanagement", r => Maybe(_farm["herdManagement"]));
+            On("GET", "/system/herdmanagement/herds", r => Ok(new JObject { ["herds"] = _farm["herds"] ?? new JArray() }));
+            On("GET", "/server/sync", r => (200, new JObject { ["polls"] = JObject.FromObject(_outbox.ToDictionary(k => k.Key, k => k.Value.ToString())) }));
+            On("GET", "/v2/system/about", r => Ok(new JObject { ["farmId"] = FarmId, ["farmName"] = _farm["farmName"], ["seanseTimeVersion"] = _farm["displayVersion"] }));
+            On("GET", "/v2/auth/network/configuration", r => Maybe(_farm["network"]));
+            On("GET", "/auth/premiumtrial", r => Maybe(_licence["premiumTrial"]));
+            On("PUT", "/v2/auth/premiumtrial", r =>
+            {
+                if (_licence["premiumTrial"] is not JObject trial)
+                {
+                    return (404, Error("No premium trial"));
+                }
+                trial.Merge(r.Obj);
+                return (200, trial);
+            });
+            On("GET", "/server/upgrade", r => Ok(new JObject { ["upgradeavailable"] = _farm["upgradeAvailable"] ?? false }));
+            On("PUT", "/server/upgrade", r => (200, new JObject { ["requested"] = true }));
+            On("POST", "/datasharing/signin", r =>
+            {
+                var id = Guid.NewGuid().ToString();
+                Col("dataSharing").Add(new JObject { ["correlationId"] = id, ["status"] = "Pending", ["request"] = r.Obj });
+                return Ok(new JObject { ["correlationId"] = id });
+            });
+            On("GET", "/datasharing/signin", r => Maybe(Col("dataSharing").OfType<JObject>().FirstOrDefault(d => (string)d["correlationId"] == r.Q("correlationId"))));
+
+            // Search and dashboard.
+            On("GET", "/search", r => Collection(Search()));
+            On("GET", "/v2/reports", r => Ok(new JObject
+            {
+                ["reports"] = new JArray(Col("reports").OfType<JObject>()
+                    .Where(x => r.Q("favoritesOnly") != "true" || x["isFavorite"]?.Value<bool>() == true)
+                    .Select(x => new JObject { ["key"] = x["id"], ["name"] = x["name"], ["category"] = x["category"], ["isFavorite"] = x["isFavorite"] ?? false, ["rowCount"] = ReportRows(x).Count() }))
+            }));
+            On("PUT", "/v2/reports/{id}", r =>
+            {
+                var rep = Find("reports", r.Id(0));
+                if (rep == null)
+                {
+                    return (404, Error("No such report"));
+                }
+                rep["isFavorite"] = r.Obj["isFavorite"]?.Value<bool>() ?? false;
+                Bump(nameof(OutboxKey.ReportsBrowse));
+                return Ok("Updated");
+            });
+            On("GET", "/v2/reports/{id}", r =>
+            {
+                var rep = Find("reports", r.Id(0));
+                return rep == null ? (404, Error("No such report")) : Ok(Report(rep, rep["keyType"]?.ToString() ?? "Cow", ReportRows(rep), r, "report" + rep["id"]));
+            });
+            On("PUT", "/v2/reports/{id}/changesort", r => SaveSort("report" + r.Args[0], r));
+            On("GET", "/alerts", r => Ok(Col("alerts")));
+            On("GET", "/dashboardkpis", r => Ok(new JArray(Col("kpis").OfType<JObject>().Where(k => r.Q("favoritesOnly") != "true" || k["isFavorite"]?.Value<bool>() == true))));
+            On("PUT", "/dashboardkpis", r =>
+            {
+                var b = r.Obj;
+                var add = b["NewFavorite"] ?? b["newFavorite"];
+                var name = Name<ObroMex.Core.Enums.KpiName>(add ?? b["FavoriteToRemove"] ?? b["favoriteToRemove"]);
+                var kpi = Col("kpis").OfType<JObject>().FirstOrDefault(k => Same((string)k["name"], name));
+                if (kpi == null)
+                {
+                    return (404, Error("No such KPI"));
+                }
+                kpi["isFavorite"] = add != null;
+                Bump(nameof(OutboxKey.FavoriteKpiUpdated));
+                return Ok(new JObject { ["failures"] = new JArray() });
+            });
+            On("GET", "/dashboardwidgets", r => Maybe(_farm["widgets"]?[r.Q("name") ?? ""]));
+            On("PUT", "/dashboardwidgets/setup", r => { _farm["widgetSetup"] = r.Obj; return (200, new JObject()); });
+
+            // Lists (reports built from the farm's animals, groups and branches).
+            foreach (var fin in new[] { false, true })
+            {
+                var p = fin ? "/finishing" : "";
+                On("GET", p + "/animals", r => AnimalList(r, fin, false, p));
+                On("GET", p + "/animals/culled", r => AnimalList(r, fin, true, p));
+                On("PUT", p + "/animals/changesort", r => SaveSort(p + "/animals", r));
+                On("PUT", p + "/animals/culled/changesort", r => SaveSort(p + "/animals/culled", r));
+                On("PUT", "/v3" + p + "/groups/changesort", r => SaveSort("/v3" + p + "/groups", r));
+                On("GET", "/v3" + p + "/groups", r => r.Q("projection") == "groupsMetaData"
+                    ? Ok(new JObject { ["groupMetadata"] = new JObject { ["groups"] = new JArray(Groups(fin).Select(GroupMeta)) } })
+                    : Ok(Report(List("groups"), "Group", Groups(fin), r, "/v3" + p + "/groups")));
+                On("GET", "/v3" + p + "/groups/{id}/animals", r => Ok(Report(List("animals"), "Cow", Animals(fin).Where(a => (int?)a["groupId"] == r.Id(0)), r, "group")));
+                On("GET", "/v3" + p + "/groups/{id}", r => GroupCard(r));
+                On("POST", "/v3" + p + "/groups", r => SaveGroup(r, null, fin));
+                On("PUT", "/v3" + p + "/groups/{id}", r => SaveGroup(r, r.Id(0), fin));
+                On("DELETE", "/v3" + p + "/groups/{id}", r => RemoveGroup(r.Id(0)));
+                On("POST", p + "/animals/cows", r => AddAnimal(r, "Female", fin));
+                On("POST", p + "/animals/males", r => AddAnimal(r, "Male", fin));
+                On("GET", p + "/animals/{id}/details", r => AnimalDetails(r));
+                On("PUT", p + "/animals/{id}/details", r => EditDetails(r));
+                On("GET", p + "/animals/{id}/graphs/{g}", r => Graph("animal", r));
+                On("GET", p + "/groups/{id}/graphs/{g}", r => Graph("group", r));
+            }
+            On("GET", "/v2/cows/{id}/graphs/{g}", r => Graph("animal", r));
+            On("PUT", "/animals/{id}/isculled", r =>
+            {
+                var a = Find("animals", r.Id(0));
+                if (a == null)
+                {
+                    return (404, Error("AnimalNotFound"));
+                }
+                a["isCulled"] = r.Obj["newState"]?.Value<bool>() ?? r.Obj["NewState"]?.Value<bool>() ?? false;
+                Bump(nameof(OutboxKey.Search));
+                return (200, new JObject { ["failures"] = new JArray() });
+            });
+
+            // Events.
+            On("GET", "/animals/{id}/events", r => AnimalEvents(r));
+            On("POST", "/animals/{id}/events", r => SaveEvent(r, null));
+            On("PUT", "/animals/{id}/events/{e}", r => SaveEvent(r, r.Id(1)));
+            On("DELETE", "/animals/{id}/events/{e}", r =>
+            {
+                var ev = Events(r.Id(0))?.OfType<JObject>().FirstOrDefault(e => (int?)e["eventId"] == r.Id(1));
+                if (ev == null)
+                {
+                    return (404, Error("No such event"));
+                }
+                ev.Remove();
+                return (200, new JObject());
+            });
+
+            // Branches (finishing).
+            On("GET", "/finishing/groupbranches", r => Ok(Report(List("branches"), "Branch", Col("branches").OfType<JObject>(), r, "/finishing/groupbranches")));
+            On("PUT", "/finishing/groupbranches/changesort", r => SaveSort("/finishing/groupbranches", r));
+            On("GET", "/finishing/groupbranches/{id}", r => Maybe(Find("branches", r.Id(0))));
+            On("GET", "/finishing/groupbranches/{id}/groups", r => Ok(Report(List("groups"), "Group", Groups(true).Where(g => (int?)g["branchId"] == r.Id(0)), r, "branch")));
+            On("GET", "/finishing/groupbranches/{id}/graphs/{g}", r => Graph("branch", r));
+            On("POST", "/finishing/groupbranches", r => { Add("branches", r.Obj); Bump(nameof(OutboxKey.Search)); return Ok(new JObject { ["failures"] = new JArray() }); });
+            On("DELETE", "/finishing/groupbranches/{id}", r => Remove("branches", r.Id(0), nameof(OutboxKey.Search)) ? Ok(new JObject { ["failures"] = new JArray() }) : (404, Error("No such branch")));
+
+            // Graph setups.
+            On("GET", "/graphs/{type}", r => Maybe(r.Q("projection") == "resetsetup" ? _farm["graphSetupDefaults"]?[r.Args[0]] : (_farm["graphSetups"]?[r.Args[0]] ?? _farm["graphSetupDefaults"]?[r.Args[0]])));
+            On("PUT", "/graphs/{type}", r =>
+            {
+                var setups = _farm["graphSetups"] as JObject ?? (JObject)(_farm["graphSetups"] = new JObject());
+                setups[r.Args[0]] = r.Obj;
+                return (200, new JObject { ["failures"] = new JArray() });
+            });
+
+            // Sires.
+            On("GET", "/bulls", r => Collection(Col("sires")));
+            On("POST", "/bulls", r => { var s = Add("sires", r.Obj); Bump(nameof(OutboxKey.SireList)); return Ok(s); });
+            On("PUT", "/bulls", r => { var (st, b) = Replace("sires", r.Obj, nameof(OutboxKey.SireList)); return st == 200 ? Ok(b) : (st, b); });
+            On("DELETE", "/bulls/{id}", r => Remove("sires", r.Id(0), nameof(OutboxKey.SireList)) ? Ok(new JObject { ["failures"] = new JArray() }) : (404, Error("No such sire")));
+
+            // LED lights.
+            On("GET", "/system/ledoperation/toggle", r => (200, new JObject { ["isEnabled"] = Led()["isEnabled"] ?? false }));
+            On("PUT", "/system/ledoperation/toggle", r =>
+            {
+                Led()["isEnabled"] = r.Obj["isEnabled"]?.Value<bool>() ?? r.Obj["IsEnabled"]?.Value<bool>() ?? false;
+                Bump(nameof(OutboxKey.LedOperationActiviation));
+                return (200, new JObject { ["failures"] = new JArray() });
+            });
+            On("GET", "/ledoperation/reports", r => Ok(new JObject { ["reports"] = Led()["reports"] ?? new JArray() }));
+            On("GET", "/ledoperation/scheduledtask", r => (200, new JObject { ["result"] = LedCol("tasks") }));
+            On("POST", "/ledoperation/scheduledtask", r => (200, AddTo(LedCol("tasks"), r.Obj, "id")));
+            On("PUT", "/ledoperation/scheduledtask/{id}", r => ReplaceIn(LedCol("tasks"), r.Id(0), r.Obj, "id"));
+            On("DELETE", "/ledoperation/scheduledtask/{id}", r => RemoveFrom(LedCol("tasks"), r.Id(0), "id"));
+            On("PUT", "/ledoperation/scheduledtask/{id}/enabled", r =>
+            {
+                var t = LedCol("tasks").OfType<JObject>().FirstOrDefault(x => (int?)x["id"] == r.Id(0));
+                if (t == null)
+                {
+                    return (404, Error("No such task"));
+                }
+                t["isEnabled"] = r.Obj["isEnabled"] ?? r.Obj["IsEnabled"];
+                return (200, new JObject());
+            });
+            On("POST", "/ledoperation/adhoctask", r =>
+            {
+                var ids = (r.Obj["animalIdsList"] ?? r.Obj["AnimalIdsList"])?.Select(x => (string)x).ToList() ?? new List<string>();
+                foreach (var a in Col("animals").OfType<JObject>().Where(a => ids.Contains((string)a["animalName"]) || ids.Contains((string)a["id"])))
+                {
+                    a["ledStatus"] = "On";
+                }
+                return Ok(new JObject { ["failures"] = new JArray() });
+            });
+            On("POST", "/ledoperation/turnledoff", r =>
+            {
+                foreach (var a in Col("animals").OfType<JObject>())
+                {
+                    a.Remove("ledStatus");
+                }
+                return Ok(new JObject { ["failures"] = new JArray() });
+            });
+            On("GET", "/ledoperation/ledlightingreport", r => Ok(new JObject
+            {
+                ["animals"] = new JArray(Col("animals").OfType<JObject>().Where(a => a["ledStatus"] != null).Select(a => new JObject
+                {
+                    ["animalId"] = a["id"], ["animalNumber"] = a["animalName"], ["ledStatus"] = a["ledStatus"], ["groupName"] = GroupName(a), ["dimAge"] = a["dim"] ?? 0
+                }))
+            }));
+
+            // Sorting gate.
+            On("GET", "/sorting/configuration", r => Maybe(Sorting()["configuration"]));
+            On("GET", "/sorting/scheduler", r => Maybe(Sorting()["scheduler"]?[r.Q("relativeWeek") ?? "0"]));
+            On("POST", "/sorting/quick", r => { SortCol("quick").Add(r.Obj); Bump(nameof(OutboxKey.ShiftUpdated)); return (200, new JObject()); });
+            On("GET", "/sorting/tasks", r =>
+            {
+                var ids = (r.Q("ids") ?? "").Split(',').ToList();
+                return (200, new JObject { ["tasks"] = new JArray(SortCol("tasks").OfType<JObject>().Where(t => ids.Contains((string)t["taskId"]))) });
+            });
+            On("GET", "/sorting/task/{id}", r => Maybe(SortCol("tasks").OfType<JObject>().FirstOrDefault(t => (int?)t["taskId"] == r.Id(0)), false));
+            On("POST", "/v2/sorting/task/{id}", r => { AddTo(SortCol("tasks"), r.Obj, "taskId"); Bump(nameof(OutboxKey.ShiftUpdated)); return (200, new JObject()); });
+            On("PUT", "/v2/sorting/task/{id}", r => ReplaceIn(SortCol("tasks"), r.Id(0), r.Obj, "taskId", nameof(OutboxKey.ShiftUpdated)));
+            On("DELETE", "/sorting/task/{id}", r => RemoveFrom(SortCol("tasks"), r.Id(0), "taskId", nameof(OutboxKey.ShiftUpdated)));
+            On("GET", "/sorting/shifts/pagination", r => Maybe(Sorting()["shiftsHistory"], false));
+            On("GET", "/v2/sorting/report", r =>
+            {
+                var rep = Sorting()["report"] as JObject;
+                return rep == null ? (404, Error("No sorting report")) : Ok(Report(rep, "Cow", ReportRows(rep), r, "sorting"));
+            });
+
+            // Working lists.
+            On("GET", "/workinglist", r => Ok(Col("workingLists")));
+            On("POST", "/workinglist", r => (200, Add("workingLists", r.Obj)));
+            On("PUT", "/workinglist/{id}", r => Replace("workingLists", r.Obj));
+            On("DELETE", "/workinglist/{id}", r => Remove("workingLists", r.Id(0)) ? (200, new JObject()) : (404, Error("No such list")));
+            On("GET", "/workinglist/reports", r => Ok(new JArray(Col("reports").OfType<JObject>().Select(x => new JObject { ["id"] = x["id"], ["name"] = x["name"], ["filters"] = new JArray() }))));
+            On("GET", "/workinglist/{id}", r =>
+            {
+                var w = Find("workingLists", r.Id(0));
+                if (w == null)
+                {
+                    return (404, Error("No such list"));
+                }
+                var rep = Find("reports", (int?)w["reportId"] ?? -1);
+                var animals = rep == null ? Enumerable.Empty<JObject>() : ReportRows(rep);
+                return (200, new JObject
+                {
+                    ["workingListId"] = w["id"], ["workingListName"] = w["workingListName"],
+                    ["animals"] = new JArray(animals.Select(a => new JObject { ["animalId"] = a["id"], ["animalName"] = a["animalName"], ["groupName"] = GroupName(a) }))
+                });
+            });
+
+            // Group routine notes and events.
+            foreach (var p in new[] { "", "/finishing" })
+            {
+                var col = p == "" ? "notes" : "notesFinishing";
+                On("GET", p + "/grouproutines/notes", r => r.Q("projection") == "metadata"
+                    ? Ok(new JObject { ["groups"] = new JArray(Groups(p != "").Select(GroupMeta)) })
+                    : (200, new JObject { ["result"] = Col(col) }));
+                On("POST", p + "/grouproutines/notes", r => Ok(Add(col, r.Obj)));
+                On("PUT", p + "/grouproutines/notes/{id}", r => { var (s, b) = Replace(col, r.Obj); return (s, s == 200 ? new JObject { ["result"] = b } : b); });
+                On("DELETE", p + "/grouproutines/notes/{id}", r => Remove(col, r.Id(0)) ? (200, new JObject()) : (404, Error("No such note")));
+            }
+            On("GET", "/grouproutines/events", r => r.Q("projection") == "metadata"
+                ? Ok(new JObject { ["groups"] = new JArray(Groups(false).Select(GroupMeta)) })
+                : Collection(Col("routineEvents")));
+            On("POST", "/grouproutines/events", r => { Add("routineEvents", r.Obj); return Ok(new JObject()); });
+            On("PUT", "/grouproutines/events/{id}", r => { r.Obj["id"] = r.Id(0); var (s, b) = Replace("routineEvents", r.Obj); return (s, s == 200 ? new JObject { ["result"] = new JObject() } : b); });
+            On("DELETE", "/grouproutines/events/{id}", r => Remove("routineEvents", r.Id(0)) ? Ok(new JObject()) : (404, Error("No such event")));
+        }
+
+        // ---- sign-in ----
+
+        private JObject Configuration(Request r)
+        {
+            var user = (JObject)r.User.DeepClone();
+            user.Remove("password");
+            var conf = new JObject
+            {
+                ["farmId"] = FarmId,
+                ["farmName"] = _farm["farmName"],
+                ["farmMode"] = _farm["farmMode"],
+                ["version"] = _farm["version"],
+                ["displayVersion"] = _farm["displayVersion"],
+                ["user"] = user
+            };
+            conf.Merge(_farm["configuration"]);
+            // No licence is modelled: server status, plan and premium trial come only from a test's SetLicence.
+            foreach (var p in _licence.Properties().Where(p => p.Name != "premiumTrial"))
+            {
+                conf[p.Name] = p.Value.DeepClone();
+            }
+            return conf;
+        }
+
+        private JObject Eula() => _farm["eula"] as JObject ?? (JObject)(_farm["eula"] = new JObject { ["version"] = "1", ["approved"] = false });
+
+        private IEnumerable<JObject> Users() => Col("users").OfType<JObject>();
+
+        // ---- entities ----
+
+        private JArray Col(string name) => _farm[name] as JArray ?? (JArray)(_farm[name] = new JArray());
+
+        private JObject Led() => _farm["led"] as JObject ?? (JObject)(_farm["led"] = new JObject());
+
+        private JArray LedCol(string name) => Led()[name] as JArray ?? (JArray)(Led()[name] = new JArray());
+
+        private JObject Sorting() => _farm["sorting"] as JObject ?? (JObject)(_farm["sorting"] = new JObject());
+
+        private JArray SortCol(string name) => Sorting()[name] as JArray ?? (JArray)(Sorting()[name] = new JArray());
+
+        private JObject List(string name) => _farm["lists"]?[name] as JObject ?? new JObject { ["name"] = name, ["columns"] = new JArray() };
+
+        private JObject Find(string col, int id) => Col(col).OfType<JObject>().FirstOrDefault(x => (int?)x["id"] == id);
+
+        private IEnumerable<JObject> Animals(bool finishing) => Col("animals").OfType<JObject>().Where(a => (a["finishing"]?.Value<bool>() ?? false) == finishing);
+
+        private IEnumerable<JObject> Groups(bool finishing) => Col("groups").OfType<JObject>().Where(a => (a["finishing"]?.Value<bool>() ?? false) == finishing);
+
+        private string GroupName(JObject animal) => (string)Find("groups", (int?)animal["groupId"] ?? -1)?["groupName"];
+
+        private JObject GroupMeta(JObject g) => new JObject { ["id"] = g["id"], ["number"] = g["groupNumber"], ["name"] = g["groupName"], ["branch"] = g["branch"], ["isDefault"] = g["isDefaultGroup"] ?? false };
+
+        private JObject Add(string col, JObject item) => AddTo(Col(col), item, "id");
+
+        private static JObject AddTo(JArray col, JObject item, string idKey)
+        {
+            item = (JObject)item.DeepClone();
+            var id = col.OfType<JObject>().Select(x => (int?)x[idKey] ?? 0).DefaultIfEmpty(0).Max() + 1;
+            foreach (var p in item.Properties().Where(p => Same(p.Name, idKey)).ToList())
+            {
+                p.Remove();
+            }
+            item[idKey] = id;
+            col.Add(item);
+            return item;
+        }
+
+        private (int, JToken) Replace(string col, JObject item, params string[] bump)
+        {
+            var id = (int?)(item["id"] ?? item["Id"]) ?? -1;
+            return ReplaceIn(Col(col), id, item, "id", bump);
+        }
+
+        private (int, JToken) ReplaceIn(JArray col, int id, JObject item, string idKey, params string[] bump)
+        {
+            var old = col.OfType<JObject>().FirstOrDefault(x => (int?)x[idKey] == id);
+            if (old == null)
+            {
+                return (404, Error("Not found"));
+            }
+            foreach (var p in item.Properties().ToList())
+            {
+                var existing = old.Properties().FirstOrDefault(o => Same(o.Name, p.Name));
+                if (existing != null)
+                {
+                    existing.Value = p.Value.DeepClone();
+                }
+                else
+                {
+                    old[p.Name] = p.Value.DeepClone();
+                }
+            }
+            old[idKey] = id;
+            Bump(bump);
+            return (200, old);
+        }
+
+        private bool Remove(string col, int id, params string[] bump) => RemoveFrom(Col(col), id, "id", bump).Item1 == 200;
+
+        private (int, JToken) RemoveFrom(JArray col, int id, string idKey, params string[] bump)
+        {
+            var old = col.OfType<JObject>().FirstOrDefault(x => (int?)x[idKey] == id);
+            if (old == null)
+            {
+                return (404, Error("Not found"));
+            }
+            old.Remove();
+            Bump(bump);
+            return (200, new JObject());
+        }
+
+        private IEnumerable<JObject> Search()
+        {
+            foreach (var a in Col("animals").OfType<JObject>().Where(a => a["isCulled"]?.Value<bool>() != true))
+            {
+                yield return new JObject
+                {
+                    ["entityType"] = (string)a["sex"] == "Male" ? "Male" : "Cow", ["entityId"] = a["id"], ["entityName"] = a["animalName"],
+                    ["entityRfidTagNumber"] = a["rfidTag"], ["operationType"] = a["finishing"]?.Value<bool>() == true ? "BeefFinishing" : "BeefBreeding"
+                };
+            }
+            foreach (var g in Col("groups").OfType<JObject>())
+            {
+                yield return new JObject
+                {
+                    ["entityType"] = "Group", ["entityId"] = g["id"], ["entityName"] = g["groupName"], ["entityAlias"] = g["groupNumber"]?.ToString(),
+                    ["operationType"] = g["finishing"]?.Value<bool>() == true ? "BeefFinishing" : "BeefBreeding"
+                };
+            }
+            foreach (var b in Col("branches").OfType<JObject>())
+            {
+                yield return new JObject { ["entityType"] = "Branch", ["entityId"] = b["id"], ["entityName"] = b["name"], ["operationType"] = "BeefFinishing" };
+            }
+        }
+
+        // ---- reports ----
+
+        // A report's rows are the farm's animals that match its "where" fields.
+        private IEnumerable<JObject> ReportRows(JToken rep)
+        {
+            var where = rep["where"] as JObject ?? new JObject();
+            return Col("animals").OfType<JObject>().Where(a => where.Properties().All(p => Same(Value(a, p.Name)?.ToString(), p.Value.ToString())));
+        }
+
+        private (int, JToken) AnimalList(Request r, bool finishing, bool culled, string prefix)
+        {
+            var animals = Animals(finishing).Where(a => (a["isCulled"]?.Value<bool>() ?? false) == culled);
+            return Ok(Report(List(culled ? "culled" : "animals"), "Cow", animals, r, prefix + (culled ? "/animals/culled" : "/animals")));
+        }
+
+        private JToken Value(JObject e, string field)
+        {
+            switch (field.ToLowerInvariant())
+            {
+                case "groupname" when e["groupName"] == null:
+                    return GroupName(e);
+                case "numberofanimals":
+                    return Col("animals").OfType<JObject>().Count(a => (int?)a["groupId"] == (int?)e["id"] && a["isCulled"]?.Value<bool>() != true);
+                default:
+                    var p = e.Properties().FirstOrDefault(x => Same(x.Name, field));
+                    return p?.Value is JValue v ? v : null;
+            }
+        }
+
+        private JObject Report(JObject def, string keyType, IEnumerable<JObject> entities, Request r, string sortKey)
+        {
+            var columns = def["columns"] as JArray ?? new JArray();
+            var rows = entities.Select(e =>
+            {
+                var row = new JObject();
+                foreach (var c in columns.OfType<JObject>())
+                {
+                    row[(string)c["key"]] = Value(e, (string)(c["field"] ?? c["key"]));
+                }
+                return row;
+            }).ToList();
+            var total = rows.Count;
+
+            foreach (var cond in (r.Q("filter") ?? "").Split(" And ", StringSplitOptions.RemoveEmptyEntries))
+            {
+                var i = cond.IndexOf('=');
+                if (i > 0)
+                {
+                    var key = cond.Substring(0, i).Trim();
+                    var val = cond.Substring(i + 1).Trim();
+                    rows = rows.Where(x => Same(x[key]?.ToString(), val)).ToList();
+                }
+            }
+            if (r.Q("filterColumnName") is string fcol && r.Q("filterValue") is string fval)
+            {
+                rows = rows.Where(x => Same(x[fcol]?.ToString(), fval)).ToList();
+            }
+            var afterFilter = rows.Count;
+
+            var sort = r.Q("sort") ?? (string)(_farm["sorts"]?[sortKey]) ?? (string)def["sort"];
+            if (!string.IsNullOrEmpty(sort))
+            {
+                var desc = sort.StartsWith("-");
+                var key = sort.TrimStart('-', '+');
+                Func<JObject, IComparable> by = x => x[key] is JValue v && v.Value is IComparable c ? (c is long l ? (double)l : c is string s ? s : c is double d ? d : c.ToString()) : "";
+                rows = (desc ? rows.OrderByDescending(by, Comparer<IComparable>.Create(Cmp)) : rows.OrderBy(by, Comparer<IComparable>.Create(Cmp))).ToList();
+            }
+            if (int.TryParse(r.Q("limit"), out var limit) && limit > 0)
+            {
+                rows = rows.Take(limit).ToList();
+            }
+            for (var i = 0; i < rows.Count; i++)
+            {
+                rows[i]["rowNumber"] = i + 1;
+            }
+
+            var cols = new JArray(columns.OfType<JObject>().Select(c => (JObject)c.DeepClone()));
+            cols.Add(new JObject { ["key"] = "rowNumber", ["name"] = "rowNumber", ["type"] = "Hidden", ["displayType"] = "None" });
+            return new JObject
+            {
+                ["meta"] = new JObject
+                {
+                    ["reportId"] = def["id"] ?? 0, ["reportUid"] = def["id"] ?? 0, ["reportKeyType"] = keyType, ["reportName"] = def["name"],
+                    ["lastUpdated"] = Now(), ["reportTime"] = Now(), ["rowCount"] = rows.Count, ["rowTotal"] = total, ["rowTotalAfterFilter"] = afterFilter,
+                    ["isAllowOverrideSorting"] = true
+                },
+                ["columns"] = cols,
+                ["rows"] = new JArray(rows),
+                ["coloring"] = new JArray(),
+                ["navigation"] = new JArray(),
+                ["rowActions"] = new JArray()
+            };
+        }
+
+        private static int Cmp(IComparable a, IComparable b)
+        {
+            if (a.GetType() == b.GetType())
+            {
+                return a.CompareTo(b);
+            }
+            return string.CompareOrdinal(a.ToString(), b.ToString());
+        }
+
+        private (int, JToken) SaveSort(string key, Request r)
+        {
+            var sorts = _farm["sorts"] as JObject ?? (JObject)(_farm["sorts"] = new JObject());
+            var sort = (string)(r.Obj["sort"] ?? r.Obj["Sort"]);
+            sorts[key] = sort;
+            return Ok(r.Obj);
+        }
+
+        // ---- cards ----
+
+        private (int, JToken) AnimalDetails(Request r)
+        {
+            var a = Find("animals", r.Id(0));
+            if (a == null)
+            {
+                return (404, Error("AnimalNotFound"));
+            }
+            switch (r.Q("projection"))
+            {
+                case "animalInfo":
+                    return Ok(new JObject
+                    {
+                        ["animalId"] = a["animalName"], ["animalName"] = a["animalName"], ["sex"] = a["sex"], ["status"] = a["status"],
+                        ["groupId"] = a["groupId"], ["groupName"] = GroupName(a), ["isCulled"] = a["isCulled"] ?? false
+                    });
+                case "eventsTimeline":
+                    return Maybe(a["timeline"]);
+                case "animalInfoMetaData":
+                    return Maybe(_farm["animalInfoMetaData"]);
+                default:
+                    return Ok(new JObject { ["animalId"] = a["id"], ["details"] = Details(a) });
+            }
+        }
+
+        private JArray Details(JObject a)
+        {
+            var details = a["details"] as JArray ?? new JArray();
+            foreach (var d in details.OfType<JObject>())
+            {
+                // Name and group follow the animal record, which events and edits change.
+                if ((string)d["name"] == "AnimalName")
+                {
+                    d["value"] = a["animalName"];
+                }
+                else if ((string)d["name"] == "Group" && Find("groups", (int?)a["groupId"] ?? -1) is JObject g)
+                {
+                    d["value"] = GroupMeta(g);
+                }
+            }
+            return details;
+        }
+
+        private (int, JToken) EditDetails(Request r)
+        {
+            var a = Find("animals", r.Id(0));
+            if (a == null)
+            {
+                return (404, Error("AnimalNotFound"));
+            }
+            var details = a["details"] as JArray ?? (JArray)(a["details"] = new JArray());
+            foreach (var d in (r.Obj["details"] as JArray ?? new JArray()).OfType<JObject>())
+            {
+                var name = Name<ObroMex.Core.Enums.DetailName>(d["name"] ?? d["Name"]);
+                var value = d["value"] ?? d["Value"];
+                var old = details.OfType<JObject>().FirstOrDefault(x => (string)x["name"] == name);
+                if (old != null)
+                {
+                    old["value"] = value?.DeepClone();
+                }
+                if (name == "AnimalName")
+                {
+                    a["animalName"] = value;
+                }
+                else if (name == "Group" && (value?["id"] ?? value?["Id"]) is JToken gid)
+                {
+                    a["groupId"] = gid;
+                }
+            }
+            Bump(nameof(OutboxKey.Search));
+            return (200, new JObject { ["animalId"] = a["id"], ["details"] = Details(a) });
+        }
+
+        private JArray Events(int animalId) => Find("animals", animalId) is JObject a ? a["events"] as JArray ?? (JArray)(a["events"] = new JArray()) : null;
+
+        private (int, JToken) AnimalEvents(Request r)
+        {
+            var events = Events(r.Id(0));
+            if (events == null)
+            {
+                return (404, Error("AnimalNotFound"));
+            }
+            switch (r.Q("projection"))
+            {
+                case "availableEvents":
+                    return Collection(_farm["availableEvents"] as JArray ?? new JArray());
+                case "metadata":
+                    var meta = _farm["eventMetadata"]?[r.Q("type") ?? ""] as JObject;
+                    if (meta != null && (string)r.Q("type") == "ChangeGroup")
+                    {
+                        meta = (JObject)meta.DeepClone();
+                        meta["groups"] = new JArray(Groups(false).Select(GroupMeta));
+                    }
+                    return Maybe(meta);
+                default:
+                    var sorted = events.OfType<JObject>().OrderByDescending(e => (long?)e["startDateTime"] ?? 0);
+                    return (200, new JObject { ["result"] = new JArray(sorted) });
+            }
+        }
+
+        private (int, JToken) SaveEvent(Request r, int? eventId)
+        {
+            var a = Find("animals", r.Id(0));
+            if (a == null)
+            {
+                return (404, Error("AnimalNotFound"));
+            }
+            var events = Events(r.Id(0));
+            var ev = new JObject();
+            foreach (var p in r.Obj.Properties())
+            {
+                ev[char.ToLowerInvariant(p.Name[0]) + p.Name.Substring(1)] = p.Value.DeepClone();
+            }
+            var type = Name<EventType>(ev["type"]);
+            ev["type"] = type;
+            ev["animalId"] = a["id"];
+            ev["animalName"] = a["animalName"];
+            ev["reportingDateTime"] = Now();
+            ev["deletable"] = true;
+            ev["editable"] = true;
+            if (eventId == null)
+            {
+                ev = AddTo(events, ev, "eventId");
+            }
+            else
+            {
+                var (s, body) = ReplaceIn(events, eventId.Value, ev, "eventId");
+                if (s != 200)
+                {
+                    return (s, body);
+                }
+                ev = (JObject)body;
+            }
+            var newGroupId = 0;
+            switch (type)
+            {
+                case "ChangeGroup":
+                    newGroupId = (int?)ev["newGroupId"] ?? 0;
+                    if (Find("groups", newGroupId) == null)
+                    {
+                        return (400, new JObject { ["failures"] = new JArray(new JObject { ["key"] = "AnimalGroupNotValid", ["fieldName"] = "NewGroupId" }) });
+                    }
+                    a["groupId"] = newGroupId;
+                    break;
+                case "Culling":
+                    a["isCulled"] = true;
+                    break;
+                case "Calving":
+                    a["lactationNumber"] = ((int?)a["lactationNumber"] ?? 0) + 1;
+                    a["status"] = "Fresh";
+                    break;
+                case "Breeding":
+                    a["status"] = "Inseminated";
+                    break;
+                case "PositivePregnancyCheck":
+                    a["status"] = "Pregnant";
+                    break;
+                case "NegativePregnancyCheck":
+                    a["status"] = "Open";
+                    break;
+                case "DryOff":
+                    a["status"] = "Dry";
+                    break;
+                case "AssignRfIdTag":
+                case "ChangeRfIdTag":
+                    a["rfidTag"] = ev["newTag"]?["number"] ?? ev["tag"]?["number"] ?? a["rfidTag"];
+                    Bump(nameof(OutboxKey.RfIdTags));
+                    break;
+                case "RemoveRfIdTag":
+                    a["rfidTag"] = null;
+                    Bump(nameof(OutboxKey.RfIdTags));
+                    break;
+            }
+            Bump(nameof(OutboxKey.Search), nameof(OutboxKey.EntityAlerts));
+            var reply = (JObject)ev.DeepClone();
+            reply["result"] = new JObject { ["newGroupId"] = newGroupId, ["isFinishing"] = a["finishing"] ?? false, ["isChangeOperation"] = false };
+            return (200, reply);
+        }
+
+        private (int, JToken) GroupCard(Request r)
+        {
+            var g = Find("groups", r.Id(0));
+            if (g == null)
+            {
+                return (404, Error("No such group"));
+            }
+            var members = Col("animals").OfType<JObject>().Where(a => (int?)a["groupId"] == (int?)g["id"] && a["isCulled"]?.Value<bool>() != true).ToList();
+            if (r.Q("projection") == "groupInfo")
+            {
+                return Ok(new JObject { ["groupId"] = g["id"], ["groupName"] = g["groupName"], ["animalId"] = g["groupNumber"]?.ToString() });
+            }
+            var bullIds = (g["bullIds"] as JArray ?? new JArray()).Select(x => (int)x).ToList();
+            var card = new JObject
+            {
+                ["id"] = g["id"], ["groupNumber"] = g["groupNumber"], ["groupName"] = g["groupName"], ["branchId"] = g["branchId"], ["branchName"] = g["branchName"] ?? g["branch"],
+                ["isRemovable"] = members.Count == 0 && g["isDefaultGroup"]?.Value<bool>() != true, ["isDefaultGroup"] = g["isDefaultGroup"] ?? false,
+                ["numberOfAnimals"] = members.Count, ["totalRenrevelTag"] = members.Count(a => a["renrevelTag"] != null),
+                ["assignedBulls"] = new JArray(Col("sires").OfType<JObject>().Where(s => bullIds.Contains((int)s["id"]))),
+                ["heatIndexThreshold"] = g["heatIndexThreshold"] ?? 0
+            };
+            if (members.Count > 0)
+            {
+                card["averageLactationNumber"] = members.Average(a => (double?)a["lactationNumber"] ?? 0);
+                card["averageDIMAge"] = members.Average(a => (double?)a["dim"] ?? 0);
+                card["percentagePregnant"] = 100.0 * members.Count(a => (string)a["status"] == "Pregnant") / members.Count;
+            }
+            return Ok(card);
+        }
+
+        private (int, JToken) SaveGroup(Request r, int? id, bool finishing)
+        {
+            var b = new JObject();
+            foreach (var p in r.Obj.Properties())
+            {
+                b[char.ToLowerInvariant(p.Name[0]) + p.Name.Substring(1)] = p.Value.DeepClone();
+            }
+            var number = (int?)b["groupNumber"];
+            if (number != null && Col("groups").OfType<JObject>().Any(g => (int?)g["groupNumber"] == number && (int?)g["id"] != id))
+            {
+                return (400, new JObject { ["failures"] = new JArray(new JObject { ["key"] = "GeneralFailure", ["fieldName"] = "GroupNumber" }) });
+            }
+            b.Remove("numberOfAnimals");
+            b["finishing"] = finishing;
+            JToken saved;
+            if (id == null)
+            {
+                saved = Add("groups", b);
+            }
+            else
+            {
+                var (s, body) = ReplaceIn(Col("groups"), id.Value, b, "id");
+                if (s != 200)
+                {
+                    return (s, body);
+                }
+                saved = body;
+            }
+            Bump(nameof(OutboxKey.Search));
+            return (200, saved);
+        }
+
+        private (int, JToken) RemoveGroup(int id)
+        {
+            if (Col("animals").OfType<JObject>().Any(a => (int?)a["groupId"] == id && a["isCulled"]?.Value<bool>() != true))
+            {
+                return (400, new JObject { ["result"] = new JObject { ["failures"] = new JArray(new JObject { ["key"] = "OperationIsNotSupported", ["fieldName"] = "Group" }) } });
+            }
+            return Remove("groups", id, nameof(OutboxKey.Search)) ? Ok(new JObject { ["failures"] = new JArray() }) : (404, Error("No such group"));
+        }
+
+        private (int, JToken) AddAnimal(Request r, string sex, bool finishing)
+        {
+            var b = r.Obj;
+            var name = (string)(b["animalName"] ?? b["AnimalName"]);
+            if (string.IsNullOrWhiteSpace(name))
+            {
+                return Fail("AnimalIDCantBeEmpty", "AnimalName");
+            }
+            if (Col("animals").OfType<JObject>().Any(a => Same((string)a["animalName"], name)))
+            {
+                return Fail("AnimalIdAlreadyInUse", "AnimalName");
+            }
+            var groupId = (int?)(b["group"] ?? b["Group"])?.SelectToken("id", false) ?? (int?)(b["group"] ?? b["Group"])?["Id"];
+            if (groupId == null || Find("groups", groupId.Value) == null)
+            {
+                return Fail("AnimalGroupNotValid", "Group");
+            }
+            var a = Add("animals", new JObject
+            {
+                ["animalName"] = name, ["sex"] = sex, ["groupId"] = groupId, ["isCulled"] = false, ["finishing"] = finishing,
+                ["status"] = sex == "Male" ? "BullCalf" : ((int?)(b["lactationNumber"] ?? b["LactationNumber"]) ?? 0) > 0 ? "Open" : "Heifer",
+                ["lactationNumber"] = b["lactationNumber"] ?? b["LactationNumber"] ?? 0,
+                ["rfidTag"] = (b["rfidTag"] ?? b["RfidTag"])?.SelectToken("number") ?? (b["rfidTag"] ?? b["RfidTag"])?["Number"],
+                ["events"] = new JArray()
+            });
+            a["details"] = new JArray(
+                new JObject { ["name"] = "AnimalName", ["category"] = "AnimalId", ["type"] = "String", ["isEditable"] = true, ["value"] = name },
+                new JObject { ["name"] = "Group", ["category"] = "Assignment", ["type"] = "GroupMetaDataModel", ["isEditable"] = true });
+            Bump(nameof(OutboxKey.Search));
+            return Ok(new JObject { ["failures"] = new JArray() });
+        }
+
+        private (int, JToken) Graph(string kind, Request r) => Maybe(_farm["graphs"]?[kind]?[r.Args[0]]?[r.Args[1]]);
+
+        // ---- helpers ----
+
+        private void Bump(params string[] keys)
+        {
+            foreach (var k in keys)
+            {
+                _outbox[k] = _outbox.TryGetValue(k, out var v) ? v + 1 : 1;
+            }
+        }
+
+        private static long Now() => DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+
+        private static bool Same(string a, string b) => string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
+
+        private static (int, JToken) Ok(JToken result) => (200, new JObject { ["result"] = result });
+
+        private static (int, JToken) Maybe(JToken result, bool wrap = true) => result == null || result.Type == JTokenType.Null ? (404, Error("No data")) : wrap ? Ok(result) : (200, result);
+
+        private static (int, JToken) Collection(IEnumerable<JToken> items)
+        {
+            var list = new JArray(items.ToList());
+            return (200, new JObject { ["offset"] = 0, ["limit"] = list.Count, ["total"] = list.Count, ["result"] = list });
+        }
+
+        private static (int, JToken) Fail(string key, string field) =>
+            (400, new JObject { ["result"] = new JObject { ["failures"] = new JArray(new JObject { ["key"] = key, ["fieldName"] = field }) } });
+
+        private static JObject Error(string message) => new JObject { ["error"] = message };
+
+        // Enum values arrive as names or numbers, depending on the model's converter.
+        private static string Name<T>(JToken token) where T : struct, Enum
+        {
+            if (token == null)
+            {
+                return null;
+            }
+            if (token.Type == JTokenType.Integer)
+            {
+                return Enum.GetName(typeof(T), (int)token) ?? token.ToString();
+            }
+            return (string)token;
+        }
+    }
+}
