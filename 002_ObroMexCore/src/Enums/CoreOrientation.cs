@@ -4,5 +4,6 @@ namespace ObroMex.Core.Enums
     {
         Portrait,
         Landscape,
+        None
     }
 }

@@ -3,6 +3,7 @@ namespace ObroMex.Core.Enums
     public enum PushNotificationType
     {
         SystemAlert,
-        Trial
+        Trial,
+        Nathification
     }
 }

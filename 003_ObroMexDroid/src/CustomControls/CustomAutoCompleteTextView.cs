@@ -12,7 +12,6 @@ using Android.Views;
 using MvvmCross;
 using MvvmCross.Platforms.Android.Binding.Views;
 using ObroMex.Core.Infra.ExtensionMethods;
-using ObroMex.Core.ViewModels.ReviewFilter;
 using ObroMex.Droid.Utiles;
 
 namespace ObroMex.Droid.CustomControls

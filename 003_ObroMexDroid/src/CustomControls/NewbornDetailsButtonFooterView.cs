@@ -3,7 +3,6 @@ using Android.Graphics;
 using Android.Runtime;
 using Android.Util;
 using Android.Views;
-using ObroMex.Droid.Extensions;
 using Android.Support.V4.Content;
 
 namespace ObroMex.Droid.CustomControls

@@ -37,31 +37,31 @@ namespace ObroMex.Droid.Helpers
         {
             switch (graphType)
             {
-                case GraphType.VarianceFromAverage:
+                case GraphType.RepoductionGraph:
                     return new HeatChartView { DataContext = vm };
-                case GraphType.HealthAlertsPercentage:
+                case GraphType.HealthGraph:
                     return new HealthChartView { DataContext = vm };
-                case GraphType.HealthFinishingAlertsPercentage:
+                case GraphType.FinishingHealthGraph:
                     return new HealthFinishingChartView { DataContext = vm };
-                case GraphType.RoutineActivity:
+                case GraphType.ActivityGraph:
                     return new RoutineActivityView { DataContext = vm };
-                case GraphType.RoutineRumination:
+                case GraphType.RuminationGraph:
                     return new RoutineRuminationView { DataContext = vm };
-                case GraphType.RuminationConsistency:
+                case GraphType.GroupConsistencyGraph:
                     return new RuminationConsistencyView { DataContext = vm };
-                case GraphType.RoutineHeatStress:
+                case GraphType.GroupHeatStressGraph:
                     return new RoutineHeatStressView { DataContext = vm };
-                case GraphType.DailyHeatstress:
+                case GraphType.GroupDailyHeatStressGraph:
                     return new DailyHeatstressView { DataContext = vm };
-                case GraphType.FinishingConsistency:
+                case GraphType.FinishingGroupConsistencyGraph:
                     return new FinishingGroupConsistencyView { DataContext = vm };
-                case GraphType.FinishingHeatstress:
+                case GraphType.FinishingGroupDailyHeatStressGraph:
                     return new FinishingDailyHeatstressView { DataContext = vm };
-                case GraphType.BranchRoutineHeatStress:
+                case GraphType.BranchHeatStressGraph:
                     return new BranchRoutineHeatStressView { DataContext = vm };
-                case GraphType.BranchRuminationConsistency:
+                case GraphType.BranchConsistencyGraph:
                     return new BranchRuminationConsistencyView { DataContext = vm };
-                case GraphType.ReproductiveCyclesChart:
+                case GraphType.ExpectedCalving:
                     return new ExpectedCalvingChartInnerView { DataContext = vm };
                 // Unknown graph types are logged and yield null rather than throwing, so a missing
                 // mapping shows up as an empty chart slot.
@@ -75,7 +75,7 @@ namespace ObroMex.Droid.Helpers
         /// Picks the dialog fragment by the runtime type of the view model; the first matching case
         /// wins, so a subclass must be listed before its base type.
         /// </summary>
-        public static MvvmCross.Droid.Support.V4.MvxDialogFragment CreateaDialogView(IDialogViewModel dialogViewModel)
+        public static MvvmCross.Droid.Support.V4.MvxDialogFragment CreateaDialogView(this IDialogViewModel dialogViewModel)
         {
             // Type patterns are tested top to bottom, so order matters whenever one listed view
             // model derives from another.

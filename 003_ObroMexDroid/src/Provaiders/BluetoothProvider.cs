@@ -29,7 +29,8 @@ namespace ObroMex.Droid.Provaiders
         
         /// <summary>
         /// Returns an empty list and the adapter error when there is no adapter. When the adapter
-        /// exists but is disabled, it still lists bonded devices together with the Disabled error.
+        /// exists but is disabled, it still lists bonded devices together with the BluetoothIsOff
+        /// error.
         /// </summary>
         public Task<(List<BluetoothDeviceModel> pairedList, BluetoothError err)> GetPairedList()
         {
@@ -61,7 +62,7 @@ namespace ObroMex.Droid.Provaiders
                 try
                 {
                     // GetDevice refreshes the adapter first, so a disabled adapter is reported
-                    // here as Disabled, not Failed.
+                    // here as BluetoothIsOff, not FailedToConnect.
                     var (device, err) = await GetDevice(address);
 
                     if (err != BluetoothError.None)
@@ -74,7 +75,7 @@ namespace ObroMex.Droid.Provaiders
                     if (device == null)
                     {
                         LogService.Info("WAND", $"Unable to connect to device {address}");
-                        return BluetoothError.Failed;
+                        return BluetoothError.FailedToConnect;
                     }
 
                     var uuids = device.GetUuids();
@@ -82,7 +83,7 @@ namespace ObroMex.Droid.Provaiders
                     if (uuids == null || uuids.Length == 0)
                     {
                         LogService.Info("WAND", "Unable to get Uuids");
-                        return BluetoothError.Failed;
+                        return BluetoothError.FailedToConnect;
                     }
 
                     // Uses only the first service UUID the device reports, round-tripped through
@@ -95,18 +96,18 @@ namespace ObroMex.Droid.Provaiders
                     if (_bluetoothSocket == null)
                     {
                         LogService.Info("WAND", "Bluetooth Socket is NULL");
-                        return BluetoothError.Failed;
+                        return BluetoothError.FailedToConnect;
                     }
 
                     // Connect blocks until the link is up or it throws; any exception from the
-                    // whole attempt becomes Failed and is not logged.
+                    // whole attempt becomes FailedToConnect and is not logged.
                     _bluetoothSocket.Connect();
 
                     return BluetoothError.None;
                 }
                 catch
                 {
-                    return BluetoothError.Failed;
+                    return BluetoothError.FailedToConnect;
                 }
             });
         }
@@ -126,10 +127,10 @@ namespace ObroMex.Droid.Provaiders
                 try
                 {
                     // There is no null check here; calling this before Connect throws, and the
-                    // catch turns that into a logged Failed.
+                    // catch turns that into a logged FailedToConnect.
                     if (!_bluetoothSocket.IsConnected)
                     {
-                        return BluetoothError.Failed;
+                        return BluetoothError.FailedToConnect;
                     }
 
                     var buffer = Encoding.ASCII.GetBytes(command);
@@ -141,7 +142,7 @@ namespace ObroMex.Droid.Provaiders
                 catch (Exception exception)
                 {
                     this.LogService.HandleException(exception);
-                    return BluetoothError.Failed;
+                    return BluetoothError.FailedToConnect;
                 }
             });
         }
@@ -154,7 +155,7 @@ namespace ObroMex.Droid.Provaiders
                 {
                     if (_bluetoothSocket == null || _bluetoothSocket.IsConnected == false)
                     {
-                        return (null, BluetoothError.Failed);
+                        return (null, BluetoothError.FailedToConnect);
                     }
 
                     // A single read of at most 1024 bytes; longer replies arrive over later calls
@@ -176,7 +177,7 @@ namespace ObroMex.Droid.Provaiders
                     this.LogService.HandleException(exception);
                 }
 
-                return ((string)null, BluetoothError.Failed);
+                return ((string)null, BluetoothError.FailedToConnect);
             });
         }
 
@@ -204,13 +205,13 @@ namespace ObroMex.Droid.Provaiders
                     LogService.Info("WAND", "Bluetooth adapter is NULL");
                     // A device with no Bluetooth hardware is reported the same as a switched-off
                     // adapter.
-                    return BluetoothError.Disabled;
+                    return BluetoothError.BluetoothIsOff;
                 }
 
                 if (_adapter.IsEnabled == false)
                 {
                     LogService.Info("WAND", "Bluetooth adapter is Disabled");
-                    return BluetoothError.Disabled;
+                    return BluetoothError.BluetoothIsOff;
                 }
 
                 return BluetoothError.None;

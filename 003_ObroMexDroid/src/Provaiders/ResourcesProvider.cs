@@ -1,4 +1,5 @@
 using System.IO;
+using Path = System.IO.Path;
 using System.Linq;
 using System.Threading.Tasks;
 using Android.App;

@@ -49,7 +49,7 @@ namespace ObroMex.Droid.Utiles
 		/// string, so "#FFFFFF" and "FFFFFF" are separate entries. A parse failure throws and
 		/// caches nothing.
 		/// </summary>
-		public static Color GetAppColor(string colorName)
+		public static Color GetAppColor(this string colorName)
 		{
 			if(string.IsNullOrEmpty(colorName))
 			{
@@ -172,7 +172,7 @@ namespace ObroMex.Droid.Utiles
 			return AppCompatDrawableManager.Get().GetDrawable(context, resourceId);
 		}
 
-		public static void AddGradientBackGround(View view)
+		public static void AddGradientBackGround(this View view)
 		{
 			var gradientCustom = new GradientCustom(AppConsts.Colors.BackgroundGradientPosition, AppConsts.Colors.BackgroundGradientColor);
 
@@ -264,7 +264,7 @@ namespace ObroMex.Droid.Utiles
 			return (int)(((px) * scale) + 0.5f);
 		}
 
-		public static void SetErrorControl(View control, bool hasError)
+		public static void SetErrorControl(this View control, bool hasError)
 		{
 			if(control == null)
 			{
@@ -291,15 +291,15 @@ namespace ObroMex.Droid.Utiles
 		/// <summary>
 		/// Any other NumericType leaves InputType unchanged.
 		/// </summary>
-		public static void SetKeyboardType(EditText editText, NumericType numericType)
+		public static void SetKeyboardType(this EditText editText, NumericType numericType)
 		{
 			switch (numericType)
 			{
-				case NumericType.Int:
+				case NumericType.Intger:
 					editText.InputType = Android.Text.InputTypes.ClassNumber;
 					break;
 
-				case NumericType.Decimal:
+				case NumericType.Double:
 					editText.InputType = Android.Text.InputTypes.NumberFlagDecimal | Android.Text.InputTypes.ClassNumber;
 					break;
 			}
@@ -309,7 +309,7 @@ namespace ObroMex.Droid.Utiles
 		/// A null drawable is ignored. A null mode means SrcAtop, which paints the colour only
 		/// where the drawable already has pixels.
 		/// </summary>
-		public static void SetColorFilterCompat(Drawable drawable, Color color, PorterDuff.Mode mode = null)
+		public static void SetColorFilterCompat(this Drawable drawable, Color color, PorterDuff.Mode mode = null)
 		{
 			if(drawable != null)
 			{

@@ -11,7 +11,7 @@ namespace ObroMex.Droid.Utiles
 		/// Lazy depth-first walk that yields a match before its own descendants. viewGroup itself
 		/// is never yielded.
 		/// </summary>
-		public static IEnumerable<T> FindAllChildernByType<T>(ViewGroup viewGroup) where T : View
+		public static IEnumerable<T> FindAllChildernByType<T>(this ViewGroup viewGroup) where T : View
 		{
 			for (var i = 0; i < viewGroup.ChildCount; i++)
 			{
@@ -35,7 +35,7 @@ namespace ObroMex.Droid.Utiles
 		/// The search starts at child's parent, so child itself is never returned. Returns null
 		/// when no ancestor is a T.
 		/// </summary>
-		public static T FindViewParent<T>(IViewParent child) where T : View
+		public static T FindViewParent<T>(this IViewParent child) where T : View
 		{
 			var parent = child.Parent;
 

@@ -16,7 +16,7 @@ namespace ObroMex.Droid.Utiles
             EnableDisableControls(true, vg);
         }
 
-        public static void DisableControls(ViewGroup vg)
+        public static void DisableControls(this ViewGroup vg)
         {
             EnableDisableControls(false, vg);
         }
@@ -48,7 +48,7 @@ namespace ObroMex.Droid.Utiles
         /// Sizes the list to show every row without scrolling. Each row is built and measured
         /// unconstrained (spec 0 is UNSPECIFIED), so the cost grows with the row count.
         /// </summary>
-        public static void SetListViewHeightBasedOnChildren(MvxListView listView)
+        public static void SetListViewHeightBasedOnChildren(this MvxListView listView)
         {
 			if(listView == null || listView.Adapter == null)
             {

@@ -29,9 +29,7 @@ using ObroMex.Core.ViewModels;
 using ObroMex.Droid.Adapters;
 using ObroMex.Droid.CustomControls.Dialogs;
 using ObroMex.Droid.CustomControls.ListViewCustom;
-using ObroMex.Droid.Interface;
 using ObroMex.Droid.Listener;
-using ObroMex.Droid.Services;
 using ObroMex.Droid.Utiles;
 using MvvmCross;
 using MvvmCross.Commands;
@@ -456,9 +454,9 @@ namespace ObroMex.Droid.Views
             ViewModel.Title = title;
         }
 
-        public void HideActionBar(bool toHide)
+        public void HideActionBar(bool hide = true)
         {
-            if (toHide)
+            if (hide)
             {
                 SupportActionBar.Hide();
                 SetDrawerLockMode(DrawerLayout.LockModeLockedClosed);
@@ -473,7 +471,7 @@ namespace ObroMex.Droid.Views
         /// <summary>
         /// Unlike HideActionBar, this leaves the drawer lock mode unchanged.
         /// </summary>
-        public void HideActionBarWithoutLock(bool toHide)
+        public void HideActionBarWithoutLock(bool toHide = true)
         {
             if (toHide)
             {

@@ -157,7 +157,7 @@ namespace MvvmCross.Binding.BindingContext
 
         public MvxFluentBindingDescription<TTarget, TSource> Bind<TTarget>(TTarget target) where TTarget : class
         {
-            var description = new MvxFluentBindingDescription<TTarget, TSource>(target);
+            var description = new MvxFluentBindingDescription<TTarget, TSource>(target, Apply);
             _pending.Add(context => MvxBinder.Bind(context, target, description.Description));
             return description;
         }
@@ -177,10 +177,12 @@ namespace MvvmCross.Binding.BindingContext
     public class MvxFluentBindingDescription<TTarget, TSource> where TTarget : class
     {
         private readonly TTarget _target;
+        private readonly Action _applySet;
 
-        internal MvxFluentBindingDescription(TTarget target)
+        internal MvxFluentBindingDescription(TTarget target, Action applySet)
         {
             _target = target;
+            _applySet = applySet;
         }
 
         internal MvxBindingDescription Description { get; } = new MvxBindingDescription { SourcePath = string.Empty };
@@ -211,6 +213,9 @@ namespace MvvmCross.Binding.BindingContext
             Description.ConverterParameter = converterParameter;
             return this;
         }
+
+        // A chain may end here instead of at the set: this applies the set the description belongs to.
+        public void Apply() => _applySet();
     }
 
     // Default target property per view type, used when a binding names none (e.g. Text for a text view).

@@ -17,6 +17,7 @@ namespace ObroMex.Core.Models.Enums
         Warning,
         Alert,
         Critical,
-        Error
+        Error,
+        pdf
     }
 }

@@ -12,6 +12,14 @@ namespace ObroMex.Core.Models.Infra
         NewCowInHeat,
         NewCowInHealth,
         GroupRoutine,
-        FinishingHealthReport
+        FinishingHealthReport,
+        general,
+        Heat,
+        Heat_7_13,
+        Heat_48H,
+        HealthStatus,
+        inActive_Calf,
+        LateCalf,
+        HoofTrimming
     }
 }

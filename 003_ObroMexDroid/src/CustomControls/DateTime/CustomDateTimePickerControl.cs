@@ -362,11 +362,11 @@ namespace ObroMex.Droid.CustomControls.DateTime
         {
             switch (align)
             {
-                case DateTimePickerTextAlign.Start:
+                case DateTimePickerTextAlign.Left:
                     return GravityFlags.Left;
                 case DateTimePickerTextAlign.Center:
                     return GravityFlags.Center;
-                case DateTimePickerTextAlign.End:
+                case DateTimePickerTextAlign.Right:
                     return GravityFlags.Right;
                 default:
                     return GravityFlags.Center;

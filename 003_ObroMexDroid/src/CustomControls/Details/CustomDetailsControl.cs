@@ -11,7 +11,6 @@ using Android.Views.Animations;
 using Android.Widget;
 using ObroMex.Core.Infra;
 using ObroMex.Core.Interfaces;
-using ObroMex.Core.Utils;
 using ObroMex.Core.ViewModels.Properties;
 using ObroMex.Droid.CustomControls.Swipe;
 using ObroMex.Droid.Utiles;
@@ -249,11 +248,11 @@ namespace ObroMex.Droid.CustomControls.Details
             if (ViewModel == null)
                 return;
 
-            // Read uses the same text editor as Text. An unknown type is logged and returns before
+            // Numeric uses the same text editor as Text. An unknown type is logged and returns before
             // binding, so the row stays read-only.
             switch (ViewModel.PropertyType)
             {
-                case PropertyWrapperType.Date:
+                case PropertyWrapperType.DateTime:
                     _editableAction = SetDateEditable;
                     break;
                 case PropertyWrapperType.Text:
@@ -265,7 +264,7 @@ namespace ObroMex.Droid.CustomControls.Details
                 case PropertyWrapperType.Select:
                     _editableAction = SetSeletEditable;
                     break;
-                case PropertyWrapperType.Read:
+                case PropertyWrapperType.Numeric:
                     _editableAction = SetEditTextControl;
                     break;
                 case PropertyWrapperType.Image:

@@ -5,6 +5,7 @@ using Android.Support.V4.View;
 using Android.Support.V4.Widget;
 using Android.Views;
 using Android.Widget;
+using Orientation = Android.Content.Res.Orientation;
 using ObroMex.Core.Enums;
 using ObroMex.Core.Infra.ExtensionMethods;
 using ObroMex.Core.Models.Wrappers;
@@ -156,7 +157,7 @@ namespace ObroMex.Droid.Views.Frags
             base.OnPause();
             RemoveSwipeTouchListener(CurrentToolbar.ToolbarPortraitLayout, _toolbarPortraitTouchListener);
             RemoveSwipeTouchListener(CurrentToolbar.ToolbarLandscapeLayout, _toolbarLandscapeTouchListener);
-            // Portrait is forced on pause to restore the action bar and grid type before the
+            // Portrait is forced on pause to restore the action bar and Short display type before the
             // screen is pinned to portrait.
             ChangeOrientation(Orientation.Portrait);
         }
@@ -177,7 +178,7 @@ namespace ObroMex.Droid.Views.Frags
 
         void ChangeOrientation(Orientation orientation)
         {
-            var displayType = ReportType.Grid;
+            var displayType = ReportType.Short;
             var isPortrait = orientation == Orientation.Portrait;
 
             ParentActivity.HideActionBar(!isPortrait);
@@ -192,7 +193,7 @@ namespace ObroMex.Droid.Views.Frags
                 AppThemeUtil.SetMargin(CurrentBackgroundImg, 0, null, 10);
             else {
                 AppThemeUtil.SetMargin(CurrentBackgroundImg, -10, null, 10);
-                displayType = ReportType.List;
+                displayType = ReportType.Long;
             }
             if (ViewModel.ReportDisplayType != displayType)
                 ViewModel.ChangeDisplayType(displayType);

@@ -15,8 +15,8 @@ using MvvmCross.Platforms.Android.Binding.BindingContext;
 namespace ObroMex.Droid.Views.Frags
 {
     /// <summary>
-    /// Base for a single report page: a grid when upright, a list when sideways, and each turn is
-    /// logged as an analytics event.
+    /// Base for a single report page: the Short columns when upright, all (Long) when sideways,
+    /// and each turn is logged as an analytics event.
     /// </summary>
     public abstract class BaseReportSingleFragment<T> : BaseFragmentView<T> where T : BaseReportsViewModel
     {
@@ -62,11 +62,11 @@ namespace ObroMex.Droid.Views.Frags
 
         protected virtual void ChangeOrientation(Orientation orientation)
         {
-            var displayType = ReportType.Grid;
+            var displayType = ReportType.Short;
             var isPortrait = orientation == Orientation.Portrait;
             if (!isPortrait)
             {
-                displayType = ReportType.List;
+                displayType = ReportType.Long;
             }
             // The action bar is shown only when upright and hidden when sideways.
             ParentActivity.HideActionBar(!isPortrait);
@@ -90,7 +90,7 @@ namespace ObroMex.Droid.Views.Frags
             ParentActivity.RequestedOrientation = ScreenOrientation.Portrait;
             base.OnPause();
             // Leaving the page forces the portrait state, so the next screen finds the action bar
-            // shown and the grid type set.
+            // shown and the Short display type set.
             ChangeOrientation(Orientation.Portrait);
         }
 

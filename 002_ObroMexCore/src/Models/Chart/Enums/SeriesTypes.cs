@@ -9,6 +9,7 @@ namespace ObroMex.Core.Models.Chart.Enums
         Area,
         Bar,
         Events,
-        Fake
+        Fake,
+        Scatter
     }
 }

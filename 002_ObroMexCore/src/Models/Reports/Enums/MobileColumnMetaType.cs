@@ -11,6 +11,7 @@ namespace ObroMex.Core.Models.Reports.Enums
         LactationStatus,
         Trend,
         Percent,
-        Duration
+        Duration,
+        Image
     }
 }

@@ -7,7 +7,6 @@ using Android.Widget;
 using ObroMex.Core.Interfaces;
 using ObroMex.Core.Models.Enums.Error;
 using ObroMex.Core.ViewModels.AddEntity;
-using ObroMex.Droid.Adaptors;
 using ObroMex.Droid.Utiles;
 using MvvmCross.Base;
 using MvvmCross.Binding.BindingContext;

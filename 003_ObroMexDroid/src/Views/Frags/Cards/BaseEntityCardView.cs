@@ -133,7 +133,7 @@ namespace ObroMex.Droid.Views.Frags.Cards
                         CardToolbar.Visibility = ViewStates.Visible;
 
                     ParentActivity.SupportActionBar.Show();
-                    ParentActivity.SetDrawerLockMode(DrawerLockMode.Default);
+                    ParentActivity.SetDrawerLockMode(Android.Support.V4.Widget.DrawerLayout.LockModeUnlocked);
                     break;
 
                 case CoreOrientation.Landscape:
@@ -146,7 +146,7 @@ namespace ObroMex.Droid.Views.Frags.Cards
                     if (CardToolbar != null)
                         CardToolbar.Visibility = ViewStates.Gone;
                     ParentActivity.SupportActionBar.Hide();
-                    ParentActivity.SetDrawerLockMode(DrawerLockMode.Locked);
+                    ParentActivity.SetDrawerLockMode(Android.Support.V4.Widget.DrawerLayout.LockModeLockedClosed);
                     break;
             }
         }

@@ -49,9 +49,9 @@ namespace ObroMex.Droid.Views.Frags.Cards
 
 			BindViewModel();
 
-			// SwipeDirection.None sets no custom animations, so the first card appears without
+			// SwipeDirection.Non sets no custom animations, so the first card appears without
 			// sliding.
-			SetFrame(SwipeDirection.None);
+			SetFrame(SwipeDirection.Non);
 
             // Setting this through the binding calls OnOrientationChanged, which touches the
             // toolbar and placeholder views. That is why it must run after they are looked up and
@@ -253,14 +253,14 @@ namespace ObroMex.Droid.Views.Frags.Cards
                 // This view and BaseEntityCardView both toggle the action bar and the drawer lock,
                 // so the last orientation handler to run decides their state.
                 ParentActivity.SupportActionBar.Show();
-                ParentActivity.SetDrawerLockMode(DrawerLockMode.Default);
+                ParentActivity.SetDrawerLockMode(Android.Support.V4.Widget.DrawerLayout.LockModeUnlocked);
                 break;
 
                 case CoreOrientation.Landscape:
                 statusHeight = 0;
                 _cardToolbar.Visibility = ViewStates.Gone;
                 ParentActivity.SupportActionBar.Hide();
-                ParentActivity.SetDrawerLockMode(DrawerLockMode.Locked);
+                ParentActivity.SetDrawerLockMode(Android.Support.V4.Widget.DrawerLayout.LockModeLockedClosed);
                 break;
             }
 

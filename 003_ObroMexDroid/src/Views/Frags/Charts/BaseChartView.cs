@@ -323,7 +323,7 @@ namespace ObroMex.Droid.Views.Frags.Charts
                     };
                     break;
 
-                case SeriesTypes.StackingColumn:
+                case SeriesTypes.Bar:
                     lineSeries = new StackingColumnSeries()
                     {
                         Color = AppThemeUtil.GetAppColor(legend.Setting.SeriesLineColor),

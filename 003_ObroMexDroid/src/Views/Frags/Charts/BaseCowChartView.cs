@@ -8,7 +8,6 @@ using Android.Views;
 using Android.Widget;
 using Com.Syncfusion.Charts;
 using MvvmCross.Binding.BindingContext;
-using ObroMex.Core.Constance;
 using ObroMex.Core.Helpers;
 using ObroMex.Core.Infra.ExtensionMethods;
 using ObroMex.Core.Interfaces;
@@ -296,7 +295,7 @@ namespace ObroMex.Droid.Views.Frags.Charts
                 {
                     LayoutParameters = new LinearLayout.LayoutParams(new LinearLayout.LayoutParams(-1, -1))
                 };
-                viewAnnotation.HorizontalAlignment = annotation.Alignment;
+                viewAnnotation.HorizontalAlignment = (ChartAnnotationAlignment)annotation.Alignment;
                 linearLayout.AddView(image);
                 if (isMultipleEventIcon)
                 {

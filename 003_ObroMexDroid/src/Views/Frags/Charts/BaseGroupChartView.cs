@@ -8,7 +8,7 @@ using Android.Graphics.Drawables;
 using Android.Views;
 using Android.Widget;
 using Com.Syncfusion.Charts;
-using Com.Syncfusion.Charts.SfChart;
+using static Com.Syncfusion.Charts.SfChart;
 using ObroMex.Core.Helpers;
 using ObroMex.Core.Infra.ExtensionMethods;
 using ObroMex.Core.Interfaces;
@@ -277,7 +277,7 @@ namespace ObroMex.Droid.Views.Frags.Charts
                 };
 
                 icon.SetColorFilter(AppThemeUtil.GetAppColor("#003040"), PorterDuff.Mode.SrcIn);
-                viewAnnotation.HorizontalAlignment = annotation.Alignment;
+                viewAnnotation.HorizontalAlignment = (ChartAnnotationAlignment)annotation.Alignment;
                 layout.AddView(icon);
 
                 // Bottom margin applies only to the multi-event icon.

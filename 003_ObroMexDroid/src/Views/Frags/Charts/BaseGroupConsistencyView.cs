@@ -105,7 +105,7 @@ namespace ObroMex.Droid.Views.Frags.Charts
 		protected override async Task AddGraphData()
 		{
 			var taskList = new List<Task>();
-			var task = SetChartDataTask(SeriesNames.ConsistencyArea, (obj) =>
+			var task = SetChartDataTask(SeriesNames.VariabilityOfDailyRumination, (obj) =>
 			{
 				var serie = obj as AreaSeries;
 				if (serie != null)

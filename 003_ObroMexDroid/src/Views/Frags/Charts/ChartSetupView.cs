@@ -5,7 +5,6 @@ using Android.Views;
 using ObroMex.Core.ViewModels.Chart;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 using Android.Widget;
-using ObroMex.Core.Models.BaseModels;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
 using ObroMex.Core.ViewModels;
 using ObroMex.Droid.Converters;

@@ -4,7 +4,6 @@ using Android.Views;
 using Android.Widget;
 using ObroMex.Core.Models.Dashboard;
 using ObroMex.Core.Models.Enums;
-using ObroMex.Core.Models.Setup;
 using ObroMex.Droid.Adapters;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 using System;

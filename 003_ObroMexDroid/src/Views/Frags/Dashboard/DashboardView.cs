@@ -5,7 +5,6 @@ using Android.Support.V4.View;
 using Android.Views;
 using Android.Widget;
 using ObroMex.Core;
-using ObroMex.Core.Models.Setup;
 using ObroMex.Core.ViewModels;
 using ObroMex.Droid.CustomControls.Pager;
 using ObroMex.Droid.CustomControls.PageIndicator;

@@ -9,7 +9,6 @@ using ObroMex.Core.Models.Enums.Error;
 using ObroMex.Core.ViewModels;
 using ObroMex.Core.ViewModels.EventActions;
 using ObroMex.Droid.CustomControls.DateTime;
-using ObroMex.Droid.Infrastructure.Bindings;
 
 namespace ObroMex.Droid.Views.Frags.EventActions
 {

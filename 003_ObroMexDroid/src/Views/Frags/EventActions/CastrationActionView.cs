@@ -6,7 +6,6 @@ using MvvmCross.Platforms.Android.Presenters.Attributes;
 using ObroMex.Core.ViewModels;
 using ObroMex.Core.ViewModels.EventActions;
 using ObroMex.Droid.CustomControls.DateTime;
-using ObroMex.Droid.Infrastructure.Bindings;
 
 namespace ObroMex.Droid.Views.Frags.EventActions
 {

@@ -5,18 +5,14 @@ using MvvmCross.Binding.BindingContext;
 using MvvmCross.Droid.Support.V4;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
-using ObroMex.Core.Models.Groups;
 
 using ObroMex.Core.ViewModels;
 using ObroMex.Core.ViewModels.EventActions;
-using ObroMex.Droid.Infrastructure.Bindings;
-using ObroMex.Droid.Models;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
 using Android.Support.Design.Widget;
 using MvvmCross.Platforms.Android.Binding.Binders;
-using ObroMex.Core.CommonControlModels;
 using ObroMex.Core.Models.Events;
 using ObroMex.Droid.Views.Frags.Reports.Controls;
 using Java.Lang;

@@ -12,16 +12,11 @@ using MvvmCross.Binding.BindingContext;
 using MvvmCross.Droid.Support.V4;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
-using ObroMex.Core.Models.Groups;
 using ObroMex.Core.Infra;
 using ObroMex.Core.ViewModels;
-using ObroMex.Droid.Infrastructure;
-using ObroMex.Droid.Models;
-using ObroMex.Core.CommonControlModels;
 using ObroMex.Core.Models.Events;
 using ObroMex.Core.ViewModels.General;
 using ObroMex.Droid.CustomControls;
-using ObroMex.Droid.Infrastructure.Bindings;
 
 namespace ObroMex.Droid.Views.Frags.General
 {

@@ -188,11 +188,11 @@ namespace ObroMex.Droid.Views.Frags.Reports
             }
             else
             {
-                ReportType dislayType = ReportType.Portrait;
+                ReportType dislayType = ReportType.Short;
 
                 if (orientation != Orientation.Portrait)
                 {
-                    dislayType = ReportType.Landscape;
+                    dislayType = ReportType.Long;
                 }
 
                 // ChangeDisplayType is called only when the type actually differs, so repeated

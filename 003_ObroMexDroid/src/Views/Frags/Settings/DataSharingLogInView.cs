@@ -64,7 +64,7 @@ namespace ObroMex.Droid.Views.Frags.Settings
             {
                 Mvx.IoCProvider.Resolve<IApplicationProvider>().HideKeyBoard();
                 OnKeyBoardClose();
-                ViewModel.ApplyCommand.Execute();
+                ViewModel.ApplyCommand.Execute(null);
             }
         }
 

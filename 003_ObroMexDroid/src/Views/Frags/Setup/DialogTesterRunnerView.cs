@@ -4,7 +4,6 @@ using Android.Views;
 using Android.Widget;
 using ObroMex.Core.Interfaces;
 using ObroMex.Core.ViewModels;
-using ObroMex.Core.ViewModels.Infra;
 using ObroMex.Core.ViewModels.Settings;
 using ObroMex.Droid.CustomControls.Dialogs;
 using ObroMex.Droid.Helpers;

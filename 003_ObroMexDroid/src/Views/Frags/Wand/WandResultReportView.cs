@@ -26,7 +26,6 @@ using ObroMex.Core.ViewModels.Wand.Dialogs;
 using ObroMex.Core.Helpers;
 using ObroMex.Droid.Utiles;
 using ObroMex.Droid.CustomControls.Dialogs.Wand;
-using ObroMex.Droid.Views.Adapters.TaskManager;
 using MvvmCross;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
 

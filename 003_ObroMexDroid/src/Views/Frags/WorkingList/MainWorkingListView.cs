@@ -134,11 +134,11 @@ namespace ObroMex.Droid.Views.Frags.WorkingList
             // Exactly one of the two buttons is highlighted; any other tab value throws.
             switch (SelectedTab)
             {
-                case WorkingListType.LedLightningTab:
+                case WorkingListType.Led:
                     SetTabStyle(_tabItemWorkingList, false);
                     SetTabStyle(_tabItemLedLightning, true);
                     break;
-                case WorkingListType.WorkListTab:
+                case WorkingListType.Wand:
                     SetTabStyle(_tabItemWorkingList, true);
                     SetTabStyle(_tabItemLedLightning, false);
                     break;

@@ -7,7 +7,6 @@ using Android.Views.InputMethods;
 using Android.Widget;
 using ObroMex.Core.Models.Enums.Error;
 using ObroMex.Core.ViewModels.AddEntity.Branch;
-using ObroMex.Droid.Adaptors;
 using ObroMex.Droid.Helpers;
 using ObroMex.Droid.Utiles;
 using MvvmCross.Base;

@@ -10,7 +10,6 @@ using Android.Widget;
 using ObroMex.Core.Interfaces;
 using ObroMex.Core.Models.Enums.Error;
 using ObroMex.Core.ViewModels.AddEntity.Bull;
-using ObroMex.Droid.Adaptors;
 using ObroMex.Droid.CustomControls;
 using ObroMex.Droid.Helpers;
 using ObroMex.Droid.Utiles;

@@ -107,8 +107,8 @@ namespace ObroMex.Droid.Views.Frags.Cards.BranchCard
             ViewPager.SetCurrentItem(tabIndex, false);
 
             SetTabStyle(_tabItemDetails, SelectedTab == CardTabs.Details);
-            SetTabStyle(_tabItemGraph, SelectedTab == CardTabs.Graph);
-            SetTabStyle(_tabItemGroupMembers, SelectedTab == CardTabs.GroupMembers);
+            SetTabStyle(_tabItemGraph, SelectedTab == CardTabs.Chart);
+            SetTabStyle(_tabItemGroupMembers, SelectedTab == CardTabs.Members);
             // Details is portrait, the graph and members tabs landscape; any other tab leaves the
             // orientation as it was.
             switch (SelectedTab)
@@ -116,8 +116,8 @@ namespace ObroMex.Droid.Views.Frags.Cards.BranchCard
                 case CardTabs.Details:
                     ParentActivity.RequestedOrientation = ScreenOrientation.Portrait;
                     break;
-                case CardTabs.Graph:
-                case CardTabs.GroupMembers:
+                case CardTabs.Chart:
+                case CardTabs.Members:
                     ParentActivity.RequestedOrientation = ScreenOrientation.Landscape;
                     break;
             }
@@ -137,7 +137,7 @@ namespace ObroMex.Droid.Views.Frags.Cards.BranchCard
             base.OnResume();
             // Only the graph tab is restored to landscape on return; the members tab stays in the
             // portrait set by OnPause until it is selected again.
-            if (SelectedTab == CardTabs.Graph &&
+            if (SelectedTab == CardTabs.Chart &&
                 ParentActivity.RequestedOrientation != ScreenOrientation.Landscape)
             {
                 ParentActivity.RequestedOrientation = ScreenOrientation.Landscape;

@@ -5,6 +5,7 @@ using Android.Runtime;
 using Android.Support.V4.View;
 using Android.Views;
 using Android.Widget;
+using Orientation = Android.Content.Res.Orientation;
 using ObroMex.Core.Enums;
 using ObroMex.Core.Models.Chart;
 using ObroMex.Core.Resources;
@@ -14,7 +15,6 @@ using ObroMex.Droid.Adapters;
 using ObroMex.Droid.CustomControls.Pager;
 using ObroMex.Droid.Helpers;
 using ObroMex.Droid.Views.Frags.Charts;
-using ObroMex.Droid.Views.Interface;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.Droid.Support.V4;
 using MvvmCross.IoC;
@@ -150,12 +150,12 @@ namespace ObroMex.Droid.Views.Frags.Cards.BranchCard
                 case Orientation.Portrait:
                     _legendLandscapeLayout.Visibility = ViewStates.Gone;
                     _legendPortraitLayout.Visibility = ViewStates.Visible;
-                    ViewModel.Orientation = CoreOrientation.Vertically;
+                    ViewModel.Orientation = CoreOrientation.Portrait;
                     break;
                 case Orientation.Landscape:
                     _legendLandscapeLayout.Visibility = ViewStates.Visible;
                     _legendPortraitLayout.Visibility = ViewStates.Gone;
-                    ViewModel.Orientation = CoreOrientation.Horizontally;
+                    ViewModel.Orientation = CoreOrientation.Landscape;
                     break;
             }
         }

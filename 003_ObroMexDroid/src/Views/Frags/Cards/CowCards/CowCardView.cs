@@ -11,7 +11,6 @@ using ObroMex.Core.Enums;
 using ObroMex.Core.ViewModels;
 using ObroMex.Core.ViewModels.Cards.CowCard;
 using ObroMex.Droid.Utiles;
-using ObroMex.Droid.Views.Activities;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Presenters.Attributes;
@@ -48,12 +47,12 @@ namespace ObroMex.Droid.Views.Frags.Cards.CowCards
 
         /// <summary>
         /// Order must match the pager's page order: SetSelectedTab uses the index here as the page
-        /// position, so Events is 0, Graph 1, Details 2.
+        /// position, so Events is 0, Chart 1, Details 2.
         /// </summary>
         List<CardTabs> _tabMapping = new List<CardTabs>()
         {
             CardTabs.Events,
-            CardTabs.Graph,
+            CardTabs.Chart,
             CardTabs.Details
         };
 
@@ -125,7 +124,7 @@ namespace ObroMex.Droid.Views.Frags.Cards.CowCards
         {
             // Menu items carry only their title, so the command is found by matching titles; two
             // setup menus with the same title would always run the first one.
-            ViewModel.SetupMenus.FirstOrDefault(s => s.Title == item.ToString())?.Command?.Execute();
+            ViewModel.SetupMenus.FirstOrDefault(s => s.Title == item.ToString())?.Command?.Execute(null);
 
             return base.OnOptionsItemSelected(item);
         }
@@ -136,7 +135,7 @@ namespace ObroMex.Droid.Views.Frags.Cards.CowCards
 
             // Coming back to the graph tab asks for landscape again, since OnPause may have forced
             // portrait.
-            if (SelectedTab == CardTabs.Graph &&
+            if (SelectedTab == CardTabs.Chart &&
                 ParentActivity.RequestedOrientation != ScreenOrientation.Landscape)
             {
                 ParentActivity.RequestedOrientation = ScreenOrientation.Landscape;
@@ -190,16 +189,16 @@ namespace ObroMex.Droid.Views.Frags.Cards.CowCards
 
             // A tab button is shown only if the view model offers that tab.
             _tabItemEvents.Visibility = !ViewModel.Tabs.ContainsKey(CardTabs.Events) ? ViewStates.Gone : ViewStates.Visible;
-            _tabItemGraph.Visibility = !ViewModel.Tabs.ContainsKey(CardTabs.Graph) ? ViewStates.Gone : ViewStates.Visible;
+            _tabItemGraph.Visibility = !ViewModel.Tabs.ContainsKey(CardTabs.Chart) ? ViewStates.Gone : ViewStates.Visible;
             _tabItemDetails.Visibility = !ViewModel.Tabs.ContainsKey(CardTabs.Details) ? ViewStates.Gone : ViewStates.Visible;
 
             SetTabStyle(_tabItemDetails, SelectedTab == CardTabs.Details);
-            SetTabStyle(_tabItemGraph, SelectedTab == CardTabs.Graph);
+            SetTabStyle(_tabItemGraph, SelectedTab == CardTabs.Chart);
             SetTabStyle(_tabItemEvents, SelectedTab == CardTabs.Events);
 
             // Only the graph tab runs in landscape; every other tab puts the activity back to
             // portrait.
-            if (SelectedTab == CardTabs.Graph)
+            if (SelectedTab == CardTabs.Chart)
             {
                 ParentActivity.RequestedOrientation = ScreenOrientation.Landscape;
             }

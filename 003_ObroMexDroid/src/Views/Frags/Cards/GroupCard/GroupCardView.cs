@@ -57,19 +57,19 @@ namespace ObroMex.Droid.Views.Frags.Cards.GroupCard
             // its page straight away.
             ViewPager.SetCurrentItem(selectedIndex, false);
 
-            SetTabStyle(_tabItemDetails, SelectedTab == CardTabs.Summary);
-            SetTabStyle(_tabItemGraph, SelectedTab == CardTabs.Graphs);
-            SetTabStyle(_tabItemGroupMembers, SelectedTab == CardTabs.GroupMembers);
+            SetTabStyle(_tabItemDetails, SelectedTab == CardTabs.Details);
+            SetTabStyle(_tabItemGraph, SelectedTab == CardTabs.Chart);
+            SetTabStyle(_tabItemGroupMembers, SelectedTab == CardTabs.Members);
 
-            // Summary locks portrait, and Graphs and GroupMembers lock landscape; other tab values
+            // Details locks portrait, and Chart and Members lock landscape; other tab values
             // leave the current orientation as it is.
             switch (SelectedTab)
             {
-                case CardTabs.Summary:
+                case CardTabs.Details:
                     ParentActivity.RequestedOrientation = Android.Content.PM.ScreenOrientation.Portrait;
                     break;
-                case CardTabs.Graphs:
-                case CardTabs.GroupMembers:
+                case CardTabs.Chart:
+                case CardTabs.Members:
                     ParentActivity.RequestedOrientation = Android.Content.PM.ScreenOrientation.Landscape;
                     break;
             }
@@ -93,9 +93,9 @@ namespace ObroMex.Droid.Views.Frags.Cards.GroupCard
         public override void OnResume()
         {
             base.OnResume();
-            // Only Graphs is locked back to landscape on resume, undoing the portrait set in
-            // OnPause; GroupMembers waits for the next tab selection.
-            if (SelectedTab == CardTabs.Graphs && ParentActivity.RequestedOrientation != Android.Content.PM.ScreenOrientation.Landscape)
+            // Only Chart is locked back to landscape on resume, undoing the portrait set in
+            // OnPause; Members waits for the next tab selection.
+            if (SelectedTab == CardTabs.Chart && ParentActivity.RequestedOrientation != Android.Content.PM.ScreenOrientation.Landscape)
             {
                 ParentActivity.RequestedOrientation = Android.Content.PM.ScreenOrientation.Landscape;
             }

@@ -1,16 +1,10 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using ObroMex.Core.Exceptions;
 using ObroMex.Core.Helpers;
 using ObroMex.Core.Infra.ExtensionMethods;
-using ObroMex.Core.Infra.Logging;
-using ObroMex.Core.Infra.Managers.Exceptions;
 using ObroMex.Core.Models.Chart.Enums;
 using ObroMex.Core.Models.Chart.Setup.Branch;
-using ObroMex.Core.Translate;
-using ObroMex.Core.ViewModels.Base.Chart;
 using ObroMex.Droid.Views.Frags.Charts.GroupCharts;
-using ObroMex.Droid.Utilities;
 using Com.Syncfusion.Charts;
 using SkiaSharp;
 using SkiaSharp.Views.Android;
@@ -22,7 +16,7 @@ namespace ObroMex.Droid.Views.Frags.Charts.BranchCharts
     /// </summary>
     public class BranchRoutineHeatStressView : RoutineHeatStressView
     {
-        public override GraphType GraphType => GraphType.BranchRoutineHeatStress;
+        public override GraphType GraphType => GraphType.BranchHeatStressGraph;
 
 
         /// <summary>

@@ -6,7 +6,6 @@ using Android.Support.V4.Content;
 using Android.Support.V7.Widget;
 using Android.Util;
 using ObroMex.Core.Helpers;
-using ObroMex.Droid.Utilities;
 
 namespace ObroMex.Droid.Views.Frags.Charts.Controls
 {

@@ -12,7 +12,7 @@ namespace ObroMex.Droid.Views.Frags.Charts.CowCharts
 {
 	public class HealthChartView : BaseHealthChartView
 	{
-		public override GraphType GraphType => GraphType.Health;
+		public override GraphType GraphType => GraphType.HealthGraph;
 
 		/// <summary>
 		/// Exceptions are logged, not thrown. Raw bar series are added last, once every other

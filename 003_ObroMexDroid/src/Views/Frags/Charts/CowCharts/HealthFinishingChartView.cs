@@ -11,7 +11,7 @@ namespace ObroMex.Droid.Views.Frags.Charts.CowCharts
 {
 	public class HealthFinishingChartView : BaseHealthChartView
 	{
-		public override GraphType GraphType => GraphType.HealthFinishing;
+		public override GraphType GraphType => GraphType.FinishingHealthGraph;
 
 		/// <summary>
 		/// Same sequence as the health chart: the right axis comes first, then rumination is

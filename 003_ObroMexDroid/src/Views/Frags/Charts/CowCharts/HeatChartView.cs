@@ -9,7 +9,7 @@ namespace ObroMex.Droid.Views.Frags.Charts.CowCharts
 {
 	public class HeatChartView : BaseCowChartView
 	{
-		public override GraphType GraphType => GraphType.Heat;
+		public override GraphType GraphType => GraphType.RepoductionGraph;
 
 		/// <summary>
 		/// Heat trend uses its own 0 to 100 axis. When any other series is selected, that axis goes

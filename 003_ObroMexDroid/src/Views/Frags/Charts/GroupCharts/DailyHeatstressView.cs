@@ -8,7 +8,7 @@ namespace ObroMex.Droid.Views.Frags.Charts.GroupCharts
 {
 	public class DailyHeatstressView : BaseDailyHeatstressView
 	{
-		public override GraphType GraphType => GraphType.DailyHeatStress;
+		public override GraphType GraphType => GraphType.GroupDailyHeatStressGraph;
 
 		/// <summary>
 		/// Heat stress uses its own setup model; the method stops with no series when the current

@@ -1,16 +1,9 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using ObroMex.Core.Exceptions;
 using ObroMex.Core.Helpers;
 using ObroMex.Core.Infra.ExtensionMethods;
-using ObroMex.Core.Infra.Logging;
-using ObroMex.Core.Infra.Managers.Exceptions;
-using ObroMex.Core.Models.Chart.Annotation;
 using ObroMex.Core.Models.Chart.Enums;
 using ObroMex.Core.Models.Chart.Setup.Group;
-using ObroMex.Core.Translate;
-using ObroMex.Core.ViewModels.Base.Chart;
-using ObroMex.Droid.Utilities;
 using Com.Syncfusion.Charts;
 using SkiaSharp;
 using SkiaSharp.Views.Android;
@@ -23,7 +16,7 @@ namespace ObroMex.Droid.Views.Frags.Charts.GroupCharts
     /// </summary>
     public class FinishingDailyHeatstressView : BaseDailyHeatstressView
     {
-        public override GraphType GraphType => GraphType.FinishingDailyHeatstress;
+        public override GraphType GraphType => GraphType.FinishingGroupDailyHeatStressGraph;
 
         protected override async Task AddGraphData()
         {

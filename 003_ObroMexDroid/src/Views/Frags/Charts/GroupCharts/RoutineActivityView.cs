@@ -1,15 +1,8 @@
 using System.Linq;
 using System.Threading.Tasks;
-using ObroMex.Core.Exceptions;
 using ObroMex.Core.Helpers;
 using ObroMex.Core.Infra.ExtensionMethods;
-using ObroMex.Core.Infra.Logging;
-using ObroMex.Core.Infra.Managers.Exceptions;
-using ObroMex.Core.Models.Chart.Annotation;
 using ObroMex.Core.Models.Chart.Enums;
-using ObroMex.Core.Translate;
-using ObroMex.Core.ViewModels.Base.Chart;
-using ObroMex.Droid.Utilities;
 using ObroMex.Droid.Views.Frags.Charts.Controls;
 using Com.Syncfusion.Charts;
 using SkiaSharp;
@@ -23,7 +16,7 @@ namespace ObroMex.Droid.Views.Frags.Charts.GroupCharts
     /// </summary>
     public class RoutineActivityView : BaseGroupChartView
     {
-        public override GraphType GraphType => GraphType.DailyRoutineActivity;
+        public override GraphType GraphType => GraphType.ActivityGraph;
         protected override int MaxDays => 48;
         protected override int MinDays => 8;
 
@@ -44,38 +37,38 @@ namespace ObroMex.Droid.Views.Frags.Charts.GroupCharts
             // Only the two foraging tasks are collected here; each one is already awaited before
             // the final WhenAny.
             var taskList = new System.Collections.Generic.List<Task>();
-            var foragingTask = SetChartDataTask(SeriesNames.Foraging);
+            var foragingTask = SetChartDataTask(SeriesNames.CurrentActivity);
             taskList.Add(foragingTask);
             await foragingTask;
             // Loading is cleared once the first series is in, so the chart shows before the
             // baseline and band are added.
             BaseChartVm.IsLoading = false;
 
-            var baselineLegend = ChartHelper.GetChartLegendItem(SeriesNames.SevenDayAverageBaselineForaging);
+            var baselineLegend = ChartHelper.GetChartLegendItem(SeriesNames.AverageActivity);
             // Without a legend entry or a baseline series the method stops after the foraging
             // series, and no range band is drawn either.
             if (baselineLegend is null)
                 return;
 
             var foragingBaselineSeries =
-                BaseChartVm.GraphResult.Series.FirstOrDefault(s => s.SeriesName == SeriesNames.SevenDayAverageBaselineForaging);
+                BaseChartVm.GraphResult.Series.FirstOrDefault(s => s.SeriesName == SeriesNames.AverageActivity);
             if (foragingBaselineSeries is null)
                 return;
             var series = AddSeries(baselineLegend);
-            var data = await ChartHelper.GetSFDataPointAsync(foragingBaselineSeries.Values, SeriesNames.SevenDayAverageBaselineForaging);
-            foragingTask = SetChartDataTask(SeriesNames.SevenDayAverageBaselineForaging, series, data);
+            var data = await ChartHelper.GetSFDataPointAsync(foragingBaselineSeries.Values, SeriesNames.AverageActivity);
+            foragingTask = SetChartDataTask(SeriesNames.AverageActivity, series, data);
             taskList.Add(foragingTask);
             await foragingTask;
             BaseChartVm.IsLoading = false;
 
-            var upper = BaseChartVm.GraphResult.Series.FirstOrDefault(s => s.SeriesName == SeriesNames.SevenDayUpperLimitBaselineForaging);
-            var lower = BaseChartVm.GraphResult.Series.FirstOrDefault(s => s.SeriesName == SeriesNames.SevenDayLowerLimitBaselineForaging);
+            var upper = BaseChartVm.GraphResult.Series.FirstOrDefault(s => s.SeriesName == SeriesNames.STDActivityUpper);
+            var lower = BaseChartVm.GraphResult.Series.FirstOrDefault(s => s.SeriesName == SeriesNames.STDActivityLower);
 
             // The band needs both limits; if either is missing, only the lines are shown.
             if (upper is null || lower is null)
                 return;
 
-            await CreateRangeAreaSerise(lower.Values, upper.Values, SeriesNames.SevenDayLowerLimitBaselineForaging);
+            await CreateRangeAreaSerise(lower.Values, upper.Values, SeriesNames.STDActivityLower);
 
             if(taskList.Count > 0)
                 await Task.WhenAny(taskList);

@@ -1,16 +1,9 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using ObroMex.Core.Exceptions;
 using ObroMex.Core.Helpers;
 using ObroMex.Core.Infra.ExtensionMethods;
-using ObroMex.Core.Infra.Logging;
-using ObroMex.Core.Infra.Managers.Exceptions;
-using ObroMex.Core.Models.Chart.Annotation;
 using ObroMex.Core.Models.Chart.Enums;
 using ObroMex.Core.Models.Chart.Setup.Group;
-using ObroMex.Core.Translate;
-using ObroMex.Core.ViewModels.Base.Chart;
-using ObroMex.Droid.Utilities;
 using ObroMex.Droid.Views.Frags.Charts.Controls;
 using Com.Syncfusion.Charts;
 using SkiaSharp;
@@ -24,7 +17,7 @@ namespace ObroMex.Droid.Views.Frags.Charts.GroupCharts
     /// </summary>
     public class RoutineHeatStressView : BaseGroupChartView
     {
-        public override GraphType GraphType => GraphType.DailyRoutineHeatStress;
+        public override GraphType GraphType => GraphType.GroupHeatStressGraph;
 
         protected override int MaxDays => 48;
         protected override int MinDays => 8;

@@ -1,15 +1,8 @@
 using System.Linq;
 using System.Threading.Tasks;
-using ObroMex.Core.Exceptions;
 using ObroMex.Core.Helpers;
 using ObroMex.Core.Infra.ExtensionMethods;
-using ObroMex.Core.Infra.Logging;
-using ObroMex.Core.Infra.Managers.Exceptions;
-using ObroMex.Core.Models.Chart.Annotation;
 using ObroMex.Core.Models.Chart.Enums;
-using ObroMex.Core.Translate;
-using ObroMex.Core.ViewModels.Base.Chart;
-using ObroMex.Droid.Utilities;
 using ObroMex.Droid.Views.Frags.Charts.Controls;
 using Com.Syncfusion.Charts;
 using SkiaSharp;
@@ -23,7 +16,7 @@ namespace ObroMex.Droid.Views.Frags.Charts.GroupCharts
     /// </summary>
     public class RoutineRuminationView : BaseGroupChartView
     {
-        public override GraphType GraphType => GraphType.DailyRoutineRumination;
+        public override GraphType GraphType => GraphType.RuminationGraph;
         protected override int MaxDays => 48;
         protected override int MinDays => 8;
 
@@ -40,7 +33,7 @@ namespace ObroMex.Droid.Views.Frags.Charts.GroupCharts
         {
             var taskList = new System.Collections.Generic.List<Task>();
 
-            var ruminationLegend = ChartHelper.GetChartLegendItem(SeriesNames.Rumination);
+            var ruminationLegend = ChartHelper.GetChartLegendItem(SeriesNames.CurrentRumination);
             if (ruminationLegend is null)
                 return;
 
@@ -48,34 +41,34 @@ namespace ObroMex.Droid.Views.Frags.Charts.GroupCharts
             // an empty series stays on the chart.
             var series = AddSeries(ruminationLegend);
 
-            var ruminationSeries = BaseChartVm.GraphResult.Series.FirstOrDefault(s => s.SeriesName == SeriesNames.Rumination);
+            var ruminationSeries = BaseChartVm.GraphResult.Series.FirstOrDefault(s => s.SeriesName == SeriesNames.CurrentRumination);
 
             if (ruminationSeries is null)
                 return;
 
-            var data = await ChartHelper.GetSFDataPointAsync(ruminationSeries.Values, SeriesNames.Rumination);
+            var data = await ChartHelper.GetSFDataPointAsync(ruminationSeries.Values, SeriesNames.CurrentRumination);
 
 
-            var ruminationTask = SetChartDataTask(SeriesNames.Rumination, series, data);
+            var ruminationTask = SetChartDataTask(SeriesNames.CurrentRumination, series, data);
 
             taskList.Add(ruminationTask);
 
             // The seven-day average is awaited in full, while the rumination task is only
             // collected here.
-            await SetChartDataTask(SeriesNames.RuminationSevenDayAverage);
+            await SetChartDataTask(SeriesNames.AverageRumination);
 
             // Loading is cleared before the baseline band, so the lines show first.
             BaseChartVm.IsLoading = false;
 
 
-            var upper = BaseChartVm.GraphResult.Series.FirstOrDefault(s => s.SeriesName == SeriesNames.RuminationSevenDayUpperLimitBaseline);
-            var lower = BaseChartVm.GraphResult.Series.FirstOrDefault(s => s.SeriesName == SeriesNames.RuminationSevenDayLowerLimitBaseline);
+            var upper = BaseChartVm.GraphResult.Series.FirstOrDefault(s => s.SeriesName == SeriesNames.STDRuminationUpper);
+            var lower = BaseChartVm.GraphResult.Series.FirstOrDefault(s => s.SeriesName == SeriesNames.STDRuminationLower);
 
             // The band needs both limits; if either is missing, it is skipped.
             if (upper is null || lower is null)
                 return;
 
-            await CreateRangeAreaSerise(lower.Values, upper.Values, SeriesNames.RuminationSevenDayLowerLimitBaseline);
+            await CreateRangeAreaSerise(lower.Values, upper.Values, SeriesNames.STDRuminationLower);
 
             // Waits for the rumination task, which is the only one in the list.
             if (taskList.Count > 0)

@@ -1,14 +1,7 @@
 using System.Threading.Tasks;
-using ObroMex.Core.Exceptions;
 using ObroMex.Core.Helpers;
 using ObroMex.Core.Infra.ExtensionMethods;
-using ObroMex.Core.Infra.Logging;
-using ObroMex.Core.Infra.Managers.Exceptions;
-using ObroMex.Core.Models.Chart.Annotation;
 using ObroMex.Core.Models.Chart.Enums;
-using ObroMex.Core.Translate;
-using ObroMex.Core.ViewModels.Base.Chart;
-using ObroMex.Droid.Utilities;
 using ObroMex.Droid.Views.Frags.Charts.Controls;
 using Com.Syncfusion.Charts;
 
@@ -19,7 +12,7 @@ namespace ObroMex.Droid.Views.Frags.Charts.GroupCharts
     /// </summary>
     public class RuminationConsistencyView : BaseGroupConsistencyView
     {
-        public override GraphType GraphType => GraphType.DailyRoutineConsistency;
+        public override GraphType GraphType => GraphType.GroupConsistencyGraph;
 
         protected override async Task AddAnnotations()
         {

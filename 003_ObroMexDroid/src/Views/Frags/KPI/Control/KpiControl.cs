@@ -114,7 +114,7 @@ namespace ObroMex.Droid.Views.Frags.KPI.Control
                         }
 
                         break;
-                    case Core.Enums.KpiGraphType.Regular:
+                    case Core.Enums.KpiGraphType.Bar:
                     {
                         var linearRange = GetRangeBar(range);
 

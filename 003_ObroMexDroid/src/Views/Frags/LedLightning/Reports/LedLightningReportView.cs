@@ -7,7 +7,6 @@ using ObroMex.Core.Enums;
 using ObroMex.Core.Interfaces;
 using ObroMex.Core.ViewModels;
 using ObroMex.Core.ViewModels.LedLightning.Reports;
-using ObroMex.Core.ViewModels.LedLightning.Reports.Dialogs;
 using ObroMex.Droid.CustomControls.Dialogs.LedLightning;
 using ObroMex.Droid.Utiles;
 using MvvmCross;
@@ -144,7 +143,7 @@ namespace ObroMex.Droid.Views.Frags.LedLightning.Reports
         {
             switch (this.SelectedLedReportType)
             {
-                case LedReportType.Reasons:
+                case LedReportType.Led:
                     SetTabStyle(_tabItemLed, true);
                     SetTabStyle(_tabItemGroups, false);
                     SetTabStyle(_tabItemCows, false);

@@ -133,10 +133,10 @@ namespace ObroMex.Droid.Views.Frags.Reports.ExpectedCalving
             // Each tab button is hidden when its tab is missing from Tabs, so a screen with one
             // tab shows only that button.
             _tabItemGraph.Visibility = !ViewModel.Tabs.ContainsKey(ExpectedCalvingTabs.Graph) ? ViewStates.Gone : ViewStates.Visible;
-            _tabItemReport.Visibility = !ViewModel.Tabs.ContainsKey(ExpectedCalvingTabs.ExpectedCalvingReport) ? ViewStates.Gone : ViewStates.Visible;
+            _tabItemReport.Visibility = !ViewModel.Tabs.ContainsKey(ExpectedCalvingTabs.Report) ? ViewStates.Gone : ViewStates.Visible;
 
             SetTabStyle(_tabItemGraph, SelectedTab == ExpectedCalvingTabs.Graph);
-            SetTabStyle(_tabItemReport, SelectedTab == ExpectedCalvingTabs.ExpectedCalvingReport);
+            SetTabStyle(_tabItemReport, SelectedTab == ExpectedCalvingTabs.Report);
         }
 
         #endregion

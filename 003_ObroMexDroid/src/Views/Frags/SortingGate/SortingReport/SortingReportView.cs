@@ -15,7 +15,6 @@ using ObroMex.Core.ViewModels.SortingGate.SortingReport;
 using ObroMex.Droid.CustomControls;
 using ObroMex.Droid.CustomControls.Dialogs.SortingGate;
 using ObroMex.Droid.Utiles;
-using ObroMex.Droid.Views.CustomView.Shared;
 using MvvmCross.Binding.BindingContext;
 using MvvmCross.Binding.Extensions;
 using MvvmCross.Platforms.Android.Binding;

@@ -8,14 +8,11 @@ namespace ObroMex.Droid.Views.Frags.Cards.GroupCard.Notes
     using Android.Views;
     using Android.Widget;
     using CustomControls;
-    using ObroMex.Core.Models.Cards;
     using ObroMex.Core.Models.Notes;
-    using ObroMex.Core.Services.Auth;
     using ObroMex.Core.ViewModels;
     using ObroMex.Core.ViewModels.Cards.GroupCard.Notes;
     using ObroMex.Core.ViewModels.WorkingList.Dialogs;
     using ObroMex.Droid.CustomControls.Dialogs.WorkingList;
-    using ObroMex.Droid.Views.Frags.EntityBoard.Items;
     using MvvmCross;
     using MvvmCross.Base;
     using MvvmCross.Binding.BindingContext;

@@ -20,7 +20,7 @@ namespace ObroMex.Droid.Views.Frags.Reports.ExpectedCalving.Chart
     {
         public ExpectedCalvingChartViewModel ChartVm => ViewModel as ExpectedCalvingChartViewModel;
 
-        public override GraphType GraphType => GraphType.ExpectedCalvingChart;
+        public override GraphType GraphType => GraphType.ExpectedCalving;
 
         public override void OnConfigurationChanged(Configuration newConfig)
         {
@@ -73,9 +73,9 @@ namespace ObroMex.Droid.Views.Frags.Reports.ExpectedCalving.Chart
                     return;
                 }
 
-                // Acres are added before cows, so the series are always set in this order.
-                await SetChartDataTask(SeriesNames.TotalAcresCalving, null);
-                await SetChartDataTask(SeriesNames.TotalCowsCalving, null);
+                // Pregnant is added before Bred, so the series are always set in this order.
+                await SetChartDataTask(SeriesNames.Pregnant, null);
+                await SetChartDataTask(SeriesNames.Bred, null);
 
                 // Item1 is the tick interval and Item2 the axis maximum; -1 in either means leave
                 // that setting alone.
