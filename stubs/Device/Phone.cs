@@ -1,0 +1,333 @@
+// Stand-in for the phone that hosts the app: one UI thread with its message queue, the activity stack driven
+// through Instrumentation as Android's activity manager would, shown dialogs and toasts, resources and folders.
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using Stopwatch = System.Diagnostics.Stopwatch;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using Android.App;
+using Android.Content;
+using Android.Content.PM;
+using Android.Views;
+using Android.Widget;
+
+namespace Device
+{
+    // The UI thread's queue: Post enqueues, the device's main loop runs the items.
+    public sealed class UiContext : SynchronizationContext
+    {
+        readonly BlockingCollection<(SendOrPostCallback Callback, object State)> _queue = new BlockingCollection<(SendOrPostCallback, object)>();
+
+        public Thread Thread { get; } = Thread.CurrentThread;
+        public Action<Exception> Crashed { get; set; }
+
+        public override SynchronizationContext CreateCopy() => this;
+
+        public override void Post(SendOrPostCallback d, object state) => _queue.Add((d, state));
+
+        public override void Send(SendOrPostCallback d, object state)
+        {
+            if (Thread.CurrentThread == Thread)
+            {
+                d(state);
+                return;
+            }
+            using (var done = new ManualResetEventSlim())
+            {
+                Post(s =>
+                {
+                    try
+                    {
+                        d(s);
+                    }
+                    finally
+                    {
+                        done.Set();
+                    }
+                }, state);
+                done.Wait();
+            }
+        }
+
+        // Runs one item if one comes within the timeout; an exception in it is reported (the phone would show a crash).
+        public bool RunOne(int timeoutMs)
+        {
+            if (!_queue.TryTake(out var item, timeoutMs))
+                return false;
+            try
+            {
+                item.Callback(item.State);
+            }
+            catch (Exception e)
+            {
+                Console.Error.WriteLine("[device] exception on the UI thread: " + e);
+                Crashed?.Invoke(e);
+            }
+            return true;
+        }
+
+        // Runs items until the app is idle: nothing has come for quietMs, no thread-pool work is queued and no
+        // one-shot timer (a Task.Delay, a request's timeout) falls due within the horizon; all at most maxMs.
+        public void RunUntilIdle(int quietMs = 300, int maxMs = 30000)
+        {
+            var total = Stopwatch.StartNew();
+            var quiet = Stopwatch.StartNew();
+            while (total.ElapsedMilliseconds < maxMs)
+            {
+                if (RunOne(50))
+                    quiet.Restart();
+                else if (quiet.ElapsedMilliseconds >= quietMs && ThreadPool.PendingWorkItemCount == 0 && !PendingTimer(120000))
+                    return;
+            }
+        }
+
+        // Periodic timers (polling services) never make the app busy; reads the runtime's timer queues.
+        static bool PendingTimer(long horizonMs)
+        {
+            try
+            {
+                var assembly = typeof(Timer).Assembly;
+                var queueType = assembly.GetType("System.Threading.TimerQueue");
+                var timerType = assembly.GetType("System.Threading.TimerQueueTimer");
+                const BindingFlags all = BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static | BindingFlags.Instance;
+                FieldInfo Field(Type t, string name) => t.GetField(name, all);
+                var queues = (Array)queueType.GetProperty("Instances", all).GetValue(null);
+                var now = Environment.TickCount64;
+                foreach (var queue in queues)
+                {
+                    foreach (var head in new[] { "_shortTimers", "_longTimers" })
+                    {
+                        for (var t = Field(queueType, head).GetValue(queue); t != null; t = Field(timerType, "_next").GetValue(t))
+                        {
+                            var period = (uint)Field(timerType, "_period").GetValue(t);
+                            var due = (uint)Field(timerType, "_dueTime").GetValue(t);
+                            if (period != uint.MaxValue || due == uint.MaxValue || (bool)Field(timerType, "_canceled").GetValue(t))
+                                continue;
+                            if ((long)Field(timerType, "_startTicks").GetValue(t) + due - now <= horizonMs)
+                                return true;
+                        }
+                    }
+                }
+                return false;
+            }
+            catch (Exception)
+            {
+                return Timer.ActiveCount > 0;
+            }
+        }
+
+        public void RunFor(int ms)
+        {
+            var total = Stopwatch.StartNew();
+            while (total.ElapsedMilliseconds < ms)
+                RunOne((int)Math.Max(1, ms - total.ElapsedMilliseconds));
+        }
+    }
+
+    public sealed class Phone : IHost
+    {
+        enum State { Created, Started, Resumed, Paused, Stopped }
+
+        sealed class Record
+        {
+            public Activity Activity;
+            public State State;
+            public bool NoHistory;
+        }
+
+        readonly Instrumentation _instrumentation = new Instrumentation();
+        readonly List<Record> _stack = new List<Record>();
+        readonly List<Dialog> _dialogs = new List<Dialog>();
+        readonly List<string> _events = new List<string>();
+
+        public Phone(Assembly app, string dataDirectory)
+        {
+            App = app;
+            DataDirectory = dataDirectory;
+            Resources = new ResourceTable(app, Path.Combine(AppContext.BaseDirectory, "Resources"));
+            AssetsDirectory = Path.Combine(AppContext.BaseDirectory, "Assets");
+            Ui = new UiContext();
+            Ui.Crashed = e => Note("crash: " + e.GetBaseException().GetType().Name + ": " + e.GetBaseException().Message);
+        }
+
+        public Assembly App { get; }
+        public UiContext Ui { get; }
+        public ResourceTable Resources { get; }
+        public string PackageName => Resources.PackageName;
+        public string VersionName => Resources.VersionName;
+        public string DataDirectory { get; }
+        public string AssetsDirectory { get; }
+        public Activity Top => _stack.LastOrDefault()?.Activity;
+        public IReadOnlyList<Dialog> Dialogs => _dialogs;
+
+        // Installs the hooks and queues the launcher activity, as tapping the app's icon would.
+        public void Boot()
+        {
+            SynchronizationContext.SetSynchronizationContext(Ui);
+            Application.SynchronizationContext = Ui;
+            Application.Host = this;
+            Application.Context = new Application();
+            LayoutInflater.Resolver = Resources.Inflate;
+            MenuInflater.Resolver = Resources.InflateMenu;
+            var launcher = App.GetTypes().FirstOrDefault(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true)
+                ?? throw new InvalidOperationException("No [Activity(MainLauncher = true)] in " + App.GetName().Name);
+            StartActivity(Application.Context, new Intent(Application.Context, launcher));
+        }
+
+        // Events since the last call (toasts, intents no activity of the app handles), for the command's output.
+        public List<string> TakeEvents()
+        {
+            lock (_events)
+            {
+                var list = _events.ToList();
+                _events.Clear();
+                return list;
+            }
+        }
+
+        void Note(string text)
+        {
+            lock (_events)
+                _events.Add(text);
+        }
+
+        public string GetResourceValue(int id) => Resources.GetValue(id);
+
+        public int GetIdentifier(string name, string type) => Resources.GetIdentifier(name, type);
+
+        // As on a phone, the new activity starts after the caller's current UI work.
+        public void StartActivity(Context context, Intent intent) => Ui.Post(_ => Launch(intent), null);
+
+        public void Finish(Activity activity) => Ui.Post(_ => Remove(activity), null);
+
+        public void ShowDialog(Dialog dialog, bool shown)
+        {
+            _dialogs.Remove(dialog);
+            if (shown)
+                _dialogs.Add(dialog);
+        }
+
+        public void ShowToast(Toast toast) => Note("toast: " + (toast.Text ?? (toast.View == null ? "" : Screen.TextOf(toast.View))));
+
+        void Launch(Intent intent)
+        {
+            var type = intent.Component?.Type;
+            if (type == null)
+            {
+                Note("intent: " + intent.Action + (intent.Data == null ? "" : " " + intent.Data) + " (no activity of the app handles it)");
+                return;
+            }
+            var attribute = type.GetCustomAttribute<ActivityAttribute>();
+            var singleTop = attribute?.LaunchMode == LaunchMode.SingleTop || (intent.Flags & ActivityFlags.SingleTop) != 0;
+            if ((intent.Flags & ActivityFlags.ClearTop) != 0)
+            {
+                var existing = _stack.FindLastIndex(r => r.Activity.GetType() == type && !r.Activity.IsFinishing);
+                if (existing >= 0)
+                {
+                    foreach (var above in _stack.Skip(existing + 1).Reverse().ToList())
+                        Destroy(above);
+                    if (!singleTop)
+                        Destroy(_stack[existing]);
+                }
+            }
+            var top = _stack.LastOrDefault();
+            if (singleTop && top != null && top.Activity.GetType() == type && !top.Activity.IsFinishing)
+            {
+                Pause(top);
+                _instrumentation.CallActivityOnNewIntent(top.Activity, intent);
+                top.Activity.Intent = intent;
+                Resume(top);
+                return;
+            }
+            var activity = (Activity)Activator.CreateInstance(type, true);
+            activity.Intent = intent;
+            if (top != null)
+                Pause(top);
+            var record = new Record { Activity = activity, NoHistory = attribute?.NoHistory == true };
+            _stack.Add(record);
+            _instrumentation.CallActivityOnCreate(activity, null);
+            _instrumentation.CallActivityOnStart(activity);
+            _instrumentation.CallActivityOnPostCreate(activity, null);
+            record.State = State.Started;
+            Resume(record);
+            if (top != null)
+            {
+                if (top.NoHistory || top.Activity.IsFinishing)
+                    Destroy(top);
+                else
+                    Stop(top);
+            }
+        }
+
+        void Remove(Activity activity)
+        {
+            var record = _stack.FirstOrDefault(r => r.Activity == activity);
+            if (record == null)
+                return;
+            var wasTop = record == _stack.Last();
+            Pause(record);
+            if (wasTop)
+            {
+                _stack.Remove(record);
+                var below = _stack.LastOrDefault();
+                if (below != null)
+                {
+                    if (below.State == State.Stopped)
+                        _instrumentation.CallActivityOnStart(below.Activity);
+                    Resume(below);
+                }
+                _stack.Add(record);
+            }
+            Destroy(record);
+            if (_stack.Count == 0)
+                Note("the app has no activity left (home screen)");
+        }
+
+        void Pause(Record r)
+        {
+            if (r.State != State.Resumed)
+                return;
+            _instrumentation.CallActivityOnPause(r.Activity);
+            r.State = State.Paused;
+        }
+
+        void Resume(Record r)
+        {
+            _instrumentation.CallActivityOnResume(r.Activity);
+            r.State = State.Resumed;
+        }
+
+        void Stop(Record r)
+        {
+            Pause(r);
+            if (r.State == State.Stopped)
+                return;
+            _instrumentation.CallActivityOnStop(r.Activity);
+            r.State = State.Stopped;
+        }
+
+        void Destroy(Record r)
+        {
+            Stop(r);
+            _stack.Remove(r);
+            foreach (var dialog in _dialogs.Where(d => d.Context == r.Activity).ToList())
+                _dialogs.Remove(dialog);
+            _instrumentation.CallActivityOnDestroy(r.Activity);
+        }
+
+        // Back goes to the top dialog, else to the top activity.
+        public void Back()
+        {
+            var dialog = TopDialog;
+            if (dialog != null)
+                dialog.OnBackPressed();
+            else
+                Top?.OnBackPressed();
+        }
+
+        public Dialog TopDialog => _dialogs.LastOrDefault(d => d.IsShowing && (!(d.Context is Activity a) || a == Top || !_stack.Any(r => r.Activity == a)));
+    }
+}

@@ -1,0 +1,220 @@
+// Stand-in for the phone a user holds: starts the app from its launcher activity, then reads one command a line
+// from standard input and prints the result once the app is idle (see "The device" in the design notes).
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using Android.App;
+using Android.Support.V4.View;
+using Android.Views;
+using Android.Widget;
+using RecyclerView = Android.Support.V7.Widget.RecyclerView;
+
+namespace Device
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            string data = Path.Combine(Directory.GetCurrentDirectory(), "devdata");
+            for (var i = 0; i < args.Length; i++)
+            {
+                if (args[i] == "--data" && i + 1 < args.Length)
+                    data = args[++i];
+                else
+                {
+                    Console.Error.WriteLine("usage: Device [--data DIR]");
+                    return 2;
+                }
+            }
+            data = Path.GetFullPath(data);
+            Directory.CreateDirectory(data);
+            // The app's LocalApplicationData (caches, logs) lives in the data folder.
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", data);
+            // What the app writes to the console goes to the phone's log (standard error); the device's output keeps standard output.
+            Commands.Out = Console.Out;
+            Console.SetOut(Console.Error);
+
+            var phone = new Phone(Assembly.Load("ObroMex.Droid"), data);
+            var device = new Commands(phone);
+            phone.Boot();
+            phone.Ui.RunUntilIdle();
+            device.PrintEvents();
+
+            var lines = new BlockingCollection<string>();
+            new Thread(() =>
+            {
+                string line;
+                while ((line = Console.ReadLine()) != null)
+                    lines.Add(line);
+                lines.CompleteAdding();
+            }) { IsBackground = true }.Start();
+
+            while (true)
+            {
+                string line;
+                // The UI keeps running while the user types.
+                while (!lines.TryTake(out line))
+                {
+                    if (lines.IsCompleted)
+                        return 0;
+                    phone.Ui.RunOne(50);
+                }
+                line = line.Trim();
+                if (line.Length == 0)
+                    continue;
+                if (line == "quit")
+                    return 0;
+                device.Run(line);
+                Commands.Out.Flush();
+            }
+        }
+    }
+
+    public sealed class Commands
+    {
+        readonly Phone _phone;
+        readonly Screen _screen;
+
+        public static TextWriter Out { get; set; } = Console.Out;
+
+        public Commands(Phone phone)
+        {
+            _phone = phone;
+            _screen = new Screen(phone);
+        }
+
+        public void PrintEvents()
+        {
+            foreach (var e in _phone.TakeEvents())
+                Out.WriteLine(e);
+        }
+
+        public void Run(string line)
+        {
+            var parts = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+            var command = parts[0];
+            string result;
+            try
+            {
+                result = command switch
+                {
+                    "screen" => _screen.Render().TrimEnd('\n'),
+                    "tap" when parts.Length >= 2 => Tap(parts[1], parts.Length > 2 ? parts[2] : null),
+                    "type" when parts.Length >= 2 => Type(parts[1], parts.Length > 2 ? parts[2] : ""),
+                    "pick" when parts.Length == 3 => Pick(parts[1], parts[2]),
+                    "menu" when parts.Length == 2 => Menu(parts[1]),
+                    "back" => Back(),
+                    "wait" when parts.Length == 2 && int.TryParse(parts[1], out var ms) => Wait(ms),
+                    _ => "unknown command: " + line + " (screen, tap ID [N], type ID TEXT, pick ID N, menu ID, back, wait MS, quit)"
+                };
+            }
+            catch (Exception e)
+            {
+                result = "error: " + e.GetBaseException().Message;
+                Console.Error.WriteLine("[device] " + e);
+            }
+            if (command != "screen" && command != "wait")
+                _phone.Ui.RunUntilIdle();
+            if (result != null)
+                Out.WriteLine(result);
+            PrintEvents();
+        }
+
+        string NotShown(string id) => "no view @" + id + " on screen";
+
+        string Tap(string id, string row)
+        {
+            var view = _screen.Find(id);
+            if (view == null)
+                return NotShown(id);
+            if (row == null)
+            {
+                if (!view.Enabled)
+                    return "@" + id + " is disabled";
+                view.PerformClick();
+                return null;
+            }
+            if (!int.TryParse(row, out var n))
+                return "row must be a number";
+            if (view is AdapterView list)
+            {
+                if (n < 0 || n >= list.Count)
+                    return "@" + id + " has no row " + n;
+                var rowView = view is ViewGroup g && n < g.ChildCount ? g.GetChildAt(n) : null;
+                list.PerformItemClick(rowView, n, n);
+                return null;
+            }
+            if (view is RecyclerView recycler)
+            {
+                if (n < 0 || n >= recycler.ChildCount)
+                    return "@" + id + " has no row " + n;
+                recycler.GetChildAt(n).PerformClick();
+                return null;
+            }
+            return "@" + id + " is not a list";
+        }
+
+        string Type(string id, string text)
+        {
+            var view = _screen.Find(id);
+            if (view == null)
+                return NotShown(id);
+            if (!(view is EditText edit))
+                return "@" + id + " is not an edit view";
+            edit.RequestFocus();
+            edit.Text = text;
+            return null;
+        }
+
+        string Pick(string id, string item)
+        {
+            var view = _screen.Find(id);
+            if (view == null)
+                return NotShown(id);
+            if (!int.TryParse(item, out var n))
+                return "item must be a number";
+            switch (view)
+            {
+                case AdapterView list:
+                    if (n < 0 || n >= list.Count)
+                        return "@" + id + " has no item " + n;
+                    list.SetSelection(n);
+                    return null;
+                case ViewPager pager:
+                    pager.SetCurrentItem(n);
+                    return null;
+                default:
+                    return "@" + id + " has no items to pick";
+            }
+        }
+
+        string Menu(string id)
+        {
+            var activity = _phone.Top;
+            if (activity == null)
+                return "no activity";
+            var menu = new Instrumentation().GetOptionsMenu(activity);
+            var itemId = _phone.Resources.GetIdentifier(id, "id");
+            var item = menu == null || itemId == 0 ? null : menu.FindItem(itemId);
+            if (item == null || !item.IsVisible)
+                return "no menu item @" + id + " on screen";
+            activity.OnMenuItemSelected(0, item);
+            return null;
+        }
+
+        string Back()
+        {
+            _phone.Back();
+            return null;
+        }
+
+        string Wait(int ms)
+        {
+            _phone.Ui.RunFor(ms);
+            return null;
+        }
+    }
+}

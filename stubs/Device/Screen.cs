@@ -1,0 +1,174 @@
+// Stand-in for the phone's display: what is on screen as an indented text tree, and finding a shown view by its id name.
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using Android.App;
+using Android.Support.V4.App;
+using Android.Views;
+using Android.Widget;
+using RecyclerView = Android.Support.V7.Widget.RecyclerView;
+
+namespace Device
+{
+    public sealed class Screen
+    {
+        readonly Phone _phone;
+
+        public Screen(Phone phone)
+        {
+            _phone = phone;
+        }
+
+        // The shown views of the top dialog, else of the top activity.
+        public View Root
+        {
+            get
+            {
+                var dialog = _phone.TopDialog;
+                return dialog != null ? dialog.Window.DecorView : _phone.Top?.Window.DecorView;
+            }
+        }
+
+        public string Render()
+        {
+            var sb = new StringBuilder();
+            var top = _phone.Top;
+            if (top == null)
+                return "(home screen: the app has no activity)\n";
+            sb.Append("activity ").Append(top.GetType().Name).Append('\n');
+            var fragments = new Dictionary<View, Fragment>();
+            if (top is FragmentActivity fa)
+                CollectFragments(fa.SupportFragmentManager, fragments);
+            WriteWindow(sb, top.Window, fragments);
+            var menu = new Instrumentation().GetOptionsMenu(top);
+            for (var i = 0; menu != null && i < menu.Size(); i++)
+            {
+                var item = menu.GetItem(i);
+                if (item.IsVisible)
+                    sb.Append("  menu @").Append(_phone.Resources.NameOf(item.ItemId) ?? item.ItemId.ToString()).Append(" \"").Append(item).Append("\"\n");
+            }
+            foreach (var dialog in _phone.Dialogs.Where(d => d.IsShowing))
+            {
+                sb.Append("dialog ").Append(dialog.GetType().Name);
+                if (!string.IsNullOrEmpty(dialog.Title))
+                    sb.Append(" \"").Append(dialog.Title).Append('"');
+                sb.Append('\n');
+                WriteWindow(sb, dialog.Window, fragments);
+            }
+            return sb.ToString();
+        }
+
+        static void CollectFragments(FragmentManager manager, Dictionary<View, Fragment> into)
+        {
+            foreach (var f in manager.Fragments)
+            {
+                if (f.View != null && f.IsVisible)
+                    into[f.View] = f;
+                CollectFragments(f.ChildFragmentManager, into);
+            }
+        }
+
+        // The window's own frames (decor view, content parent) are not printed.
+        void WriteWindow(StringBuilder sb, Window window, Dictionary<View, Fragment> fragments)
+        {
+            var content = (ViewGroup)window.DecorView.FindViewById(Android.Resource.Id.Content);
+            for (var i = 0; i < content.ChildCount; i++)
+                Write(sb, content.GetChildAt(i), 1, fragments);
+        }
+
+        void Write(StringBuilder sb, View view, int depth, Dictionary<View, Fragment> fragments)
+        {
+            if (view.Visibility != ViewStates.Visible)
+                return;
+            if (fragments.TryGetValue(view, out var fragment))
+                sb.Append(' ', depth * 2).Append("fragment ").Append(fragment.GetType().Name).Append('\n');
+            sb.Append(' ', depth * 2).Append(Describe(view)).Append('\n');
+            depth++;
+            if (view is AdapterView adapterView && !(view is AbsListView))
+            {
+                WriteItems(sb, adapterView, depth);
+                return;
+            }
+            if (view is ViewGroup group)
+            {
+                var rows = view is AbsListView || view is RecyclerView;
+                for (var i = 0; i < group.ChildCount; i++)
+                {
+                    if (rows)
+                        sb.Append(' ', depth * 2).Append("row ").Append(i).Append('\n');
+                    Write(sb, group.GetChildAt(i), rows ? depth + 1 : depth, fragments);
+                }
+            }
+        }
+
+        // A spinner's items, by the text of the view its adapter makes for each.
+        static void WriteItems(StringBuilder sb, AdapterView view, int depth)
+        {
+            var adapter = (view as AbsSpinner)?.Adapter;
+            for (var i = 0; adapter != null && i < adapter.Count; i++)
+            {
+                var row = adapter.GetView(i, null, view);
+                sb.Append(' ', depth * 2).Append(i == view.SelectedItemPosition ? "* " : "- ").Append(row == null ? "" : TextOf(row)).Append('\n');
+            }
+        }
+
+        public string Describe(View view)
+        {
+            var sb = new StringBuilder(view.GetType().Name);
+            var name = view.Id == -1 ? null : _phone.Resources.NameOf(view.Id);
+            if (name != null)
+                sb.Append(" @").Append(name);
+            if (view is TextView text)
+            {
+                // A password field shows dots, as on the phone.
+                var password = (text.InputType & Android.Text.InputTypes.TextVariationPassword) == Android.Text.InputTypes.TextVariationPassword;
+                if (!string.IsNullOrEmpty(text.Text))
+                    sb.Append(" \"").Append(password ? new string('*', text.Text.Length) : text.Text).Append('"');
+                if (!string.IsNullOrEmpty(text.Hint))
+                    sb.Append(" hint=\"").Append(text.Hint).Append('"');
+            }
+            if (view is CompoundButton compound && compound.Checked)
+                sb.Append(" checked");
+            if (!view.Enabled)
+                sb.Append(" enabled=false");
+            return sb.ToString();
+        }
+
+        // The texts shown in a view's subtree, joined.
+        public static string TextOf(View view)
+        {
+            if (view.Visibility != ViewStates.Visible)
+                return "";
+            if (view is TextView t)
+                return t.Text ?? "";
+            if (view is ViewGroup g)
+                return string.Join(" | ", Enumerable.Range(0, g.ChildCount).Select(i => TextOf(g.GetChildAt(i))).Where(s => s.Length > 0));
+            return "";
+        }
+
+        // A shown view with that id name (views under a hidden parent are not on screen).
+        public View Find(string idName)
+        {
+            var id = _phone.Resources.GetIdentifier(idName, "id");
+            return id == 0 || Root == null ? null : Find(Root, id);
+        }
+
+        static View Find(View view, int id)
+        {
+            if (view.Visibility != ViewStates.Visible)
+                return null;
+            if (view.Id == id)
+                return view;
+            if (view is ViewGroup g)
+            {
+                for (var i = 0; i < g.ChildCount; i++)
+                {
+                    var found = Find(g.GetChildAt(i), id);
+                    if (found != null)
+                        return found;
+                }
+            }
+            return null;
+        }
+    }
+}
