@@ -21,7 +21,8 @@ namespace Device
     {
         readonly BlockingCollection<(SendOrPostCallback Callback, object State)> _queue = new BlockingCollection<(SendOrPostCallback, object)>();
 
-        public Thread Thread { get; } = Thread.CurrentThread;
+        // The thread that runs the queue (the device's main loop, or a test driving it).
+        public Thread Thread { get; private set; } = Thread.CurrentThread;
         public Action<Exception> Crashed { get; set; }
 
         public override SynchronizationContext CreateCopy() => this;
@@ -55,8 +56,11 @@ namespace Device
         // Runs one item if one comes within the timeout; an exception in it is reported (the phone would show a crash).
         public bool RunOne(int timeoutMs)
         {
+            Thread = Thread.CurrentThread;
             if (!_queue.TryTake(out var item, timeoutMs))
                 return false;
+            var caller = Current;
+            SetSynchronizationContext(this);
             try
             {
                 item.Callback(item.State);
@@ -65,6 +69,10 @@ namespace Device
             {
                 Console.Error.WriteLine("[device] exception on the UI thread: " + e);
                 Crashed?.Invoke(e);
+            }
+            finally
+            {
+                SetSynchronizationContext(caller);
             }
             return true;
         }
@@ -106,7 +114,13 @@ namespace Device
                             var due = (uint)Field(timerType, "_dueTime").GetValue(t);
                             if (period != uint.MaxValue || due == uint.MaxValue || (bool)Field(timerType, "_canceled").GetValue(t))
                                 continue;
-                            if ((long)Field(timerType, "_startTicks").GetValue(t) + due - now <= horizonMs)
+                            if ((long)Field(timerType, "_startTicks").GetValue(t) + due - now > horizonMs)
+                                continue;
+                            // A delay that only the runtime's own code awaits (a host polling for a process to exit) is not the app's work.
+                            var delay = Field(timerType, "_state").GetValue(t) as System.Threading.Tasks.Task;
+                            var awaiter = delay == null ? null : typeof(System.Threading.Tasks.Task).GetField("m_continuationObject", all).GetValue(delay);
+                            var stateMachine = awaiter?.GetType().GetField("StateMachine", all)?.GetValue(awaiter);
+                            if (stateMachine?.GetType().Assembly.GetName().Name.StartsWith("System.") != true)
                                 return true;
                         }
                     }
@@ -244,6 +258,7 @@ namespace Device
             }
             var activity = (Activity)Activator.CreateInstance(type, true);
             activity.Intent = intent;
+            Note("shows " + type.Name);
             if (top != null)
                 Pause(top);
             var record = new Record { Activity = activity, NoHistory = attribute?.NoHistory == true };

@@ -23,9 +23,11 @@ namespace Device
             {
                 if (args[i] == "--data" && i + 1 < args.Length)
                     data = args[++i];
+                else if (args[i] == "--farm-server" && i + 1 < args.Length)
+                    Route.To(args[++i]);
                 else
                 {
-                    Console.Error.WriteLine("usage: Device [--data DIR]");
+                    Console.Error.WriteLine("usage: Device [--data DIR] [--farm-server URL]");
                     return 2;
                 }
             }
@@ -97,6 +99,9 @@ namespace Device
             var parts = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
             var command = parts[0];
             string result;
+            // The user's touch is handled on the UI thread.
+            var caller = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(_phone.Ui);
             try
             {
                 result = command switch
@@ -115,6 +120,10 @@ namespace Device
             {
                 result = "error: " + e.GetBaseException().Message;
                 Console.Error.WriteLine("[device] " + e);
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(caller);
             }
             if (command != "screen" && command != "wait")
                 _phone.Ui.RunUntilIdle();
@@ -196,13 +205,9 @@ namespace Device
             var activity = _phone.Top;
             if (activity == null)
                 return "no activity";
-            var menu = new Instrumentation().GetOptionsMenu(activity);
-            var itemId = _phone.Resources.GetIdentifier(id, "id");
-            var item = menu == null || itemId == 0 ? null : menu.FindItem(itemId);
-            if (item == null || !item.IsVisible)
-                return "no menu item @" + id + " on screen";
-            activity.OnMenuItemSelected(0, item);
-            return null;
+            // "home" is the action bar's home button (the drawer's hamburger, or the back arrow).
+            var itemId = id == "home" ? Android.Resource.Id.Home : _phone.Resources.GetIdentifier(id, "id");
+            return itemId != 0 && new Instrumentation().PerformMenuItem(activity, itemId) ? null : "no menu item @" + id + " on screen";
         }
 
         string Back()

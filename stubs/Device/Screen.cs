@@ -4,6 +4,8 @@ using System.Linq;
 using System.Text;
 using Android.App;
 using Android.Support.V4.App;
+using Android.Support.V4.View;
+using Android.Support.V4.Widget;
 using Android.Views;
 using Android.Widget;
 using RecyclerView = Android.Support.V7.Widget.RecyclerView;
@@ -41,6 +43,8 @@ namespace Device
                 CollectFragments(fa.SupportFragmentManager, fragments);
             WriteWindow(sb, top.Window, fragments);
             var menu = new Instrumentation().GetOptionsMenu(top);
+            if (new Instrumentation().GetHomeItem(top) != null)
+                sb.Append("  menu @home\n");
             for (var i = 0; menu != null && i < menu.Size(); i++)
             {
                 var item = menu.GetItem(i);
@@ -82,11 +86,29 @@ namespace Device
                 return;
             if (fragments.TryGetValue(view, out var fragment))
                 sb.Append(' ', depth * 2).Append("fragment ").Append(fragment.GetType().Name).Append('\n');
-            sb.Append(' ', depth * 2).Append(Describe(view)).Append('\n');
+            sb.Append(' ', depth * 2).Append(Describe(view));
+            // A closed drawer is off screen: only its place is shown.
+            if (ClosedDrawer(view))
+            {
+                sb.Append(" (drawer closed)\n");
+                return;
+            }
+            sb.Append('\n');
             depth++;
             if (view is AdapterView adapterView && !(view is AbsListView))
             {
                 WriteItems(sb, adapterView, depth);
+                return;
+            }
+            if (view is ViewPager pager)
+            {
+                // The pages made so far, by position; * marks the current one.
+                for (var i = 0; pager.Adapter != null && i < pager.Adapter.Count; i++)
+                {
+                    var page = pager.GetPageView(i);
+                    if (page != null)
+                        WriteRow(sb, (i == pager.CurrentItem ? "* page " : "page ") + i, page, depth, fragments);
+                }
                 return;
             }
             if (view is ViewGroup group)
@@ -95,11 +117,29 @@ namespace Device
                 for (var i = 0; i < group.ChildCount; i++)
                 {
                     if (rows)
-                        sb.Append(' ', depth * 2).Append("row ").Append(i).Append('\n');
-                    Write(sb, group.GetChildAt(i), rows ? depth + 1 : depth, fragments);
+                        WriteRow(sb, "row " + i, group.GetChildAt(i), depth, fragments);
+                    else
+                        Write(sb, group.GetChildAt(i), depth, fragments);
                 }
             }
         }
+
+        static bool ClosedDrawer(View view) => view.Parent is DrawerLayout d && d.GetChildAt(0) != view && !d.IsDrawerOpen(view);
+
+        // A row or page, without the unnamed plain frames around its content (item holders, template roots).
+        void WriteRow(StringBuilder sb, string label, View row, int depth, Dictionary<View, Fragment> fragments)
+        {
+            sb.Append(' ', depth * 2).Append(label).Append('\n');
+            while (Plain(row) && ((ViewGroup)row).ChildCount == 1)
+                row = ((ViewGroup)row).GetChildAt(0);
+            if (!Plain(row))
+                Write(sb, row, depth + 1, fragments);
+            else if (row.Visibility == ViewStates.Visible)
+                for (var i = 0; i < ((ViewGroup)row).ChildCount; i++)
+                    Write(sb, ((ViewGroup)row).GetChildAt(i), depth + 1, fragments);
+        }
+
+        static bool Plain(View view) => view.Id == -1 && (view is FrameLayout || view is LinearLayout || view is RelativeLayout);
 
         // A spinner's items, by the text of the view its adapter makes for each.
         static void WriteItems(StringBuilder sb, AdapterView view, int depth)
@@ -127,7 +167,7 @@ namespace Device
                 if (!string.IsNullOrEmpty(text.Hint))
                     sb.Append(" hint=\"").Append(text.Hint).Append('"');
             }
-            if (view is CompoundButton compound && compound.Checked)
+            if (view is CompoundButton compound && compound.Checked || view is CheckedTextView checkedText && checkedText.Checked)
                 sb.Append(" checked");
             if (!view.Enabled)
                 sb.Append(" enabled=false");
@@ -155,7 +195,7 @@ namespace Device
 
         static View Find(View view, int id)
         {
-            if (view.Visibility != ViewStates.Visible)
+            if (view.Visibility != ViewStates.Visible || ClosedDrawer(view))
                 return null;
             if (view.Id == id)
                 return view;

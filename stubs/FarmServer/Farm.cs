@@ -49,6 +49,14 @@ namespace FarmServer
 
         private string FarmId => (string)_farm["farmId"];
 
+        public void SaveTo(string file)
+        {
+            lock (_lock)
+            {
+                System.IO.File.WriteAllText(file, _farm.ToString());
+            }
+        }
+
         public (int, JToken) Handle(Request r, string user, string pass, string farmIdHeader)
         {
             lock (_lock)
@@ -107,12 +115,19 @@ namespace FarmServer
         private void Routes()
         {
             // Sign-in, configuration, licence terms, outbox.
-            On("GET", "/v2/auth/login", r => Ok(new JObject { ["authorized"] = true, ["isEulaRequired"] = Eula()["approved"]?.Value<bool>() != true, ["failures"] = new JArray() }));
+            // Each user approves the farm's licence terms once; the terms greet the user by first name.
+            On("GET", "/v2/auth/login", r => Ok(new JObject { ["authorized"] = true, ["isEulaRequired"] = r.User["eulaApproved"]?.Value<bool>() != true, ["failures"] = new JArray() }));
             On("GET", "/v4/auth/configuration", r => Ok(Configuration(r)));
-            On("GET", "/v2/auth/eula", r => Ok(Eula()));
+            On("GET", "/v2/auth/eula", r =>
+            {
+                var eula = (JObject)Eula().DeepClone();
+                eula["approved"] = r.User["eulaApproved"]?.Value<bool>() == true;
+                eula["name"] = r.User["firstName"];
+                return Ok(eula);
+            });
             On("POST", "/v2/auth/eula", r =>
             {
-                Eula()["approved"] = r.Obj.GetValue("approved", StringComparison.OrdinalIgnoreCase)?.Value<bool?>() ?? false;
+                r.User["eulaApproved"] = r.Obj.GetValue("approved", StringComparison.OrdinalIgnoreCase)?.Value<bool?>() ?? false;
                 return (200, new JObject());
             });
             On("GET", "/system/herdmanagement", r => Maybe(_farm["herdManagement"]));
@@ -179,7 +194,8 @@ namespace FarmServer
                 }
                 kpi["isFavorite"] = add != null;
                 Bump(nameof(OutboxKey.FavoriteKpiUpdated));
-                return Ok(new JObject { ["failures"] = new JArray() });
+                // The KPI screens read the change as done only from "succeeded".
+                return Ok(new JObject { ["succeeded"] = true, ["failures"] = new JArray() });
             });
             On("GET", "/dashboardwidgets", r => Maybe(_farm["widgets"]?[r.Q("name") ?? ""]));
             On("PUT", "/dashboardwidgets/setup", r => { _farm["widgetSetup"] = r.Obj; return (200, new JObject()); });
@@ -385,7 +401,9 @@ namespace FarmServer
                 ["user"] = user
             };
             conf.Merge(_farm["configuration"]);
-            // No licence is modelled: server status, plan and premium trial come only from a test's SetLicence.
+            // No licence is modelled: the plan parameters name no bundle and no state; server status, plan and premium
+            // trial come only from a test's SetLicence.
+            conf["BizModeParameters"] = new JObject();
             foreach (var p in _licence.Properties().Where(p => p.Name != "premiumTrial"))
             {
                 conf[p.Name] = p.Value.DeepClone();
@@ -393,7 +411,7 @@ namespace FarmServer
             return conf;
         }
 
-        private JObject Eula() => _farm["eula"] as JObject ?? (JObject)(_farm["eula"] = new JObject { ["version"] = "1", ["approved"] = false });
+        private JObject Eula() => _farm["eula"] as JObject ?? (JObject)(_farm["eula"] = new JObject { ["version"] = "1" });
 
         private IEnumerable<JObject> Users() => Col("users").OfType<JObject>();
 

@@ -11,25 +11,30 @@ namespace FarmServer
         {
             var port = 0;
             var data = Path.Combine(AppContext.BaseDirectory, "farm.json");
-            for (var i = 0; i + 1 < args.Length; i += 2)
+            var save = false;
+            for (var i = 0; i < args.Length; i++)
             {
-                if (args[i] == "--port")
+                if (args[i] == "--port" && i + 1 < args.Length)
                 {
-                    port = int.Parse(args[i + 1]);
+                    port = int.Parse(args[++i]);
                 }
-                else if (args[i] == "--data")
+                else if (args[i] == "--data" && i + 1 < args.Length)
                 {
-                    data = args[i + 1];
+                    data = args[++i];
+                }
+                else if (args[i] == "--save")
+                {
+                    save = true;
                 }
                 else
                 {
-                    Console.Error.WriteLine("usage: FarmServer --port N --data path/to/farm.json");
+                    Console.Error.WriteLine("usage: FarmServer --port N --data path/to/farm.json [--save]");
                     return 2;
                 }
             }
 
             var server = new Server();
-            var url = server.Start(data, port);
+            var url = server.Start(data, port, save);
             Console.WriteLine("listening on " + url);
             Console.Out.Flush();
             var stop = new ManualResetEventSlim();

@@ -19,12 +19,15 @@ namespace FarmServer
         private static readonly string[] KnownPrefixes = { "/ReverseProxy/rest/api", "/rest/api", "/api/v2" };
         private HttpListener _listener;
         private Farm _farm;
+        private string _saveFile;
 
         public string BaseUrl { get; private set; }
 
-        public string Start(string dataFile, int port = 0)
+        // With save, each accepted write is kept in the data file, so the farm remembers it after a restart.
+        public string Start(string dataFile, int port = 0, bool save = false)
         {
             _farm = new Farm(JObject.Parse(File.ReadAllText(dataFile)));
+            _saveFile = save ? dataFile : null;
             for (var attempt = 0; ; attempt++)
             {
                 var p = port != 0 ? port : FreePort();
@@ -177,7 +180,12 @@ namespace FarmServer
 
             var (user, pass) = BasicCredentials(request.Headers["Authorization"]);
             var req = new Request(request.HttpMethod.ToUpperInvariant(), path, query, body);
-            return _farm.Handle(req, user, pass, request.Headers["FarmId"]);
+            var result = _farm.Handle(req, user, pass, request.Headers["FarmId"]);
+            if (_saveFile != null && req.Method != "GET" && result.Item1 < 400)
+            {
+                _farm.SaveTo(_saveFile);
+            }
+            return result;
         }
 
         private static (string, string) BasicCredentials(string header)

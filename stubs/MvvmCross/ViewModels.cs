@@ -209,6 +209,8 @@ namespace MvvmCross.ViewModels
         {
             var viewModel = (IMvxViewModel)Mvx.IoCProvider.IoCConstruct(viewModelType);
             beforePrepare?.Invoke(viewModel);
+            // The older lifecycle's public Init() runs first, as the platform's loader calls it.
+            viewModelType.GetMethod("Init", BindingFlags.Public | BindingFlags.Instance, Type.EmptyTypes)?.Invoke(viewModel, null);
             viewModel.Prepare();
             if (hasParameter)
             {

@@ -63,6 +63,8 @@ namespace Android.Support.V7.App
         public ActionBar SupportActionBar { get; private set; }
 
         public void SetSupportActionBar(Android.Support.V7.Widget.Toolbar toolbar) => SupportActionBar = toolbar == null ? null : new ActionBar(toolbar);
+
+        internal override bool HomeShown => SupportActionBar != null && SupportActionBar.IsShowing && SupportActionBar.DisplayHomeAsUpEnabled;
     }
 
     public class AlertDialog : Android.App.AlertDialog

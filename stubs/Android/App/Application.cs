@@ -158,6 +158,9 @@ namespace Android.App
             return _menu;
         }
 
+        // Whether the action bar shows its home button (a plain activity has no action bar here).
+        internal virtual bool HomeShown => false;
+
         internal virtual bool DispatchCreateOptionsMenu(IMenu menu) => OnCreateOptionsMenu(menu);
         internal virtual bool DispatchPrepareOptionsMenu(IMenu menu) => OnPrepareOptionsMenu(menu);
 
@@ -267,6 +270,22 @@ namespace Android.App
         // The options menu as the phone shows it: built on first use and again after InvalidateOptionsMenu
         // (null when the activity declines a menu); choosing an item goes through Activity.OnMenuItemSelected.
         public IMenu GetOptionsMenu(Activity activity) => activity.BuildOptionsMenu();
+
+        // The action bar's home (hamburger or back arrow) button as the item a tap on it hands to
+        // Activity.OnMenuItemSelected (id Android.Resource.Id.Home); null while the activity shows none.
+        public IMenuItem GetHomeItem(Activity activity) => activity.HomeShown ? new Menu().Add(0, Android.Resource.Id.Home, 0, string.Empty) : null;
+
+        // A tap on the home button or on a visible options-menu item: the activity gets the item, then an item
+        // with an action view (a collapsible search field) expands it. False when no such item is shown.
+        public bool PerformMenuItem(Activity activity, int itemId)
+        {
+            var item = itemId == Android.Resource.Id.Home ? GetHomeItem(activity) : GetOptionsMenu(activity)?.FindItem(itemId);
+            if (item == null || !item.IsVisible)
+                return false;
+            activity.OnMenuItemSelected(0, item);
+            item.ExpandActionView();
+            return true;
+        }
     }
 }
 

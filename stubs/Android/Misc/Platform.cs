@@ -38,7 +38,7 @@ namespace Android.OS
 
     public static class Build
     {
-        public const string Fingerprint = "generic/host/host:9/PQ3A/1:user/release-keys";
+        public const string Fingerprint = "phone/host/host:9/PQ3A/1:user/release-keys";
 
         public static class VERSION
         {

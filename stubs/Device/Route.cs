@@ -1,0 +1,55 @@
+// Stand-in for the phone's network: the only server it reaches is the farm server on this machine. Every HTTP
+// request the app sends to a named host (the reverse-proxy and IMS addresses that LoginService names) goes to
+// that server with its path kept; addresses the user typed as an IP stay as they are.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Net;
+using System.Net.Http;
+
+namespace Device
+{
+    public sealed class Route : IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>
+    {
+        readonly Uri _server;
+        IDisposable _subscription;
+
+        Route(Uri server) => _server = server;
+
+        // .NET's HTTP handler announces each request on its diagnostic listener before it connects.
+        public static IDisposable To(string farmServerUrl)
+        {
+            var route = new Route(new Uri(farmServerUrl));
+            route._subscription = DiagnosticListener.AllListeners.Subscribe(route);
+            return route._subscription;
+        }
+
+        public void OnNext(DiagnosticListener listener)
+        {
+            if (listener.Name == "HttpHandlerDiagnosticListener")
+                listener.Subscribe(this, name => name == "System.Net.Http.Request");
+        }
+
+        public void OnNext(KeyValuePair<string, object> e)
+        {
+            if (e.Value?.GetType().GetProperty("Request")?.GetValue(e.Value) is HttpRequestMessage request)
+                Send(request);
+        }
+
+        void Send(HttpRequestMessage request)
+        {
+            var uri = request.RequestUri;
+            if (uri == null || !uri.IsAbsoluteUri || uri.HostNameType != UriHostNameType.Dns || uri.IsLoopback)
+                return;
+            request.RequestUri = new UriBuilder(uri) { Scheme = _server.Scheme, Host = _server.Host, Port = _server.Port }.Uri;
+        }
+
+        public void OnCompleted()
+        {
+        }
+
+        public void OnError(Exception error)
+        {
+        }
+    }
+}
