@@ -333,14 +333,33 @@ namespace Device
             _instrumentation.CallActivityOnDestroy(r.Activity);
         }
 
-        // Back goes to the top dialog, else to the top activity.
+        // Back goes to the top dialog, else to an open drawer of the top activity (its layout closes it, as the
+        // key reaches it first), else to the top activity.
         public void Back()
         {
             var dialog = TopDialog;
             if (dialog != null)
                 dialog.OnBackPressed();
-            else
+            else if (!CloseDrawer(Top?.Window.DecorView))
                 Top?.OnBackPressed();
+        }
+
+        static bool CloseDrawer(View view)
+        {
+            if (!(view is ViewGroup group))
+                return false;
+            for (var i = 0; i < group.ChildCount; i++)
+            {
+                var child = group.GetChildAt(i);
+                if (group is Android.Support.V4.Widget.DrawerLayout drawers && drawers.IsDrawerOpen(child))
+                {
+                    drawers.CloseDrawer(child);
+                    return true;
+                }
+                if (CloseDrawer(child))
+                    return true;
+            }
+            return false;
         }
 
         public Dialog TopDialog => _dialogs.LastOrDefault(d => d.IsShowing && (!(d.Context is Activity a) || a == Top || !_stack.Any(r => r.Activity == a)));

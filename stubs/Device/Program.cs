@@ -143,7 +143,10 @@ namespace Device
             {
                 if (!view.Enabled)
                     return "@" + id + " is disabled";
-                view.PerformClick();
+                // A view that takes no click leaves the touch to the nearest parent that does, as a finger's would.
+                for (var v = view; v != null && !v.PerformClick(); v = v.Parent as View)
+                {
+                }
                 return null;
             }
             if (!int.TryParse(row, out var n))
