@@ -201,9 +201,11 @@ namespace Device
                 return view;
             if (view is ViewGroup g)
             {
-                for (var i = 0; i < g.ChildCount; i++)
+                // A frame stacks its children: a touch reaches the one drawn last (on top) first.
+                var stacked = g is FrameLayout;
+                for (var n = 0; n < g.ChildCount; n++)
                 {
-                    var found = Find(g.GetChildAt(i), id);
+                    var found = Find(g.GetChildAt(stacked ? g.ChildCount - 1 - n : n), id);
                     if (found != null)
                         return found;
                 }
