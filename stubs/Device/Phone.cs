@@ -92,7 +92,7 @@ namespace Device
             }
         }
 
-        // Periodic timers (polling services) never make the app busy; reads the runtime's timer queues.
+        // Periodic timers and polling waits never make the app busy; reads the runtime's timer queues.
         static bool PendingTimer(long horizonMs)
         {
             try
@@ -116,12 +116,16 @@ namespace Device
                                 continue;
                             if ((long)Field(timerType, "_startTicks").GetValue(t) + due - now > horizonMs)
                                 continue;
-                            // A delay that only the runtime's own code awaits (a host polling for a process to exit) is not the app's work.
-                            var delay = Field(timerType, "_state").GetValue(t) as System.Threading.Tasks.Task;
-                            var awaiter = delay == null ? null : typeof(System.Threading.Tasks.Task).GetField("m_continuationObject", all).GetValue(delay);
-                            var stateMachine = awaiter?.GetType().GetField("StateMachine", all)?.GetValue(awaiter);
-                            if (stateMachine?.GetType().Assembly.GetName().Name.StartsWith("System.") != true)
-                                return true;
+                            // A delay of seconds is a polling loop's wait (the network ticker, the app's timers), and a delay that
+                            // only the runtime's own code awaits is a host polling for a process to exit: neither is the app's work.
+                            if (Field(timerType, "_state").GetValue(t) is System.Threading.Tasks.Task delay)
+                            {
+                                var awaiter = typeof(System.Threading.Tasks.Task).GetField("m_continuationObject", all).GetValue(delay);
+                                var stateMachine = awaiter?.GetType().GetField("StateMachine", all)?.GetValue(awaiter);
+                                if (due >= 5000 || stateMachine?.GetType().Assembly.GetName().Name.StartsWith("System.") == true)
+                                    continue;
+                            }
+                            return true;
                         }
                     }
                 }

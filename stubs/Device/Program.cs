@@ -151,6 +151,13 @@ namespace Device
             }
             if (!int.TryParse(row, out var n))
                 return "row must be a number";
+            if (view is AutoCompleteTextView auto)
+            {
+                if (!auto.IsPopupShowing || n < 0 || n >= auto.Adapter.Count)
+                    return "@" + id + " has no suggestion " + n;
+                auto.PerformCompletion(n);
+                return null;
+            }
             if (view is AdapterView list)
             {
                 if (n < 0 || n >= list.Count)

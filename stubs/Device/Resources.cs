@@ -29,7 +29,10 @@ namespace Device
         };
 
         readonly Dictionary<int, (string Type, string Name)> _byId = new Dictionary<int, (string, string)>();
-        readonly Dictionary<string, int> _byName = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
+        // Resource names are case-sensitive (viewPager and ViewPager are two ids); a reference in another case than
+        // its resource falls back to the name that differs only in case.
+        readonly Dictionary<string, int> _byName = new Dictionary<string, int>();
+        readonly Dictionary<string, int> _byNameAnyCase = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
         readonly Dictionary<string, string> _values = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         readonly Dictionary<string, Type> _viewTypes = new Dictionary<string, Type>(StringComparer.OrdinalIgnoreCase);
         readonly Dictionary<string, Type> _viewTypesBySimpleName = new Dictionary<string, Type>(StringComparer.OrdinalIgnoreCase);
@@ -47,6 +50,7 @@ namespace Device
                     var name = field.Name.TrimStart('@');
                     _byId.TryAdd(id, (type, name));
                     _byName[type + "/" + name] = id;
+                    _byNameAnyCase[type + "/" + name] = id;
                 }
             }
             foreach (var file in Directory.GetFiles(Path.Combine(resourceDir, "values"), "*.xml"))
@@ -90,7 +94,8 @@ namespace Device
             }
         }
 
-        public int GetIdentifier(string name, string type) => _byName.TryGetValue(type + "/" + name, out var id) ? id : 0;
+        public int GetIdentifier(string name, string type) =>
+            _byName.TryGetValue(type + "/" + name, out var id) || _byNameAnyCase.TryGetValue(type + "/" + name, out id) ? id : 0;
 
         public string NameOf(int id) => _byId.TryGetValue(id, out var r) ? r.Name : null;
 
@@ -234,6 +239,7 @@ namespace Device
                 LinearLayout => new LinearLayout.LayoutParams(w, h, float.TryParse((string)element.Attribute(XName.Get("layout_weight", AndroidNs)), NumberStyles.Float, CultureInfo.InvariantCulture, out var weight) ? weight : 0f),
                 RelativeLayout => new RelativeLayout.LayoutParams(w, h),
                 FrameLayout => new FrameLayout.LayoutParams(w, h),
+                Android.Support.Design.Widget.CoordinatorLayout => new Android.Support.Design.Widget.CoordinatorLayout.LayoutParams(w, h),
                 _ => new ViewGroup.MarginLayoutParams(w, h)
             };
         }

@@ -48,8 +48,11 @@ namespace Device
             for (var i = 0; menu != null && i < menu.Size(); i++)
             {
                 var item = menu.GetItem(i);
-                if (item.IsVisible)
-                    sb.Append("  menu @").Append(_phone.Resources.NameOf(item.ItemId) ?? item.ItemId.ToString()).Append(" \"").Append(item).Append("\"\n");
+                if (!item.IsVisible)
+                    continue;
+                sb.Append("  menu @").Append(_phone.Resources.NameOf(item.ItemId) ?? item.ItemId.ToString()).Append(" \"").Append(item).Append("\"\n");
+                if (item.IsActionViewExpanded)
+                    Write(sb, item.ActionView, 2, fragments);
             }
             foreach (var dialog in _phone.Dialogs.Where(d => d.IsShowing))
             {
@@ -95,6 +98,9 @@ namespace Device
             }
             sb.Append('\n');
             depth++;
+            // The suggestions that drop down under a text field.
+            for (var i = 0; view is AutoCompleteTextView auto && auto.IsPopupShowing && i < auto.Adapter.Count; i++)
+                WriteRow(sb, "row " + i, auto.Adapter.GetView(i, null, null), depth, fragments);
             if (view is AdapterView adapterView && !(view is AbsListView))
             {
                 WriteItems(sb, adapterView, depth);
@@ -190,7 +196,17 @@ namespace Device
         public View Find(string idName)
         {
             var id = _phone.Resources.GetIdentifier(idName, "id");
-            return id == 0 || Root == null ? null : Find(Root, id);
+            if (id == 0 || Root == null)
+                return null;
+            var found = Find(Root, id);
+            // An expanded action view (a search field) stands in the activity's toolbar.
+            var menu = _phone.TopDialog == null ? new Instrumentation().GetOptionsMenu(_phone.Top) : null;
+            for (var i = 0; found == null && menu != null && i < menu.Size(); i++)
+            {
+                if (menu.GetItem(i).IsVisible && menu.GetItem(i).IsActionViewExpanded)
+                    found = Find(menu.GetItem(i).ActionView, id);
+            }
+            return found;
         }
 
         static View Find(View view, int id)

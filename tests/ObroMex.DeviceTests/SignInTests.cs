@@ -67,5 +67,18 @@ namespace ObroMex.DeviceTests
             Assert.Contains("@txtKpiMainValue \"42%\"", output);
             Assert.Contains("\"Open cows\"", output);
         }
+
+        [Fact]
+        public void ToolbarSearchSuggestsTheFarmsAnimalsAndOpensTheChosenCard()
+        {
+            var output = _phone.Run("menu additional_search_item", "type search_src_text 104", "screen");
+            Assert.Contains("@custom_search_item_name_text \"1047\"", output);
+            Assert.DoesNotContain("\"1021\"", output);
+
+            output = _phone.Run("tap search_src_text 0", "screen");
+
+            Assert.Contains("fragment CowCardView", output);
+            Assert.Contains("@toolbar_title \"1047\"", output);
+        }
     }
 }

@@ -156,6 +156,7 @@ namespace Android.Views
         bool HasSubMenu { get; }
         ISubMenu SubMenu { get; }
         View ActionView { get; }
+        bool IsActionViewExpanded { get; }
         IMenuItem SetTitle(string title);
         IMenuItem SetTitle(ICharSequence title);
         IMenuItem SetIcon(Drawable icon);
@@ -239,6 +240,7 @@ namespace Android.Views
             public bool HasSubMenu => Sub != null;
             public ISubMenu SubMenu => Sub;
             public View ActionView { get; private set; }
+            public bool IsActionViewExpanded => _expanded;
             public ShowAsAction ShowAsAction { get; private set; }
 
             public IMenuItem SetTitle(string title) => SetTitle(new Java.Lang.String(title ?? string.Empty));

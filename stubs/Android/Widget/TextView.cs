@@ -146,9 +146,10 @@ namespace Android.Widget
     {
         public AutoCompleteTextView(Context context) : base(context)
         {
+            TextChanged += (s, e) => IsPopupShowing = Adapter != null && (Text?.Length ?? 0) >= Threshold;
         }
 
-        public AutoCompleteTextView(Context context, IAttributeSet attrs) : base(context, attrs)
+        public AutoCompleteTextView(Context context, IAttributeSet attrs) : this(context)
         {
         }
 
