@@ -1,4 +1,5 @@
 using MvvmCross;
+using Newtonsoft.Json.Linq;
 using ObroMex.Core.Enums;
 using ObroMex.Core.Interfaces;
 using Xunit;
@@ -48,6 +49,23 @@ namespace ObroMex.DeviceTests
             Assert.Matches("@txtValidationMessage \"#?Login_Unauthorized\"", output);
             Assert.DoesNotContain("@loginButton enabled=false", output);
             Assert.Equal("LoginView", _phone.Top);
+        }
+
+        [Fact]
+        public void TrialServerIsRefusedWithTheRightPassword()
+        {
+            _phone.Server.SetLicence(new JObject { ["ServerStatus"] = "Trial" });
+            try
+            {
+                var output = _phone.Run("type txtPassword meadow-7", "tap loginButton", "screen");
+
+                Assert.Matches("@txtValidationMessage \"#?Login_TrailMode\"", output);
+                Assert.Equal("LoginView", _phone.Top);
+            }
+            finally
+            {
+                _phone.Server.SetLicence(new JObject { ["ServerStatus"] = "Active" });
+            }
         }
 
         [Fact]
