@@ -12,17 +12,11 @@ namespace Device
     public sealed class Route : IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>
     {
         readonly Uri _server;
-        IDisposable _subscription;
 
         Route(Uri server) => _server = server;
 
         // .NET's HTTP handler announces each request on its diagnostic listener before it connects.
-        public static IDisposable To(string farmServerUrl)
-        {
-            var route = new Route(new Uri(farmServerUrl));
-            route._subscription = DiagnosticListener.AllListeners.Subscribe(route);
-            return route._subscription;
-        }
+        public static IDisposable To(string farmServerUrl) => DiagnosticListener.AllListeners.Subscribe(new Route(new Uri(farmServerUrl)));
 
         public void OnNext(DiagnosticListener listener)
         {
