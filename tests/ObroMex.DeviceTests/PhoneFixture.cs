@@ -13,8 +13,14 @@ using Xunit.Sdk;
 
 namespace ObroMex.DeviceTests
 {
+    // Every device test class shares the one phone (the app's IoC container is process-wide): [Collection("phone")].
+    [CollectionDefinition("phone")]
+    public sealed class PhoneCollection : ICollectionFixture<PhoneFixture>
+    {
+    }
+
     /// <summary>
-    /// One phone for the class, as a user keeps one: the app started from its launcher on the device stand-in,
+    /// One phone for the test run, as a user keeps one: the app started from its launcher on the device stand-in,
     /// its network routed to the farm server stand-in in this process, with a fresh data folder.
     /// </summary>
     public sealed class PhoneFixture : IDisposable
@@ -49,6 +55,47 @@ namespace ObroMex.DeviceTests
                 Device.Run(command);
             return _output.ToString();
         }
+
+        // The side menu's item with that text (its key, as the texts show), chosen as a user would.
+        public string Open(string item)
+        {
+            // Home is the back arrow while a screen is stacked over the menu's, the drawer's toggle after.
+            var menu = Run("screen");
+            for (var i = 0; i < 10 && menu.Contains("@left_sidebar_menu (drawer closed)"); i++)
+                menu = Run("menu home", "screen");
+            var rows = System.Text.RegularExpressions.Regex.Matches(menu.Substring(menu.IndexOf("@left_sidebar_menu")), "row (\\d+)\\n\\s+\\S+ \"#?" + item + "\"");
+            Assert.True(rows.Count == 1, "no side-menu item " + item + " in\n" + menu);
+            return Run("tap left_sidebar_menu " + rows[0].Groups[1].Value, "screen");
+        }
+
+        // Brings the phone to the dashboard signed in as that user: leaves any screen, logs another user out, signs in.
+        public string SignIn(string user, string password)
+        {
+            for (var i = 0; i < 10 && Top != "MainView" && Top != "LoginView"; i++)
+                Run("back");
+            if (Top == "MainView" && User != user)
+                SignOut();
+            if (Top == "LoginView")
+            {
+                Run("type txtUserName " + user, "type txtPassword " + password, "type txtFarmId demo17", "tap loginButton");
+                if (Top == "EulaView")
+                    Run("tap linkTermsUse", "tap chkTermsUse", "tap linkPrivacyPolicy", "tap chkPrivacyPolicy",
+                        "tap linkLicenseAgreement", "tap chkLicenseAgreement", "tap btnEulaApply");
+                Assert.Equal("MainView", Top);
+                User = user;
+            }
+            return Open("Menu_Dashboard");
+        }
+
+        public void SignOut()
+        {
+            if (Top == "MainView")
+                Open("Menu_LogOut");
+            User = null;
+            Assert.Equal("LoginView", Top);
+        }
+
+        public string User { get; private set; }
 
         public void Dispose()
         {

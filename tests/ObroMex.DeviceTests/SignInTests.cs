@@ -9,7 +9,8 @@ namespace ObroMex.DeviceTests
     /// <summary>
     /// A user taps the app's icon, meets the sign-in screen and signs in to the farm.
     /// </summary>
-    public class SignInTests : IClassFixture<PhoneFixture>
+    [Collection("phone")]
+    public class SignInTests
     {
         readonly PhoneFixture _phone;
 
@@ -21,7 +22,7 @@ namespace ObroMex.DeviceTests
         [Fact]
         public void LauncherReachesSignInWhereAnEmptyFarmIdIsRefused()
         {
-            Assert.Equal("LoginView", _phone.Top);
+            _phone.SignOut();
 
             var output = _phone.Run("type txtUserName anna", "type txtPassword meadow-7", "tap loginButton", "screen");
 

@@ -21,7 +21,7 @@ namespace ObroMex.Droid.Views.Frags.About
     /// </summary>
     [MvxFragmentPresentation(
     typeof(MainViewModel),
-    Resource.Id.main_content, addToBackStack: true)]
+    Resource.Id.content_frame, addToBackStack: true)]
     [Register("AboutView")]
     public class AboutView : BaseFragmentView<AboutViewModel>
     {

@@ -18,7 +18,7 @@ namespace ObroMex.Droid.Views.Frags.AnimalList
     /// <summary>
     /// Shown in the main activity's content frame and not added to the back stack.
     /// </summary>
-    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.contentFrame, addToBackStack: false, ViewModelType = typeof(AnimalListViewModel))]
+    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.content_frame, addToBackStack: false, ViewModelType = typeof(AnimalListViewModel))]
     [Register("AnimalListView")]
     public class AnimalListView : BaseReportListFragment<AnimalListViewModel>
     {

@@ -14,7 +14,7 @@ namespace ObroMex.Droid.Views.Frags.AnimalList
     /// </summary>
     [MvxFragmentPresentation(
     typeof(MainViewModel),
-    Resource.Id.main_content)]
+    Resource.Id.content_frame)]
     [Register("CulledListView")]
     public class CulledListView : BaseReportListFragment<CulledListViewModel>
     {
@@ -49,7 +49,7 @@ namespace ObroMex.Droid.Views.Frags.AnimalList
     /// </summary>
     [MvxFragmentPresentation(
     typeof(MainViewModel),
-    Resource.Id.main_content)]
+    Resource.Id.content_frame)]
     [Register("BranchListView")]
     public class BranchListView : BaseReportListFragment<BranchListViewModel>
     {

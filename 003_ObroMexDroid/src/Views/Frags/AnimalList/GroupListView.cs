@@ -15,7 +15,7 @@ namespace ObroMex.Droid.Views.Frags.AnimalList
     /// </summary>
     [MvxFragmentPresentation(
         typeof(MainViewModel),
-        Resource.Id.main_content)]
+        Resource.Id.content_frame)]
     [Register("GroupListView")]
     public class GroupListView : BaseReportListFragment<GroupListViewModel>
     {

@@ -23,7 +23,7 @@ using MvvmCross.Platforms.Android.Presenters.Attributes;
 
 namespace ObroMex.Droid.Views.Frags.Cards
 {
-	[MvxFragmentPresentationAttribute(typeof(MainViewModel), Resource.Id.mainContent, addToBackStack: true)]
+	[MvxFragmentPresentationAttribute(typeof(MainViewModel), Resource.Id.content_frame, addToBackStack: true)]
 	[Register("CardsPresenterView")]
 	public class CardsPresenterView : BaseFragmentView<CardsPresenterViewModel>
 	{

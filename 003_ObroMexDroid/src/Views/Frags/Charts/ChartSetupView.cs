@@ -16,7 +16,7 @@ namespace ObroMex.Droid.Views.Frags.Charts
     /// Shown in the main content area of the main screen; the true flag is passed to the
     /// presentation attribute as given.
     /// </summary>
-    [MvxFragmentPresentationAttribute(typeof(MainViewModel), Resource.Id.main_content, true)]
+    [MvxFragmentPresentationAttribute(typeof(MainViewModel), Resource.Id.content_frame, true)]
     [Register("ChartSetupView")]
     public class ChartSetupView : BaseFragmentView<ChartSetupViewModel>
     {

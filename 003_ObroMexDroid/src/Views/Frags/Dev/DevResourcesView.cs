@@ -17,7 +17,7 @@ namespace ObroMex.Droid.Views.Frags.Dev
     /// <summary>
     /// The final argument is false, so this screen is not added to the back stack.
     /// </summary>
-    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.MainContentFrame, false)]
+    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.content_frame, false)]
     [Android.Runtime.Register(nameof(DevResourcesView))]
     public class DevResourcesView : MvxFragment<ResourcesViewModel>
     {

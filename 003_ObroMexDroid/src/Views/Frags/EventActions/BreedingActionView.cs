@@ -15,7 +15,7 @@ using MvvmCross.Platforms.Android.Presenters.Attributes;
 
 namespace ObroMex.Droid.Views.Frags.EventActions
 {
-    [MvxFragmentPresentation(typeof(ObroMex.Core.ViewModels.MainViewModel), Resource.Id._main_content, true)]
+    [MvxFragmentPresentation(typeof(ObroMex.Core.ViewModels.MainViewModel), Resource.Id.content_frame, true)]
     [Register(nameof(BreedingActionView))]
     public class BreedingActionView : BaseActionView<BreedingActionViewModel>, View.IOnTouchListener
     {

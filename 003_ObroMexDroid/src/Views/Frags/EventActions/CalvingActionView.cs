@@ -24,7 +24,7 @@ namespace ObroMex.Droid.Views.Frags.EventActions
     /// Shown in the main view model's menu container and added to the back stack; the root pop
     /// setting governs what leaving this screen unwinds.
     /// </summary>
-    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.menuContainer, addToBackStack: true, popBackStack: MvxPopBackStack.Root)]
+    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.content_frame, addToBackStack: true, popBackStack: MvxPopBackStack.Root)]
     [Register(nameof(CalvingActionView))]
     public class CalvingActionView : BaseActionView<CalvingActionViewModel>
     {

@@ -20,7 +20,7 @@ namespace ObroMex.Droid.Views.Frags.EventActions
     /// <summary>
     /// Group change screen: an event date and the target group.
     /// </summary>
-    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.menuContainer, addToBackStack: true, popBackStack: MvxPopBackStack.Root)]
+    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.content_frame, addToBackStack: true, popBackStack: MvxPopBackStack.Root)]
     [Register(nameof(ChangeGroupActionView))]
     public class ChangeGroupActionView : BaseActionView<ChangeGroupActionViewModel>
     {

@@ -22,7 +22,7 @@ namespace ObroMex.Droid.Views.Frags.EventActions
     /// Presented the same way as the other event screens, in the main menu container on the back
     /// stack.
     /// </summary>
-    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.menuContainer, addToBackStack: true, popBackStack: MvxPopBackStack.Root)]
+    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.content_frame, addToBackStack: true, popBackStack: MvxPopBackStack.Root)]
     [Register(nameof(CullingActionView))]
     public class CullingActionView : BaseActionView<CullingActionViewModel>
     {

@@ -21,7 +21,7 @@ namespace ObroMex.Droid.Views.Frags.EventActions
     /// <summary>
     /// Do-not-breed period screen with a start and an end date picker.
     /// </summary>
-    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.menuContainer, addToBackStack: true, popBackStack: MvxPopBackStack.Root)]
+    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.content_frame, addToBackStack: true, popBackStack: MvxPopBackStack.Root)]
     [Register(nameof(DoNotBreedActionView))]
     public class DoNotBreedActionView : BaseActionView<DoNotBreedActionViewModel>
     {

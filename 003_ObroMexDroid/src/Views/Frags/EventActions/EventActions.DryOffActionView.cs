@@ -21,7 +21,7 @@ namespace ObroMex.Droid.Views.Frags.EventActions
     /// <summary>
     /// Dry-off screen: an event date and a dry-off reason.
     /// </summary>
-    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.menuContainer, addToBackStack: true, popBackStack: MvxPopBackStack.Root)]
+    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.content_frame, addToBackStack: true, popBackStack: MvxPopBackStack.Root)]
     [Register(nameof(DryOffActionView))]
     public class DryOffActionView : BaseActionView<DryOffActionViewModel>
     {

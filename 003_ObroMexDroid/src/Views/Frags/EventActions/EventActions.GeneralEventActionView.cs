@@ -20,7 +20,7 @@ namespace ObroMex.Droid.Views.Frags.EventActions
     /// <summary>
     /// General event screen: no date control is assigned, and there are no ErrorTypes mappings.
     /// </summary>
-    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.menuContainer, addToBackStack: true, popBackStack: MvxPopBackStack.Root)]
+    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.content_frame, addToBackStack: true, popBackStack: MvxPopBackStack.Root)]
     [Register(nameof(GeneralEventActionView))]
     public class GeneralEventActionView : BaseActionView<GeneralEventActionViewModel>
     {

@@ -20,7 +20,7 @@ namespace ObroMex.Droid.Views.Frags.EventActions
     /// <summary>
     /// Newborn screen: it only inflates its layout, so all its fields come from bindings.
     /// </summary>
-    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.menuContainer, addToBackStack: true, popBackStack: MvxPopBackStack.Root)]
+    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.content_frame, addToBackStack: true, popBackStack: MvxPopBackStack.Root)]
     [Register(nameof(NewBornActionView))]
     public class NewBornActionView : BaseActionView<NewBornActionViewModel>
     {

@@ -20,7 +20,7 @@ namespace ObroMex.Droid.Views.Frags.EventActions
     /// <summary>
     /// Pregnancy check screen: an event date and the insemination source.
     /// </summary>
-    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.menuContainer, addToBackStack: true, popBackStack: MvxPopBackStack.Root)]
+    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.content_frame, addToBackStack: true, popBackStack: MvxPopBackStack.Root)]
     [Register(nameof(PregnancyActionView))]
     public class PregnancyActionView : BaseActionView<PregnancyActionViewModel>
     {

@@ -11,7 +11,7 @@ namespace ObroMex.Droid.Views.Frags.EventActions
     /// Shown inside the main content area of MainViewModel's host; the true flag adds it to the
     /// back stack.
     /// </summary>
-    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id._main_content, true)]
+    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.content_frame, true)]
     [Register(nameof(NewSireView))]
     public class NewSireView : BaseActionView<ObroMex.Core.ViewModels.EventActions.NewSireViewModel>
     {

@@ -12,7 +12,7 @@ namespace ObroMex.Droid.Views.Frags.Setup
     /// Fragment shown in the main container and added to the back stack; it only inflates the
     /// analytics layout.
     /// </summary>
-    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.frags_container, true)]
+    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.content_frame, true)]
     [Register(nameof(AnalyticPresenterView))]
     public class AnalyticPresenterView : BaseFragmentView<AnalyticPresenterViewModel>
     {

@@ -13,7 +13,7 @@ using MvvmCross.Platforms.Android.Presenters.Attributes;
 
 namespace ObroMex.Droid.Views.Frags.Setup
 {
-    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.frags_container, true)]
+    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.content_frame, true)]
     [Register(nameof(DialogTesterRunnerViewModel))]
     public class DialogTesterRunnerView : BaseFragmentView<DialogTesterRunnerViewModel>
     {

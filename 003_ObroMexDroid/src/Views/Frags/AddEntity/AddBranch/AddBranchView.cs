@@ -15,7 +15,7 @@ using ObroMex.Core.ViewModels;
 
 namespace ObroMex.Droid.Views.Frags.AddEntity.AddBranch
 {
-    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.main_content, addToBackStack: true, popBackStackMode: MvvmCross.Platforms.Android.Presenters.Attributes.MvxPopBackStack.Close)]
+    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.content_frame, addToBackStack: true, popBackStackMode: MvvmCross.Platforms.Android.Presenters.Attributes.MvxPopBackStack.Close)]
     [global::Android.Runtime.Register("AddBranchView")]
     public class AddBranchView : BaseAddEntityView<AddBranchViewModel>
     {

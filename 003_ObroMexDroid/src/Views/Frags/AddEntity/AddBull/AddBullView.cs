@@ -27,7 +27,7 @@ namespace ObroMex.Droid.Views.Frags.AddEntity.AddBull
     /// <summary>
     /// Shown inside MainViewModel's main_content and pushed onto the back stack.
     /// </summary>
-    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.main_content, addToBackStack: true, popBackStackMode: MvvmCross.Platforms.Android.Presenters.Attributes.MvxPopBackStack.Close)]
+    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.content_frame, addToBackStack: true, popBackStackMode: MvvmCross.Platforms.Android.Presenters.Attributes.MvxPopBackStack.Close)]
     [global::Android.Runtime.Register("AddBullView")]
     public class AddBullView : BaseAddEntityView<AddBullViewModel>
     {

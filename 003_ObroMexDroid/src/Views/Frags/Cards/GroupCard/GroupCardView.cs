@@ -15,7 +15,7 @@ using System.Linq;
 
 namespace ObroMex.Droid.Views.Frags.Cards.GroupCard
 {
-    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.blank_fragment, true)]
+    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.content_frame, true)]
     [Register("GroupCardView")]
     public class GroupCardView : BaseEntityCardView<GroupCardViewModel>
     {

@@ -27,7 +27,7 @@ namespace ObroMex.Droid.Views.Frags.EventActions.Tags
     /// Shown in the main content frame and added to the back stack, like the other tag action
     /// screens.
     /// </summary>
-    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.MainContentFrame, true)]
+    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.content_frame, true)]
     [Android.Runtime.Register(nameof(AssignRenrevelTagActionView))]
     public class AssignRenrevelTagActionView : NfcTagScanActionView<AssignRenrevelTagActionViewModel>
     {

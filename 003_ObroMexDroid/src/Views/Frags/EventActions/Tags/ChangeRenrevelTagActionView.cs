@@ -23,7 +23,7 @@ using MvvmCross.Platforms.Android.Presenters.Attributes;
 
 namespace ObroMex.Droid.Views.Frags.EventActions.Tags
 {
-    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.MainContentFrame, true)]
+    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.content_frame, true)]
     [Android.Runtime.Register(nameof(ChangeRenrevelTagActionView))]
     public class ChangeRenrevelTagActionView : NfcTagScanActionView<ChangeRenrevelTagActionViewModel>
     {

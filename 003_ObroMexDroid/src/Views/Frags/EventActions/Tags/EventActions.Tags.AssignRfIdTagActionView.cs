@@ -22,7 +22,7 @@ namespace ObroMex.Droid.Views.Frags.EventActions.Tags
     /// <summary>
     /// RFID tag assignment screen: a tag number and an assignment date.
     /// </summary>
-    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.menuContainer, addToBackStack: true, popBackStack: MvxPopBackStack.Root)]
+    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.content_frame, addToBackStack: true, popBackStack: MvxPopBackStack.Root)]
     [Register(nameof(AssignRfIdTagActionView))]
     public class AssignRfIdTagActionView : BaseActionView<AssignRfIdTagActionViewModel>
     {

@@ -23,7 +23,7 @@ namespace ObroMex.Droid.Views.Frags.EventActions.Tags
     /// RFID tag change screen, built the same way as the assign screen with its own layout and
     /// controls.
     /// </summary>
-    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.menuContainer, addToBackStack: true, popBackStack: MvxPopBackStack.Root)]
+    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.content_frame, addToBackStack: true, popBackStack: MvxPopBackStack.Root)]
     [Register(nameof(ChangeRfIdTagActionView))]
     public class ChangeRfIdTagActionView : BaseActionView<ChangeRfIdTagActionViewModel>
     {

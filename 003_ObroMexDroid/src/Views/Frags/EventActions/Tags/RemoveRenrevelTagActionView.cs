@@ -12,7 +12,7 @@ using MvvmCross.Platforms.Android.Presenters.Attributes;
 
 namespace ObroMex.Droid.Views.Frags.EventActions.Tags
 {
-    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.MainContentFrame, true)]
+    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.content_frame, true)]
     [Android.Runtime.Register(nameof(RemoveRenrevelTagActionView))]
     public class RemoveRenrevelTagActionView : BaseActionView<RemoveRenrevelTagActionViewModel>
     {

@@ -16,7 +16,7 @@ namespace ObroMex.Droid.Views.Frags.EventActions.Tags
     /// Shown inside the main view model's content frame; the third argument asks the presenter to
     /// add this fragment to the back stack.
     /// </summary>
-    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.MainContentFrame, true)]
+    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.content_frame, true)]
     [Android.Runtime.Register(nameof(RemoveRfIdTagActionView))]
     public class RemoveRfIdTagActionView : BaseActionView<RemoveRfIdTagActionViewModel>
     {

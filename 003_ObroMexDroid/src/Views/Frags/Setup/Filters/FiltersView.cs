@@ -12,7 +12,7 @@ using MvvmCross.Platforms.Android.Presenters.Attributes;
 
 namespace ObroMex.Droid.Views.Frags.Setup.Filters
 {
-    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.frags_container, true)]
+    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.content_frame, true)]
     [Register(nameof(FiltersView))]
     public class FiltersView : BaseFragmentView<FiltersViewModel>
     {

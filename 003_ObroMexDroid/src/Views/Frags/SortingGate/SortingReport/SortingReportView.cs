@@ -28,7 +28,7 @@ namespace ObroMex.Droid.Views.Frags.SortingGate.SortingReport
     /// Fragment shown in the main view model's container and kept off the back stack; lists sorted
     /// animals per pen and lets the user pick a shift from the options menu.
     /// </summary>
-    [MvxFragmentPresentation(typeof(Core.ViewModels.MainViewModel), Resource.Id.frags_container, false)]
+    [MvxFragmentPresentation(typeof(Core.ViewModels.MainViewModel), Resource.Id.content_frame, false)]
     [Register(nameof(SortingReportView))]
     public class SortingReportView : BaseFragmentView<SortingReportViewModel>
     {

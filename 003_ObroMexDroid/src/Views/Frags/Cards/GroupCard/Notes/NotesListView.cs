@@ -13,7 +13,7 @@ namespace ObroMex.Droid.Views.Frags.Cards.GroupCard.Notes
     /// <summary>
     /// Shown inside the main view model's content frame and added to the back stack.
     /// </summary>
-    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.ContentFrameLayout, true)]
+    [MvxFragmentPresentation(typeof(MainViewModel), Resource.Id.content_frame, true)]
     [Register(nameof(NotesListView))]
     public class NotesListView : BaseFragmentView<NotesListViewModel>
     {
