@@ -47,6 +47,14 @@ namespace FarmServer
             }
         }
 
+        public JObject Animal(string name)
+        {
+            lock (_lock)
+            {
+                return (JObject)Col("animals").OfType<JObject>().FirstOrDefault(a => (string)a["animalName"] == name)?.DeepClone();
+            }
+        }
+
         private string FarmId => (string)_farm["farmId"];
 
         public void SaveTo(string file)
@@ -651,7 +659,8 @@ namespace FarmServer
                         ["groupId"] = a["groupId"], ["groupName"] = GroupName(a), ["isCulled"] = a["isCulled"] ?? false
                     });
                 case "eventsTimeline":
-                    return Maybe(a["timeline"]);
+                    // The lactation status and numbers follow the animal, which events change.
+                    return Ok(new JObject { ["lactationStatus"] = a["status"], ["lactationNumber"] = a["lactationNumber"] ?? 0, ["dim"] = a["dim"] ?? 0 });
                 case "animalInfoMetaData":
                     return Maybe(_farm["animalInfoMetaData"]);
                 default:
@@ -722,10 +731,14 @@ namespace FarmServer
                     return Collection(_farm["availableEvents"] as JArray ?? new JArray());
                 case "metadata":
                     var meta = _farm["eventMetadata"]?[r.Q("type") ?? ""] as JObject;
-                    if (meta != null && (string)r.Q("type") == "ChangeGroup")
+                    if (meta != null)
                     {
+                        // The group pickers list the farm's current groups.
                         meta = (JObject)meta.DeepClone();
-                        meta["groups"] = new JArray(Groups(false).Select(GroupMeta));
+                        foreach (var key in new[] { "groups", "cowGroups", "newbornsGroups" }.Where(k => meta[k] != null))
+                        {
+                            meta[key] = new JArray(Groups(false).Select(GroupMeta));
+                        }
                     }
                     return Maybe(meta);
                 default:
@@ -784,6 +797,22 @@ namespace FarmServer
                 case "Calving":
                     a["lactationNumber"] = ((int?)a["lactationNumber"] ?? 0) + 1;
                     a["status"] = "Fresh";
+                    a["dim"] = 0;
+                    a["groupId"] = (int?)ev["destinationGroup"] is int calvingGroup && calvingGroup != 0 ? calvingGroup : a["groupId"];
+                    // Each live newborn with a number becomes an animal of its group.
+                    foreach (var calf in (ev["newborns"] as JArray ?? new JArray()).OfType<JObject>().Where(c => Name<ObroMex.Core.Models.Enums.Condition>(c["Condition"] ?? c["condition"]) == "Alive"))
+                    {
+                        var calfName = (string)(calf["AnimalName"] ?? calf["animalName"]);
+                        if (!string.IsNullOrWhiteSpace(calfName))
+                        {
+                            var female = Name<ObroMex.Core.Models.Enums.Sex>(calf["Sex"] ?? calf["sex"]) == "Female";
+                            Add("animals", new JObject
+                            {
+                                ["animalName"] = calfName, ["sex"] = female ? "Female" : "Male", ["status"] = female ? "Heifer" : "BullCalf",
+                                ["groupId"] = calf["DestinationGroup"] ?? calf["destinationGroup"], ["lactationNumber"] = 0, ["isCulled"] = false, ["events"] = new JArray()
+                            });
+                        }
+                    }
                     break;
                 case "Breeding":
                     a["status"] = "Inseminated";

@@ -69,6 +69,9 @@ namespace FarmServer
 
         public IReadOnlyList<JObject> SoftwareBatchRequests => _farm.SoftwareBatchRequests;
 
+        // For tests only: a copy of the farm's animal with that number, as the farm keeps it.
+        public JObject Animal(string name) => _farm.Animal(name);
+
         private static int FreePort()
         {
             var l = new TcpListener(IPAddress.Loopback, 0);

@@ -27,7 +27,7 @@ namespace MvvmCross.Platforms.Android.Presenters
 
 namespace MvvmCross.Platforms.Android.Presenters.Attributes
 {
-    // Root: clear the back stack first; Inclusive: pop back to and including an earlier copy of this fragment;
+    // Root: stack over the screen it was opened from, which closing it shows again (a calving keeps its screen under the newborn's); Inclusive: pop back to and including an earlier copy of this fragment;
     // Close: pop the current top entry first (the new fragment takes its place).
     public enum MvxPopBackStack
     {
@@ -175,9 +175,6 @@ namespace MvvmCross.Droid.Support.V7.AppCompat
 
             switch (attribute?.PopBackStack ?? MvxPopBackStack.None)
             {
-                case MvxPopBackStack.Root:
-                    manager.PopBackStackImmediate(null, FragmentManager.PopBackStackInclusive);
-                    break;
                 case MvxPopBackStack.Inclusive:
                     manager.PopBackStackImmediate(tag, FragmentManager.PopBackStackInclusive);
                     break;

@@ -422,12 +422,13 @@ namespace Android.Support.V4.App
             InvalidateMenu(f);
         }
 
-        internal void Remove(Fragment f)
+        // A fragment that a back-stack entry can bring back keeps its instance (its view goes).
+        internal void Remove(Fragment f, bool kept = false)
         {
             if (!_added.Remove(f))
                 return;
             f.IsRemoving = true;
-            MoveTo(f, Initializing);
+            MoveTo(f, kept ? Created : Initializing);
             InvalidateMenu(f);
             f.FragmentManager = null;
             f.IsRemoving = false;
@@ -602,7 +603,7 @@ namespace Android.Support.V4.App
                     case Op.Replace:
                         var removed = _manager.InContainer(container);
                         foreach (var old in removed)
-                            _manager.Remove(old);
+                            _manager.Remove(old, AddedToBackStack);
                         f.Id = container;
                         _manager.Add(f);
                         _ops[i] = (op, f, container, removed);

@@ -181,6 +181,14 @@ namespace Android.Widget
     public abstract class AbsListView : AdapterView<IListAdapter>
     {
         bool _layoutPending;
+        bool _waitsForWindow;
+
+        protected override void OnAttachedToWindow()
+        {
+            base.OnAttachedToWindow();
+            if (_waitsForWindow)
+                DataChanged();
+        }
 
         protected AbsListView(Context context) : base(context)
         {
@@ -207,6 +215,10 @@ namespace Android.Widget
             App.Application.Post(() =>
             {
                 _layoutPending = false;
+                // A list off the window is laid out when it is on one.
+                _waitsForWindow = !IsAttachedToWindow;
+                if (_waitsForWindow)
+                    return;
                 var recycled = new List<View>();
                 for (int i = 0; i < ChildCount; i++)
                     recycled.Add(GetChildAt(i));

@@ -288,7 +288,7 @@ namespace ObroMex.Core.ViewModels.EventActions
                 // Registers this method so a network error can retry it. The finally block always
                 // removes the registration.
                 RegisterForNetWorkError(GetMedatData<T>);
-                var response = await ((ICowCardApiService)AppServices.DataService).GetEventMetaData<T>(EventAction.EntityId,
+                var response = await AppServices.DataService.GetEventMetaData<T>(EventAction.EntityId,
                     EventAction.AvailableEvents.Type.ToString());
 
                 // On an error, SetMetaData gets default(T), which is null for reference types. The

@@ -100,9 +100,9 @@ namespace ObroMex.Core.ViewModels.Cards.CowCard
 
         public override Task InitTabs()
         {
-            // Runs on a thread-pool thread. SelectedTab is reset to Events here, before the
-            // navigation hook may change it.
-            return Task.Run(() =>
+            // Runs before the card's view is shown, which builds its pages from these tabs.
+            // SelectedTab is reset to Events here, before the navigation hook may change it.
+            var init = new Task(() =>
             {
                 SelectedTab = CardTabs.Events;
                 Tabs = new Dictionary<CardTabs, IMvxViewModel>();
@@ -116,6 +116,8 @@ namespace ObroMex.Core.ViewModels.Cards.CowCard
                 CardDetailsVm = new CowDetailsViewModel(this);
                 Tabs.AddOrUpdate(CardTabs.Details, CardDetailsVm);
             });
+            init.RunSynchronously();
+            return init;
         }
 
         public override async Task GetEntityInfo()

@@ -161,7 +161,7 @@ namespace ObroMex.Droid.Views.Frags.Cards.CowCards
         public override void OnDestroyView()
         {
             ParentActivity.SearchOpen -= ParentActivityOnSearchOpen;
-            base.OnDestroy();
+            base.OnDestroyView();
         }
         
         protected override void ViewModelInitialized()
