@@ -108,12 +108,13 @@ namespace Device
                 {
                     "screen" => _screen.Render().TrimEnd('\n'),
                     "tap" when parts.Length >= 2 => Tap(parts[1], parts.Length > 2 ? parts[2] : null),
+                    "swipe" when parts.Length == 3 => Swipe(parts[1], parts[2]),
                     "type" when parts.Length >= 2 => Type(parts[1], parts.Length > 2 ? parts[2] : ""),
                     "pick" when parts.Length == 3 => Pick(parts[1], parts[2]),
                     "menu" when parts.Length == 2 => Menu(parts[1]),
                     "back" => Back(),
                     "wait" when parts.Length == 2 && int.TryParse(parts[1], out var ms) => Wait(ms),
-                    _ => "unknown command: " + line + " (screen, tap ID [N], type ID TEXT, pick ID N, menu ID, back, wait MS, quit)"
+                    _ => "unknown command: " + line + " (screen, tap ID [N], swipe ID [N] left|right, type ID TEXT, pick ID N, menu ID, back, wait MS, quit)"
                 };
             }
             catch (Exception e)
@@ -170,10 +171,39 @@ namespace Device
             {
                 if (n < 0 || n >= recycler.ChildCount)
                     return "@" + id + " has no row " + n;
-                recycler.GetChildAt(n).PerformClick();
+                // A finger's tap: the row's touch listener gets it first, then its click.
+                var rowView = recycler.GetChildAt(n);
+                if (!Touch(rowView, 0))
+                    rowView.PerformClick();
                 return null;
             }
             return "@" + id + " is not a list";
+        }
+
+        // A press and a lift on the view, the lift dx pixels to the side (0: a tap); true when the view took it.
+        static bool Touch(View view, float dx)
+        {
+            view.DispatchTouchEvent(MotionEvent.Obtain(0, 0, MotionEventActions.Down, 500, 100, 0));
+            return view.DispatchTouchEvent(MotionEvent.Obtain(0, 100, MotionEventActions.Up, 500 + dx, 100, 0));
+        }
+
+        // swipe ID [N] left|right: a finger moved across the view (row N of a list) to that side.
+        string Swipe(string id, string rest)
+        {
+            var view = _screen.Find(id);
+            if (view == null)
+                return NotShown(id);
+            var args = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (args.Length == 2)
+            {
+                if (!(view is ViewGroup list) || !int.TryParse(args[0], out var n) || n < 0 || n >= list.ChildCount)
+                    return "@" + id + " has no row " + args[0];
+                view = list.GetChildAt(n);
+            }
+            var side = args[args.Length - 1];
+            if (side != "left" && side != "right")
+                return "swipe ID [N] left|right";
+            return Touch(view, side == "left" ? -1000 : 1000) ? null : "@" + id + " takes no swipe";
         }
 
         string Type(string id, string text)
@@ -216,7 +246,7 @@ namespace Device
             if (activity == null)
                 return "no activity";
             // "home" is the action bar's home button (the drawer's hamburger, or the back arrow).
-            var itemId = id == "home" ? Android.Resource.Id.Home : _phone.Resources.GetIdentifier(id, "id");
+            var itemId = id == "home" ? Android.Resource.Id.Home : int.TryParse(id, out var number) ? number : _phone.Resources.GetIdentifier(id, "id");
             return itemId != 0 && new Instrumentation().PerformMenuItem(activity, itemId) ? null : "no menu item @" + id + " on screen";
         }
 

@@ -99,6 +99,9 @@ namespace Device
 
         public string NameOf(int id) => _byId.TryGetValue(id, out var r) ? r.Name : null;
 
+        // The name of an @id resource (a menu item added in code with a plain number has none).
+        public string IdName(int id) => _byId.TryGetValue(id, out var r) && r.Type == "id" ? r.Name : null;
+
         public string GetValue(int id) => _byId.TryGetValue(id, out var r) ? Resolve("@" + r.Type + "/" + r.Name) : null;
 
         // "@type/name" (followed through references) or a plain value.

@@ -50,7 +50,7 @@ namespace Device
                 var item = menu.GetItem(i);
                 if (!item.IsVisible)
                     continue;
-                sb.Append("  menu @").Append(_phone.Resources.NameOf(item.ItemId) ?? item.ItemId.ToString()).Append(" \"").Append(item).Append("\"\n");
+                sb.Append("  menu @").Append(_phone.Resources.IdName(item.ItemId) ?? item.ItemId.ToString()).Append(" \"").Append(item).Append("\"\n");
                 if (item.IsActionViewExpanded)
                     Write(sb, item.ActionView, 2, fragments);
             }

@@ -565,14 +565,23 @@ namespace FarmServer
             }).ToList();
             var total = rows.Count;
 
+            // The values a filter can choose from: each filterable column's values in the unfiltered rows.
+            var filterValues = new JArray(columns.OfType<JObject>().Where(c => c["isFilterEnable"]?.Value<bool>() == true).Select(c => new JObject
+            {
+                ["calculationName"] = c["key"], ["isLocalization"] = false,
+                ["values"] = new JArray(rows.Select(x => x[(string)c["key"]]?.ToString()).Where(v => !string.IsNullOrEmpty(v)).Distinct().OrderBy(v => v).Select(v => new JObject { ["key"] = v, ["value"] = v }))
+            }));
+            // Conditions as the client writes them, joined by " And ": "Key In ('a','b')", "Key Eq v", "Key Ne v",
+            // "Key Gt n", "Key Lt n", "Key IRn (a,b)" (between), "Key ORn (a,b)" (outside).
             foreach (var cond in (r.Q("filter") ?? "").Split(" And ", StringSplitOptions.RemoveEmptyEntries))
             {
-                var i = cond.IndexOf('=');
-                if (i > 0)
+                var m = System.Text.RegularExpressions.Regex.Match(cond.Trim(), @"^(\S+) (In|Eq|Ne|Gt|Lt|IRn|ORn) (.*)$");
+                if (m.Success)
                 {
-                    var key = cond.Substring(0, i).Trim();
-                    var val = cond.Substring(i + 1).Trim();
-                    rows = rows.Where(x => Same(x[key]?.ToString(), val)).ToList();
+                    var key = m.Groups[1].Value;
+                    var op = m.Groups[2].Value;
+                    var vals = m.Groups[3].Value.Trim().TrimStart('(').TrimEnd(')').Split(',').Select(v => v.Trim().Trim('\'')).ToList();
+                    rows = rows.Where(x => Matches(x[key], op, vals)).ToList();
                 }
             }
             if (r.Q("filterColumnName") is string fcol && r.Q("filterValue") is string fval)
@@ -606,14 +615,41 @@ namespace FarmServer
                 {
                     ["reportId"] = def["id"] ?? 0, ["reportUid"] = def["id"] ?? 0, ["reportKeyType"] = keyType, ["reportName"] = def["name"],
                     ["lastUpdated"] = Now(), ["reportTime"] = Now(), ["rowCount"] = rows.Count, ["rowTotal"] = total, ["rowTotalAfterFilter"] = afterFilter,
-                    ["isAllowOverrideSorting"] = true
+                    ["isAllowOverrideSorting"] = true, ["filterValues"] = filterValues
                 },
                 ["columns"] = cols,
                 ["rows"] = new JArray(rows),
                 ["coloring"] = new JArray(),
                 ["navigation"] = new JArray(),
-                ["rowActions"] = new JArray()
+                // Every row offers the actions its report or list names.
+                ["rowActions"] = new JArray(def["actions"] is JArray actions && actions.Count > 0
+                    ? rows.Select(x => new JObject { ["rowNumber"] = x["rowNumber"], ["actions"] = new JArray(actions.Select(t => new JObject { ["type"] = t })) })
+                    : Enumerable.Empty<JObject>())
             };
+        }
+
+        private static bool Matches(JToken cell, string op, List<string> vals)
+        {
+            var text = cell?.ToString() ?? "";
+            var num = double.TryParse(text, out var n) ? n : (double?)null;
+            var bounds = vals.Select(v => double.TryParse(v, out var b) ? b : double.NaN).ToList();
+            switch (op)
+            {
+                case "In":
+                    return vals.Any(v => Same(v, text));
+                case "Eq":
+                    return Same(vals[0], text);
+                case "Ne":
+                    return !Same(vals[0], text);
+                case "Gt":
+                    return num > bounds[0];
+                case "Lt":
+                    return num < bounds[0];
+                case "IRn":
+                    return bounds.Count == 2 && num >= bounds[0] && num <= bounds[1];
+                default:
+                    return bounds.Count == 2 && (num < bounds[0] || num > bounds[1]);
+            }
         }
 
         private static int Cmp(IComparable a, IComparable b)

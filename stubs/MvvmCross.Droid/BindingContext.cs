@@ -154,6 +154,10 @@ namespace MvvmCross.Platforms.Android.Binding.Binders
     internal sealed class MvxBindingLayoutFactory : LayoutInflater.IFactory
     {
         private readonly List<KeyValuePair<View, string>> _bindings = new List<KeyValuePair<View, string>>();
+        private static readonly Stack<MvxBindingLayoutFactory> Running = new Stack<MvxBindingLayoutFactory>();
+
+        // Hands a plain inflation's elements to the binding inflation that is running, if any.
+        public static readonly LayoutInflater.IFactory Ambient = new AmbientFactory();
 
         public static View Inflate(IMvxAndroidBindingContext context, LayoutInflater inflater, int resourceId, ViewGroup viewGroup, bool attachToRoot)
         {
@@ -161,12 +165,14 @@ namespace MvvmCross.Platforms.Android.Binding.Binders
             inflater.SetFactory(factory);
             View view;
             MvxAndroidBindingContextHelpers.Push(context);
+            Running.Push(factory);
             try
             {
                 view = inflater.Inflate(resourceId, viewGroup, attachToRoot);
             }
             finally
             {
+                Running.Pop();
                 MvxAndroidBindingContextHelpers.Pop();
             }
 
@@ -194,6 +200,11 @@ namespace MvvmCross.Platforms.Android.Binding.Binders
             }
 
             return view;
+        }
+
+        private sealed class AmbientFactory : LayoutInflater.IFactory
+        {
+            public View OnCreateView(string name, Context context, IAttributeSet attrs) => Running.Count > 0 ? Running.Peek().OnCreateView(name, context, attrs) : null;
         }
 
         private static View Create(Type type, Context context, IAttributeSet attrs)

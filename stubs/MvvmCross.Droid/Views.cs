@@ -104,6 +104,18 @@ namespace MvvmCross.Droid.Support.V7.AppCompat
             SetContentView(this.BindingInflate(layoutResID, null));
         }
 
+        // The activity's context wrapper: a plain inflation made while a binding inflation runs (a custom control
+        // inflating its own layout) binds its MvxBind attributes to that inflation's binding context.
+        public override Java.Lang.Object GetSystemService(string name)
+        {
+            var service = base.GetSystemService(name);
+            if (service is LayoutInflater inflater && inflater.Factory == null)
+            {
+                inflater.SetFactory(MvvmCross.Platforms.Android.Binding.Binders.MvxBindingLayoutFactory.Ambient);
+            }
+            return service;
+        }
+
         protected override void OnCreate(Bundle bundle)
         {
             base.OnCreate(bundle);

@@ -1,0 +1,87 @@
+using System;
+using System.Net.Http;
+using System.Text;
+using Xunit;
+
+namespace ObroMex.DeviceTests
+{
+    /// <summary>
+    /// The animal, group and culled lists: rows from the farm, row taps, add actions and un-culling.
+    /// </summary>
+    [Collection("phone")]
+    public class ListsTests
+    {
+        readonly PhoneFixture _phone;
+
+        public ListsTests(PhoneFixture phone)
+        {
+            _phone = phone;
+        }
+
+        [Fact]
+        public void AnimalListShowsTheFarmsAnimalsOpensTheirCardAndAddsAnAnimal()
+        {
+            _phone.SignIn("anna", "meadow-7");
+
+            var output = _phone.Open("Menu_AnimalList");
+
+            Assert.Contains("@report_toolbar_row_count \"6\"", output);
+            Assert.Matches("@reportRowTitle \"1021\"\\s+TextView @reportRowGroup \"High yield\"\\s+ReportCellsLinearLayout[^\\n]*\\n(.*\\n){3}.*@textViewKey \"DIM\"\\s+TextView @textViewValue \"180\"", output);
+            Assert.Contains("fragment CardsPresenterView", _phone.Run("tap reports_list_content_recycler_view 0", "screen"));
+            _phone.Run("back");
+            Assert.Contains("fragment AddCowView", _phone.Run("tap FabButton", "screen"));
+            _phone.Run("back");
+        }
+
+        [Fact]
+        public void GroupListShowsGroupsOpensTheCardAddsAGroupAndOpensTheNotes()
+        {
+            _phone.SignIn("anna", "meadow-7");
+
+            var output = _phone.Open("Menu_GroupList");
+
+            Assert.Contains("@report_toolbar_row_count \"4\"", output);
+            Assert.Contains("@reportRowTitle \"Dry cows\"", output);
+            Assert.Contains("fragment GroupCardView", _phone.Run("tap reports_list_content_recycler_view 1", "screen"));
+            _phone.Run("back");
+            Assert.Contains("fragment CreateGroupView", _phone.Run("tap FabButton", "screen"));
+            _phone.Run("back");
+            Assert.Contains("fragment NotesListView", _phone.Run("menu 1", "screen"));
+            _phone.Run("back");
+        }
+
+        [Fact]
+        public void UnCullingMovesTheAnimalFromTheCulledListToTheAnimalList()
+        {
+            _phone.SignIn("anna", "meadow-7");
+            Assert.Contains("@reportRowTitle \"1260\"", _phone.Open("CulledAnimalList"));
+
+            try
+            {
+                Assert.Contains("@reportActionName \"unculled\"", _phone.Run("swipe reports_list_content_recycler_view 0 left", "screen"));
+                var output = _phone.Run("tap reportActionName", "screen");
+
+                Assert.Contains("@report_toolbar_row_count \"0\"", output);
+                Assert.DoesNotContain("1260", output);
+                Assert.Contains("@reportRowTitle \"1260\"", _phone.Open("Menu_AnimalList"));
+            }
+            finally
+            {
+                SetCulled(7, true);
+            }
+        }
+
+        // Puts the farm back as it was: the animal culled again, as the farm server's own endpoint does it.
+        void SetCulled(int animalId, bool culled)
+        {
+            using var http = new HttpClient();
+            var request = new HttpRequestMessage(HttpMethod.Put, _phone.Server.BaseUrl + "animals/" + animalId + "/isculled")
+            {
+                Content = new StringContent("{\"cowId\":" + animalId + ",\"newState\":" + (culled ? "true" : "false") + "}", Encoding.UTF8, "application/json")
+            };
+            request.Headers.Add("Authorization", "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes("anna_demo17_IL01:meadow-7")));
+            request.Headers.Add("FarmId", "demo17");
+            http.Send(request).EnsureSuccessStatusCode();
+        }
+    }
+}
