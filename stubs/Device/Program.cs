@@ -110,10 +110,10 @@ namespace Device
                     "tap" when parts.Length >= 2 => Tap(parts[1], parts.Length > 2 ? parts[2] : null),
                     "type" when parts.Length >= 2 => Type(parts[1], parts.Length > 2 ? parts[2] : ""),
                     "pick" when parts.Length == 3 => Pick(parts[1], parts[2]),
-                    "menu" when parts.Length == 2 => Menu(parts[1]),
+                    "menu" when parts.Length >= 2 => Menu(parts[1], parts.Length > 2 ? parts[2] : null),
                     "back" => Back(),
                     "wait" when parts.Length == 2 && int.TryParse(parts[1], out var ms) => Wait(ms),
-                    _ => "unknown command: " + line + " (screen, tap ID [N], type ID TEXT, pick ID N, menu ID, back, wait MS, quit)"
+                    _ => "unknown command: " + line + " (screen, tap ID [N], type ID TEXT, pick ID N, menu ID [N], back, wait MS, quit)"
                 };
             }
             catch (Exception e)
@@ -163,6 +163,12 @@ namespace Device
                 if (n < 0 || n >= list.Count)
                     return "@" + id + " has no row " + n;
                 var rowView = view is ViewGroup g && n < g.ChildCount ? g.GetChildAt(n) : null;
+                // A row whose content takes clicks gets the touch itself, as on the phone; else the list's item click.
+                for (var v = rowView; v != null; v = v is ViewGroup rg && rg.ChildCount == 1 ? rg.GetChildAt(0) : null)
+                {
+                    if (v.PerformClick())
+                        return null;
+                }
                 list.PerformItemClick(rowView, n, n);
                 return null;
             }
@@ -205,19 +211,32 @@ namespace Device
                 case ViewPager pager:
                     pager.SetCurrentItem(n);
                     return null;
+                case Com.Syncfusion.Sfrangeslider.SfRangeSlider slider:
+                    // The knob dragged to that value.
+                    slider.Value = n;
+                    return null;
                 default:
                     return "@" + id + " has no items to pick";
             }
         }
 
-        string Menu(string id)
+        string Menu(string id, string subItem)
         {
             var activity = _phone.Top;
             if (activity == null)
                 return "no activity";
             // "home" is the action bar's home button (the drawer's hamburger, or the back arrow).
             var itemId = id == "home" ? Android.Resource.Id.Home : _phone.Resources.GetIdentifier(id, "id");
-            return itemId != 0 && new Instrumentation().PerformMenuItem(activity, itemId) ? null : "no menu item @" + id + " on screen";
+            if (itemId == 0 || !new Instrumentation().PerformMenuItem(activity, itemId))
+                return "no menu item @" + id + " on screen";
+            if (subItem == null)
+                return null;
+            // The item's sub-menu drops down; item N of it is chosen.
+            var sub = new Instrumentation().GetOptionsMenu(activity)?.FindItem(itemId)?.SubMenu;
+            if (sub == null || !int.TryParse(subItem, out var n) || n < 0 || n >= sub.Size())
+                return "@" + id + " has no sub-menu item " + subItem;
+            activity.OnMenuItemSelected(0, sub.GetItem(n));
+            return null;
         }
 
         string Back()

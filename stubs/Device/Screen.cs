@@ -53,6 +53,9 @@ namespace Device
                 sb.Append("  menu @").Append(_phone.Resources.NameOf(item.ItemId) ?? item.ItemId.ToString()).Append(" \"").Append(item).Append("\"\n");
                 if (item.IsActionViewExpanded)
                     Write(sb, item.ActionView, 2, fragments);
+                // A sub-menu's items, as they drop down from the item.
+                for (var j = 0; item.HasSubMenu && j < item.SubMenu.Size(); j++)
+                    sb.Append("    item ").Append(j).Append(" \"").Append(item.SubMenu.GetItem(j)).Append("\"\n");
             }
             foreach (var dialog in _phone.Dialogs.Where(d => d.IsShowing))
             {

@@ -301,18 +301,23 @@ namespace FarmServer
             });
             On("POST", "/ledoperation/adhoctask", r =>
             {
-                var ids = (r.Obj["animalIdsList"] ?? r.Obj["AnimalIdsList"])?.Select(x => (string)x).ToList() ?? new List<string>();
-                foreach (var a in Col("animals").OfType<JObject>().Where(a => ids.Contains((string)a["animalName"]) || ids.Contains((string)a["id"])))
+                // The report's animals (their ids) light up, the report named as the reason.
+                var ids = r.Obj["animalIds"]?.Select(x => (string)x).ToList() ?? new List<string>();
+                var rep = Find("reports", (int?)r.Obj["reportId"] ?? -1);
+                foreach (var a in Col("animals").OfType<JObject>().Where(a => ids.Contains((string)a["id"])))
                 {
                     a["ledStatus"] = "On";
+                    a["ledReasons"] = new JArray(new JObject { ["reportId"] = r.Obj["reportId"], ["reportName"] = rep?["name"], ["reportCategory"] = rep?["category"] });
                 }
                 return Ok(new JObject { ["failures"] = new JArray() });
             });
             On("POST", "/ledoperation/turnledoff", r =>
             {
-                foreach (var a in Col("animals").OfType<JObject>())
+                var ids = r.Obj["animalIds"]?.Select(x => (int)x).ToList() ?? new List<int>();
+                foreach (var a in Col("animals").OfType<JObject>().Where(a => ids.Contains((int)a["id"])))
                 {
                     a.Remove("ledStatus");
+                    a.Remove("ledReasons");
                 }
                 return Ok(new JObject { ["failures"] = new JArray() });
             });
@@ -320,7 +325,8 @@ namespace FarmServer
             {
                 ["animals"] = new JArray(Col("animals").OfType<JObject>().Where(a => a["ledStatus"] != null).Select(a => new JObject
                 {
-                    ["animalId"] = a["id"], ["animalNumber"] = a["animalName"], ["ledStatus"] = a["ledStatus"], ["groupName"] = GroupName(a), ["dimAge"] = a["dim"] ?? 0
+                    ["animalId"] = a["id"], ["animalNumber"] = a["animalName"], ["ledStatus"] = a["ledStatus"], ["groupName"] = GroupName(a), ["dimAge"] = a["dim"] ?? 0,
+                    ["reportReasons"] = a["ledReasons"] ?? new JArray()
                 }))
             }));
 

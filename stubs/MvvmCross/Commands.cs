@@ -72,7 +72,9 @@ namespace MvvmCross.Commands
 
         public event EventHandler CanExecuteChanged;
 
-        internal static T Cast<T>(object parameter) => parameter == null ? default : (T)parameter;
+        // A parameter of another type (a number written in a binding) is converted, as MvvmCross does.
+        internal static T Cast<T>(object parameter) => parameter == null ? default : parameter is T typed ? typed
+            : (T)System.Convert.ChangeType(parameter, Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T), System.Globalization.CultureInfo.InvariantCulture);
 
         public bool CanExecute(object parameter)
         {

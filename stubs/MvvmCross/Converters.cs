@@ -48,6 +48,39 @@ namespace MvvmCross.Converters
         }
     }
 
+    // Wraps a bound command so that it runs with the binding's parameter (CommandParameter=Value).
+    public class MvxCommandParameterValueConverter : IMvxValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return value is System.Windows.Input.ICommand command ? new Wrapped(command, parameter) : value;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) => value;
+
+        private sealed class Wrapped : System.Windows.Input.ICommand
+        {
+            private readonly System.Windows.Input.ICommand _command;
+            private readonly object _parameter;
+
+            public Wrapped(System.Windows.Input.ICommand command, object parameter)
+            {
+                _command = command;
+                _parameter = parameter;
+            }
+
+            public event EventHandler CanExecuteChanged
+            {
+                add => _command.CanExecuteChanged += value;
+                remove => _command.CanExecuteChanged -= value;
+            }
+
+            public bool CanExecute(object parameter) => _command.CanExecute(_parameter);
+
+            public void Execute(object parameter) => _command.Execute(_parameter);
+        }
+    }
+
     internal sealed class MvxUnset
     {
         public static readonly object Value = new MvxUnset();

@@ -100,7 +100,7 @@ namespace MvvmCross.Converters
 
 namespace MvvmCross.Binding.Binders
 {
-    // Reads "Target Path[, Converter=Name][, ConverterParameter=Value][, FallbackValue=Value][, Mode=TwoWay]; ..."
+    // Reads "Target Path[, Converter=Name][, ConverterParameter=Value][, CommandParameter=Value][, FallbackValue=Value][, Mode=TwoWay]; ..."
     internal static class MvxBindingDescriptionParser
     {
         public static IEnumerable<MvxBindingDescription> Parse(string text)
@@ -153,6 +153,11 @@ namespace MvvmCross.Binding.Binders
                         break;
                     case "Converter":
                         converterName = Unquote(value);
+                        break;
+                    case "CommandParameter":
+                        // MvvmCross's shorthand for the CommandParameter converter: the command runs with this value.
+                        description.Converter = new MvxCommandParameterValueConverter();
+                        description.ConverterParameter = ParseValue(value);
                         break;
                     case "ConverterParameter":
                         description.ConverterParameter = ParseValue(value);

@@ -75,6 +75,20 @@ namespace ObroMex.Core.ViewModels.LedLightning.Reports
 
         #endregion
 
+        #region ctor
+        /// <summary>
+        /// The toolbar and the three tabs; each tab reloads the report on refresh and opens the mini cow card
+        /// for a chosen animal.
+        /// </summary>
+        public LedLightningReportViewModel()
+        {
+            ToolbarViewModel = new CardToolbarWrapper(null, null);
+            LedReasonViewModel = new LedReasonReportViewModel(LoadReport, null, ShowMiniCowCard);
+            LedGroupViewModel = new LedGroupReportViewModel(LoadReport, null, ShowMiniCowCard);
+            LedAnimalViewModel = new LedAnimalReportViewModel(LoadReport, null, ShowMiniCowCard);
+        }
+        #endregion
+
         #region Overrides
         /// <summary>
         /// The loader stays visible when the request fails, because the method returns before
@@ -83,6 +97,11 @@ namespace ObroMex.Core.ViewModels.LedLightning.Reports
         public override async Task Initialize()
         {
             await base.Initialize();
+            await LoadReport();
+        }
+
+        private async Task LoadReport()
+        {
             IsLoading = true;
             var response = await AppServices.DataService.GetLedLightningReport();
             if (response.HasError)
@@ -117,6 +136,7 @@ namespace ObroMex.Core.ViewModels.LedLightning.Reports
         /// </summary>
         private async Task InitDataInTabs()
         {
+            LedReasonViewModel.ItemSource = LedGroupViewModel.ItemSource = LedAnimalViewModel.ItemSource = LedReportItems;
             var taskOne = LedReasonViewModel.InitializeData();
             var taskTwo = LedGroupViewModel.InitializeData();
             var taskThree = LedAnimalViewModel.InitializeData();
@@ -135,6 +155,11 @@ namespace ObroMex.Core.ViewModels.LedLightning.Reports
 
             SelectedLedReportType = tabId;
             InitCurrentTab();
+        }
+
+        private void ShowMiniCowCard(LedReportItem item)
+        {
+            CurrentDialogVm = new LedMiniCowCardViewModel(item, LoadReport);
         }
 
         private void InitCurrentTab()
