@@ -139,6 +139,14 @@ namespace Device
             var view = _screen.Find(id);
             if (view == null)
                 return NotShown(id);
+            // `tap ID N` on a view that is no list clicks the Nth view of that id on screen (the same view in each row).
+            if (row != null && !(view is AdapterView) && !(view is RecyclerView) && !(view is AutoCompleteTextView))
+            {
+                var all = _screen.FindAll(id);
+                if (!int.TryParse(row, out var k) || k < 0 || k >= all.Count)
+                    return "@" + id + " has no view " + row;
+                (view, row) = (all[k], null);
+            }
             if (row == null)
             {
                 if (!view.Enabled)

@@ -173,6 +173,8 @@ namespace Device
                 if (!string.IsNullOrEmpty(text.Hint))
                     sb.Append(" hint=\"").Append(text.Hint).Append('"');
             }
+            if (view is Android.Webkit.WebView web && web.Url != null)
+                sb.Append(" url=").Append(web.Url);
             if (view is CompoundButton compound && compound.Checked || view is CheckedTextView checkedText && checkedText.Checked)
                 sb.Append(" checked");
             if (!view.Enabled)
@@ -207,6 +209,26 @@ namespace Device
                     found = Find(menu.GetItem(i).ActionView, id);
             }
             return found;
+        }
+
+        // Every shown view with that id name, in the order they are drawn (the same view in each row of a list).
+        public List<View> FindAll(string idName)
+        {
+            var all = new List<View>();
+            var id = _phone.Resources.GetIdentifier(idName, "id");
+            if (id != 0 && Root != null)
+                Collect(Root, id, all);
+            return all;
+        }
+
+        static void Collect(View view, int id, List<View> into)
+        {
+            if (view.Visibility != ViewStates.Visible || ClosedDrawer(view))
+                return;
+            if (view.Id == id)
+                into.Add(view);
+            for (var n = 0; view is ViewGroup g && n < g.ChildCount; n++)
+                Collect(g.GetChildAt(n), id, into);
         }
 
         static View Find(View view, int id)

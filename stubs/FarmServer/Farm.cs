@@ -192,6 +192,11 @@ namespace FarmServer
                 {
                     return (404, Error("No such KPI"));
                 }
+                // A category has one favourite KPI: a new one takes the place of the old.
+                foreach (var other in Col("kpis").OfType<JObject>().Where(k => add != null && Same((string)k["category"], (string)kpi["category"])))
+                {
+                    other["isFavorite"] = false;
+                }
                 kpi["isFavorite"] = add != null;
                 Bump(nameof(OutboxKey.FavoriteKpiUpdated));
                 // The KPI screens read the change as done only from "succeeded".

@@ -23,7 +23,7 @@ namespace ObroMex.Core.ViewModels.KPI
     /// </summary>
     public class KpiBrowserViewModel : BaseViewModel<ReportCategory>
     {
-        private ReportCategory _categoryKpi;
+        private ReportCategory _categoryKpi => NavigationParameter;
         private ObservableCollection<KpiWrapper> _kpiItems;
 
         #region Events
