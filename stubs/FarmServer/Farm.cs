@@ -200,6 +200,11 @@ namespace FarmServer
                 {
                     return (404, Error("No such KPI"));
                 }
+                // A category has one favourite KPI: a new one takes the place of the old.
+                foreach (var other in Col("kpis").OfType<JObject>().Where(k => add != null && Same((string)k["category"], (string)kpi["category"])))
+                {
+                    other["isFavorite"] = false;
+                }
                 kpi["isFavorite"] = add != null;
                 Bump(nameof(OutboxKey.FavoriteKpiUpdated));
                 // The KPI screens read the change as done only from "succeeded".
@@ -309,18 +314,23 @@ namespace FarmServer
             });
             On("POST", "/ledoperation/adhoctask", r =>
             {
-                var ids = (r.Obj["animalIdsList"] ?? r.Obj["AnimalIdsList"])?.Select(x => (string)x).ToList() ?? new List<string>();
-                foreach (var a in Col("animals").OfType<JObject>().Where(a => ids.Contains((string)a["animalName"]) || ids.Contains((string)a["id"])))
+                // The report's animals (their ids) light up, the report named as the reason.
+                var ids = r.Obj["animalIds"]?.Select(x => (string)x).ToList() ?? new List<string>();
+                var rep = Find("reports", (int?)r.Obj["reportId"] ?? -1);
+                foreach (var a in Col("animals").OfType<JObject>().Where(a => ids.Contains((string)a["id"])))
                 {
                     a["ledStatus"] = "On";
+                    a["ledReasons"] = new JArray(new JObject { ["reportId"] = r.Obj["reportId"], ["reportName"] = rep?["name"], ["reportCategory"] = rep?["category"] });
                 }
                 return Ok(new JObject { ["failures"] = new JArray() });
             });
             On("POST", "/ledoperation/turnledoff", r =>
             {
-                foreach (var a in Col("animals").OfType<JObject>())
+                var ids = r.Obj["animalIds"]?.Select(x => (int)x).ToList() ?? new List<int>();
+                foreach (var a in Col("animals").OfType<JObject>().Where(a => ids.Contains((int)a["id"])))
                 {
                     a.Remove("ledStatus");
+                    a.Remove("ledReasons");
                 }
                 return Ok(new JObject { ["failures"] = new JArray() });
             });
@@ -328,7 +338,8 @@ namespace FarmServer
             {
                 ["animals"] = new JArray(Col("animals").OfType<JObject>().Where(a => a["ledStatus"] != null).Select(a => new JObject
                 {
-                    ["animalId"] = a["id"], ["animalNumber"] = a["animalName"], ["ledStatus"] = a["ledStatus"], ["groupName"] = GroupName(a), ["dimAge"] = a["dim"] ?? 0
+                    ["animalId"] = a["id"], ["animalNumber"] = a["animalName"], ["ledStatus"] = a["ledStatus"], ["groupName"] = GroupName(a), ["dimAge"] = a["dim"] ?? 0,
+                    ["reportReasons"] = a["ledReasons"] ?? new JArray()
                 }))
             }));
 
@@ -573,14 +584,23 @@ namespace FarmServer
             }).ToList();
             var total = rows.Count;
 
+            // The values a filter can choose from: each filterable column's values in the unfiltered rows.
+            var filterValues = new JArray(columns.OfType<JObject>().Where(c => c["isFilterEnable"]?.Value<bool>() == true).Select(c => new JObject
+            {
+                ["calculationName"] = c["key"], ["isLocalization"] = false,
+                ["values"] = new JArray(rows.Select(x => x[(string)c["key"]]?.ToString()).Where(v => !string.IsNullOrEmpty(v)).Distinct().OrderBy(v => v).Select(v => new JObject { ["key"] = v, ["value"] = v }))
+            }));
+            // Conditions as the client writes them, joined by " And ": "Key In ('a','b')", "Key Eq v", "Key Ne v",
+            // "Key Gt n", "Key Lt n", "Key IRn (a,b)" (between), "Key ORn (a,b)" (outside).
             foreach (var cond in (r.Q("filter") ?? "").Split(" And ", StringSplitOptions.RemoveEmptyEntries))
             {
-                var i = cond.IndexOf('=');
-                if (i > 0)
+                var m = System.Text.RegularExpressions.Regex.Match(cond.Trim(), @"^(\S+) (In|Eq|Ne|Gt|Lt|IRn|ORn) (.*)$");
+                if (m.Success)
                 {
-                    var key = cond.Substring(0, i).Trim();
-                    var val = cond.Substring(i + 1).Trim();
-                    rows = rows.Where(x => Same(x[key]?.ToString(), val)).ToList();
+                    var key = m.Groups[1].Value;
+                    var op = m.Groups[2].Value;
+                    var vals = m.Groups[3].Value.Trim().TrimStart('(').TrimEnd(')').Split(',').Select(v => v.Trim().Trim('\'')).ToList();
+                    rows = rows.Where(x => Matches(x[key], op, vals)).ToList();
                 }
             }
             if (r.Q("filterColumnName") is string fcol && r.Q("filterValue") is string fval)
@@ -614,14 +634,41 @@ namespace FarmServer
                 {
                     ["reportId"] = def["id"] ?? 0, ["reportUid"] = def["id"] ?? 0, ["reportKeyType"] = keyType, ["reportName"] = def["name"],
                     ["lastUpdated"] = Now(), ["reportTime"] = Now(), ["rowCount"] = rows.Count, ["rowTotal"] = total, ["rowTotalAfterFilter"] = afterFilter,
-                    ["isAllowOverrideSorting"] = true
+                    ["isAllowOverrideSorting"] = true, ["filterValues"] = filterValues
                 },
                 ["columns"] = cols,
                 ["rows"] = new JArray(rows),
                 ["coloring"] = new JArray(),
                 ["navigation"] = new JArray(),
-                ["rowActions"] = new JArray()
+                // Every row offers the actions its report or list names.
+                ["rowActions"] = new JArray(def["actions"] is JArray actions && actions.Count > 0
+                    ? rows.Select(x => new JObject { ["rowNumber"] = x["rowNumber"], ["actions"] = new JArray(actions.Select(t => new JObject { ["type"] = t })) })
+                    : Enumerable.Empty<JObject>())
             };
+        }
+
+        private static bool Matches(JToken cell, string op, List<string> vals)
+        {
+            var text = cell?.ToString() ?? "";
+            var num = double.TryParse(text, out var n) ? n : (double?)null;
+            var bounds = vals.Select(v => double.TryParse(v, out var b) ? b : double.NaN).ToList();
+            switch (op)
+            {
+                case "In":
+                    return vals.Any(v => Same(v, text));
+                case "Eq":
+                    return Same(vals[0], text);
+                case "Ne":
+                    return !Same(vals[0], text);
+                case "Gt":
+                    return num > bounds[0];
+                case "Lt":
+                    return num < bounds[0];
+                case "IRn":
+                    return bounds.Count == 2 && num >= bounds[0] && num <= bounds[1];
+                default:
+                    return bounds.Count == 2 && (num < bounds[0] || num > bounds[1]);
+            }
         }
 
         private static int Cmp(IComparable a, IComparable b)
