@@ -85,9 +85,11 @@ namespace Device
             var quiet = Stopwatch.StartNew();
             while (total.ElapsedMilliseconds < maxMs)
             {
-                if (RunOne(50))
+                // Quiet counts from the last UI item, queued thread-pool item or due timer, so the work they resume on a
+                // pool thread has its time to post its results.
+                if (RunOne(50) || ThreadPool.PendingWorkItemCount != 0 || PendingTimer(120000))
                     quiet.Restart();
-                else if (quiet.ElapsedMilliseconds >= quietMs && ThreadPool.PendingWorkItemCount == 0 && !PendingTimer(120000))
+                else if (quiet.ElapsedMilliseconds >= quietMs)
                     return;
             }
         }
@@ -169,6 +171,7 @@ namespace Device
             AssetsDirectory = Path.Combine(AppContext.BaseDirectory, "Assets");
             Ui = new UiContext();
             Ui.Crashed = e => Note("crash: " + e.GetBaseException().GetType().Name + ": " + e.GetBaseException().Message);
+            Wand = new Wand(Note);
         }
 
         public Assembly App { get; }
@@ -180,6 +183,7 @@ namespace Device
         public string AssetsDirectory { get; }
         public Activity Top => _stack.LastOrDefault()?.Activity;
         public IReadOnlyList<Dialog> Dialogs => _dialogs;
+        public Wand Wand { get; }
 
         // Installs the hooks and queues the launcher activity, as tapping the app's icon would.
         public void Boot()
@@ -190,6 +194,7 @@ namespace Device
             Application.Context = new Application();
             LayoutInflater.Resolver = Resources.Inflate;
             MenuInflater.Resolver = Resources.InflateMenu;
+            Wand.Pair();
             var launcher = App.GetTypes().FirstOrDefault(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true)
                 ?? throw new InvalidOperationException("No [Activity(MainLauncher = true)] in " + App.GetName().Name);
             StartActivity(Application.Context, new Intent(Application.Context, launcher));

@@ -113,7 +113,8 @@ namespace Device
                     "menu" when parts.Length == 2 => Menu(parts[1]),
                     "back" => Back(),
                     "wait" when parts.Length == 2 && int.TryParse(parts[1], out var ms) => Wait(ms),
-                    _ => "unknown command: " + line + " (screen, tap ID [N], type ID TEXT, pick ID N, menu ID, back, wait MS, quit)"
+                    "wand" when parts.Length == 2 => _phone.Wand.Read(parts[1]),
+                    _ => "unknown command: " + line + " (screen, tap ID [N], type ID TEXT, pick ID N, menu ID, back, wait MS, wand TAG, quit)"
                 };
             }
             catch (Exception e)
@@ -163,7 +164,9 @@ namespace Device
                 if (n < 0 || n >= list.Count)
                     return "@" + id + " has no row " + n;
                 var rowView = view is ViewGroup g && n < g.ChildCount ? g.GetChildAt(n) : null;
-                list.PerformItemClick(rowView, n, n);
+                // A row that takes clicks itself (its own click binding) gets the touch before the list's item click.
+                if (rowView == null || !rowView.PerformClick())
+                    list.PerformItemClick(rowView, n, n);
                 return null;
             }
             if (view is RecyclerView recycler)

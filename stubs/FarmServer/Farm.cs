@@ -357,13 +357,31 @@ namespace FarmServer
                 {
                     return (404, Error("No such list"));
                 }
-                var rep = Find("reports", (int?)w["reportId"] ?? -1);
-                var animals = rep == null ? Enumerable.Empty<JObject>() : ReportRows(rep);
-                return (200, new JObject
+                // Each setting brings a report's animals or one animal with its beeps; an animal keeps the most beeps
+                // and every report of the list it appears in.
+                var animals = new Dictionary<int, JObject>();
+                foreach (var s in (w["settings"] as JArray ?? new JArray()).OfType<JObject>())
                 {
-                    ["workingListId"] = w["id"], ["workingListName"] = w["workingListName"],
-                    ["animals"] = new JArray(animals.Select(a => new JObject { ["animalId"] = a["id"], ["animalName"] = a["animalName"], ["groupName"] = GroupName(a) }))
-                });
+                    var rep = Find("reports", (int?)s.GetValue("reportId", StringComparison.OrdinalIgnoreCase) ?? -1);
+                    var animalId = (int?)s.GetValue("animalId", StringComparison.OrdinalIgnoreCase);
+                    foreach (var a in rep != null ? ReportRows(rep) : Col("animals").OfType<JObject>().Where(a => (int?)a["id"] == animalId))
+                    {
+                        if (!animals.TryGetValue((int)a["id"], out var x))
+                        {
+                            animals[(int)a["id"]] = x = new JObject
+                            {
+                                ["animalId"] = a["id"], ["animalName"] = a["animalName"], ["groupName"] = GroupName(a), ["dimOrAge"] = a["dim"] ?? 0,
+                                ["lactationStatus"] = a["status"] ?? "None", ["rfIdTagNumber"] = a["rfidTag"], ["numberOfBeeps"] = 0, ["appearInReports"] = new JArray()
+                            };
+                        }
+                        if (rep != null)
+                        {
+                            ((JArray)x["appearInReports"]).Add(rep["name"]);
+                        }
+                        x["numberOfBeeps"] = Math.Max((int)x["numberOfBeeps"], (int?)s.GetValue("numberOfBeeps", StringComparison.OrdinalIgnoreCase) ?? 1);
+                    }
+                }
+                return (200, new JObject { ["workingListId"] = w["id"], ["workingListName"] = w["workingListName"], ["animals"] = new JArray(animals.Values) });
             });
 
             // Group routine notes and events.

@@ -24,7 +24,7 @@ namespace ObroMex.DeviceTests
         {
             _phone.SignOut();
 
-            var output = _phone.Run("type txtUserName anna", "type txtPassword meadow-7", "tap loginButton", "screen");
+            var output = _phone.Run("type txtUserName anna", "type txtPassword meadow-7", "type txtFarmId", "tap loginButton", "screen");
 
             Assert.Matches("@txtValidationMessage \"#?Login_FarmIDValidation\"", output);
             Assert.Equal("LoginView", _phone.Top);

@@ -322,16 +322,17 @@ namespace Android.Bluetooth
 
     public class BluetoothDevice : Java.Lang.Object
     {
-        public BluetoothDevice(string name, string address, Stream link)
+        // connect opens the RFCOMM link to the device (the device stand-in plays the other end).
+        public BluetoothDevice(string name, string address, Func<Stream> connect)
         {
             Name = name;
             Address = address;
-            Link = link;
+            Link = connect;
         }
 
         public string Name { get; }
         public string Address { get; }
-        internal Stream Link { get; }
+        internal Func<Stream> Link { get; }
 
         public OS.ParcelUuid[] GetUuids() => new[] { new OS.ParcelUuid("00001101-0000-1000-8000-00805f9b34fb") };
         public BluetoothSocket CreateRfcommSocketToServiceRecord(Java.Util.UUID uuid) => new BluetoothSocket(this);
@@ -340,20 +341,25 @@ namespace Android.Bluetooth
     public class BluetoothSocket : Java.Lang.Object
     {
         readonly BluetoothDevice _device;
+        Stream _link;
         internal BluetoothSocket(BluetoothDevice device) { _device = device; }
 
-        public bool IsConnected { get; private set; }
-        public Stream InputStream => IsConnected ? _device.Link : null;
-        public Stream OutputStream => IsConnected ? _device.Link : null;
+        public bool IsConnected => _link != null;
+        public Stream InputStream => _link;
+        public Stream OutputStream => _link;
 
         public void Connect()
         {
-            if (_device.Link == null)
-                throw new Java.IO.IOException("read failed, socket might closed or timeout");
-            IsConnected = true;
+            _link = _device.Link?.Invoke() ?? throw new Java.IO.IOException("read failed, socket might closed or timeout");
         }
 
-        public void Close() => IsConnected = false;
+        // Closing the socket ends the link: a read blocked on it returns.
+        public void Close()
+        {
+            var link = _link;
+            _link = null;
+            link?.Dispose();
+        }
     }
 }
 

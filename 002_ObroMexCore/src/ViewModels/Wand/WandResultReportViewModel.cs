@@ -442,6 +442,7 @@ namespace ObroMex.Core.ViewModels.Wand
                         WandAssignFlexTagViewModel dialog = new WandAssignFlexTagViewModel((string)item, _wandReader, AddWandResultReportItem);
                         await dialog.InitializeViewModel();
                         CurrentDialogVm = dialog;
+                        IsLoading = false;
                         break;
                     }
                 case WandActionType.AssignEid:
@@ -450,6 +451,7 @@ namespace ObroMex.Core.ViewModels.Wand
                         WandAssignEidTagViewModel dialog = new WandAssignEidTagViewModel((string)item, _wandReader, AddWandResultReportItem);
                         await dialog.InitializeViewModel();
                         CurrentDialogVm = dialog;
+                        IsLoading = false;
                         break;
                     }
                 case WandActionType.WorkingList:
