@@ -277,10 +277,11 @@ namespace FarmServer
             On("DELETE", "/bulls/{id}", r => Remove("sires", r.Id(0), nameof(OutboxKey.SireList)) ? Ok(new JObject { ["failures"] = new JArray() }) : (404, Error("No such sire")));
 
             // LED lights.
-            On("GET", "/system/ledoperation/toggle", r => (200, new JObject { ["isEnabled"] = Led()["isEnabled"] ?? false }));
+            // The farm's LED switch is the configuration's flag, which sign-in and the outbox's re-read return.
+            On("GET", "/system/ledoperation/toggle", r => (200, new JObject { ["isEnabled"] = _farm["configuration"]?["isLedOperationEnabled"] ?? false }));
             On("PUT", "/system/ledoperation/toggle", r =>
             {
-                Led()["isEnabled"] = r.Obj["isEnabled"]?.Value<bool>() ?? r.Obj["IsEnabled"]?.Value<bool>() ?? false;
+                _farm["configuration"]["isLedOperationEnabled"] = r.Obj["isEnabled"]?.Value<bool>() ?? false;
                 Bump(nameof(OutboxKey.LedOperationActiviation));
                 return (200, new JObject { ["failures"] = new JArray() });
             });

@@ -1,9 +1,10 @@
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace ObroMex.DeviceTests
 {
     /// <summary>
-    /// LED lighting: lights turned on from a report, the LED report and turning them off.
+    /// LED lighting: lights turned on from a report, the LED report and turning them off, the farm's LED switch.
     /// </summary>
     [Collection("phone")]
     public class LedLightingTests
@@ -56,6 +57,50 @@ namespace ObroMex.DeviceTests
             Assert.DoesNotContain("LedMiniCowCardDialog", output);
             Assert.Contains("@txtLedCount \"0\"", output);
             Assert.DoesNotContain("\"1034\"", output);
+        }
+
+        [Fact]
+        public void SettingsSwitchTurnsTheFarmsLedsOffAndOnWithTheirMenuItems()
+        {
+            _phone.SignIn("anna", "meadow-7");
+            var output = _phone.Open("Menu_Settings");
+            Assert.Matches("@txtSettingsItemTitle \"MenuItemLedSetting\"\\s+TextView @txtSettingsItemInfo \"General_Enabled\"", output);
+
+            output = _phone.Run("tap settingsItemsList 1", "tap switchLedEnable", "tap settingsToolbarRightIcon", "tap settingsToolbarLeftIcon", "screen");
+
+            Assert.Contains("\"General_Disabled\"", output);
+            Assert.DoesNotContain("Menu_LedReport", output);
+
+            output = _phone.Run("tap settingsItemsList 1", "tap switchLedEnable", "tap settingsToolbarRightIcon", "wait 12000", "tap settingsToolbarLeftIcon", "screen");
+
+            Assert.Contains("\"General_Enabled\"", output);
+            Assert.Contains("Menu_LedReport", output);
+            Assert.Contains("Menu_WorkingList", output);
+            _phone.Open("Menu_Dashboard");
+        }
+
+        [Fact]
+        public void LedSettingsItemIsDisabledInSuspendMode()
+        {
+            _phone.SignIn("anna", "meadow-7");
+            _phone.Server.SetLicence(new JObject { ["ServerStatus"] = "Suspend" });
+            try
+            {
+                // The outbox reports the change and the app signs in again.
+                _phone.Run("wait 12000");
+                var output = _phone.Open("Menu_Settings");
+
+                Assert.Contains("@txtSettingsItemTitle \"MenuItemLedSetting\" enabled=false", output);
+                Assert.Contains("fragment MainSettingsView", _phone.Run("tap settingsItemsList 1", "screen"));
+            }
+            finally
+            {
+                // The settings toolbar, not the action bar, opens the side menu.
+                _phone.Run("tap settingsToolbarLeftIcon");
+                _phone.Open("Menu_Dashboard");
+                _phone.Server.SetLicence(new JObject { ["ServerStatus"] = "Active" });
+                _phone.Run("wait 12000");
+            }
         }
     }
 }
