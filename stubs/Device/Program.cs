@@ -108,13 +108,14 @@ namespace Device
                 {
                     "screen" => _screen.Render().TrimEnd('\n'),
                     "tap" when parts.Length >= 2 => Tap(parts[1], parts.Length > 2 ? parts[2] : null),
+                    "swipe" when parts.Length == 3 => Swipe(parts[1], parts[2]),
                     "type" when parts.Length >= 2 => Type(parts[1], parts.Length > 2 ? parts[2] : ""),
                     "pick" when parts.Length == 3 => Pick(parts[1], parts[2]),
-                    "menu" when parts.Length == 2 => Menu(parts[1]),
+                    "menu" when parts.Length >= 2 => Menu(parts[1], parts.Length > 2 ? parts[2] : null),
                     "back" => Back(),
                     "wait" when parts.Length == 2 && int.TryParse(parts[1], out var ms) => Wait(ms),
                     "wand" when parts.Length == 2 => _phone.Wand.Read(parts[1]),
-                    _ => "unknown command: " + line + " (screen, tap ID [N], type ID TEXT, pick ID N, menu ID, back, wait MS, wand TAG, quit)"
+                    _ => "unknown command: " + line + " (screen, tap ID [N], swipe ID [N] left|right, type ID TEXT, pick ID N, menu ID [N], back, wait MS, wand TAG, quit)"
                 };
             }
             catch (Exception e)
@@ -140,6 +141,14 @@ namespace Device
             var view = _screen.Find(id);
             if (view == null)
                 return NotShown(id);
+            // `tap ID N` on a view that is no list clicks the Nth view of that id on screen (the same view in each row).
+            if (row != null && !(view is AdapterView) && !(view is RecyclerView) && !(view is AutoCompleteTextView))
+            {
+                var all = _screen.FindAll(id);
+                if (!int.TryParse(row, out var k) || k < 0 || k >= all.Count)
+                    return "@" + id + " has no view " + row;
+                (view, row) = (all[k], null);
+            }
             if (row == null)
             {
                 if (!view.Enabled)
@@ -164,19 +173,52 @@ namespace Device
                 if (n < 0 || n >= list.Count)
                     return "@" + id + " has no row " + n;
                 var rowView = view is ViewGroup g && n < g.ChildCount ? g.GetChildAt(n) : null;
-                // A row that takes clicks itself (its own click binding) gets the touch before the list's item click.
-                if (rowView == null || !rowView.PerformClick())
-                    list.PerformItemClick(rowView, n, n);
+                // A row whose content takes clicks gets the touch itself, as on the phone; else the list's item click.
+                for (var v = rowView; v != null; v = v is ViewGroup rg && rg.ChildCount == 1 ? rg.GetChildAt(0) : null)
+                {
+                    if (v.PerformClick())
+                        return null;
+                }
+                list.PerformItemClick(rowView, n, n);
                 return null;
             }
             if (view is RecyclerView recycler)
             {
                 if (n < 0 || n >= recycler.ChildCount)
                     return "@" + id + " has no row " + n;
-                recycler.GetChildAt(n).PerformClick();
+                // A finger's tap: the row's touch listener gets it first, then its click.
+                var rowView = recycler.GetChildAt(n);
+                if (!Touch(rowView, 0))
+                    rowView.PerformClick();
                 return null;
             }
             return "@" + id + " is not a list";
+        }
+
+        // A press and a lift on the view, the lift dx pixels to the side (0: a tap); true when the view took it.
+        static bool Touch(View view, float dx)
+        {
+            view.DispatchTouchEvent(MotionEvent.Obtain(0, 0, MotionEventActions.Down, 500, 100, 0));
+            return view.DispatchTouchEvent(MotionEvent.Obtain(0, 100, MotionEventActions.Up, 500 + dx, 100, 0));
+        }
+
+        // swipe ID [N] left|right: a finger moved across the view (row N of a list) to that side.
+        string Swipe(string id, string rest)
+        {
+            var view = _screen.Find(id);
+            if (view == null)
+                return NotShown(id);
+            var args = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (args.Length == 2)
+            {
+                if (!(view is ViewGroup list) || !int.TryParse(args[0], out var n) || n < 0 || n >= list.ChildCount)
+                    return "@" + id + " has no row " + args[0];
+                view = list.GetChildAt(n);
+            }
+            var side = args[args.Length - 1];
+            if (side != "left" && side != "right")
+                return "swipe ID [N] left|right";
+            return Touch(view, side == "left" ? -1000 : 1000) ? null : "@" + id + " takes no swipe";
         }
 
         string Type(string id, string text)
@@ -208,19 +250,32 @@ namespace Device
                 case ViewPager pager:
                     pager.SetCurrentItem(n);
                     return null;
+                case Com.Syncfusion.Sfrangeslider.SfRangeSlider slider:
+                    // The knob dragged to that value.
+                    slider.Value = n;
+                    return null;
                 default:
                     return "@" + id + " has no items to pick";
             }
         }
 
-        string Menu(string id)
+        string Menu(string id, string subItem)
         {
             var activity = _phone.Top;
             if (activity == null)
                 return "no activity";
             // "home" is the action bar's home button (the drawer's hamburger, or the back arrow).
-            var itemId = id == "home" ? Android.Resource.Id.Home : _phone.Resources.GetIdentifier(id, "id");
-            return itemId != 0 && new Instrumentation().PerformMenuItem(activity, itemId) ? null : "no menu item @" + id + " on screen";
+            var itemId = id == "home" ? Android.Resource.Id.Home : int.TryParse(id, out var number) ? number : _phone.Resources.GetIdentifier(id, "id");
+            if (itemId == 0 || !new Instrumentation().PerformMenuItem(activity, itemId))
+                return "no menu item @" + id + " on screen";
+            if (subItem == null)
+                return null;
+            // The item's sub-menu drops down; item N of it is chosen.
+            var sub = new Instrumentation().GetOptionsMenu(activity)?.FindItem(itemId)?.SubMenu;
+            if (sub == null || !int.TryParse(subItem, out var n) || n < 0 || n >= sub.Size())
+                return "@" + id + " has no sub-menu item " + subItem;
+            activity.OnMenuItemSelected(0, sub.GetItem(n));
+            return null;
         }
 
         string Back()

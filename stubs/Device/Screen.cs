@@ -50,9 +50,12 @@ namespace Device
                 var item = menu.GetItem(i);
                 if (!item.IsVisible)
                     continue;
-                sb.Append("  menu @").Append(_phone.Resources.NameOf(item.ItemId) ?? item.ItemId.ToString()).Append(" \"").Append(item).Append("\"\n");
+                sb.Append("  menu @").Append(_phone.Resources.IdName(item.ItemId) ?? item.ItemId.ToString()).Append(" \"").Append(item).Append("\"\n");
                 if (item.IsActionViewExpanded)
                     Write(sb, item.ActionView, 2, fragments);
+                // A sub-menu's items, as they drop down from the item.
+                for (var j = 0; item.HasSubMenu && j < item.SubMenu.Size(); j++)
+                    sb.Append("    item ").Append(j).Append(" \"").Append(item.SubMenu.GetItem(j)).Append("\"\n");
             }
             foreach (var dialog in _phone.Dialogs.Where(d => d.IsShowing))
             {
@@ -173,6 +176,8 @@ namespace Device
                 if (!string.IsNullOrEmpty(text.Hint))
                     sb.Append(" hint=\"").Append(text.Hint).Append('"');
             }
+            if (view is Android.Webkit.WebView web && web.Url != null)
+                sb.Append(" url=").Append(web.Url);
             if (view is CompoundButton compound && compound.Checked || view is CheckedTextView checkedText && checkedText.Checked)
                 sb.Append(" checked");
             if (!view.Enabled)
@@ -207,6 +212,26 @@ namespace Device
                     found = Find(menu.GetItem(i).ActionView, id);
             }
             return found;
+        }
+
+        // Every shown view with that id name, in the order they are drawn (the same view in each row of a list).
+        public List<View> FindAll(string idName)
+        {
+            var all = new List<View>();
+            var id = _phone.Resources.GetIdentifier(idName, "id");
+            if (id != 0 && Root != null)
+                Collect(Root, id, all);
+            return all;
+        }
+
+        static void Collect(View view, int id, List<View> into)
+        {
+            if (view.Visibility != ViewStates.Visible || ClosedDrawer(view))
+                return;
+            if (view.Id == id)
+                into.Add(view);
+            for (var n = 0; view is ViewGroup g && n < g.ChildCount; n++)
+                Collect(g.GetChildAt(n), id, into);
         }
 
         static View Find(View view, int id)
