@@ -805,6 +805,10 @@ namespace FarmServer
                         {
                             meta[key] = new JArray(Groups(false).Select(GroupMeta));
                         }
+                        if (meta["sires"] != null)
+                        {
+                            meta["sires"] = Col("sires").DeepClone();
+                        }
                     }
                     return Maybe(meta);
                 default:

@@ -18,15 +18,15 @@ namespace ObroMex.DeviceTests
             _phone = phone;
         }
 
-        // Opens the animal's card from the toolbar search and chooses that event from its new-event action.
-        string OpenEvent(string animal, string eventKey)
+        // Opens the animal's card from the toolbar search and chooses that event (the nth of that name) from its new-event action.
+        string OpenEvent(string animal, string eventKey, int nth = 0)
         {
             _phone.SignIn("anna", "meadow-7");
             _phone.Run("menu additional_search_item", "type search_src_text " + animal, "tap search_src_text 0", "tap btnActionList");
             var screen = _phone.Run("screen");
             var rows = Regex.Matches(screen, "row (\\d+)\\n\\s+TextView @txtEventActionName \"#?" + eventKey + "\"");
-            Assert.True(rows.Count == 1, "no new-event action " + eventKey + " in\n" + screen);
-            return _phone.Run("tap eventActionList " + rows[0].Groups[1].Value, "screen");
+            Assert.True(rows.Count > nth, "no new-event action " + eventKey + " in\n" + screen);
+            return _phone.Run("tap eventActionList " + rows[nth].Groups[1].Value, "screen");
         }
 
         JObject LastEvent(string animal) => (JObject)_phone.Server.Animal(animal)["events"].Last();
@@ -42,6 +42,22 @@ namespace ObroMex.DeviceTests
             Assert.Equal("Calving", (string)LastEvent("1021")["type"]);
             Assert.Equal("Fresh", (string)_phone.Server.Animal("1021")["status"]);
             Assert.Equal("Heifer", (string)_phone.Server.Animal("7001")["status"]);
+        }
+    
+        [Fact]
+        public void BreedingWithASireAddedFromItsSetupMenuSaves()
+        {
+            OpenEvent("1034", "EventType_Breeding");
+            Assert.Contains("\"EventActionView_ManageSireList\"", _phone.Run("tap btn_setup", "screen"));
+
+            _phone.Run("tap txtSetupMenuTitle 0", "type txtSireNumber AN-77", "type txtSireName Angus", "tap btnSaveEvent");
+            Assert.Contains("@_breeding_sire_id \"Angus - AN-77\"", _phone.Run("screen"));
+            _phone.Run("tap btnSaveEvent");
+
+            var breeding = LastEvent("1034");
+            Assert.Equal("Breeding", (string)breeding["type"]);
+            Assert.Equal("Angus", (string)breeding["sireName"]);
+            Assert.Equal("Inseminated", (string)_phone.Server.Animal("1034")["status"]);
         }
     }
 }
