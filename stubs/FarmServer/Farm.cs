@@ -801,13 +801,17 @@ namespace FarmServer
                     {
                         // The group pickers list the farm's current groups.
                         meta = (JObject)meta.DeepClone();
-                        foreach (var key in new[] { "groups", "cowGroups", "newbornsGroups" }.Where(k => meta[k] != null))
+                        foreach (var key in new[] { "groups", "cowGroups", "newbornsGroups", "cowsGroupsSameLactation", "cowsGroupsNewLactation" }.Where(k => meta[k] != null))
                         {
                             meta[key] = new JArray(Groups(false).Select(GroupMeta));
                         }
                         if (meta["sires"] != null)
                         {
                             meta["sires"] = Col("sires").DeepClone();
+                        }
+                        if (meta["inseminations"] != null)
+                        {
+                            meta["inseminations"] = new JArray(events.OfType<JObject>().Where(e => ((string)e["type"])?.EndsWith("Breeding") == true).Select(e => e.DeepClone()));
                         }
                     }
                     return Maybe(meta);
@@ -868,7 +872,6 @@ namespace FarmServer
                     a["lactationNumber"] = ((int?)a["lactationNumber"] ?? 0) + 1;
                     a["status"] = "Fresh";
                     a["dim"] = 0;
-                    a["groupId"] = (int?)ev["destinationGroup"] is int calvingGroup && calvingGroup != 0 ? calvingGroup : a["groupId"];
                     // Each live newborn with a number becomes an animal of its group.
                     foreach (var calf in (ev["newborns"] as JArray ?? new JArray()).OfType<JObject>().Where(c => Name<ObroMex.Core.Models.Enums.Condition>(c["Condition"] ?? c["condition"]) == "Alive"))
                     {
@@ -879,7 +882,8 @@ namespace FarmServer
                             Add("animals", new JObject
                             {
                                 ["animalName"] = calfName, ["sex"] = female ? "Female" : "Male", ["status"] = female ? "Heifer" : "BullCalf",
-                                ["groupId"] = calf["DestinationGroup"] ?? calf["destinationGroup"], ["lactationNumber"] = 0, ["isCulled"] = false, ["events"] = new JArray()
+                                ["groupId"] = calf["DestinationGroup"] ?? calf["destinationGroup"], ["lactationNumber"] = 0, ["isCulled"] = false,
+                                ["events"] = new JArray(new JObject { ["type"] = "Birth", ["startDateTime"] = ev["startDateTime"], ["eventId"] = 1, ["animalName"] = calfName, ["deletable"] = false, ["editable"] = false })
                             });
                         }
                     }
@@ -896,6 +900,13 @@ namespace FarmServer
                 case "DryOff":
                     a["status"] = "Dry";
                     break;
+                case "AbortionSameLactation":
+                    a["status"] = "Open";
+                    break;
+                case "AbortionNewLactation":
+                    a["lactationNumber"] = ((int?)a["lactationNumber"] ?? 0) + 1;
+                    a["status"] = "Fresh";
+                    break;
                 case "AssignRfIdTag":
                 case "ChangeRfIdTag":
                     a["rfidTag"] = ev["newTag"]?["number"] ?? ev["tag"]?["number"] ?? a["rfidTag"];
@@ -905,6 +916,11 @@ namespace FarmServer
                     a["rfidTag"] = null;
                     Bump(nameof(OutboxKey.RfIdTags));
                     break;
+            }
+            // Calving, dry off, abortion and weaning move the animal to the group chosen on the screen.
+            if ((int?)ev["destinationGroup"] is int group && Find("groups", group) != null)
+            {
+                a["groupId"] = newGroupId = group;
             }
             Bump(nameof(OutboxKey.Search), nameof(OutboxKey.EntityAlerts));
             var reply = (JObject)ev.DeepClone();

@@ -50,7 +50,7 @@ namespace ObroMex.DeviceTests
             OpenEvent("1034", "EventType_Breeding");
             Assert.Contains("\"EventActionView_ManageSireList\"", _phone.Run("tap btn_setup", "screen"));
 
-            _phone.Run("tap txtSetupMenuTitle 0", "type txtSireNumber AN-77", "type txtSireName Angus", "tap btnSaveEvent");
+            _phone.Run("tap txtSetupMenuTitle 0", "type txtSireNumber AN-77", "type txtSireName Angus", "tap btnSaveEvent", "wait 1000");
             Assert.Contains("@_breeding_sire_id \"Angus - AN-77\"", _phone.Run("screen"));
             _phone.Run("tap btnSaveEvent");
 
@@ -58,6 +58,61 @@ namespace ObroMex.DeviceTests
             Assert.Equal("Breeding", (string)breeding["type"]);
             Assert.Equal("Angus", (string)breeding["sireName"]);
             Assert.Equal("Inseminated", (string)_phone.Server.Animal("1034")["status"]);
+        }
+    
+        [Fact]
+        public void PositivePregnancyCheckOnTheInseminationSaves()
+        {
+            Assert.Contains("* 0 - ", OpenEvent("1047", "EventType_PregnancyCheck"));
+
+            _phone.Run("tap chkPositivePregnancy", "tap btnSaveEvent");
+
+            Assert.Equal("PositivePregnancyCheck", (string)LastEvent("1047")["type"]);
+            Assert.Equal("Pregnant", (string)_phone.Server.Animal("1047")["status"]);
+        }
+
+        [Fact]
+        public void DryOffSavesIntoTheChosenGroup()
+        {
+            OpenEvent("1021", "EventType_DryOff");
+
+            _phone.Run("pick dryOffReasonSelect 1", "tap btnSaveEvent");
+
+            Assert.Equal("DryOff", (string)LastEvent("1021")["type"]);
+            Assert.Equal("Dry", (string)_phone.Server.Animal("1021")["status"]);
+            Assert.Equal(2, (int)_phone.Server.Animal("1021")["groupId"]);
+        }
+
+        [Fact]
+        public void AbortionOpeningANewLactationSaves()
+        {
+            Assert.Contains("@chkNewLactation checked", OpenEvent("1047", "EventType_Abortion", 1));
+
+            _phone.Run("tap btnSaveEvent");
+
+            Assert.Equal("AbortionNewLactation", (string)LastEvent("1047")["type"]);
+            Assert.Equal(2, (int)_phone.Server.Animal("1047")["lactationNumber"]);
+        }
+
+        [Fact]
+        public void ChangeGroupMovesTheAnimal()
+        {
+            Assert.Contains("@btnSaveEvent enabled=false", OpenEvent("7001", "EventType_ChangeGroup"));
+
+            _phone.Run("pick changeGroupSelect 4", "tap btnSaveEvent");
+
+            Assert.Equal(4, (int)_phone.Server.Animal("7001")["groupId"]);
+        }
+
+        [Fact]
+        public void CullingMovesTheAnimalToTheCulledList()
+        {
+            OpenEvent("7001", "EventType_Culling");
+
+            _phone.Run("pick cullingReasonSelect 2", "tap btnSaveEvent");
+
+            Assert.Equal("Sold", (string)LastEvent("7001")["cullingReason"]["Value"]);
+            Assert.True((bool)_phone.Server.Animal("7001")["isCulled"]);
         }
     }
 }
