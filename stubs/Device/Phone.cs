@@ -83,14 +83,28 @@ namespace Device
         {
             var total = Stopwatch.StartNew();
             var quiet = Stopwatch.StartNew();
+            var cpu = Cpu();
             while (total.ElapsedMilliseconds < maxMs)
             {
                 if (RunOne(50))
+                {
                     quiet.Restart();
-                else if (quiet.ElapsedMilliseconds >= quietMs && ThreadPool.PendingWorkItemCount == 0 && !PendingTimer(120000))
-                    return;
+                    cpu = Cpu();
+                }
+                else if (quiet.ElapsedMilliseconds >= quietMs)
+                {
+                    // Work that runs without queueing anything (a request being prepared, code being compiled) still
+                    // spends the processor's time: the app is idle when a quiet spell spent little of it.
+                    var spent = Cpu() - cpu;
+                    if (spent < quietMs / 10 && ThreadPool.PendingWorkItemCount == 0 && !Route.Busy && !PendingTimer(120000))
+                        return;
+                    quiet.Restart();
+                    cpu = Cpu();
+                }
             }
         }
+
+        static double Cpu() => System.Diagnostics.Process.GetCurrentProcess().TotalProcessorTime.TotalMilliseconds;
 
         // Periodic timers and polling waits never make the app busy; reads the runtime's timer queues.
         static bool PendingTimer(long horizonMs)

@@ -154,8 +154,10 @@ namespace Device
                 view.LayoutParameters = LayoutParamsFor(parent, element);
             if (view is ViewGroup group)
             {
+                // <include layout="@layout/x"/> stands for the root of that layout.
                 foreach (var child in element.Elements())
-                    group.AddView(Build(inflater, child, group));
+                    group.AddView(Build(inflater, child.Name.LocalName != "include" ? child
+                        : XDocument.Load(FileOf("layout", GetIdentifier(((string)child.Attribute("layout")).Substring(8), "layout"))).Root, group));
             }
             return view;
         }

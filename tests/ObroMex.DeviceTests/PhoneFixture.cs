@@ -59,11 +59,11 @@ namespace ObroMex.DeviceTests
         // The side menu's item with that text (its key, as the texts show), chosen as a user would.
         public string Open(string item)
         {
-            // Home is the back arrow while a screen is stacked over the menu's, the drawer's toggle after; a screen
-            // that hides the toolbar is left with Back.
+            // Home is the back arrow while a screen is stacked over the menu's, the drawer's toggle after; a settings
+            // screen has its own header button; another screen that hides the toolbar is left with Back.
             var menu = Run("screen");
             for (var i = 0; i < 10 && menu.Contains("@left_sidebar_menu (drawer closed)"); i++)
-                menu = Run(menu.Contains("  menu @home") ? "menu home" : "back", "screen");
+                menu = Run(menu.Contains("  menu @home") ? "menu home" : menu.Contains("@btnSettingsLeft") ? "tap btnSettingsLeft" : "back", "screen");
             var rows = System.Text.RegularExpressions.Regex.Matches(menu.Substring(menu.IndexOf("@left_sidebar_menu")), "row (\\d+)\\n\\s+\\S+ \"#?" + item + "\"");
             Assert.True(rows.Count == 1, "no side-menu item " + item + " in\n" + menu);
             return Run("tap left_sidebar_menu " + rows[0].Groups[1].Value, "screen");

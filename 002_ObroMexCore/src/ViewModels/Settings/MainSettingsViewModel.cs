@@ -98,6 +98,11 @@ namespace ObroMex.Core.ViewModels.Settings
                 Title = TextSource["RegulatoryInformation_SettingsTitle"],
                 SettingsType = SettingsType.RegulatoryInformation
             });
+            SettingsMenuItems.Add(new SettingsItemModel
+            {
+                Title = TextSource["DataSharing_Title"],
+                SettingsType = SettingsType.DataSharing
+            });
 
             // Developer only: each tap moves to the next role, see ChangeUserRole.
             if (AppConsts.IsDevMode())
