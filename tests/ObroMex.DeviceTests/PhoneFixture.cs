@@ -63,7 +63,7 @@ namespace ObroMex.DeviceTests
             // screen has its own header button; another screen that hides the toolbar is left with Back.
             var menu = Run("screen");
             for (var i = 0; i < 10 && menu.Contains("@left_sidebar_menu (drawer closed)"); i++)
-                menu = Run(menu.Contains("  menu @home") ? "menu home" : menu.Contains("@btnSettingsLeft") ? "tap btnSettingsLeft" : "back", "screen");
+                menu = Run(menu.Contains("  menu @home") ? "menu home" : menu.Contains("@settingsToolbarLeftIcon") ? "tap settingsToolbarLeftIcon" : "back", "screen");
             var rows = System.Text.RegularExpressions.Regex.Matches(menu.Substring(menu.IndexOf("@left_sidebar_menu")), "row (\\d+)\\n\\s+\\S+ \"#?" + item + "\"");
             Assert.True(rows.Count == 1, "no side-menu item " + item + " in\n" + menu);
             return Run("tap left_sidebar_menu " + rows[0].Groups[1].Value, "screen");
