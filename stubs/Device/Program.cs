@@ -114,7 +114,8 @@ namespace Device
                     "menu" when parts.Length >= 2 => Menu(parts[1], parts.Length > 2 ? parts[2] : null),
                     "back" => Back(),
                     "wait" when parts.Length == 2 && int.TryParse(parts[1], out var ms) => Wait(ms),
-                    _ => "unknown command: " + line + " (screen, tap ID [N], swipe ID [N] left|right, type ID TEXT, pick ID N, menu ID [N], back, wait MS, quit)"
+                    "wand" when parts.Length == 2 => _phone.Wand.Read(parts[1]),
+                    _ => "unknown command: " + line + " (screen, tap ID [N], swipe ID [N] left|right, type ID TEXT, pick ID N, menu ID [N], back, wait MS, wand TAG, quit)"
                 };
             }
             catch (Exception e)
