@@ -72,7 +72,11 @@ namespace MvvmCross.Commands
 
         public event EventHandler CanExecuteChanged;
 
-        internal static T Cast<T>(object parameter) => parameter == null ? default : (T)parameter;
+        // As MvvmCross's safe-value cast: a number from a binding's CommandParameter comes to the command's type.
+        internal static T Cast<T>(object parameter) => parameter == null ? default
+            : parameter is T typed ? typed
+            : typeof(T).IsEnum ? (T)Enum.ToObject(typeof(T), parameter)
+            : (T)Convert.ChangeType(parameter, Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T), System.Globalization.CultureInfo.InvariantCulture);
 
         public bool CanExecute(object parameter)
         {
@@ -159,5 +163,28 @@ namespace MvvmCross.Commands
         private protected override bool CanExecuteImpl(object parameter) => _canExecute == null || _canExecute(Cast<T>(parameter));
 
         private protected override Task ExecuteImpl(object parameter) => _execute(Cast<T>(parameter)) ?? Task.CompletedTask;
+    }
+
+    // A command that runs another with a fixed parameter (the binding's CommandParameter).
+    public class MvxWrappingCommand : IMvxCommand
+    {
+        private readonly ICommand _wrapped;
+        private readonly object _parameter;
+
+        public MvxWrappingCommand(ICommand wrapped, object parameter)
+        {
+            _wrapped = wrapped;
+            _parameter = parameter;
+        }
+
+        public event EventHandler CanExecuteChanged
+        {
+            add => _wrapped.CanExecuteChanged += value;
+            remove => _wrapped.CanExecuteChanged -= value;
+        }
+
+        public bool CanExecute(object parameter) => _wrapped.CanExecute(_parameter);
+
+        public void Execute(object parameter) => _wrapped.Execute(_parameter);
     }
 }

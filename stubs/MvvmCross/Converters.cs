@@ -48,6 +48,15 @@ namespace MvvmCross.Converters
         }
     }
 
+    // Hands the binding's command on wrapped, so it runs with the binding's CommandParameter.
+    public class MvxCommandParameterValueConverter : IMvxValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture) =>
+            value is System.Windows.Input.ICommand command ? new Commands.MvxWrappingCommand(command, parameter) : value;
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) => throw new NotSupportedException();
+    }
+
     internal sealed class MvxUnset
     {
         public static readonly object Value = new MvxUnset();

@@ -100,7 +100,7 @@ namespace MvvmCross.Converters
 
 namespace MvvmCross.Binding.Binders
 {
-    // Reads "Target Path[, Converter=Name][, ConverterParameter=Value][, FallbackValue=Value][, Mode=TwoWay]; ..."
+    // Reads "Target Path[, Converter=Name][, ConverterParameter=Value][, CommandParameter=Value][, FallbackValue=Value][, Mode=TwoWay]; ..."
     internal static class MvxBindingDescriptionParser
     {
         public static IEnumerable<MvxBindingDescription> Parse(string text)
@@ -155,6 +155,11 @@ namespace MvvmCross.Binding.Binders
                         converterName = Unquote(value);
                         break;
                     case "ConverterParameter":
+                        description.ConverterParameter = ParseValue(value);
+                        break;
+                    case "CommandParameter":
+                        // Shorthand for the command-parameter converter: the bound command runs with this value.
+                        description.Converter = new MvxCommandParameterValueConverter();
                         description.ConverterParameter = ParseValue(value);
                         break;
                     case "FallbackValue":

@@ -38,6 +38,7 @@ namespace ObroMex.Core.ViewModels.Cards.CowCard
         private EntityTypes _entityType;
         private CoreOrientation _orientation;
         private CardToolbarWrapper _toolbarViewModel;
+        private EntityInfoModel _entityInfo;
 
         #endregion
         
@@ -52,8 +53,8 @@ namespace ObroMex.Core.ViewModels.Cards.CowCard
         
         public virtual EntityInfoModel EntityInfo
         {
-            get;
-            set;
+            get => _entityInfo;
+            set => SetProperty(ref _entityInfo, value);
         }
 
         public Navigation NavigationParam
