@@ -154,12 +154,12 @@ namespace MvvmCross.Binding.Binders
                     case "Converter":
                         converterName = Unquote(value);
                         break;
-                    case "ConverterParameter":
+                    case "CommandParameter":
+                        // MvvmCross's shorthand for the CommandParameter converter: the command runs with this value.
+                        description.Converter = new MvxCommandParameterValueConverter();
                         description.ConverterParameter = ParseValue(value);
                         break;
-                    case "CommandParameter":
-                        // Shorthand for the command-parameter converter: the bound command runs with this value.
-                        description.Converter = new MvxCommandParameterValueConverter();
+                    case "ConverterParameter":
                         description.ConverterParameter = ParseValue(value);
                         break;
                     case "FallbackValue":
