@@ -657,7 +657,8 @@ namespace FarmServer
                         ["groupId"] = a["groupId"], ["groupName"] = GroupName(a), ["isCulled"] = a["isCulled"] ?? false
                     });
                 case "eventsTimeline":
-                    return Maybe(a["timeline"]);
+                    // The lactation timeline follows the animal record, which events change.
+                    return Ok(new JObject { ["lactationStatus"] = a["status"], ["lactationNumber"] = a["lactationNumber"] ?? 0, ["dim"] = a["dim"] ?? 0 });
                 case "animalInfoMetaData":
                     return Maybe(_farm["animalInfoMetaData"]);
                 default:
@@ -802,6 +803,10 @@ namespace FarmServer
                     break;
                 case "DryOff":
                     a["status"] = "Dry";
+                    break;
+                case "DoNotBreed":
+                    // A do-not-breed event is active until its end date (stop sets it to now).
+                    ev["active"] = ev["endDate"] == null || ev["endDate"].Type == JTokenType.Null || (long)ev["endDate"] > Now();
                     break;
                 case "AssignRfIdTag":
                 case "ChangeRfIdTag":

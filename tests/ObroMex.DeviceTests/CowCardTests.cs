@@ -18,7 +18,7 @@ namespace ObroMex.DeviceTests
         // Opens the card of that animal from the toolbar search.
         string OpenCard(string animal)
         {
-            _phone.Run("menu additional_search_item", "type search_src_text " + animal, "tap search_src_text 0");
+            _phone.Run("menu additional_search_item", "type search_src_text " + animal, "tap search_src_text 0", "wait 500");
             return _phone.Run("screen");
         }
 
@@ -32,12 +32,36 @@ namespace ObroMex.DeviceTests
             Assert.Contains("@toolbar_title \"1047\"", output);
             Assert.Contains("TextView \"High yield\"", output);
             Assert.Contains("TextView \"Inseminated\"", output);
-            Assert.Contains("* page 0\n              fragment CowEventView", output);
+            Assert.Matches("\\* page 0\\s+fragment CowEventView", output);
 
             output = _phone.Run("tap tab_item_details", "screen");
 
             Assert.Matches("TextView \"#?AnimalCard_Details\"", output);
             Assert.Contains("* page 2", output);
+        }
+    
+        [Fact]
+        public void EventsAreStoppedAndDeletedAndTheNewEventListOffersTheAnimalsEvents()
+        {
+            _phone.SignIn("anna", "meadow-7");
+            Assert.Contains("EventType_DoNotBreed", OpenCard("1102"));
+
+            // The do-not-breed event is stopped: after the reload it offers no stop.
+            var output = _phone.Run("tap card_event_control", "tap btnEventStop", "tap card_event_control", "screen");
+            Assert.Contains("EventType_DoNotBreed", output);
+            Assert.DoesNotContain("@btnEventStop", output);
+
+            output = _phone.Run("tap btnEventDelete", "screen");
+            Assert.Contains("DeleteEventDialog_Message", output);
+            _phone.Run("tap yes_no_dialog_yes_button");
+
+            // Still gone when the card is opened again.
+            output = OpenCard("1102");
+            Assert.DoesNotContain("EventType_DoNotBreed", output);
+            Assert.Contains("EventType_DryOff", output);
+
+            output = _phone.Run("tap btnActionList", "screen");
+            Assert.Matches("@eventActionList\\s+row 0\\s+TextView \"#?EventType_Breeding\"", output);
         }
     }
 }

@@ -100,22 +100,21 @@ namespace ObroMex.Core.ViewModels.Cards.CowCard
 
         public override Task InitTabs()
         {
-            // Runs on a thread-pool thread. SelectedTab is reset to Events here, before the
-            // navigation hook may change it.
-            return Task.Run(() =>
-            {
-                SelectedTab = CardTabs.Events;
-                Tabs = new Dictionary<CardTabs, IMvxViewModel>();
-                CardEventVm = new CowEventViewModel(this);
-                Tabs.AddOrUpdate(CardTabs.Events, CardEventVm);
+            // The tabs are made at once: the card's view builds its pages from them as soon as it is shown, which can
+            // come before a thread-pool thread has run. SelectedTab is reset to Events here, before the navigation
+            // hook may change it.
+            SelectedTab = CardTabs.Events;
+            Tabs = new Dictionary<CardTabs, IMvxViewModel>();
+            CardEventVm = new CowEventViewModel(this);
+            Tabs.AddOrUpdate(CardTabs.Events, CardEventVm);
 
-                // The chart tab writes the chosen chart's name into the toolbar's left text.
-                CardChartVm = new CowChartViewModel(this, chartName => { ToolbarViewModel.LeftText = chartName; });
-                Tabs.AddOrUpdate(CardTabs.Chart, CardChartVm);
+            // The chart tab writes the chosen chart's name into the toolbar's left text.
+            CardChartVm = new CowChartViewModel(this, chartName => { ToolbarViewModel.LeftText = chartName; });
+            Tabs.AddOrUpdate(CardTabs.Chart, CardChartVm);
 
-                CardDetailsVm = new CowDetailsViewModel(this);
-                Tabs.AddOrUpdate(CardTabs.Details, CardDetailsVm);
-            });
+            CardDetailsVm = new CowDetailsViewModel(this);
+            Tabs.AddOrUpdate(CardTabs.Details, CardDetailsVm);
+            return Task.CompletedTask;
         }
 
         public override async Task GetEntityInfo()
