@@ -141,7 +141,7 @@ namespace FarmServer
             On("GET", "/system/herdmanagement", r => Maybe(_farm["herdManagement"]));
             On("GET", "/system/herdmanagement/herds", r => Ok(new JObject { ["herds"] = _farm["herds"] ?? new JArray() }));
             On("GET", "/server/sync", r => (200, new JObject { ["polls"] = JObject.FromObject(_outbox.ToDictionary(k => k.Key, k => k.Value.ToString())) }));
-            On("GET", "/v2/system/about", r => Ok(new JObject { ["farmId"] = FarmId, ["farmName"] = _farm["farmName"], ["seanseTimeVersion"] = _farm["displayVersion"] }));
+            On("GET", "/v2/system/about", r => Ok(new JObject { ["farmId"] = FarmId, ["farmName"] = _farm["farmName"], ["version"] = _farm["displayVersion"] }));
             On("GET", "/v2/auth/network/configuration", r => Maybe(_farm["network"]));
             On("GET", "/auth/premiumtrial", r => Maybe(_licence["premiumTrial"]));
             On("PUT", "/v2/auth/premiumtrial", r =>
@@ -158,10 +158,29 @@ namespace FarmServer
             On("POST", "/datasharing/signin", r =>
             {
                 var id = Guid.NewGuid().ToString();
-                Col("dataSharing").Add(new JObject { ["correlationId"] = id, ["status"] = "Pending", ["request"] = r.Obj });
+                Col("dataSharing").Add(new JObject { ["correlationId"] = id, ["pollingStatus"] = "Pending", ["request"] = r.Obj });
                 return Ok(new JObject { ["correlationId"] = id });
             });
-            On("GET", "/datasharing/signin", r => Maybe(Col("dataSharing").OfType<JObject>().FirstOrDefault(d => (string)d["correlationId"] == r.Q("correlationId"))));
+            // The sign-in is pending for the first poll; then the data-sharing admin's name and password decide it.
+            On("GET", "/datasharing/signin", r =>
+            {
+                var signIn = Col("dataSharing").OfType<JObject>().FirstOrDefault(d => (string)d["correlationId"] == r.Q("correlationId"));
+                if (signIn == null || (string)signIn["pollingStatus"] != "Pending")
+                {
+                    return Maybe(signIn);
+                }
+                if (signIn["polled"] == null)
+                {
+                    signIn["polled"] = true;
+                    return Ok(signIn);
+                }
+                var admin = _farm["dataSharingAdmin"];
+                var ok = admin != null && Same((string)signIn["request"]["adminName"], (string)admin["adminName"]) && (string)signIn["request"]["password"] == (string)admin["password"];
+                signIn["pollingStatus"] = ok ? "Success" : "Failed";
+                signIn["succeeded"] = ok;
+                signIn[ok ? "provisioningLink" : "error"] = ok ? admin["provisioningLink"] : "WrongCredentials";
+                return Ok(signIn);
+            });
 
             // Search and dashboard.
             On("GET", "/search", r => Collection(Search()));
