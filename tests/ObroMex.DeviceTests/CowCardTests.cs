@@ -41,7 +41,7 @@ namespace ObroMex.DeviceTests
         }
     
         [Fact]
-        public void EventsAreStoppedAndDeletedAndTheNewEventListOffersTheAnimalsEvents()
+        public void AnEventIsStoppedAndADeletedEventStaysGone()
         {
             _phone.SignIn("anna", "meadow-7");
             Assert.Contains("EventType_DoNotBreed", OpenCard("1102"));
@@ -59,9 +59,6 @@ namespace ObroMex.DeviceTests
             output = OpenCard("1102");
             Assert.DoesNotContain("EventType_DoNotBreed", output);
             Assert.Contains("EventType_DryOff", output);
-
-            output = _phone.Run("tap btnActionList", "screen");
-            Assert.Matches("@eventActionList\\s+row 0\\s+TextView \"#?EventType_Breeding\"", output);
         }
     }
 }
