@@ -83,16 +83,29 @@ namespace Device
         {
             var total = Stopwatch.StartNew();
             var quiet = Stopwatch.StartNew();
+            var cpu = Cpu();
             while (total.ElapsedMilliseconds < maxMs)
             {
-                // Quiet counts from the last UI item, queued thread-pool item or due timer, so the work they resume on a
-                // pool thread has its time to post its results.
-                if (RunOne(50) || ThreadPool.PendingWorkItemCount != 0 || PendingTimer(120000))
+                // Quiet counts from the last UI item, queued thread-pool item, due timer or unanswered request, so the work
+                // they resume on a pool thread has its time to post its results.
+                if (RunOne(50) || ThreadPool.PendingWorkItemCount != 0 || PendingTimer(120000) || Route.Busy)
+                {
                     quiet.Restart();
+                    cpu = Cpu();
+                }
                 else if (quiet.ElapsedMilliseconds >= quietMs)
-                    return;
+                {
+                    // Work that runs without queueing anything (code being compiled, a long computation) still spends the
+                    // processor's time: the app is idle when a quiet spell spent little of it.
+                    if (Cpu() - cpu < quietMs / 10)
+                        return;
+                    quiet.Restart();
+                    cpu = Cpu();
+                }
             }
         }
+
+        static double Cpu() => System.Diagnostics.Process.GetCurrentProcess().TotalProcessorTime.TotalMilliseconds;
 
         // Periodic timers and polling waits never make the app busy; reads the runtime's timer queues.
         static bool PendingTimer(long horizonMs)
