@@ -34,15 +34,15 @@ namespace ObroMex.DeviceTests
         [Fact]
         public void CalvingWithANewbornSavesAndTheCalfBecomesAnAnimal()
         {
-            // The events' tests work on the two calves born here (and on their dam, whose dry off closes the calving).
-            Assert.Contains("fragment CalvingActionView", OpenEvent("1102", "EventType_Calving"));
+            // The events' tests work on the two calves born here (and on their dam).
+            Assert.Contains("fragment CalvingActionView", OpenEvent("2203", "EventType_Calving"));
 
             var output = _phone.Run("tap new_born_add_btn", "type txtNewbornId 7001", "tap btnSaveEvent",
                 "tap new_born_add_btn", "type txtNewbornId 7002", "tap btnSaveEvent", "tap btnSaveEvent", "screen");
 
             Assert.Contains("fragment CowCardView", output);
-            Assert.Equal("Calving", (string)LastEvent("1102")["type"]);
-            Assert.Equal("Fresh", (string)_phone.Server.Animal("1102")["status"]);
+            Assert.Equal("Calving", (string)LastEvent("2203")["type"]);
+            Assert.Equal("Fresh", (string)_phone.Server.Animal("2203")["status"]);
             Assert.Equal("Heifer", (string)_phone.Server.Animal("7001")["status"]);
             Assert.Equal("Heifer", (string)_phone.Server.Animal("7002")["status"]);
             // The app's search learns the calves at its next sync with the farm.
@@ -79,13 +79,13 @@ namespace ObroMex.DeviceTests
         [Fact]
         public void DryOffSavesIntoTheChosenGroup()
         {
-            OpenEvent("1102", "EventType_DryOff");
+            OpenEvent("2203", "EventType_DryOff");
 
             _phone.Run("pick dryOffReasonSelect 1", "tap btnSaveEvent");
 
-            Assert.Equal("DryOff", (string)LastEvent("1102")["type"]);
-            Assert.Equal("Dry", (string)_phone.Server.Animal("1102")["status"]);
-            Assert.Equal(2, (int)_phone.Server.Animal("1102")["groupId"]);
+            Assert.Equal("DryOff", (string)LastEvent("2203")["type"]);
+            Assert.Equal("Dry", (string)_phone.Server.Animal("2203")["status"]);
+            Assert.Equal(2, (int)_phone.Server.Animal("2203")["groupId"]);
         }
 
         [Fact]
