@@ -42,7 +42,12 @@ namespace FarmServer
         {
             lock (_lock)
             {
-                _licence.Merge(licence);
+                // A field set to null is taken away again.
+                _licence.Merge(licence, new JsonMergeSettings { MergeNullValueHandling = MergeNullValueHandling.Merge });
+                foreach (var p in _licence.Properties().Where(p => p.Value.Type == JTokenType.Null).ToList())
+                {
+                    p.Remove();
+                }
                 Bump(nameof(OutboxKey.Login), nameof(OutboxKey.PremiumTrialStarts));
             }
         }
@@ -52,6 +57,16 @@ namespace FarmServer
             lock (_lock)
             {
                 return (JObject)Col("animals").OfType<JObject>().FirstOrDefault(a => (string)a["animalName"] == name)?.DeepClone();
+            }
+        }
+
+        // A change made on the farm, not by the app: the item joins the collection and the outbox reports it.
+        public void AddOnFarm(string collection, JObject item, string outboxKey)
+        {
+            lock (_lock)
+            {
+                Add(collection, item);
+                Bump(outboxKey);
             }
         }
 

@@ -69,6 +69,9 @@ namespace FarmServer
 
         public IReadOnlyList<JObject> SoftwareBatchRequests => _farm.SoftwareBatchRequests;
 
+        // For tests only: something happens on the farm (an alert, a sire); the outbox reports it under that key.
+        public void AddOnFarm(string collection, JObject item, string outboxKey) => _farm.AddOnFarm(collection, item, outboxKey);
+
         // For tests only: a copy of the farm's animal with that number, as the farm keeps it.
         public JObject Animal(string name) => _farm.Animal(name);
 

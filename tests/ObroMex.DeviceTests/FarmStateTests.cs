@@ -1,0 +1,92 @@
+using Newtonsoft.Json.Linq;
+using ObroMex.Core.Models.Outbox;
+using Xunit;
+
+namespace ObroMex.DeviceTests
+{
+    /// <summary>
+    /// What changes on the farm reaches the app through the outbox: a new alert, a premium trial, suspend mode.
+    /// </summary>
+    [Collection("phone")]
+    public class FarmStateTests
+    {
+        readonly PhoneFixture _phone;
+
+        public FarmStateTests(PhoneFixture phone)
+        {
+            _phone = phone;
+        }
+
+        [Fact]
+        public void NewAlertOnTheFarmReachesTheDashboardWithoutASignIn()
+        {
+            _phone.SignIn("anna", "meadow-7");
+            _phone.Server.AddOnFarm("alerts", new JObject
+            {
+                ["alertType"] = "Distress", ["alertLocalization"] = "Distress", ["entityType"] = "Cow",
+                ["alertDateTime"] = 1735776000, ["entityNumber"] = "1021", ["entityId"] = 1
+            }, nameof(OutboxKey.EntityAlerts));
+
+            // The outbox brings the farm's alerts into the cache, from which the dashboard reads them when it is shown.
+            _phone.Run("wait 12000");
+
+            Assert.Contains("@txtAlertEntity \"1021\"", _phone.Open("Menu_Dashboard"));
+        }
+
+        [Fact]
+        public void PremiumTrialAwaitingApprovalIsOfferedToTheFarmManagerOnly()
+        {
+            _phone.SignIn("tom", "barn-42");
+            _phone.Server.SetLicence(new JObject
+            {
+                ["premiumTrial"] = new JObject { ["status"] = "AwaitingApproval", ["remainingDays"] = 14 },
+                ["PremiumTrialInfo"] = new JObject { ["remainingDays"] = 14, ["link"] = "http://trial.farm.test/" }
+            });
+            try
+            {
+                Assert.DoesNotContain("@acceptButton", _phone.Run("wait 12000", "screen"));
+
+                _phone.SignIn("anna", "meadow-7");
+                Assert.Contains("@acceptButton", _phone.Run("wait 12000", "screen"));
+                _phone.Run("tap acceptButton");
+
+                Assert.Contains("@txtAboutDaysLeft \"14\"", _phone.Open("Menu_About"));
+            }
+            finally
+            {
+                _phone.Server.SetLicence(new JObject { ["premiumTrial"] = null, ["PremiumTrialInfo"] = null });
+                _phone.Run("wait 12000");
+            }
+        }
+
+        [Fact]
+        public void SuspendedFarmRefusesTheDashboardsAlertsAndReports()
+        {
+            _phone.SignIn("anna", "meadow-7");
+            // The outbox's first poll after a sign-in only takes note of where the farm stands.
+            _phone.Run("wait 6000");
+            _phone.Server.SetLicence(new JObject { ["ServerStatus"] = "Suspend" });
+            try
+            {
+                // The outbox reports the change and the app signs in again.
+                _phone.Run("wait 12000");
+                _phone.Open("Menu_Dashboard");
+
+                var output = _phone.Run("pick alertsViewPager 1", "tap alert_layout", "screen");
+                Assert.Contains("AboutView_SuspendedMessage", output);
+                Assert.DoesNotContain("fragment CowCardView", output);
+                _phone.Run("back");
+
+                output = _phone.Run("tap dashboardReportsList 0", "screen");
+                Assert.Contains("AboutView_SuspendedMessage", output);
+                Assert.DoesNotContain("fragment ReportsView", output);
+                _phone.Run("back");
+            }
+            finally
+            {
+                _phone.Server.SetLicence(new JObject { ["ServerStatus"] = "Active" });
+                _phone.Run("wait 12000");
+            }
+        }
+    }
+}
