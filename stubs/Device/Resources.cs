@@ -149,6 +149,9 @@ namespace Device
 
         View Build(LayoutInflater inflater, XElement element, ViewGroup parent)
         {
+            // <include layout="@layout/x" />: that layout's tree in its place.
+            if (element.Name.LocalName == "include")
+                element = XDocument.Load(FileOf("layout", GetIdentifier(((string)element.Attribute("layout")).Substring("@layout/".Length), "layout"))).Root;
             var attrs = new XmlAttributeSet(element, this);
             var tag = element.Name.LocalName == "view" ? (string)element.Attribute("class") : element.Name.LocalName;
             var view = inflater.Factory?.OnCreateView(tag, inflater.Context, attrs) ?? Create(tag, inflater.Context, attrs);

@@ -675,7 +675,7 @@ namespace FarmServer
         private (int, JToken) SaveSort(string key, Request r)
         {
             var sorts = _farm["sorts"] as JObject ?? (JObject)(_farm["sorts"] = new JObject());
-            var sort = (string)(r.Obj["sort"] ?? r.Obj["Sort"]);
+            var sort = (string)r.Obj["newSortBy"];
             sorts[key] = sort;
             return Ok(r.Obj);
         }

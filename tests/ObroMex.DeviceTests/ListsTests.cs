@@ -6,7 +6,7 @@ using Xunit;
 namespace ObroMex.DeviceTests
 {
     /// <summary>
-    /// The animal, group and culled lists: rows from the farm, row taps, add actions and un-culling.
+    /// The animal, group and culled lists: rows from the farm, row taps, add actions, un-culling, filter and sort.
     /// </summary>
     [Collection("phone")]
     public class ListsTests
@@ -71,17 +71,63 @@ namespace ObroMex.DeviceTests
             }
         }
 
+        [Fact]
+        public void AFilterNarrowsTheRowsAndASavedSortOrdersThem()
+        {
+            _phone.SignIn("anna", "meadow-7");
+            _phone.Open("Menu_AnimalList");
+
+            var output = _phone.Run("tap report_toolbar_sort_filter", "tap btnReportFilter", "tap filterList 1", "tap filter_dialog_check_list 2",
+                "tap filter_dialog_save_button", "tap btnSetupApply", "screen");
+
+            Assert.Contains("@report_toolbar_row_count \"2/6\"", output);
+            Assert.Matches("\"2203\"[^@]+@reportRowGroup \"Heifers\"(.|\n)+\"3001\"", output);
+            Assert.DoesNotContain("\"1021\"", output);
+
+            try
+            {
+                output = _phone.Run("tap report_toolbar_sort_filter", "tap btnReportClearSortFilter", "tap report_toolbar_sort_filter", "tap btnReportSort",
+                    "tap sortList 1", "tap btnSortDescending", "tap btnSetupSavePreferences", "screen");
+
+                Assert.Matches("\"High yield\"(.|\n)+\"Heifers\"(.|\n)+\"Dry cows\"", output);
+                // The farm keeps the saved sort: a list asked for without one comes back in that order.
+                Assert.Matches("High yield.+Heifers.+Dry cows", Farm(HttpMethod.Get, "animals?type=Long&limit=10", null));
+            }
+            finally
+            {
+                Farm(HttpMethod.Put, "animals/changesort", "{\"newSortBy\":null}");
+            }
+        }
+
+        [Fact]
+        public void ASearchFilterThatMatchesNoAnimalLeavesTheListEmpty()
+        {
+            _phone.SignIn("anna", "meadow-7");
+            _phone.Open("Menu_AnimalList");
+
+            var output = _phone.Run("tap report_toolbar_sort_filter", "tap btnReportFilter", "tap filterList 0", "type filter_dialog_search_box 9999",
+                "tap filter_dialog_save_button", "tap btnSetupApply", "screen");
+
+            Assert.Contains("@report_toolbar_row_count \"0/6\"", output);
+            Assert.DoesNotContain("@reportRowTitle", output);
+        }
+
         // Puts the farm back as it was: the animal culled again, as the farm server's own endpoint does it.
-        void SetCulled(int animalId, bool culled)
+        void SetCulled(int animalId, bool culled) =>
+            Farm(HttpMethod.Put, "animals/" + animalId + "/isculled", "{\"cowId\":" + animalId + ",\"newState\":" + (culled ? "true" : "false") + "}");
+
+        // A call to the farm server as anna, as the app makes it.
+        string Farm(HttpMethod method, string path, string body)
         {
             using var http = new HttpClient();
-            var request = new HttpRequestMessage(HttpMethod.Put, _phone.Server.BaseUrl + "animals/" + animalId + "/isculled")
-            {
-                Content = new StringContent("{\"cowId\":" + animalId + ",\"newState\":" + (culled ? "true" : "false") + "}", Encoding.UTF8, "application/json")
-            };
+            var request = new HttpRequestMessage(method, _phone.Server.BaseUrl + path);
+            if (body != null)
+                request.Content = new StringContent(body, Encoding.UTF8, "application/json");
             request.Headers.Add("Authorization", "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes("anna_demo17_IL01:meadow-7")));
             request.Headers.Add("FarmId", "demo17");
-            http.Send(request).EnsureSuccessStatusCode();
+            var response = http.Send(request);
+            response.EnsureSuccessStatusCode();
+            return response.Content.ReadAsStringAsync().Result;
         }
     }
 }

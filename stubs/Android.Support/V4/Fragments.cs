@@ -422,14 +422,16 @@ namespace Android.Support.V4.App
             InvalidateMenu(f);
         }
 
-        internal void Remove(Fragment f)
+        // A fragment that a back-stack transaction removes is kept for its return: only its view is destroyed.
+        internal void Remove(Fragment f, bool toBackStack = false)
         {
             if (!_added.Remove(f))
                 return;
             f.IsRemoving = true;
-            MoveTo(f, Initializing);
+            MoveTo(f, toBackStack ? Math.Min(f.State, Created) : Initializing);
             InvalidateMenu(f);
-            f.FragmentManager = null;
+            if (!toBackStack)
+                f.FragmentManager = null;
             f.IsRemoving = false;
         }
 
@@ -602,7 +604,7 @@ namespace Android.Support.V4.App
                     case Op.Replace:
                         var removed = _manager.InContainer(container);
                         foreach (var old in removed)
-                            _manager.Remove(old);
+                            _manager.Remove(old, AddedToBackStack);
                         f.Id = container;
                         _manager.Add(f);
                         _ops[i] = (op, f, container, removed);
