@@ -169,12 +169,9 @@ namespace Android.Widget
 
         public void ShowDropDown() => IsPopupShowing = true;
 
-        // As on the phone, the chosen suggestion's text replaces the typed text before the item click.
         public void PerformCompletion(int position)
         {
             IsPopupShowing = false;
-            if (Adapter?.GetItem(position) is Java.Lang.Object item)
-                Text = item.ToString();
             ItemClick?.Invoke(this, new AdapterView.ItemClickEventArgs(null, null, position, Adapter?.GetItemId(position) ?? position));
         }
     }
