@@ -422,16 +422,15 @@ namespace Android.Support.V4.App
             InvalidateMenu(f);
         }
 
-        // A fragment that a back-stack transaction removes is kept for its return: only its view is destroyed.
-        internal void Remove(Fragment f, bool toBackStack = false)
+        // A fragment that a back-stack entry can bring back keeps its instance (its view goes).
+        internal void Remove(Fragment f, bool kept = false)
         {
             if (!_added.Remove(f))
                 return;
             f.IsRemoving = true;
-            MoveTo(f, toBackStack ? Math.Min(f.State, Created) : Initializing);
+            MoveTo(f, kept ? Created : Initializing);
             InvalidateMenu(f);
-            if (!toBackStack)
-                f.FragmentManager = null;
+            f.FragmentManager = null;
             f.IsRemoving = false;
         }
 
