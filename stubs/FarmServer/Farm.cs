@@ -892,6 +892,10 @@ namespace FarmServer
                 case "DryOff":
                     a["status"] = "Dry";
                     break;
+                case "DoNotBreed":
+                    // A do-not-breed event is active until its end date (stop sets it to now).
+                    ev["active"] = ev["endDate"] == null || ev["endDate"].Type == JTokenType.Null || (long)ev["endDate"] > Now();
+                    break;
                 case "AssignRfIdTag":
                 case "ChangeRfIdTag":
                     a["rfidTag"] = ev["newTag"]?["number"] ?? ev["tag"]?["number"] ?? a["rfidTag"];
