@@ -78,5 +78,30 @@ namespace ObroMex.DeviceTests
 
             Assert.Contains("@web_view url=http://share.farm.test/provision/demo17", output);
         }
+
+        [Fact]
+        public void DevelopmentEnvironmentOffersTheDeveloperScreens()
+        {
+            _phone.SignOut();
+            _phone.Run("tap btnSettings", "pick spnEnvironment 2", "tap btnSave");
+            try
+            {
+                _phone.SignIn("anna", "meadow-7");
+
+                Assert.Contains("@txtAnalyticOutput", _phone.Open("Analytics Presenter"));
+                Assert.Contains("@chkPsuedoLocalization", _phone.Open("Psuedo Localization"));
+
+                _phone.Open("Menu_Settings");
+                var output = _phone.Run("tap settingsItemsList 4", "screen");
+                Assert.Contains("fragment DialogTesterRunnerView", output);
+                Assert.Matches("dialog \\w+", _phone.Run("tap dialogTesterList 0", "screen"));
+                Assert.DoesNotMatch("dialog \\w+", _phone.Run("back", "screen"));
+            }
+            finally
+            {
+                _phone.SignOut();
+                _phone.Run("tap btnSettings", "pick spnEnvironment 0", "tap btnSave");
+            }
+        }
     }
 }
