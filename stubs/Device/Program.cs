@@ -114,6 +114,8 @@ namespace Device
                     "menu" when parts.Length >= 2 => Menu(parts[1], parts.Length > 2 ? parts[2] : null),
                     "back" => Back(),
                     "wait" when parts.Length == 2 && int.TryParse(parts[1], out var ms) => Wait(ms),
+                    "push" when parts.Length >= 2 => Push(line.Substring(line.IndexOf(' ') + 1)),
+                    "notification" when parts.Length == 2 && int.TryParse(parts[1], out var k) => OpenNotification(k),
                     "wand" when parts.Length == 2 => _phone.Wand.Read(parts[1]),
                     _ => "unknown command: " + line + " (screen, tap ID [N], swipe ID [N] left|right, type ID TEXT, pick ID N, menu ID [N], back, wait MS, wand TAG, quit)"
                 };
@@ -281,6 +283,33 @@ namespace Device
         string Back()
         {
             _phone.Back();
+            return null;
+        }
+
+        // The phone's notifications, in the order they were posted.
+        readonly System.Collections.Generic.List<Notification> _notifications = new System.Collections.Generic.List<Notification>();
+
+        // A push message reaches the app's messaging service with its data (one JSON object of keys and values), as
+        // the messaging service of the phone hands it on; the notifications it posts are printed.
+        string Push(string json)
+        {
+            var type = _phone.App.GetTypes().FirstOrDefault(t => typeof(Firebase.Messaging.FirebaseMessagingService).IsAssignableFrom(t) && t.GetMethod("OnMessageReceived").DeclaringType == t);
+            if (type == null)
+                return "the app has no messaging service";
+            var service = (Firebase.Messaging.FirebaseMessagingService)Activator.CreateInstance(type);
+            service.OnMessageReceived(new Firebase.Messaging.RemoteMessage(Newtonsoft.Json.JsonConvert.DeserializeObject<System.Collections.Generic.Dictionary<string, string>>(json)));
+            var posted = ((NotificationManager)service.GetSystemService(Android.Content.Context.NotificationService)).Posted.Values;
+            _notifications.AddRange(posted);
+            return posted.Count == 0 ? "no notification" : string.Join("\n", posted.Select(n => "notification " + _notifications.IndexOf(n) + " \"" + n.Title + "\" \"" + n.Text + "\""));
+        }
+
+        // A tap on a notification sends its intent.
+        string OpenNotification(int n)
+        {
+            if (n < 0 || n >= _notifications.Count)
+                return "no notification " + n;
+            var intent = _notifications[n].ContentIntent;
+            _phone.StartActivity(intent.Context, intent.Intent);
             return null;
         }
 

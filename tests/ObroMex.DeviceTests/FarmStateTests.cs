@@ -5,7 +5,7 @@ using Xunit;
 namespace ObroMex.DeviceTests
 {
     /// <summary>
-    /// What changes on the farm reaches the app through the outbox: a new alert, a premium trial, suspend mode.
+    /// What changes on the farm reaches the app: through the outbox a new alert, a premium trial, suspend mode; a push notification.
     /// </summary>
     [Collection("phone")]
     public class FarmStateTests
@@ -87,6 +87,20 @@ namespace ObroMex.DeviceTests
                 _phone.Server.SetLicence(new JObject { ["ServerStatus"] = "Active" });
                 _phone.Run("wait 12000");
             }
+        }
+
+        [Fact]
+        public void PushNotificationOpensTheCowCardOfItsAlert()
+        {
+            _phone.SignIn("anna", "meadow-7");
+
+            var output = _phone.Run("push {\"MessageType\":\"Nathification\",\"AlertType\":\"Heat\",\"CowId\":\"2\",\"Title\":\"Heat\",\"Message\":\"1034 is in heat\"}");
+            Assert.Matches("notification (\\d+) \"Heat\" \"1034 is in heat\"", output);
+
+            output = _phone.Run("notification " + System.Text.RegularExpressions.Regex.Match(output, "notification (\\d+)").Groups[1].Value, "screen");
+
+            Assert.Contains("fragment CowCardView", output);
+            Assert.Contains("@toolbar_title \"1034\"", output);
         }
     }
 }
