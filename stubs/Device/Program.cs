@@ -114,6 +114,7 @@ namespace Device
                     "menu" when parts.Length >= 2 => Menu(parts[1], parts.Length > 2 ? parts[2] : null),
                     "back" => Back(),
                     "wait" when parts.Length == 2 && int.TryParse(parts[1], out var ms) => Wait(ms),
+                    "button" when parts.Length >= 2 => PressButton(line.Substring(line.IndexOf(' ') + 1)),
                     "push" when parts.Length >= 2 => Push(line.Substring(line.IndexOf(' ') + 1)),
                     "notification" when parts.Length == 2 && int.TryParse(parts[1], out var k) => OpenNotification(k),
                     "wand" when parts.Length == 2 => _phone.Wand.Read(parts[1]),
@@ -283,6 +284,18 @@ namespace Device
         string Back()
         {
             _phone.Back();
+            return null;
+        }
+
+        // A button that has no id (a dialog's actions made in code) is tapped by its text.
+        string PressButton(string text)
+        {
+            var button = _screen.Buttons().OfType<Button>().FirstOrDefault(b => b.Text == text);
+            if (button == null)
+                return "no button \"" + text + "\" on screen";
+            if (!button.Enabled)
+                return "button \"" + text + "\" is disabled";
+            button.PerformClick();
             return null;
         }
 

@@ -224,11 +224,21 @@ namespace Device
             return all;
         }
 
+        // The shown buttons, in the order they are drawn.
+        public List<View> Buttons()
+        {
+            var all = new List<View>();
+            if (Root != null)
+                Collect(Root, 0, all);
+            return all;
+        }
+
+        // With id 0, collects the buttons.
         static void Collect(View view, int id, List<View> into)
         {
             if (view.Visibility != ViewStates.Visible || ClosedDrawer(view))
                 return;
-            if (view.Id == id)
+            if (id == 0 ? view is Button : view.Id == id)
                 into.Add(view);
             for (var n = 0; view is ViewGroup g && n < g.ChildCount; n++)
                 Collect(g.GetChildAt(n), id, into);

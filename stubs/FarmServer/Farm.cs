@@ -91,8 +91,10 @@ namespace FarmServer
                     {
                         return (401, Error("Unauthorized"));
                     }
+                    // A second request for a version already asked for finds its batch.
+                    var exists = _softwareBatch.Any(b => Same((string)b["version"], (string)r.Obj["version"]));
                     _softwareBatch.Add(r.Obj);
-                    return (200, new JObject { ["requestId"] = _softwareBatch.Count, ["version"] = r.Obj["Version"] ?? r.Obj["version"] });
+                    return (200, new JObject { ["requestId"] = _softwareBatch.Count, ["version"] = r.Obj["version"], ["softwareBatchResponse"] = exists ? "BatchAlreadyExists" : "Valid" });
                 }
                 r.User = Users().FirstOrDefault(u => Same(user, $"{u["username"]}_{FarmId}_IL01") && (string)u["password"] == pass);
                 if (r.User == null || !Same(farmIdHeader, FarmId))
@@ -168,8 +170,18 @@ namespace FarmServer
                 trial.Merge(r.Obj);
                 return (200, trial);
             });
-            On("GET", "/server/upgrade", r => Ok(new JObject { ["upgradeavailable"] = _farm["upgradeAvailable"] ?? false }));
-            On("PUT", "/server/upgrade", r => (200, new JObject { ["requested"] = true }));
+            // The identity service's batch reaches the farm server as an upgrade; installing it lifts the server to its version.
+            On("GET", "/server/upgrade", r => Ok(new JObject { ["upgradeavailable"] = _softwareBatch.Count > 0 }));
+            On("PUT", "/server/upgrade", r =>
+            {
+                if (_softwareBatch.Count == 0)
+                {
+                    return (404, Error("No upgrade"));
+                }
+                _licence.Remove("displayVersion");
+                _softwareBatch.Clear();
+                return (200, new JObject { ["requested"] = true });
+            });
             On("POST", "/datasharing/signin", r =>
             {
                 var id = Guid.NewGuid().ToString();

@@ -102,5 +102,25 @@ namespace ObroMex.DeviceTests
             Assert.Contains("fragment CowCardView", output);
             Assert.Contains("@toolbar_title \"1034\"", output);
         }
+
+        [Fact]
+        public void ServerBelowTheClientsMinimumAsksTheIdentityServiceForAnUpgrade()
+        {
+            _phone.SignOut();
+            _phone.Server.SetLicence(new JObject { ["displayVersion"] = "4.2.0.0" });
+            try
+            {
+                var output = _phone.Run("type txtUserName anna", "type txtPassword meadow-7", "type txtFarmId demo17", "tap loginButton", "screen");
+
+                Assert.Contains("@tvBody \"General_CompatibilityAlertUpdateVersionRequiredMessage\"", output);
+                Assert.Contains(_phone.Server.SoftwareBatchRequests, b => (string)b["version"] == "4.2.0.0");
+                // Its other action ends the app's process, which a test process can't let happen.
+                Assert.Contains("activity LoginView", _phone.Run("button Menu_LogOut", "screen"));
+            }
+            finally
+            {
+                _phone.Server.SetLicence(new JObject { ["displayVersion"] = null });
+            }
+        }
     }
 }
