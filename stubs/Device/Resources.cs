@@ -53,6 +53,16 @@ namespace Device
                     _byNameAnyCase[type + "/" + name] = id;
                 }
             }
+            // The platform's own ids (a dialog's button1 and button2), named as on the phone.
+            foreach (var field in typeof(Android.Resource.Id).GetFields())
+            {
+                var name = char.ToLowerInvariant(field.Name[0]) + field.Name.Substring(1);
+                if (_byId.TryAdd((int)field.GetValue(null), ("id", name)))
+                {
+                    _byName.TryAdd("id/" + name, (int)field.GetValue(null));
+                    _byNameAnyCase.TryAdd("id/" + name, (int)field.GetValue(null));
+                }
+            }
             foreach (var file in Directory.GetFiles(Path.Combine(resourceDir, "values"), "*.xml"))
             {
                 foreach (var e in XDocument.Load(file).Root.Elements())

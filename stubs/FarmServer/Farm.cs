@@ -47,6 +47,27 @@ namespace FarmServer
             }
         }
 
+        public JObject Snapshot()
+        {
+            lock (_lock)
+            {
+                return (JObject)_farm.DeepClone();
+            }
+        }
+
+        public void Restore(JObject snapshot)
+        {
+            lock (_lock)
+            {
+                _farm.RemoveAll();
+                _farm.Merge(snapshot.DeepClone());
+                foreach (var key in _outbox.Keys.ToList())
+                {
+                    _outbox[key]++;
+                }
+            }
+        }
+
         private string FarmId => (string)_farm["farmId"];
 
         public void SaveTo(string file)
@@ -533,6 +554,21 @@ namespace FarmServer
 
         private (int, JToken) AnimalList(Request r, bool finishing, bool culled, string prefix)
         {
+            // The add-animal pickers: the groups, the tags not yet on an animal and (for cows) the sires.
+            if (r.Q("projection") is "cowsMetaData" or "malesMetaData")
+            {
+                var meta = new JObject
+                {
+                    ["groupList"] = new JArray(Groups(finishing).Select(GroupMeta)),
+                    ["rfidTagList"] = new JArray(Col("freeTags").OfType<JObject>().Where(t => (string)t["tagType"] == "RfId")),
+                    ["renrevelTagList"] = new JArray(Col("freeTags").OfType<JObject>().Where(t => (string)t["tagType"] == "Renrevel"))
+                };
+                if (r.Q("projection") == "cowsMetaData" && !finishing)
+                {
+                    meta["sireList"] = Col("sires");
+                }
+                return Ok(meta);
+            }
             var animals = Animals(finishing).Where(a => (a["isCulled"]?.Value<bool>() ?? false) == culled);
             return Ok(Report(List(culled ? "culled" : "animals"), "Cow", animals, r, prefix + (culled ? "/animals/culled" : "/animals")));
         }
@@ -904,9 +940,9 @@ namespace FarmServer
             var a = Add("animals", new JObject
             {
                 ["animalName"] = name, ["sex"] = sex, ["groupId"] = groupId, ["isCulled"] = false, ["finishing"] = finishing,
-                ["status"] = sex == "Male" ? "BullCalf" : ((int?)(b["lactationNumber"] ?? b["LactationNumber"]) ?? 0) > 0 ? "Open" : "Heifer",
-                ["lactationNumber"] = b["lactationNumber"] ?? b["LactationNumber"] ?? 0,
-                ["rfidTag"] = (b["rfidTag"] ?? b["RfidTag"])?.SelectToken("number") ?? (b["rfidTag"] ?? b["RfidTag"])?["Number"],
+                ["status"] = sex == "Male" ? "BullCalf" : ((int?)b["lactation"] ?? 0) > 0 ? "Open" : "Heifer",
+                ["lactationNumber"] = b["lactation"] ?? 0,
+                ["rfidTag"] = (b["rfidTag"] as JObject)?["TagNumber"], ["renrevelTag"] = (b["renrevelTag"] as JObject)?["TagNumber"], ["orn"] = b["oRN"],
                 ["events"] = new JArray()
             });
             a["details"] = new JArray(

@@ -69,6 +69,11 @@ namespace FarmServer
 
         public IReadOnlyList<JObject> SoftwareBatchRequests => _farm.SoftwareBatchRequests;
 
+        // For tests only: the farm's data as it stands, and putting it back (what the app reads follows).
+        public JObject Snapshot() => _farm.Snapshot();
+
+        public void Restore(JObject snapshot) => _farm.Restore(snapshot);
+
         private static int FreePort()
         {
             var l = new TcpListener(IPAddress.Loopback, 0);

@@ -114,7 +114,8 @@ namespace MvvmCross.Droid.Support.V7.AppCompat
                 return Task.FromResult(true);
             }
 
-            var fragment = MvxFragmentViews.Live.LastOrDefault(f => ((IMvxView)f).ViewModel == viewModel);
+            // Pages inside a fragment may share its view model: the fragment that shows them is the one to close.
+            var fragment = MvxFragmentViews.Live.LastOrDefault(f => ((IMvxView)f).ViewModel == viewModel && (f.ParentFragment as IMvxView)?.ViewModel != viewModel);
             if (fragment is global::Android.Support.V4.App.DialogFragment dialog)
             {
                 dialog.Dismiss();
