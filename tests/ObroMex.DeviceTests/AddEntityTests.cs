@@ -38,7 +38,7 @@ namespace ObroMex.DeviceTests
                 Assert.Equal("2001", (string)animal["animalName"]);
                 Assert.Equal(3, (int)animal["groupId"]);
                 Assert.Equal("7788", (string)animal["renrevelTag"]);
-                Assert.Contains("@custom_search_item_name_text \"2001\"", _phone.Run("menu additional_search_item", "type search_src_text 200", "screen"));
+                Assert.Contains("@custom_search_item_name_text \"2001\"", _phone.Run("wait 6000", "menu additional_search_item", "type search_src_text 200", "screen"));
             }
             finally
             {
