@@ -74,6 +74,9 @@ namespace FarmServer
 
         public void Restore(JObject snapshot) => _farm.Restore(snapshot);
 
+        // For tests only: a copy of the farm's animal with that number, as the farm keeps it.
+        public JObject Animal(string name) => _farm.Animal(name);
+
         private static int FreePort()
         {
             var l = new TcpListener(IPAddress.Loopback, 0);

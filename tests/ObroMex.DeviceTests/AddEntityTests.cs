@@ -34,8 +34,7 @@ namespace ObroMex.DeviceTests
 
                 Assert.Contains("toast: General_DoneToast", output);
                 Assert.Contains("fragment AnimalListView", output);
-                var animal = (Newtonsoft.Json.Linq.JObject)((Newtonsoft.Json.Linq.JArray)_phone.Server.Snapshot()["animals"]).Last;
-                Assert.Equal("2001", (string)animal["animalName"]);
+                var animal = _phone.Server.Animal("2001");
                 Assert.Equal(3, (int)animal["groupId"]);
                 Assert.Equal("7788", (string)animal["renrevelTag"]);
                 Assert.Contains("@custom_search_item_name_text \"2001\"", _phone.Run("wait 6000", "menu additional_search_item", "type search_src_text 200", "screen"));
