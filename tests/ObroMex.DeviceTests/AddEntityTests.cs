@@ -37,7 +37,11 @@ namespace ObroMex.DeviceTests
                 var animal = _phone.Server.Animal("2001");
                 Assert.Equal(3, (int)animal["groupId"]);
                 Assert.Equal("7788", (string)animal["renrevelTag"]);
-                Assert.Contains("@custom_search_item_name_text \"2001\"", _phone.Run("wait 6000", "menu additional_search_item", "type search_src_text 200", "screen"));
+                // The app's search list follows the farm's outbox, which it polls every few seconds.
+                output = _phone.Run("menu additional_search_item", "type search_src_text 200", "screen");
+                for (var i = 0; i < 10 && !output.Contains("@custom_search_item_name_text \"2001\""); i++)
+                    output = _phone.Run("wait 2000", "type search_src_text 2001", "type search_src_text 200", "screen");
+                Assert.Contains("@custom_search_item_name_text \"2001\"", output);
             }
             finally
             {
