@@ -37,11 +37,9 @@ namespace ObroMex.DeviceTests
                 var animal = _phone.Server.Animal("2001");
                 Assert.Equal(3, (int)animal["groupId"]);
                 Assert.Equal("7788", (string)animal["renrevelTag"]);
-                // The app's search list follows the farm's outbox, which it polls every few seconds.
-                output = _phone.Run("menu additional_search_item", "type search_src_text 200", "screen");
-                for (var i = 0; i < 10 && !output.Contains("@custom_search_item_name_text \"2001\""); i++)
-                    output = _phone.Run("wait 2000", "type search_src_text 2001", "type search_src_text 200", "screen");
-                Assert.Contains("@custom_search_item_name_text \"2001\"", output);
+                // The search list, read when the search opens, follows the farm's outbox, which the app polls every 5 s
+                // (first 10 s after signing in).
+                Assert.Contains("@custom_search_item_name_text \"2001\"", _phone.Run("wait 12000", "menu additional_search_item", "type search_src_text 200", "screen"));
             }
             finally
             {
