@@ -74,6 +74,9 @@ namespace FarmServer
 
         public void Restore(JObject snapshot) => _farm.Restore(snapshot);
 
+        // For tests only: something happens on the farm (an alert, a sire); the outbox reports it under that key.
+        public void AddOnFarm(string collection, JObject item, string outboxKey) => _farm.AddOnFarm(collection, item, outboxKey);
+
         // For tests only: a copy of the farm's animal with that number, as the farm keeps it.
         public JObject Animal(string name) => _farm.Animal(name);
 
