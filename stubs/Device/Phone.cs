@@ -162,6 +162,7 @@ namespace Device
         readonly List<Record> _stack = new List<Record>();
         readonly List<Dialog> _dialogs = new List<Dialog>();
         readonly List<string> _events = new List<string>();
+        Type _launcher;
 
         public Phone(Assembly app, string dataDirectory)
         {
@@ -195,9 +196,18 @@ namespace Device
             LayoutInflater.Resolver = Resources.Inflate;
             MenuInflater.Resolver = Resources.InflateMenu;
             Wand.Pair();
-            var launcher = App.GetTypes().FirstOrDefault(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true)
+            _launcher = App.GetTypes().FirstOrDefault(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true)
                 ?? throw new InvalidOperationException("No [Activity(MainLauncher = true)] in " + App.GetName().Name);
-            StartActivity(Application.Context, new Intent(Application.Context, launcher));
+            StartActivity(Application.Context, new Intent(Application.Context, _launcher));
+        }
+
+        // The user taps the app's icon on the home screen: an app with no activity left starts from its launcher again.
+        public string Launch()
+        {
+            if (_stack.Count > 0)
+                return "the app is already on screen";
+            StartActivity(Application.Context, new Intent(Application.Context, _launcher));
+            return null;
         }
 
         // Events since the last call (toasts, intents no activity of the app handles), for the command's output.

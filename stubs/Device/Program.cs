@@ -115,7 +115,8 @@ namespace Device
                     "back" => Back(),
                     "wait" when parts.Length == 2 && int.TryParse(parts[1], out var ms) => Wait(ms),
                     "wand" when parts.Length == 2 => _phone.Wand.Read(parts[1]),
-                    _ => "unknown command: " + line + " (screen, tap ID [N], swipe ID [N] left|right, type ID TEXT, pick ID N, menu ID [N], back, wait MS, wand TAG, quit)"
+                    "launch" => _phone.Launch(),
+                    _ => "unknown command: " + line + " (screen, tap ID [N], swipe ID [N] left|right, type ID TEXT, pick ID N, menu ID [N], back, wait MS, wand TAG, launch, quit)"
                 };
             }
             catch (Exception e)

@@ -25,7 +25,8 @@ namespace MvvmCross.Views
 
 namespace MvvmCross.Platforms.Android.Views
 {
-    // The launcher: runs the setup in OnCreate and starts the app (IMvxAppStart) once it is resumed.
+    // The launcher: runs the setup in OnCreate and starts the app (IMvxAppStart) once it is resumed, again when launched
+    // after the app's last activity was left.
     public class MvxSplashScreenActivity : Activity
     {
         private readonly int _resourceId;
@@ -44,6 +45,9 @@ namespace MvvmCross.Platforms.Android.Views
             }
 
             MvxAndroidSetupSingleton.EnsureSingletonAvailable(ApplicationContext).EnsureInitialized();
+            // Launched again after the user left the app's last activity: the app starts again.
+            if (MvxAndroidCurrentTopActivity.Instance.Activity == null)
+                Mvx.IoCProvider.Resolve<IMvxAppStart>().ResetStart();
             MvxAndroidCurrentTopActivity.Instance.Raise(this);
         }
 
@@ -120,6 +124,9 @@ namespace MvvmCross.Droid.Support.V7.AppCompat
         {
             base.OnCreate(bundle);
             MvxAndroidSetupSingleton.EnsureSingletonAvailable(ApplicationContext).EnsureInitialized();
+            // Launched again after the user left the app's last activity: the app starts again.
+            if (MvxAndroidCurrentTopActivity.Instance.Activity == null)
+                Mvx.IoCProvider.Resolve<IMvxAppStart>().ResetStart();
             MvxAndroidCurrentTopActivity.Instance.Raise(this);
             if (ViewModel == null)
             {

@@ -285,6 +285,7 @@ namespace MvvmCross.ViewModels
         void Start(object hint = null);
         Task StartAsync(object hint = null);
         bool IsStarted { get; }
+        void ResetStart();
     }
 
     public abstract class MvxAppStart : IMvxAppStart
@@ -321,5 +322,8 @@ namespace MvvmCross.ViewModels
         }
 
         protected abstract Task NavigateToFirstViewModel(object hint = null);
+
+        // Lets a later launch of the app start it again.
+        public void ResetStart() => Interlocked.Exchange(ref _isStarted, 0);
     }
 }

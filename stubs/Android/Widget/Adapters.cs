@@ -181,6 +181,7 @@ namespace Android.Widget
     public abstract class AbsListView : AdapterView<IListAdapter>
     {
         bool _layoutPending;
+        bool _layoutOnAttach;
 
         protected AbsListView(Context context) : base(context)
         {
@@ -198,7 +199,8 @@ namespace Android.Widget
         {
         }
 
-        // The rows are rebuilt from the adapter on a posted layout pass, as a phone would lay them out.
+        // The rows are rebuilt from the adapter on a posted layout pass, as a phone would lay them out; as there, a list
+        // out of the window (a removed page) lays out when it is attached again.
         internal override void DataChanged()
         {
             if (_layoutPending)
@@ -207,6 +209,11 @@ namespace Android.Widget
             App.Application.Post(() =>
             {
                 _layoutPending = false;
+                if (!IsAttachedToWindow)
+                {
+                    _layoutOnAttach = true;
+                    return;
+                }
                 var recycled = new List<View>();
                 for (int i = 0; i < ChildCount; i++)
                     recycled.Add(GetChildAt(i));
@@ -223,6 +230,16 @@ namespace Android.Widget
                     AddView(row);
                 }
             });
+        }
+
+        internal override void DispatchAttached()
+        {
+            base.DispatchAttached();
+            if (_layoutOnAttach)
+            {
+                _layoutOnAttach = false;
+                DataChanged();
+            }
         }
     }
 
