@@ -181,7 +181,14 @@ namespace Android.Widget
     public abstract class AbsListView : AdapterView<IListAdapter>
     {
         bool _layoutPending;
-        bool _layoutOnAttach;
+        bool _waitsForWindow;
+
+        protected override void OnAttachedToWindow()
+        {
+            base.OnAttachedToWindow();
+            if (_waitsForWindow)
+                DataChanged();
+        }
 
         protected AbsListView(Context context) : base(context)
         {
@@ -199,8 +206,7 @@ namespace Android.Widget
         {
         }
 
-        // The rows are rebuilt from the adapter on a posted layout pass, as a phone would lay them out; as there, a list
-        // out of the window (a removed page) lays out when it is attached again.
+        // The rows are rebuilt from the adapter on a posted layout pass, as a phone would lay them out.
         internal override void DataChanged()
         {
             if (_layoutPending)
@@ -209,11 +215,10 @@ namespace Android.Widget
             App.Application.Post(() =>
             {
                 _layoutPending = false;
-                if (!IsAttachedToWindow)
-                {
-                    _layoutOnAttach = true;
+                // A list off the window is laid out when it is on one.
+                _waitsForWindow = !IsAttachedToWindow;
+                if (_waitsForWindow)
                     return;
-                }
                 var recycled = new List<View>();
                 for (int i = 0; i < ChildCount; i++)
                     recycled.Add(GetChildAt(i));
@@ -230,16 +235,6 @@ namespace Android.Widget
                     AddView(row);
                 }
             });
-        }
-
-        internal override void DispatchAttached()
-        {
-            base.DispatchAttached();
-            if (_layoutOnAttach)
-            {
-                _layoutOnAttach = false;
-                DataChanged();
-            }
         }
     }
 
