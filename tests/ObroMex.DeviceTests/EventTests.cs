@@ -119,5 +119,46 @@ namespace ObroMex.DeviceTests
             Assert.Equal("Sold", (string)LastEvent("7002")["cullingReason"]["Value"]);
             Assert.True((bool)_phone.Server.Animal("7002")["isCulled"]);
         }
+    
+        [Fact]
+        public void DoNotBreedWithoutAnEndSaves()
+        {
+            OpenEvent("7001", "EventType_DoNotBreed");
+
+            _phone.Run("tap btnSaveEvent");
+
+            Assert.Equal("DoNotBreed", (string)LastEvent("7001")["type"]);
+        }
+
+        [Fact]
+        public void WeightSavesTheTypedValue()
+        {
+            Assert.Contains("@btnSaveEvent enabled=false", OpenEvent("7001", "EventType_Weight"));
+
+            _phone.Run("type value_weight 212", "tap btnSaveEvent");
+
+            Assert.Equal(212.0, (double)LastEvent("7001")["weightValueLBS"]);
+        }
+
+        [Fact]
+        public void GeneralEventSavesItsDescription()
+        {
+            OpenEvent("7001", "EventType_General");
+
+            _phone.Run("type general_event_descrption Hoof trimming", "tap btnSaveEvent");
+
+            Assert.Equal("Hoof trimming", (string)LastEvent("7001")["description"]["Value"]);
+        }
+
+        [Fact]
+        public void AViewOnlyUserGetsNoNewEventAction()
+        {
+            _phone.SignIn("guest", "view-only");
+
+            var output = _phone.Run("menu additional_search_item", "type search_src_text 7001", "tap search_src_text 0", "screen");
+
+            Assert.Contains("fragment CowEventView", output);
+            Assert.DoesNotContain("@btnActionList", output);
+        }
     }
 }
