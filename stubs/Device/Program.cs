@@ -117,9 +117,10 @@ namespace Device
                     "button" when parts.Length >= 2 => PressButton(line.Substring(line.IndexOf(' ') + 1)),
                     "push" when parts.Length >= 2 => Push(line.Substring(line.IndexOf(' ') + 1)),
                     "notification" when parts.Length == 2 && int.TryParse(parts[1], out var k) => OpenNotification(k),
+                    "wand" when parts.Length == 2 && (parts[1] == "off" || parts[1] == "on") => _phone.Wand.Switch(parts[1] == "on"),
                     "wand" when parts.Length == 2 => _phone.Wand.Read(parts[1]),
                     "launch" => _phone.Launch(),
-                    _ => "unknown command: " + line + " (screen, tap ID [N], swipe ID [N] left|right, type ID TEXT, pick ID N, menu ID [N], back, wait MS, wand TAG, launch, quit)"
+                    _ => "unknown command: " + line + " (screen, tap ID [N], swipe ID [N] left|right, type ID TEXT, pick ID N, menu ID [N], back, wait MS, wand TAG|off|on, launch, quit)"
                 };
             }
             catch (Exception e)

@@ -13,6 +13,7 @@ namespace Device
         const string Firmware = "2.41.0";
         readonly Action<string> _note;
         Link _link;
+        bool _off;
 
         public Wand(Action<string> note)
         {
@@ -24,7 +25,16 @@ namespace Device
         {
             var adapter = BluetoothAdapter.DefaultAdapter;
             adapter.IsEnabled = true;
-            adapter.BondedDevices.Add(new BluetoothDevice("RS420 wand", "00:07:80:42:00:17", () => _link = new Link(this)));
+            adapter.BondedDevices.Add(new BluetoothDevice("RS420 wand", "00:07:80:42:00:17", () => _off ? null : _link = new Link(this)));
+        }
+
+        // `wand off` switches the wand off (its link drops, connecting fails) and `wand on` on again.
+        public string Switch(bool on)
+        {
+            _off = !on;
+            if (_off)
+                _link?.Drop();
+            return null;
         }
 
         // The user holds the wand to a tag: it sends the tag's number (EID, or EID,FLEX when pairing both).
@@ -67,6 +77,17 @@ namespace Device
             }
 
             public bool Closed { get; private set; }
+            bool _dropped;
+
+            // The wand went away: the app's read fails as a lost link's does.
+            public void Drop()
+            {
+                lock (_outgoing)
+                {
+                    _dropped = true;
+                    Monitor.PulseAll(_outgoing);
+                }
+            }
 
             public void Send(string text)
             {
@@ -86,8 +107,10 @@ namespace Device
             {
                 lock (_outgoing)
                 {
-                    while (!Closed && _outgoing.Position == _outgoing.Length)
+                    while (!Closed && !_dropped && _outgoing.Position == _outgoing.Length)
                         Monitor.Wait(_outgoing);
+                    if (_dropped && !Closed)
+                        throw new Java.IO.IOException("bt socket closed, read return: -1");
                     return Closed ? 0 : _outgoing.Read(buffer, offset, count);
                 }
             }
