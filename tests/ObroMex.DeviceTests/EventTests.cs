@@ -18,15 +18,15 @@ namespace ObroMex.DeviceTests
             _phone = phone;
         }
 
-        // Opens the animal's card from the toolbar search and chooses that event from its new-event action.
-        string OpenEvent(string animal, string eventKey)
+        // Opens the animal's card from the toolbar search and chooses that event (the nth of that name) from its new-event action.
+        string OpenEvent(string animal, string eventKey, int nth = 0)
         {
             _phone.SignIn("anna", "meadow-7");
             _phone.Run("menu additional_search_item", "type search_src_text " + animal, "tap search_src_text 0", "tap btnActionList");
             var screen = _phone.Run("screen");
             var rows = Regex.Matches(screen, "row (\\d+)\\n\\s+TextView @txtEventActionName \"#?" + eventKey + "\"");
-            Assert.True(rows.Count == 1, "no new-event action " + eventKey + " in\n" + screen);
-            return _phone.Run("tap eventActionList " + rows[0].Groups[1].Value, "screen");
+            Assert.True(rows.Count > nth, "no new-event action " + eventKey + " in\n" + screen);
+            return _phone.Run("tap eventActionList " + rows[nth].Groups[1].Value, "screen");
         }
 
         JObject LastEvent(string animal) => (JObject)_phone.Server.Animal(animal)["events"].Last();
@@ -34,14 +34,90 @@ namespace ObroMex.DeviceTests
         [Fact]
         public void CalvingWithANewbornSavesAndTheCalfBecomesAnAnimal()
         {
-            Assert.Contains("fragment CalvingActionView", OpenEvent("1021", "EventType_Calving"));
+            // The events' tests work on the two calves born here (and on their dam).
+            Assert.Contains("fragment CalvingActionView", OpenEvent("2203", "EventType_Calving"));
 
-            var output = _phone.Run("tap new_born_add_btn", "type txtNewbornId 7001", "tap btnSaveEvent", "tap btnSaveEvent", "screen");
+            var output = _phone.Run("tap new_born_add_btn", "type txtNewbornId 7001", "tap btnSaveEvent",
+                "tap new_born_add_btn", "type txtNewbornId 7002", "tap btnSaveEvent", "tap btnSaveEvent", "screen");
 
             Assert.Contains("fragment CowCardView", output);
-            Assert.Equal("Calving", (string)LastEvent("1021")["type"]);
-            Assert.Equal("Fresh", (string)_phone.Server.Animal("1021")["status"]);
+            Assert.Equal("Calving", (string)LastEvent("2203")["type"]);
+            Assert.Equal("Fresh", (string)_phone.Server.Animal("2203")["status"]);
             Assert.Equal("Heifer", (string)_phone.Server.Animal("7001")["status"]);
+            Assert.Equal("Heifer", (string)_phone.Server.Animal("7002")["status"]);
+            // The app's search learns the calves at its next sync with the farm.
+            _phone.Run("wait 6000");
+        }
+    
+        [Fact]
+        public void BreedingWithASireAddedFromItsSetupMenuSaves()
+        {
+            OpenEvent("7001", "EventType_Breeding");
+            Assert.Contains("\"EventActionView_ManageSireList\"", _phone.Run("tap btn_setup", "screen"));
+
+            _phone.Run("tap txtSetupMenuTitle 0", "type txtSireNumber AN-77", "type txtSireName Angus", "tap btnSaveEvent", "wait 1000");
+            Assert.Contains("@_breeding_sire_id \"Angus - AN-77\"", _phone.Run("screen"));
+            _phone.Run("tap btnSaveEvent");
+
+            var breeding = LastEvent("7001");
+            Assert.Equal("Breeding", (string)breeding["type"]);
+            Assert.Equal("Angus", (string)breeding["sireName"]);
+            Assert.Equal("Inseminated", (string)_phone.Server.Animal("7001")["status"]);
+        }
+    
+        [Fact]
+        public void PositivePregnancyCheckOnTheInseminationSaves()
+        {
+            Assert.Contains("* 0 - ", OpenEvent("7001", "EventType_PregnancyCheck"));
+
+            _phone.Run("tap chkPositivePregnancy", "tap btnSaveEvent");
+
+            Assert.Equal("PositivePregnancyCheck", (string)LastEvent("7001")["type"]);
+            Assert.Equal("Pregnant", (string)_phone.Server.Animal("7001")["status"]);
+        }
+
+        [Fact]
+        public void DryOffSavesIntoTheChosenGroup()
+        {
+            OpenEvent("2203", "EventType_DryOff");
+
+            _phone.Run("pick dryOffReasonSelect 1", "tap btnSaveEvent");
+
+            Assert.Equal("DryOff", (string)LastEvent("2203")["type"]);
+            Assert.Equal("Dry", (string)_phone.Server.Animal("2203")["status"]);
+            Assert.Equal(2, (int)_phone.Server.Animal("2203")["groupId"]);
+        }
+
+        [Fact]
+        public void AbortionOpeningANewLactationSaves()
+        {
+            Assert.Contains("@chkNewLactation checked", OpenEvent("7001", "EventType_Abortion", 1));
+
+            _phone.Run("tap btnSaveEvent");
+
+            Assert.Equal("AbortionNewLactation", (string)LastEvent("7001")["type"]);
+            Assert.Equal(1, (int)_phone.Server.Animal("7001")["lactationNumber"]);
+        }
+
+        [Fact]
+        public void ChangeGroupMovesTheAnimal()
+        {
+            Assert.Contains("@btnSaveEvent enabled=false", OpenEvent("7002", "EventType_ChangeGroup"));
+
+            _phone.Run("pick changeGroupSelect 4", "tap btnSaveEvent");
+
+            Assert.Equal(4, (int)_phone.Server.Animal("7002")["groupId"]);
+        }
+
+        [Fact]
+        public void CullingMovesTheAnimalToTheCulledList()
+        {
+            OpenEvent("7002", "EventType_Culling");
+
+            _phone.Run("pick cullingReasonSelect 2", "tap btnSaveEvent");
+
+            Assert.Equal("Sold", (string)LastEvent("7002")["cullingReason"]["Value"]);
+            Assert.True((bool)_phone.Server.Animal("7002")["isCulled"]);
         }
     }
 }
