@@ -246,6 +246,17 @@ namespace Device
                 _dialogs.Add(dialog);
         }
 
+        // The app's process ends: its activities and dialogs are gone, as on the phone; the device stops with it.
+        public void KillProcess() => Ui.Post(_ =>
+        {
+            foreach (var record in _stack.AsEnumerable().Reverse().ToList())
+                Destroy(record);
+            Killed = true;
+            Note("the app's process ended");
+        }, null);
+
+        public bool Killed { get; set; }
+
         public void ShowToast(Toast toast) => Note("toast: " + (toast.Text ?? (toast.View == null ? "" : Screen.TextOf(toast.View))));
 
         void Launch(Intent intent)

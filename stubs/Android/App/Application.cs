@@ -31,6 +31,7 @@ namespace Android.App
         void Finish(Activity activity);
         void ShowDialog(Dialog dialog, bool shown);
         void ShowToast(Toast toast);
+        void KillProcess();
     }
 
     public class Application : ContextWrapper

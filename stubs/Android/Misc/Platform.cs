@@ -49,7 +49,13 @@ namespace Android.OS
     public static class Process
     {
         public static int MyPid() => Environment.ProcessId;
-        public static void KillProcess(int pid) => System.Environment.Exit(0);
+        // The phone ends the app's process.
+        public static void KillProcess(int pid)
+        {
+            if (Android.App.Application.Host == null)
+                System.Environment.Exit(0);
+            Android.App.Application.Host.KillProcess();
+        }
     }
 
     public static class Environment
