@@ -255,7 +255,7 @@ namespace Device
             Note("the app's process ended");
         }, null);
 
-        public bool Killed { get; set; }
+        public bool Killed { get; private set; }
 
         public void ShowToast(Toast toast) => Note("toast: " + (toast.Text ?? (toast.View == null ? "" : Screen.TextOf(toast.View))));
 

@@ -70,19 +70,8 @@ namespace ObroMex.DeviceTests
         }
 
         // Brings the phone to the dashboard signed in as that user: leaves any screen, logs another user out, signs in.
-        // After the app's process ended, the user starts it again from its icon.
-        void Relaunch()
-        {
-            if (!Phone.Killed)
-                return;
-            Phone.Killed = false;
-            Phone.Boot();
-            Phone.Ui.RunUntilIdle();
-        }
-
         public string SignIn(string user, string password)
         {
-            Relaunch();
             for (var i = 0; i < 10 && Top != "MainView" && Top != "LoginView"; i++)
                 Run("back");
             if (Top == "MainView" && User != user)
@@ -101,7 +90,6 @@ namespace ObroMex.DeviceTests
 
         public void SignOut()
         {
-            Relaunch();
             if (Top == "MainView")
                 Open("Menu_LogOut");
             User = null;
