@@ -69,6 +69,11 @@ namespace FarmServer
 
         public IReadOnlyList<JObject> SoftwareBatchRequests => _farm.SoftwareBatchRequests;
 
+        // For tests only: the farm's data as it stands, and putting it back (what the app reads follows).
+        public JObject Snapshot() => _farm.Snapshot();
+
+        public void Restore(JObject snapshot) => _farm.Restore(snapshot);
+
         // For tests only: something happens on the farm (an alert, a sire); the outbox reports it under that key.
         public void AddOnFarm(string collection, JObject item, string outboxKey) => _farm.AddOnFarm(collection, item, outboxKey);
 
