@@ -153,8 +153,9 @@ namespace Device
             {
                 if (!view.Enabled)
                     return "@" + id + " is disabled";
-                // A view that takes no click leaves the touch to the nearest parent that does, as a finger's would.
-                for (var v = view; v != null && !v.PerformClick(); v = v.Parent as View)
+                // A view that takes no click (nor, outside an edit box, the touch itself) leaves the touch to the
+                // nearest parent that does, as a finger's would.
+                for (var v = view; v != null && !v.PerformClick() && (v is EditText || v.Clickable || !Touch(v, 0)); v = v.Parent as View)
                 {
                 }
                 return null;
@@ -202,7 +203,7 @@ namespace Device
             return view.DispatchTouchEvent(MotionEvent.Obtain(0, 100, MotionEventActions.Up, 500 + dx, 100, 0));
         }
 
-        // swipe ID [N] left|right: a finger moved across the view (row N of a list) to that side.
+        // swipe ID [N] left|right: a finger moved across the view (row N of a list, or the Nth view of that id) to that side.
         string Swipe(string id, string rest)
         {
             var view = _screen.Find(id);
@@ -211,9 +212,11 @@ namespace Device
             var args = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
             if (args.Length == 2)
             {
-                if (!(view is ViewGroup list) || !int.TryParse(args[0], out var n) || n < 0 || n >= list.ChildCount)
+                // Row N of a list, else (as for tap) the Nth view of that id.
+                var rows = view is AdapterView || view is RecyclerView ? Enumerable.Range(0, ((ViewGroup)view).ChildCount).Select(((ViewGroup)view).GetChildAt).ToList() : _screen.FindAll(id);
+                if (!int.TryParse(args[0], out var n) || n < 0 || n >= rows.Count)
                     return "@" + id + " has no row " + args[0];
-                view = list.GetChildAt(n);
+                view = rows[n];
             }
             var side = args[args.Length - 1];
             if (side != "left" && side != "right")

@@ -1,6 +1,7 @@
 using System;
 using System.Net.Http;
 using System.Text;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace ObroMex.DeviceTests
@@ -110,6 +111,31 @@ namespace ObroMex.DeviceTests
 
             Assert.Contains("@report_toolbar_row_count \"0/6\"", output);
             Assert.DoesNotContain("@reportRowTitle", output);
+        }
+
+        [Fact]
+        public void WithTheFinishingBundleTheBranchListShowsBranchesAddsOneAndOpensTheCard()
+        {
+            _phone.Server.SetLicence(new JObject { ["BizModeParameters"] = new JObject { ["ApplicationBundle"] = "Premium", ["FinishingApplicationBundle"] = "Finishing" } });
+            try
+            {
+                _phone.SignOut();
+                _phone.SignIn("anna", "meadow-7");
+
+                var output = _phone.Open("Menu_BranchList");
+
+                Assert.Contains("fragment BranchListView", output);
+                Assert.Contains("@reportRowTitle \"North barn\"", output);
+                Assert.Contains("fragment AddBranchView", _phone.Run("tap FabButton", "screen"));
+                _phone.Run("back");
+                Assert.Contains("fragment BranchCardView", _phone.Run("tap reports_list_content_recycler_view 0", "screen"));
+                _phone.Run("back");
+            }
+            finally
+            {
+                _phone.Server.SetLicence(new JObject { ["BizModeParameters"] = new JObject { ["ApplicationBundle"] = "None", ["FinishingApplicationBundle"] = "None" } });
+                _phone.SignOut();
+            }
         }
 
         // Puts the farm back as it was: the animal culled again, as the farm server's own endpoint does it.
