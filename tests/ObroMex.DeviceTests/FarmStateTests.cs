@@ -5,7 +5,7 @@ using Xunit;
 namespace ObroMex.DeviceTests
 {
     /// <summary>
-    /// What changes on the farm reaches the app through the outbox: a new alert, a premium trial, suspend mode.
+    /// What changes on the farm reaches the app: through the outbox a new alert, a premium trial, suspend mode; a push notification.
     /// </summary>
     [Collection("phone")]
     public class FarmStateTests
@@ -86,6 +86,40 @@ namespace ObroMex.DeviceTests
             {
                 _phone.Server.SetLicence(new JObject { ["ServerStatus"] = "Active" });
                 _phone.Run("wait 12000");
+            }
+        }
+
+        [Fact]
+        public void PushNotificationOpensTheCowCardOfItsAlert()
+        {
+            _phone.SignIn("anna", "meadow-7");
+
+            var output = _phone.Run("push {\"MessageType\":\"Nathification\",\"AlertType\":\"Heat\",\"CowId\":\"2\",\"Title\":\"Heat\",\"Message\":\"1034 is in heat\"}");
+            Assert.Matches("notification (\\d+) \"Heat\" \"1034 is in heat\"", output);
+
+            output = _phone.Run("notification " + System.Text.RegularExpressions.Regex.Match(output, "notification (\\d+)").Groups[1].Value, "screen");
+
+            Assert.Contains("fragment CowCardView", output);
+            Assert.Contains("@toolbar_title \"1034\"", output);
+        }
+
+        [Fact]
+        public void ServerBelowTheClientsMinimumAsksTheIdentityServiceForAnUpgrade()
+        {
+            _phone.SignOut();
+            _phone.Server.SetLicence(new JObject { ["displayVersion"] = "4.2.0.0" });
+            try
+            {
+                var output = _phone.Run("type txtUserName anna", "type txtPassword meadow-7", "type txtFarmId demo17", "tap loginButton", "screen");
+
+                Assert.Contains("@tvBody \"General_CompatibilityAlertUpdateVersionRequiredMessage\"", output);
+                Assert.Contains(_phone.Server.SoftwareBatchRequests, b => (string)b["version"] == "4.2.0.0");
+                // Its other action ends the app's process, which a test process can't let happen.
+                Assert.Contains("activity LoginView", _phone.Run("button Menu_LogOut", "screen"));
+            }
+            finally
+            {
+                _phone.Server.SetLicence(new JObject { ["displayVersion"] = null });
             }
         }
     }
