@@ -253,7 +253,11 @@ namespace Device
             var type = intent.Component?.Type;
             if (type == null)
             {
-                Note("intent: " + intent.Action + (intent.Data == null ? "" : " " + intent.Data) + " (no activity of the app handles it)");
+                // A chooser shows the intent it offers to other apps: its action, type and the file it hands on.
+                var offered = intent.GetParcelableExtra(Intent.ExtraIntent) as Intent;
+                Note("intent: " + intent.Action + (intent.Data == null ? "" : " " + intent.Data)
+                    + (offered == null ? "" : " of " + offered.Action + " " + offered.Type + (offered.GetParcelableExtra(Intent.ExtraStream) is object stream ? " " + stream : ""))
+                    + " (no activity of the app handles it)");
                 return;
             }
             var attribute = type.GetCustomAttribute<ActivityAttribute>();

@@ -1,4 +1,7 @@
+using System.Linq;
+using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
+using UglyToad.PdfPig;
 using Xunit;
 
 namespace ObroMex.DeviceTests
@@ -37,6 +40,30 @@ namespace ObroMex.DeviceTests
                 _phone.Run("swipe reportBrowserRow 1 left", "tap favoritetextView", "wait 11000");
             }
             Assert.DoesNotContain("\"Pregnant cows\"", _phone.Open("Menu_Dashboard"));
+        }
+
+        [Fact]
+        public void AReportShowsItsRowsOpensARowActionsScreenAndSharesItsRowsAsAPdf()
+        {
+            _phone.SignIn("anna", "meadow-7");
+            _phone.Open("Menu_Reports");
+
+            var output = _phone.Run("tap reportBrowserRow 0", "screen");
+
+            Assert.Contains("fragment ReportsView", output);
+            Assert.Contains("@report_toolbar_row_count \"1\"", output);
+            Assert.Contains("@reportRowTitle \"1034\"", output);
+            Assert.Contains("@reportActionName \"breeding\"", _phone.Run("swipe ListReportMvxRecyclerView 0 left", "screen"));
+            Assert.Contains("fragment BreedingActionView", _phone.Run("tap reportActionName 0", "screen"));
+            _phone.Run("back");
+
+            output = _phone.Run("menu setup_menu 0");
+
+            var path = Regex.Match(output, "intent: android.intent.action.CHOOSER of android.intent.action.SEND application/pdf file://(.+\\.pdf)").Groups[1].Value;
+            using var pdf = PdfDocument.Open(path);
+            var text = string.Join(" ", pdf.GetPages().Select(p => p.Text));
+            Assert.Contains("Open cows", text);
+            Assert.Contains("1034", text);
         }
 
         [Fact]

@@ -118,7 +118,7 @@ namespace Android.Content
         RunningModerate = 5
     }
 
-    public class Intent : Java.Lang.Object
+    public class Intent : Java.Lang.Object, OS.IParcelable
     {
         public const string ActionSend = "android.intent.action.SEND";
         public const string ActionView = "android.intent.action.VIEW";
