@@ -60,5 +60,33 @@ namespace ObroMex.DeviceTests
             Assert.DoesNotContain("EventType_DoNotBreed", output);
             Assert.Contains("EventType_DryOff", output);
         }
+    
+        [Fact]
+        public void SwipingTheCardMovesThroughTheAnimalsOfTheList()
+        {
+            _phone.SignIn("anna", "meadow-7");
+            _phone.Open("Menu_AnimalList");
+
+            var output = _phone.Run("tap reports_list_content_recycler_view 0", "screen");
+            Assert.Matches("@card_toolbar\\s+TextView \"1021\"\\s+TextView \"High yield\"\\s+TextView \"Pregnant\"", output);
+
+            output = _phone.Run("swipe card_toolbar left", "screen");
+            Assert.Matches("@card_toolbar\\s+TextView \"1034\"", output);
+            Assert.Contains("EventType_Calving", output);
+
+            Assert.Matches("@card_toolbar\\s+TextView \"1021\"", _phone.Run("swipe card_toolbar right", "screen"));
+        }
+
+        [Fact]
+        public void QuickSortSendsTheAnimalToTheSortingGateButNotForAGuest()
+        {
+            _phone.SignIn("anna", "meadow-7");
+            OpenCard("1047");
+
+            Assert.Matches("toast: #?General_DoneToast", _phone.Run("menu actionMore 0"));
+
+            _phone.SignIn("guest", "view-only");
+            Assert.DoesNotContain("@actionMore", OpenCard("1047"));
+        }
     }
 }

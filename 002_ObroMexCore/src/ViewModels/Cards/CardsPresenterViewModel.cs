@@ -80,6 +80,9 @@ public class CardsPresenterViewModel : BaseViewModel<CardPresnterArgs>
 				switch (_reportKeyType)
 				{
 					case ReportKeyType.Animal:
+					case ReportKeyType.Cow:
+					case ReportKeyType.Male:
+					case ReportKeyType.Female:
 						CardVm = new CowCardViewModel {FromPresenter = true};
 						break;
 					case ReportKeyType.Group:
@@ -112,6 +115,9 @@ public class CardsPresenterViewModel : BaseViewModel<CardPresnterArgs>
 		switch (_reportKeyType)
 		{
 			case ReportKeyType.Animal:
+			case ReportKeyType.Cow:
+			case ReportKeyType.Male:
+			case ReportKeyType.Female:
 				// Each branch tracks the same event name, differing only in the entity label.
 				AppServices.AnalyticBizModelProvider.TrackEvent("navigate_between_entities", "cow", CardVm.IsFinishingEntity);
 				break;
