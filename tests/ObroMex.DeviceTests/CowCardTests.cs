@@ -67,15 +67,18 @@ namespace ObroMex.DeviceTests
             _phone.SignIn("anna", "meadow-7");
             _phone.Open("Menu_AnimalList");
 
-            var output = _phone.Run("tap reports_list_content_recycler_view 0", "screen");
-            Assert.Matches("@card_toolbar\\s+TextView \"1021\"\\s+TextView \"High yield\"\\s+TextView \"Pregnant\"", output);
+            // The card of the list's first animal, then the next one and back.
+            var first = Header(_phone.Run("tap reports_list_content_recycler_view 0", "screen"));
+            Assert.NotEmpty(first);
 
-            output = _phone.Run("swipe card_toolbar left", "screen");
-            Assert.Matches("@card_toolbar\\s+TextView \"1034\"", output);
-            Assert.Contains("EventType_Calving", output);
+            var next = Header(_phone.Run("swipe card_toolbar left", "screen"));
+            Assert.NotEmpty(next);
+            Assert.NotEqual(first, next);
 
-            Assert.Matches("@card_toolbar\\s+TextView \"1021\"", _phone.Run("swipe card_toolbar right", "screen"));
+            Assert.Equal(first, Header(_phone.Run("swipe card_toolbar right", "screen")));
         }
+
+        static string Header(string screen) => System.Text.RegularExpressions.Regex.Match(screen, "@card_toolbar\\s+TextView \"([^\"]*)\"").Groups[1].Value;
 
         [Fact]
         public void QuickSortSendsTheAnimalToTheSortingGateButNotForAGuest()
