@@ -762,7 +762,8 @@ namespace FarmServer
                     // The lactation status and numbers follow the animal, which events change.
                     return Ok(new JObject { ["lactationStatus"] = a["status"], ["lactationNumber"] = a["lactationNumber"] ?? 0, ["dim"] = a["dim"] ?? 0 });
                 case "animalInfoMetaData":
-                    return Maybe(_farm["animalInfoMetaData"]);
+                    // What an edited detail may take: the groups of the animal's operation and the farm's sires.
+                    return Ok(new JObject { ["groups"] = new JArray(Groups(a["finishing"]?.Value<bool>() == true).Select(GroupMeta)), ["sireList"] = Col("sires") });
                 default:
                     return Ok(new JObject { ["animalId"] = a["id"], ["details"] = Details(a) });
             }
@@ -798,6 +799,11 @@ namespace FarmServer
             {
                 var name = Name<ObroMex.Core.Enums.DetailName>(d["name"] ?? d["Name"]);
                 var value = d["value"] ?? d["Value"];
+                // An animal keeps a number: an empty one is refused, as when it is added.
+                if (name == "AnimalName" && string.IsNullOrWhiteSpace((string)value))
+                {
+                    return Fail("AnimalIDCantBeEmpty", "AnimalName");
+                }
                 var old = details.OfType<JObject>().FirstOrDefault(x => (string)x["name"] == name);
                 if (old != null)
                 {

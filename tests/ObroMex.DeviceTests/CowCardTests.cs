@@ -91,5 +91,24 @@ namespace ObroMex.DeviceTests
             _phone.SignIn("guest", "view-only");
             Assert.DoesNotContain("@actionMore", OpenCard("1047"));
         }
+    
+        [Fact]
+        public void AnEditedNumberIsSavedAndAnEmptyNumberIsRefused()
+        {
+            _phone.SignIn("anna", "meadow-7");
+            OpenCard("1102");
+
+            _phone.Run("tap tab_item_details", "swipe detailsRow left", "type txtDetailsSearch 1102B", "tap btnSaveDetails");
+            // The farm's details, read again.
+            var output = _phone.Run("tap tab_item_events", "tap tab_item_details", "screen");
+            Assert.Contains("@toolbar_title \"1102B\"", output);
+            Assert.Matches("DetailsView_AnimalName\"\\s+TextView \"1102B\"", output);
+
+            _phone.Run("swipe detailsRow left", "type txtDetailsSearch ", "tap btnSaveDetails");
+            output = _phone.Run("tap tab_item_events", "tap tab_item_details", "screen");
+            Assert.Matches("DetailsView_AnimalName\"\\s+TextView \"1102B\"", output);
+
+            _phone.Run("swipe detailsRow left", "type txtDetailsSearch 1102", "tap btnSaveDetails");
+        }
     }
 }
