@@ -52,6 +52,27 @@ namespace FarmServer
             }
         }
 
+        public JObject Snapshot()
+        {
+            lock (_lock)
+            {
+                return (JObject)_farm.DeepClone();
+            }
+        }
+
+        public void Restore(JObject snapshot)
+        {
+            lock (_lock)
+            {
+                _farm.RemoveAll();
+                _farm.Merge(snapshot.DeepClone());
+                foreach (var key in _outbox.Keys.ToList())
+                {
+                    _outbox[key]++;
+                }
+            }
+        }
+
         public JObject Animal(string name)
         {
             lock (_lock)
@@ -91,8 +112,10 @@ namespace FarmServer
                     {
                         return (401, Error("Unauthorized"));
                     }
+                    // A second request for a version already asked for finds its batch.
+                    var exists = _softwareBatch.Any(b => Same((string)b["version"], (string)r.Obj["version"]));
                     _softwareBatch.Add(r.Obj);
-                    return (200, new JObject { ["requestId"] = _softwareBatch.Count, ["version"] = r.Obj["Version"] ?? r.Obj["version"] });
+                    return (200, new JObject { ["requestId"] = _softwareBatch.Count, ["version"] = r.Obj["version"], ["softwareBatchResponse"] = exists ? "BatchAlreadyExists" : "Valid" });
                 }
                 r.User = Users().FirstOrDefault(u => Same(user, $"{u["username"]}_{FarmId}_IL01") && (string)u["password"] == pass);
                 if (r.User == null || !Same(farmIdHeader, FarmId))
@@ -168,8 +191,18 @@ namespace FarmServer
                 trial.Merge(r.Obj);
                 return (200, trial);
             });
-            On("GET", "/server/upgrade", r => Ok(new JObject { ["upgradeavailable"] = _farm["upgradeAvailable"] ?? false }));
-            On("PUT", "/server/upgrade", r => (200, new JObject { ["requested"] = true }));
+            // The identity service's batch reaches the farm server as an upgrade; installing it lifts the server to its version.
+            On("GET", "/server/upgrade", r => Ok(new JObject { ["upgradeavailable"] = _softwareBatch.Count > 0 }));
+            On("PUT", "/server/upgrade", r =>
+            {
+                if (_softwareBatch.Count == 0)
+                {
+                    return (404, Error("No upgrade"));
+                }
+                _licence.Remove("displayVersion");
+                _softwareBatch.Clear();
+                return (200, new JObject { ["requested"] = true });
+            });
             On("POST", "/datasharing/signin", r =>
             {
                 var id = Guid.NewGuid().ToString();
@@ -605,6 +638,21 @@ namespace FarmServer
 
         private (int, JToken) AnimalList(Request r, bool finishing, bool culled, string prefix)
         {
+            // The add-animal pickers: the groups, the tags not yet on an animal and (for cows) the sires.
+            if (r.Q("projection") is "cowsMetaData" or "malesMetaData")
+            {
+                var meta = new JObject
+                {
+                    ["groupList"] = new JArray(Groups(finishing).Select(GroupMeta)),
+                    ["rfidTagList"] = new JArray(Col("freeTags").OfType<JObject>().Where(t => (string)t["tagType"] == "RfId")),
+                    ["renrevelTagList"] = new JArray(Col("freeTags").OfType<JObject>().Where(t => (string)t["tagType"] == "Renrevel"))
+                };
+                if (r.Q("projection") == "cowsMetaData" && !finishing)
+                {
+                    meta["sireList"] = Col("sires");
+                }
+                return Ok(meta);
+            }
             var animals = Animals(finishing).Where(a => (a["isCulled"]?.Value<bool>() ?? false) == culled);
             return Ok(Report(List(culled ? "culled" : "animals"), "Cow", animals, r, prefix + (culled ? "/animals/culled" : "/animals")));
         }
@@ -1043,9 +1091,9 @@ namespace FarmServer
             var a = Add("animals", new JObject
             {
                 ["animalName"] = name, ["sex"] = sex, ["groupId"] = groupId, ["isCulled"] = false, ["finishing"] = finishing,
-                ["status"] = sex == "Male" ? "BullCalf" : ((int?)(b["lactationNumber"] ?? b["LactationNumber"]) ?? 0) > 0 ? "Open" : "Heifer",
-                ["lactationNumber"] = b["lactationNumber"] ?? b["LactationNumber"] ?? 0,
-                ["rfidTag"] = (b["rfidTag"] ?? b["RfidTag"])?.SelectToken("number") ?? (b["rfidTag"] ?? b["RfidTag"])?["Number"],
+                ["status"] = sex == "Male" ? "BullCalf" : ((int?)b["lactation"] ?? 0) > 0 ? "Open" : "Heifer",
+                ["lactationNumber"] = b["lactation"] ?? 0,
+                ["rfidTag"] = (b["rfidTag"] as JObject)?["TagNumber"], ["renrevelTag"] = (b["renrevelTag"] as JObject)?["TagNumber"], ["orn"] = b["oRN"],
                 ["events"] = new JArray()
             });
             a["details"] = new JArray(
