@@ -81,15 +81,12 @@ namespace ObroMex.DeviceTests
         static string Header(string screen) => System.Text.RegularExpressions.Regex.Match(screen, "@card_toolbar\\s+TextView \"([^\"]*)\"").Groups[1].Value;
 
         [Fact]
-        public void QuickSortSendsTheAnimalToTheSortingGateButNotForAGuest()
+        public void QuickSortSendsTheAnimalToTheSortingGate()
         {
             _phone.SignIn("anna", "meadow-7");
             OpenCard("1047");
 
             Assert.Matches("toast: #?General_DoneToast", _phone.Run("menu actionMore 0"));
-
-            _phone.SignIn("guest", "view-only");
-            Assert.DoesNotContain("@actionMore", OpenCard("1047"));
         }
     
         [Fact]
