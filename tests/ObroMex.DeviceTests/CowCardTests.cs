@@ -101,8 +101,10 @@ namespace ObroMex.DeviceTests
             Assert.Contains("@toolbar_title \"1102B\"", output);
             Assert.Matches("DetailsView_AnimalName\"\\s+TextView \"1102B\"", output);
 
-            _phone.Run("swipe detailsRow left", "type txtDetailsSearch ", "tap btnSaveDetails");
-            output = _phone.Run("tap tab_item_events", "tap tab_item_details", "screen");
+            // The farm refuses an empty number: the card says so about that detail and keeps the number.
+            output = _phone.Run("swipe detailsRow left", "type txtDetailsSearch ", "tap btnSaveDetails", "wait 500", "screen");
+            Assert.Matches("@error_dialog_title \"#?DetailsView_AnimalName\"", output);
+            output = _phone.Run("tap error_dialog_ok_button", "tap tab_item_events", "tap tab_item_details", "screen");
             Assert.Matches("DetailsView_AnimalName\"\\s+TextView \"1102B\"", output);
 
             _phone.Run("swipe detailsRow left", "type txtDetailsSearch 1102", "tap btnSaveDetails");
