@@ -114,7 +114,7 @@ namespace ObroMex.DeviceTests
 
                 Assert.Contains("@tvBody \"General_CompatibilityAlertUpdateVersionRequiredMessage\"", output);
                 Assert.Contains(_phone.Server.SoftwareBatchRequests, b => (string)b["version"] == "4.2.0.0");
-                // Its other action ends the app's process, which a test process can't let happen.
+                // Its other action ends the app's process (the device stops with it), which would end this test run.
                 Assert.Contains("activity LoginView", _phone.Run("button Menu_LogOut", "screen"));
             }
             finally
