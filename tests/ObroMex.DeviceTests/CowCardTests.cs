@@ -60,5 +60,54 @@ namespace ObroMex.DeviceTests
             Assert.DoesNotContain("EventType_DoNotBreed", output);
             Assert.Contains("EventType_DryOff", output);
         }
+    
+        [Fact]
+        public void SwipingTheCardMovesThroughTheAnimalsOfTheList()
+        {
+            _phone.SignIn("anna", "meadow-7");
+            _phone.Open("Menu_AnimalList");
+
+            // The card of the list's first animal, then the next one and back.
+            var first = Header(_phone.Run("tap reports_list_content_recycler_view 0", "screen"));
+            Assert.NotEmpty(first);
+
+            var next = Header(_phone.Run("swipe card_toolbar left", "screen"));
+            Assert.NotEmpty(next);
+            Assert.NotEqual(first, next);
+
+            Assert.Equal(first, Header(_phone.Run("swipe card_toolbar right", "screen")));
+        }
+
+        static string Header(string screen) => System.Text.RegularExpressions.Regex.Match(screen, "@card_toolbar\\s+TextView \"([^\"]*)\"").Groups[1].Value;
+
+        [Fact]
+        public void QuickSortSendsTheAnimalToTheSortingGate()
+        {
+            _phone.SignIn("anna", "meadow-7");
+            OpenCard("1047");
+
+            Assert.Matches("toast: #?General_DoneToast", _phone.Run("menu actionMore 0"));
+        }
+    
+        [Fact]
+        public void AnEditedNumberIsSavedAndAnEmptyNumberIsRefused()
+        {
+            _phone.SignIn("anna", "meadow-7");
+            OpenCard("1102");
+
+            _phone.Run("tap tab_item_details", "swipe detailsRow left", "type txtDetailsSearch 1102B", "tap btnSaveDetails");
+            // The farm's details, read again.
+            var output = _phone.Run("tap tab_item_events", "tap tab_item_details", "screen");
+            Assert.Contains("@toolbar_title \"1102B\"", output);
+            Assert.Matches("DetailsView_AnimalName\"\\s+TextView \"1102B\"", output);
+
+            // The farm refuses an empty number: the card says so about that detail and keeps the number.
+            output = _phone.Run("swipe detailsRow left", "type txtDetailsSearch ", "tap btnSaveDetails", "wait 500", "screen");
+            Assert.Matches("@error_dialog_title \"#?DetailsView_AnimalName\"", output);
+            output = _phone.Run("tap error_dialog_ok_button", "tap tab_item_events", "tap tab_item_details", "screen");
+            Assert.Matches("DetailsView_AnimalName\"\\s+TextView \"1102B\"", output);
+
+            _phone.Run("swipe detailsRow left", "type txtDetailsSearch 1102", "tap btnSaveDetails");
+        }
     }
 }
