@@ -290,7 +290,12 @@ namespace FarmServer
                 On("PUT", p + "/animals/culled/changesort", r => SaveSort(p + "/animals/culled", r));
                 On("PUT", "/v3" + p + "/groups/changesort", r => SaveSort("/v3" + p + "/groups", r));
                 On("GET", "/v3" + p + "/groups", r => r.Q("projection") == "groupsMetaData"
-                    ? Ok(new JObject { ["groupMetadata"] = new JObject { ["groups"] = new JArray(Groups(fin).Select(GroupMeta)) } })
+                    ? Ok(new JObject { ["groupMetadata"] = new JObject
+                    {
+                        ["groups"] = new JArray(Groups(fin).Select(GroupMeta)), ["branches"] = _farm["configuration"]?["possibleGroupBranches"],
+                        ["healthIndexDefaultThreshold"] = _farm["healthIndexDefaultThreshold"],
+                        ["nextGroupNumber"] = Col("groups").OfType<JObject>().Select(g => (int?)g["groupNumber"] ?? 0).DefaultIfEmpty(0).Max() + 1
+                    } })
                     : Ok(Report(List("groups"), "Group", Groups(fin), r, "/v3" + p + "/groups")));
                 On("GET", "/v3" + p + "/groups/{id}/animals", r => Ok(Report(List("animals"), "Cow", Animals(fin).Where(a => (int?)a["groupId"] == r.Id(0)), r, "group")));
                 On("GET", "/v3" + p + "/groups/{id}", r => GroupCard(r));

@@ -46,5 +46,46 @@ namespace ObroMex.DeviceTests
                 _phone.Server.Restore(farm);
             }
         }
+
+        [Fact]
+        public void CreateGroupFromTheGroupListPostsItAndTheListShowsIt()
+        {
+            _phone.SignIn("anna", "meadow-7");
+            var farm = _phone.Server.Snapshot();
+            try
+            {
+                _phone.Open("Menu_GroupList");
+
+                var output = _phone.Run("tap FabButton", "type txtGroupName Calves pen", "type txtGroupNumber 7", "type txtHeatIndex 55",
+                    "tap btnRestore", "pick cbBranchGroup 2", "screen");
+
+                Assert.Contains("@txtHeatIndex \"70\"", output);
+                Assert.Contains("* Enum_Branch_Dry", output);
+
+                output = _phone.Run("tap btnSave", "wait 300", "screen");
+
+                Assert.Contains("toast: General_DoneToast", output);
+                Assert.Contains("@reportRowTitle \"Calves pen\"", output);
+                Assert.Contains("\"groupName\": \"Calves pen\"", _phone.Server.Snapshot()["groups"].ToString());
+            }
+            finally
+            {
+                _phone.Server.Restore(farm);
+            }
+        }
+
+        [Fact]
+        public void CreateGroupWithoutANameCannotBeSaved()
+        {
+            _phone.SignIn("anna", "meadow-7");
+            _phone.Open("Menu_GroupList");
+
+            var output = _phone.Run("tap FabButton", "type txtGroupNumber 8", "pick cbBranchGroup 1", "tap btnSave", "screen");
+
+            Assert.Contains("@btnSave is disabled", output);
+            Assert.Contains("fragment CreateGroupView", output);
+            Assert.DoesNotContain("\"groupNumber\": 8", _phone.Server.Snapshot()["groups"].ToString());
+            _phone.Run("tap btnClose");
+        }
     }
 }
