@@ -66,10 +66,7 @@ namespace FarmServer
             {
                 _farm.RemoveAll();
                 _farm.Merge(snapshot.DeepClone());
-                foreach (var key in _outbox.Keys.ToList())
-                {
-                    _outbox[key]++;
-                }
+                Bump(nameof(OutboxKey.Search));
             }
         }
 
