@@ -126,10 +126,34 @@ namespace Device
                 SynchronizationContext.SetSynchronizationContext(caller);
             }
             if (command != "screen" && command != "wait")
+            {
                 _phone.Ui.RunUntilIdle();
+                // Once the UI settles the phone draws the action bar, which builds and prepares a changed options menu.
+                for (var i = 0; i < 5 && BuildMenu(); i++)
+                    _phone.Ui.RunUntilIdle();
+            }
             if (result != null)
                 Out.WriteLine(result);
             PrintEvents();
+        }
+
+        IMenu _menu;
+
+        bool BuildMenu()
+        {
+            var caller = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(_phone.Ui);
+            try
+            {
+                var menu = _phone.Top == null ? null : new Instrumentation().GetOptionsMenu(_phone.Top);
+                var built = menu != null && menu != _menu;
+                _menu = menu;
+                return built;
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(caller);
+            }
         }
 
         string NotShown(string id) => "no view @" + id + " on screen";

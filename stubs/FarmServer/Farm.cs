@@ -8,7 +8,7 @@ using ObroMex.Core.Models.Outbox;
 
 namespace FarmServer
 {
-    internal class Farm
+    internal partial class Farm
     {
         private readonly object _lock = new object();
         private readonly JObject _farm;
@@ -336,24 +336,7 @@ namespace FarmServer
             }));
 
             // Sorting gate.
-            On("GET", "/sorting/configuration", r => Maybe(Sorting()["configuration"]));
-            On("GET", "/sorting/scheduler", r => Maybe(Sorting()["scheduler"]?[r.Q("relativeWeek") ?? "0"]));
-            On("POST", "/sorting/quick", r => { SortCol("quick").Add(r.Obj); Bump(nameof(OutboxKey.ShiftUpdated)); return (200, new JObject()); });
-            On("GET", "/sorting/tasks", r =>
-            {
-                var ids = (r.Q("ids") ?? "").Split(',').ToList();
-                return (200, new JObject { ["tasks"] = new JArray(SortCol("tasks").OfType<JObject>().Where(t => ids.Contains((string)t["taskId"]))) });
-            });
-            On("GET", "/sorting/task/{id}", r => Maybe(SortCol("tasks").OfType<JObject>().FirstOrDefault(t => (int?)t["taskId"] == r.Id(0)), false));
-            On("POST", "/v2/sorting/task/{id}", r => { AddTo(SortCol("tasks"), r.Obj, "taskId"); Bump(nameof(OutboxKey.ShiftUpdated)); return (200, new JObject()); });
-            On("PUT", "/v2/sorting/task/{id}", r => ReplaceIn(SortCol("tasks"), r.Id(0), r.Obj, "taskId", nameof(OutboxKey.ShiftUpdated)));
-            On("DELETE", "/sorting/task/{id}", r => RemoveFrom(SortCol("tasks"), r.Id(0), "taskId", nameof(OutboxKey.ShiftUpdated)));
-            On("GET", "/sorting/shifts/pagination", r => Maybe(Sorting()["shiftsHistory"], false));
-            On("GET", "/v2/sorting/report", r =>
-            {
-                var rep = Sorting()["report"] as JObject;
-                return rep == null ? (404, Error("No sorting report")) : Ok(Report(rep, "Cow", ReportRows(rep), r, "sorting"));
-            });
+            SortingRoutes();
 
             // Working lists.
             On("GET", "/workinglist", r => Ok(Col("workingLists")));

@@ -296,8 +296,12 @@ namespace MvvmCross.Platforms.Android.Binding
 
         private IMvxAdapter Adapter => View.Adapter as IMvxAdapter;
 
+        // As MvvmCross's binding, it keeps the value last set or chosen and reports only a choice that changes it.
+        private object _currentValue;
+
         protected override void SetValueImpl(object target, object value)
         {
+            _currentValue = value;
             var position = Adapter?.GetPosition(value) ?? AdapterView.InvalidPosition;
             if (Adapter != null && position != View.SelectedItemPosition)
             {
@@ -317,6 +321,14 @@ namespace MvvmCross.Platforms.Android.Binding
             }
         }
 
-        private void OnItemSelected(object sender, AdapterView.ItemSelectedEventArgs e) => FireValueChanged(Adapter?.GetRawItem(e.Position));
+        private void OnItemSelected(object sender, AdapterView.ItemSelectedEventArgs e)
+        {
+            var value = Adapter?.GetRawItem(e.Position);
+            if (!Equals(value, _currentValue))
+            {
+                _currentValue = value;
+                FireValueChanged(value);
+            }
+        }
     }
 }
