@@ -109,7 +109,7 @@ namespace ObroMex.Droid.Views.Frags.SortingGate.SortingReport
 
             this._rootView = this.BindingInflate(Resource.Layout.view_sorting_report, null);
             this._rootView.AddGradientBackGround();
-            ParentActivity.HideActionBar();
+            ParentActivity.HideActionBar(false);
 
             // A new dialog is made with each view, so after a rebuild the old instance is no
             // longer referenced here.
