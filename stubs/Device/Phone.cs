@@ -83,14 +83,29 @@ namespace Device
         {
             var total = Stopwatch.StartNew();
             var quiet = Stopwatch.StartNew();
+            var cpu = Cpu();
             while (total.ElapsedMilliseconds < maxMs)
             {
-                if (RunOne(50))
+                // Quiet counts from the last UI item, queued thread-pool item, due timer or unanswered request, so the work
+                // they resume on a pool thread has its time to post its results.
+                if (RunOne(50) || ThreadPool.PendingWorkItemCount != 0 || PendingTimer(120000) || Route.Busy)
+                {
                     quiet.Restart();
-                else if (quiet.ElapsedMilliseconds >= quietMs && ThreadPool.PendingWorkItemCount == 0 && !PendingTimer(120000))
-                    return;
+                    cpu = Cpu();
+                }
+                else if (quiet.ElapsedMilliseconds >= quietMs)
+                {
+                    // Work that runs without queueing anything (code being compiled, a long computation) still spends the
+                    // processor's time: the app is idle when a quiet spell spent little of it.
+                    if (Cpu() - cpu < quietMs / 10)
+                        return;
+                    quiet.Restart();
+                    cpu = Cpu();
+                }
             }
         }
+
+        static double Cpu() => System.Diagnostics.Process.GetCurrentProcess().TotalProcessorTime.TotalMilliseconds;
 
         // Periodic timers and polling waits never make the app busy; reads the runtime's timer queues.
         static bool PendingTimer(long horizonMs)
@@ -169,6 +184,7 @@ namespace Device
             AssetsDirectory = Path.Combine(AppContext.BaseDirectory, "Assets");
             Ui = new UiContext();
             Ui.Crashed = e => Note("crash: " + e.GetBaseException().GetType().Name + ": " + e.GetBaseException().Message);
+            Wand = new Wand(Note);
         }
 
         public Assembly App { get; }
@@ -180,6 +196,7 @@ namespace Device
         public string AssetsDirectory { get; }
         public Activity Top => _stack.LastOrDefault()?.Activity;
         public IReadOnlyList<Dialog> Dialogs => _dialogs;
+        public Wand Wand { get; }
 
         // Installs the hooks and queues the launcher activity, as tapping the app's icon would.
         public void Boot()
@@ -190,6 +207,7 @@ namespace Device
             Application.Context = new Application();
             LayoutInflater.Resolver = Resources.Inflate;
             MenuInflater.Resolver = Resources.InflateMenu;
+            Wand.Pair();
             var launcher = App.GetTypes().FirstOrDefault(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true)
                 ?? throw new InvalidOperationException("No [Activity(MainLauncher = true)] in " + App.GetName().Name);
             StartActivity(Application.Context, new Intent(Application.Context, launcher));
