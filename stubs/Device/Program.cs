@@ -111,9 +111,10 @@ namespace Device
                     "type" when parts.Length >= 2 => Type(parts[1], parts.Length > 2 ? parts[2] : ""),
                     "pick" when parts.Length == 3 => Pick(parts[1], parts[2]),
                     "menu" when parts.Length == 2 => Menu(parts[1]),
+                    "swipe" when parts.Length == 3 => Swipe(parts[1], parts[2]),
                     "back" => Back(),
                     "wait" when parts.Length == 2 && int.TryParse(parts[1], out var ms) => Wait(ms),
-                    _ => "unknown command: " + line + " (screen, tap ID [N], type ID TEXT, pick ID N, menu ID, back, wait MS, quit)"
+                    _ => "unknown command: " + line + " (screen, tap ID [N], type ID TEXT, pick ID N, menu ID, swipe ID [N] left|right, back, wait MS, quit)"
                 };
             }
             catch (Exception e)
@@ -208,6 +209,43 @@ namespace Device
                 default:
                     return "@" + id + " has no items to pick";
             }
+        }
+
+        // A finger drawn across the view (or its row N) to the left or right; the touch goes to the first view under it that takes it.
+        string Swipe(string id, string rest)
+        {
+            var view = _screen.Find(id);
+            if (view == null)
+                return NotShown(id);
+            var words = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (words[^1] != "left" && words[^1] != "right")
+                return "direction must be left or right";
+            if (words.Length == 2)
+            {
+                if (!int.TryParse(words[0], out var n))
+                    return "row must be a number";
+                if (!(view is ViewGroup rows) || n < 0 || n >= rows.ChildCount)
+                    return "@" + id + " has no row " + n;
+                view = rows.GetChildAt(n);
+            }
+            var target = Touched(view, MotionEvent.Obtain(0, 0, MotionEventActions.Down, 500, 100, 0));
+            target?.DispatchTouchEvent(MotionEvent.Obtain(0, 0, MotionEventActions.Up, words[^1] == "left" ? 100 : 900, 100, 0));
+            return target == null ? "@" + id + " takes no swipe" : null;
+        }
+
+        static View Touched(View view, MotionEvent down)
+        {
+            if (view.Visibility != ViewStates.Visible)
+                return null;
+            if (view.DispatchTouchEvent(down))
+                return view;
+            for (var i = 0; view is ViewGroup g && i < g.ChildCount; i++)
+            {
+                var found = Touched(g.GetChildAt(i), down);
+                if (found != null)
+                    return found;
+            }
+            return null;
         }
 
         string Menu(string id)

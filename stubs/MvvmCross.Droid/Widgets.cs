@@ -236,18 +236,13 @@ namespace MvvmCross.Platforms.Android.Binding.Views
 
         private void Rebuild()
         {
-            var old = new List<View>();
-            for (var i = 0; i < ChildCount; i++)
-            {
-                old.Add(GetChildAt(i));
-            }
-
+            // As MvvmCross refills the layout: fresh item views, none reused.
             RemoveAllViews();
             _items.Clear();
             var adapter = _adapter;
             for (var position = 0; adapter != null && position < adapter.Count; position++)
             {
-                var child = adapter.GetView(position, position < old.Count ? old[position] : null, this);
+                var child = adapter.GetView(position, null, this);
                 if (child == null)
                 {
                     continue;

@@ -72,7 +72,11 @@ namespace MvvmCross.Commands
 
         public event EventHandler CanExecuteChanged;
 
-        internal static T Cast<T>(object parameter) => parameter == null ? default : (T)parameter;
+        // A layout's number (CommandParameter=2) reaches an int or enum parameter as its value.
+        internal static T Cast<T>(object parameter) => parameter == null ? default
+            : parameter is T t ? t
+            : typeof(T).IsEnum ? (T)Enum.ToObject(typeof(T), parameter)
+            : (T)Convert.ChangeType(parameter, Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T), System.Globalization.CultureInfo.InvariantCulture);
 
         public bool CanExecute(object parameter)
         {

@@ -19,7 +19,9 @@ namespace MvvmCross.Binding
         public void DoRegistration()
         {
             Mvx.IoCProvider.RegisterSingleton<IMvxTargetBindingFactoryRegistry>(new MvxTargetBindingFactoryRegistry());
-            Mvx.IoCProvider.RegisterSingleton(new MvxValueConverterRegistry());
+            var converters = new MvxValueConverterRegistry();
+            converters.AddOrOverwrite("CommandParameter", new MvxCommandParameterValueConverter());
+            Mvx.IoCProvider.RegisterSingleton(converters);
             Mvx.IoCProvider.RegisterSingleton(new MvxBindingNameRegistry());
         }
     }
@@ -98,9 +100,45 @@ namespace MvvmCross.Converters
     }
 }
 
+namespace MvvmCross.Converters
+{
+    // "CommandParameter=Value": the bound command runs with that value as its parameter.
+    public class MvxCommandParameterValueConverter : IMvxValueConverter
+    {
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
+        {
+            return value is System.Windows.Input.ICommand command ? new MvxWrappingCommand(command, parameter) : value;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) => throw new NotSupportedException();
+    }
+
+    public class MvxWrappingCommand : System.Windows.Input.ICommand
+    {
+        private readonly System.Windows.Input.ICommand _wrapped;
+        private readonly object _parameter;
+
+        public MvxWrappingCommand(System.Windows.Input.ICommand wrapped, object parameter)
+        {
+            _wrapped = wrapped;
+            _parameter = parameter;
+        }
+
+        public event EventHandler CanExecuteChanged
+        {
+            add => _wrapped.CanExecuteChanged += value;
+            remove => _wrapped.CanExecuteChanged -= value;
+        }
+
+        public bool CanExecute(object parameter) => _wrapped.CanExecute(_parameter);
+
+        public void Execute(object parameter) => _wrapped.Execute(_parameter);
+    }
+}
+
 namespace MvvmCross.Binding.Binders
 {
-    // Reads "Target Path[, Converter=Name][, ConverterParameter=Value][, FallbackValue=Value][, Mode=TwoWay]; ..."
+    // Reads "Target Path[, Converter=Name][, ConverterParameter=Value][, CommandParameter=Value][, FallbackValue=Value][, Mode=TwoWay]; ..."
     internal static class MvxBindingDescriptionParser
     {
         public static IEnumerable<MvxBindingDescription> Parse(string text)
@@ -155,6 +193,10 @@ namespace MvvmCross.Binding.Binders
                         converterName = Unquote(value);
                         break;
                     case "ConverterParameter":
+                        description.ConverterParameter = ParseValue(value);
+                        break;
+                    case "CommandParameter":
+                        converterName = "CommandParameter";
                         description.ConverterParameter = ParseValue(value);
                         break;
                     case "FallbackValue":

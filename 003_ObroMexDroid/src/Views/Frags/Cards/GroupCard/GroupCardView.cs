@@ -49,9 +49,10 @@ namespace ObroMex.Droid.Views.Frags.Cards.GroupCard
 
         private void SetSelectedTab()
         {
-            // The pager page index is the position of the tab in the view model's Tabs key order,
-            // so the pages must be built in that same order; a tab missing from Tabs gives -1.
-            var selectedIndex = ((BaseEntityCardViewModel<GroupInfoModel>)ViewModel).Tabs.Keys.ToList().IndexOf(SelectedTab);
+            // The pager page is the one showing the selected tab's view model (the pages stay when the
+            // view model drops the Chart tab for a plan without graphs); a tab missing from Tabs gives -1.
+            ((BaseEntityCardViewModel<GroupInfoModel>)ViewModel).Tabs.TryGetValue(SelectedTab, out var tabVm);
+            var selectedIndex = Enumerable.Range(0, ViewPagerAdapter.Count).Where(i => tabVm != null && ((MvvmCross.Droid.Support.V4.MvxFragment)ViewPagerAdapter.GetItem(i)).ViewModel == tabVm).DefaultIfEmpty(-1).First();
 
             // Passing false switches page with no scroll animation, so a bound tab change lands on
             // its page straight away.
