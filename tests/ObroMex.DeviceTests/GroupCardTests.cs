@@ -1,0 +1,41 @@
+using Xunit;
+
+namespace ObroMex.DeviceTests
+{
+    /// <summary>
+    /// The group card: its details with the averages, a rename saved on the farm, its members.
+    /// </summary>
+    [Collection("phone")]
+    public class GroupCardTests
+    {
+        readonly PhoneFixture _phone;
+
+        public GroupCardTests(PhoneFixture phone)
+        {
+            _phone = phone;
+        }
+
+        string OpenGroup(string name) => _phone.Run("menu additional_search_item", "type search_src_text " + name, "tap search_src_text 0", "screen");
+
+        [Fact]
+        public void SearchOpensTheGroupCardWhoseDetailsShowTheAveragesAndARenameIsSaved()
+        {
+            _phone.SignIn("anna", "meadow-7");
+
+            var output = OpenGroup("High");
+
+            Assert.Contains("fragment GroupCardView", output);
+            Assert.Contains("@toolbar_title \"High yield\"", output);
+            // Three members, one pregnant, lactations 1, 2 and 3.
+            Assert.Contains("TextView \"3 (3)\"", output);
+            Assert.Contains("TextView \"33.333333333333336%\"", output);
+            Assert.Contains("TextView \"2\"", output);
+
+            output = _phone.Run("swipe detailsList 0 left", "type txtDetailsEdit Top yield", "tap btnSaveDetails", "screen");
+
+            Assert.Contains("@toolbar_title \"Top yield\"", output);
+            Assert.Contains("\"Top yield\"", OpenGroup("Top"));
+            _phone.Run("swipe detailsList 0 left", "type txtDetailsEdit High yield", "tap btnSaveDetails");
+        }
+    }
+}
