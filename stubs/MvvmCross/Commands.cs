@@ -72,11 +72,9 @@ namespace MvvmCross.Commands
 
         public event EventHandler CanExecuteChanged;
 
-        // A layout's number (CommandParameter=2) reaches an int or enum parameter as its value.
-        internal static T Cast<T>(object parameter) => parameter == null ? default
-            : parameter is T t ? t
-            : typeof(T).IsEnum ? (T)Enum.ToObject(typeof(T), parameter)
-            : (T)Convert.ChangeType(parameter, Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T), System.Globalization.CultureInfo.InvariantCulture);
+        // A parameter of another type (a number written in a binding) is converted, as MvvmCross does.
+        internal static T Cast<T>(object parameter) => parameter == null ? default : parameter is T typed ? typed
+            : (T)System.Convert.ChangeType(parameter, Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T), System.Globalization.CultureInfo.InvariantCulture);
 
         public bool CanExecute(object parameter)
         {

@@ -192,6 +192,11 @@ namespace MvvmCross.Binding.Binders
                     case "Converter":
                         converterName = Unquote(value);
                         break;
+                    case "CommandParameter":
+                        // MvvmCross's shorthand for the CommandParameter converter: the command runs with this value.
+                        description.Converter = new MvxCommandParameterValueConverter();
+                        description.ConverterParameter = ParseValue(value);
+                        break;
                     case "ConverterParameter":
                         description.ConverterParameter = ParseValue(value);
                         break;
