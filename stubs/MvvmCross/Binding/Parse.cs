@@ -19,9 +19,7 @@ namespace MvvmCross.Binding
         public void DoRegistration()
         {
             Mvx.IoCProvider.RegisterSingleton<IMvxTargetBindingFactoryRegistry>(new MvxTargetBindingFactoryRegistry());
-            var converters = new MvxValueConverterRegistry();
-            converters.AddOrOverwrite("CommandParameter", new MvxCommandParameterValueConverter());
-            Mvx.IoCProvider.RegisterSingleton(converters);
+            Mvx.IoCProvider.RegisterSingleton(new MvxValueConverterRegistry());
             Mvx.IoCProvider.RegisterSingleton(new MvxBindingNameRegistry());
         }
     }
@@ -100,42 +98,6 @@ namespace MvvmCross.Converters
     }
 }
 
-namespace MvvmCross.Converters
-{
-    // "CommandParameter=Value": the bound command runs with that value as its parameter.
-    public class MvxCommandParameterValueConverter : IMvxValueConverter
-    {
-        public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
-        {
-            return value is System.Windows.Input.ICommand command ? new MvxWrappingCommand(command, parameter) : value;
-        }
-
-        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) => throw new NotSupportedException();
-    }
-
-    public class MvxWrappingCommand : System.Windows.Input.ICommand
-    {
-        private readonly System.Windows.Input.ICommand _wrapped;
-        private readonly object _parameter;
-
-        public MvxWrappingCommand(System.Windows.Input.ICommand wrapped, object parameter)
-        {
-            _wrapped = wrapped;
-            _parameter = parameter;
-        }
-
-        public event EventHandler CanExecuteChanged
-        {
-            add => _wrapped.CanExecuteChanged += value;
-            remove => _wrapped.CanExecuteChanged -= value;
-        }
-
-        public bool CanExecute(object parameter) => _wrapped.CanExecute(_parameter);
-
-        public void Execute(object parameter) => _wrapped.Execute(_parameter);
-    }
-}
-
 namespace MvvmCross.Binding.Binders
 {
     // Reads "Target Path[, Converter=Name][, ConverterParameter=Value][, CommandParameter=Value][, FallbackValue=Value][, Mode=TwoWay]; ..."
@@ -198,10 +160,6 @@ namespace MvvmCross.Binding.Binders
                         description.ConverterParameter = ParseValue(value);
                         break;
                     case "ConverterParameter":
-                        description.ConverterParameter = ParseValue(value);
-                        break;
-                    case "CommandParameter":
-                        converterName = "CommandParameter";
                         description.ConverterParameter = ParseValue(value);
                         break;
                     case "FallbackValue":
