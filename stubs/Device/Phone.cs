@@ -87,7 +87,7 @@ namespace Device
             {
                 if (RunOne(50))
                     quiet.Restart();
-                else if (quiet.ElapsedMilliseconds >= quietMs && ThreadPool.PendingWorkItemCount == 0 && !PendingTimer(120000))
+                else if (quiet.ElapsedMilliseconds >= quietMs && ThreadPool.PendingWorkItemCount == 0 && !Route.Busy && !PendingTimer(120000))
                     return;
             }
         }

@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Net;
 using System.Net.Http;
+using System.Threading;
 
 namespace Device
 {
@@ -15,19 +16,29 @@ namespace Device
 
         Route(Uri server) => _server = server;
 
+        static int _inFlight;
+
+        // Requests sent and not yet answered: the app waits on the network, so it is not idle.
+        public static bool Busy => Volatile.Read(ref _inFlight) > 0;
+
         // .NET's HTTP handler announces each request on its diagnostic listener before it connects.
         public static IDisposable To(string farmServerUrl) => DiagnosticListener.AllListeners.Subscribe(new Route(new Uri(farmServerUrl)));
 
         public void OnNext(DiagnosticListener listener)
         {
             if (listener.Name == "HttpHandlerDiagnosticListener")
-                listener.Subscribe(this, name => name == "System.Net.Http.Request");
+                listener.Subscribe(this, name => name == "System.Net.Http.Request" || name == "System.Net.Http.Response");
         }
 
         public void OnNext(KeyValuePair<string, object> e)
         {
-            if (e.Value?.GetType().GetProperty("Request")?.GetValue(e.Value) is HttpRequestMessage request)
+            if (e.Key == "System.Net.Http.Response")
+                Interlocked.Decrement(ref _inFlight);
+            else if (e.Value?.GetType().GetProperty("Request")?.GetValue(e.Value) is HttpRequestMessage request)
+            {
+                Interlocked.Increment(ref _inFlight);
                 Send(request);
+            }
         }
 
         void Send(HttpRequestMessage request)
