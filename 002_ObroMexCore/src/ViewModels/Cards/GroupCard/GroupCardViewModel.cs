@@ -159,8 +159,9 @@ public class GroupCardViewModel : BaseEntityCardViewModel<GroupInfoModel>
 	public override Task InitTabs()
 	{
 		// The tab set is rebuilt from scratch, so any earlier child view models and their state
-		// are dropped.
-		return Task.Run(() =>
+		// are dropped. It is built at once, not on a pool thread: the card's view, made right after
+		// navigation, builds its pages from these child view models.
+		new Action(() =>
 						{
 							SelectedTab = CardTabs.Details;
 							Tabs        = new Dictionary<CardTabs, IMvxViewModel>();
@@ -178,7 +179,8 @@ public class GroupCardViewModel : BaseEntityCardViewModel<GroupInfoModel>
 
 							GroupMembersVm = new GroupMembersViewModel(this);
 							Tabs.AddOrUpdate(CardTabs.Members, GroupMembersVm);
-						});
+						}).Invoke();
+		return Task.CompletedTask;
 	}
 
 	public override async Task GetEntityInfo()
