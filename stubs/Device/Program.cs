@@ -108,13 +108,14 @@ namespace Device
                 {
                     "screen" => _screen.Render().TrimEnd('\n'),
                     "tap" when parts.Length >= 2 => Tap(parts[1], parts.Length > 2 ? parts[2] : null),
+                    "swipe" when parts.Length == 3 => Swipe(parts[1], parts[2]),
                     "type" when parts.Length >= 2 => Type(parts[1], parts.Length > 2 ? parts[2] : ""),
                     "pick" when parts.Length == 3 => Pick(parts[1], parts[2]),
                     "menu" when parts.Length >= 2 => Menu(parts[1], parts.Length > 2 ? parts[2] : null),
-                    "swipe" when parts.Length == 3 => Swipe(parts[1], parts[2]),
                     "back" => Back(),
                     "wait" when parts.Length == 2 && int.TryParse(parts[1], out var ms) => Wait(ms),
-                    _ => "unknown command: " + line + " (screen, tap ID [N], type ID TEXT, pick ID N, menu ID [N], swipe ID [N] left|right, back, wait MS, quit)"
+                    "wand" when parts.Length == 2 => _phone.Wand.Read(parts[1]),
+                    _ => "unknown command: " + line + " (screen, tap ID [N], swipe ID [N] left|right, type ID TEXT, pick ID N, menu ID [N], back, wait MS, wand TAG, quit)"
                 };
             }
             catch (Exception e)
@@ -185,10 +186,45 @@ namespace Device
             {
                 if (n < 0 || n >= recycler.ChildCount)
                     return "@" + id + " has no row " + n;
-                recycler.GetChildAt(n).PerformClick();
+                // A finger's tap: the row's touch listener gets it first, then its click.
+                var rowView = recycler.GetChildAt(n);
+                if (!Touch(rowView, 0))
+                    rowView.PerformClick();
                 return null;
             }
             return "@" + id + " is not a list";
+        }
+
+        // A press and a lift on the view, the lift dx pixels to the side (0: a tap); true when the view took it.
+        static bool Touch(View view, float dx)
+        {
+            view.DispatchTouchEvent(MotionEvent.Obtain(0, 0, MotionEventActions.Down, 500, 100, 0));
+            return view.DispatchTouchEvent(MotionEvent.Obtain(0, 100, MotionEventActions.Up, 500 + dx, 100, 0));
+        }
+
+        // swipe ID [N] left|right: a finger moved across the view (row N of a list) to that side.
+        string Swipe(string id, string rest)
+        {
+            var view = _screen.Find(id);
+            if (view == null)
+                return NotShown(id);
+            var args = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (args.Length == 2)
+            {
+                if (!(view is ViewGroup list) || !int.TryParse(args[0], out var n) || n < 0 || n >= list.ChildCount)
+                    return "@" + id + " has no row " + args[0];
+                view = list.GetChildAt(n);
+            }
+            var side = args[args.Length - 1];
+            if (side != "left" && side != "right")
+                return "swipe ID [N] left|right";
+            // A row's single-child frames (item holders) leave the touch to their content, as a finger's would.
+            for (var v = view; v != null; v = v is ViewGroup g && g.ChildCount == 1 ? g.GetChildAt(0) : null)
+            {
+                if (Touch(v, side == "left" ? -1000 : 1000))
+                    return null;
+            }
+            return "@" + id + " takes no swipe";
         }
 
         string Type(string id, string text)
@@ -229,50 +265,13 @@ namespace Device
             }
         }
 
-        // A finger drawn across the view (or its row N) to the left or right; the touch goes to the first view under it that takes it.
-        string Swipe(string id, string rest)
-        {
-            var view = _screen.Find(id);
-            if (view == null)
-                return NotShown(id);
-            var words = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-            if (words[^1] != "left" && words[^1] != "right")
-                return "direction must be left or right";
-            if (words.Length == 2)
-            {
-                if (!int.TryParse(words[0], out var n))
-                    return "row must be a number";
-                if (!(view is ViewGroup rows) || n < 0 || n >= rows.ChildCount)
-                    return "@" + id + " has no row " + n;
-                view = rows.GetChildAt(n);
-            }
-            var target = Touched(view, MotionEvent.Obtain(0, 0, MotionEventActions.Down, 500, 100, 0));
-            target?.DispatchTouchEvent(MotionEvent.Obtain(0, 0, MotionEventActions.Up, words[^1] == "left" ? 100 : 900, 100, 0));
-            return target == null ? "@" + id + " takes no swipe" : null;
-        }
-
-        static View Touched(View view, MotionEvent down)
-        {
-            if (view.Visibility != ViewStates.Visible)
-                return null;
-            if (view.DispatchTouchEvent(down))
-                return view;
-            for (var i = 0; view is ViewGroup g && i < g.ChildCount; i++)
-            {
-                var found = Touched(g.GetChildAt(i), down);
-                if (found != null)
-                    return found;
-            }
-            return null;
-        }
-
         string Menu(string id, string subItem)
         {
             var activity = _phone.Top;
             if (activity == null)
                 return "no activity";
             // "home" is the action bar's home button (the drawer's hamburger, or the back arrow).
-            var itemId = id == "home" ? Android.Resource.Id.Home : _phone.Resources.GetIdentifier(id, "id");
+            var itemId = id == "home" ? Android.Resource.Id.Home : int.TryParse(id, out var number) ? number : _phone.Resources.GetIdentifier(id, "id");
             if (itemId == 0 || !new Instrumentation().PerformMenuItem(activity, itemId))
                 return "no menu item @" + id + " on screen";
             if (subItem == null)

@@ -99,6 +99,9 @@ namespace Device
 
         public string NameOf(int id) => _byId.TryGetValue(id, out var r) ? r.Name : null;
 
+        // The name of an @id resource (a menu item added in code with a plain number has none).
+        public string IdName(int id) => _byId.TryGetValue(id, out var r) && r.Type == "id" ? r.Name : null;
+
         public string GetValue(int id) => _byId.TryGetValue(id, out var r) ? Resolve("@" + r.Type + "/" + r.Name) : null;
 
         // "@type/name" (followed through references) or a plain value.
@@ -154,8 +157,10 @@ namespace Device
                 view.LayoutParameters = LayoutParamsFor(parent, element);
             if (view is ViewGroup group)
             {
+                // <include layout="@layout/x"/> stands for the root of that layout.
                 foreach (var child in element.Elements())
-                    group.AddView(Build(inflater, child, group));
+                    group.AddView(Build(inflater, child.Name.LocalName != "include" ? child
+                        : XDocument.Load(FileOf("layout", GetIdentifier(((string)child.Attribute("layout")).Substring(8), "layout"))).Root, group));
             }
             return view;
         }

@@ -16,13 +16,13 @@ namespace Device
 
         Route(Uri server) => _server = server;
 
-        static int _inFlight;
-
-        // Requests sent and not yet answered: the app waits on the network, so it is not idle.
-        public static bool Busy => Volatile.Read(ref _inFlight) > 0;
-
         // .NET's HTTP handler announces each request on its diagnostic listener before it connects.
         public static IDisposable To(string farmServerUrl) => DiagnosticListener.AllListeners.Subscribe(new Route(new Uri(farmServerUrl)));
+
+        static int _inFlight;
+
+        // Requests sent and not yet answered: the app is not idle while it waits for the network.
+        public static bool Busy => Volatile.Read(ref _inFlight) > 0;
 
         public void OnNext(DiagnosticListener listener)
         {

@@ -47,6 +47,14 @@ namespace FarmServer
             }
         }
 
+        public JObject Animal(string name)
+        {
+            lock (_lock)
+            {
+                return (JObject)Col("animals").OfType<JObject>().FirstOrDefault(a => (string)a["animalName"] == name)?.DeepClone();
+            }
+        }
+
         private string FarmId => (string)_farm["farmId"];
 
         public void SaveTo(string file)
@@ -282,10 +290,11 @@ namespace FarmServer
             On("DELETE", "/bulls/{id}", r => Remove("sires", r.Id(0), nameof(OutboxKey.SireList)) ? Ok(new JObject { ["failures"] = new JArray() }) : (404, Error("No such sire")));
 
             // LED lights.
-            On("GET", "/system/ledoperation/toggle", r => (200, new JObject { ["isEnabled"] = Led()["isEnabled"] ?? false }));
+            // The farm's LED switch is the configuration's flag, which sign-in and the outbox's re-read return.
+            On("GET", "/system/ledoperation/toggle", r => (200, new JObject { ["isEnabled"] = _farm["configuration"]?["isLedOperationEnabled"] ?? false }));
             On("PUT", "/system/ledoperation/toggle", r =>
             {
-                Led()["isEnabled"] = r.Obj["isEnabled"]?.Value<bool>() ?? r.Obj["IsEnabled"]?.Value<bool>() ?? false;
+                _farm["configuration"]["isLedOperationEnabled"] = r.Obj["isEnabled"]?.Value<bool>() ?? false;
                 Bump(nameof(OutboxKey.LedOperationActiviation));
                 return (200, new JObject { ["failures"] = new JArray() });
             });
@@ -368,13 +377,31 @@ namespace FarmServer
                 {
                     return (404, Error("No such list"));
                 }
-                var rep = Find("reports", (int?)w["reportId"] ?? -1);
-                var animals = rep == null ? Enumerable.Empty<JObject>() : ReportRows(rep);
-                return (200, new JObject
+                // Each setting brings a report's animals or one animal with its beeps; an animal keeps the most beeps
+                // and every report of the list it appears in.
+                var animals = new Dictionary<int, JObject>();
+                foreach (var s in (w["settings"] as JArray ?? new JArray()).OfType<JObject>())
                 {
-                    ["workingListId"] = w["id"], ["workingListName"] = w["workingListName"],
-                    ["animals"] = new JArray(animals.Select(a => new JObject { ["animalId"] = a["id"], ["animalName"] = a["animalName"], ["groupName"] = GroupName(a) }))
-                });
+                    var rep = Find("reports", (int?)s.GetValue("reportId", StringComparison.OrdinalIgnoreCase) ?? -1);
+                    var animalId = (int?)s.GetValue("animalId", StringComparison.OrdinalIgnoreCase);
+                    foreach (var a in rep != null ? ReportRows(rep) : Col("animals").OfType<JObject>().Where(a => (int?)a["id"] == animalId))
+                    {
+                        if (!animals.TryGetValue((int)a["id"], out var x))
+                        {
+                            animals[(int)a["id"]] = x = new JObject
+                            {
+                                ["animalId"] = a["id"], ["animalName"] = a["animalName"], ["groupName"] = GroupName(a), ["dimOrAge"] = a["dim"] ?? 0,
+                                ["lactationStatus"] = a["status"] ?? "None", ["rfIdTagNumber"] = a["rfidTag"], ["numberOfBeeps"] = 0, ["appearInReports"] = new JArray()
+                            };
+                        }
+                        if (rep != null)
+                        {
+                            ((JArray)x["appearInReports"]).Add(rep["name"]);
+                        }
+                        x["numberOfBeeps"] = Math.Max((int)x["numberOfBeeps"], (int?)s.GetValue("numberOfBeeps", StringComparison.OrdinalIgnoreCase) ?? 1);
+                    }
+                }
+                return (200, new JObject { ["workingListId"] = w["id"], ["workingListName"] = w["workingListName"], ["animals"] = new JArray(animals.Values) });
             });
 
             // Group routine notes and events.
@@ -576,14 +603,23 @@ namespace FarmServer
             }).ToList();
             var total = rows.Count;
 
+            // The values a filter can choose from: each filterable column's values in the unfiltered rows.
+            var filterValues = new JArray(columns.OfType<JObject>().Where(c => c["isFilterEnable"]?.Value<bool>() == true).Select(c => new JObject
+            {
+                ["calculationName"] = c["key"], ["isLocalization"] = false,
+                ["values"] = new JArray(rows.Select(x => x[(string)c["key"]]?.ToString()).Where(v => !string.IsNullOrEmpty(v)).Distinct().OrderBy(v => v).Select(v => new JObject { ["key"] = v, ["value"] = v }))
+            }));
+            // Conditions as the client writes them, joined by " And ": "Key In ('a','b')", "Key Eq v", "Key Ne v",
+            // "Key Gt n", "Key Lt n", "Key IRn (a,b)" (between), "Key ORn (a,b)" (outside).
             foreach (var cond in (r.Q("filter") ?? "").Split(" And ", StringSplitOptions.RemoveEmptyEntries))
             {
-                var i = cond.IndexOf('=');
-                if (i > 0)
+                var m = System.Text.RegularExpressions.Regex.Match(cond.Trim(), @"^(\S+) (In|Eq|Ne|Gt|Lt|IRn|ORn) (.*)$");
+                if (m.Success)
                 {
-                    var key = cond.Substring(0, i).Trim();
-                    var val = cond.Substring(i + 1).Trim();
-                    rows = rows.Where(x => Same(x[key]?.ToString(), val)).ToList();
+                    var key = m.Groups[1].Value;
+                    var op = m.Groups[2].Value;
+                    var vals = m.Groups[3].Value.Trim().TrimStart('(').TrimEnd(')').Split(',').Select(v => v.Trim().Trim('\'')).ToList();
+                    rows = rows.Where(x => Matches(x[key], op, vals)).ToList();
                 }
             }
             if (r.Q("filterColumnName") is string fcol && r.Q("filterValue") is string fval)
@@ -617,14 +653,41 @@ namespace FarmServer
                 {
                     ["reportId"] = def["id"] ?? 0, ["reportUid"] = def["id"] ?? 0, ["reportKeyType"] = keyType, ["reportName"] = def["name"],
                     ["lastUpdated"] = Now(), ["reportTime"] = Now(), ["rowCount"] = rows.Count, ["rowTotal"] = total, ["rowTotalAfterFilter"] = afterFilter,
-                    ["isAllowOverrideSorting"] = true
+                    ["isAllowOverrideSorting"] = true, ["filterValues"] = filterValues
                 },
                 ["columns"] = cols,
                 ["rows"] = new JArray(rows),
                 ["coloring"] = new JArray(),
                 ["navigation"] = new JArray(),
-                ["rowActions"] = new JArray()
+                // Every row offers the actions its report or list names.
+                ["rowActions"] = new JArray(def["actions"] is JArray actions && actions.Count > 0
+                    ? rows.Select(x => new JObject { ["rowNumber"] = x["rowNumber"], ["actions"] = new JArray(actions.Select(t => new JObject { ["type"] = t })) })
+                    : Enumerable.Empty<JObject>())
             };
+        }
+
+        private static bool Matches(JToken cell, string op, List<string> vals)
+        {
+            var text = cell?.ToString() ?? "";
+            var num = double.TryParse(text, out var n) ? n : (double?)null;
+            var bounds = vals.Select(v => double.TryParse(v, out var b) ? b : double.NaN).ToList();
+            switch (op)
+            {
+                case "In":
+                    return vals.Any(v => Same(v, text));
+                case "Eq":
+                    return Same(vals[0], text);
+                case "Ne":
+                    return !Same(vals[0], text);
+                case "Gt":
+                    return num > bounds[0];
+                case "Lt":
+                    return num < bounds[0];
+                case "IRn":
+                    return bounds.Count == 2 && num >= bounds[0] && num <= bounds[1];
+                default:
+                    return bounds.Count == 2 && (num < bounds[0] || num > bounds[1]);
+            }
         }
 
         private static int Cmp(IComparable a, IComparable b)
@@ -662,7 +725,8 @@ namespace FarmServer
                         ["groupId"] = a["groupId"], ["groupName"] = GroupName(a), ["isCulled"] = a["isCulled"] ?? false
                     });
                 case "eventsTimeline":
-                    return Maybe(a["timeline"]);
+                    // The lactation status and numbers follow the animal, which events change.
+                    return Ok(new JObject { ["lactationStatus"] = a["status"], ["lactationNumber"] = a["lactationNumber"] ?? 0, ["dim"] = a["dim"] ?? 0 });
                 case "animalInfoMetaData":
                     return Maybe(_farm["animalInfoMetaData"]);
                 default:
@@ -733,10 +797,14 @@ namespace FarmServer
                     return Collection(_farm["availableEvents"] as JArray ?? new JArray());
                 case "metadata":
                     var meta = _farm["eventMetadata"]?[r.Q("type") ?? ""] as JObject;
-                    if (meta != null && (string)r.Q("type") == "ChangeGroup")
+                    if (meta != null)
                     {
+                        // The group pickers list the farm's current groups.
                         meta = (JObject)meta.DeepClone();
-                        meta["groups"] = new JArray(Groups(false).Select(GroupMeta));
+                        foreach (var key in new[] { "groups", "cowGroups", "newbornsGroups" }.Where(k => meta[k] != null))
+                        {
+                            meta[key] = new JArray(Groups(false).Select(GroupMeta));
+                        }
                     }
                     return Maybe(meta);
                 default:
@@ -795,6 +863,22 @@ namespace FarmServer
                 case "Calving":
                     a["lactationNumber"] = ((int?)a["lactationNumber"] ?? 0) + 1;
                     a["status"] = "Fresh";
+                    a["dim"] = 0;
+                    a["groupId"] = (int?)ev["destinationGroup"] is int calvingGroup && calvingGroup != 0 ? calvingGroup : a["groupId"];
+                    // Each live newborn with a number becomes an animal of its group.
+                    foreach (var calf in (ev["newborns"] as JArray ?? new JArray()).OfType<JObject>().Where(c => Name<ObroMex.Core.Models.Enums.Condition>(c["Condition"] ?? c["condition"]) == "Alive"))
+                    {
+                        var calfName = (string)(calf["AnimalName"] ?? calf["animalName"]);
+                        if (!string.IsNullOrWhiteSpace(calfName))
+                        {
+                            var female = Name<ObroMex.Core.Models.Enums.Sex>(calf["Sex"] ?? calf["sex"]) == "Female";
+                            Add("animals", new JObject
+                            {
+                                ["animalName"] = calfName, ["sex"] = female ? "Female" : "Male", ["status"] = female ? "Heifer" : "BullCalf",
+                                ["groupId"] = calf["DestinationGroup"] ?? calf["destinationGroup"], ["lactationNumber"] = 0, ["isCulled"] = false, ["events"] = new JArray()
+                            });
+                        }
+                    }
                     break;
                 case "Breeding":
                     a["status"] = "Inseminated";
@@ -807,6 +891,10 @@ namespace FarmServer
                     break;
                 case "DryOff":
                     a["status"] = "Dry";
+                    break;
+                case "DoNotBreed":
+                    // A do-not-breed event is active until its end date (stop sets it to now).
+                    ev["active"] = ev["endDate"] == null || ev["endDate"].Type == JTokenType.Null || (long)ev["endDate"] > Now();
                     break;
                 case "AssignRfIdTag":
                 case "ChangeRfIdTag":
