@@ -476,10 +476,10 @@ namespace FarmServer
             {
                 var col = p == "" ? "notes" : "notesFinishing";
                 On("GET", p + "/grouproutines/notes", r => r.Q("projection") == "metadata"
-                    ? Ok(new JObject { ["groups"] = new JArray(Groups(p != "").Select(GroupMeta)) })
+                    ? Ok(new JObject { ["groups"] = new JArray(Groups(p != "").Select(GroupMeta)), ["names"] = new JArray(Col(col).Select(n => (string)n["name"]).Distinct().Select((n, i) => new JObject { ["id"] = i + 1, ["value"] = n })) })
                     : (200, new JObject { ["result"] = Col(col) }));
-                On("POST", p + "/grouproutines/notes", r => Ok(Add(col, r.Obj)));
-                On("PUT", p + "/grouproutines/notes/{id}", r => { var (s, b) = Replace(col, r.Obj); return (s, s == 200 ? new JObject { ["result"] = b } : b); });
+                On("POST", p + "/grouproutines/notes", r => string.IsNullOrWhiteSpace((string)r.Obj["name"]) ? Fail("NoteNameIsMissing", "Name") : Ok(Add(col, Note(r))));
+                On("PUT", p + "/grouproutines/notes/{id}", r => { if (string.IsNullOrWhiteSpace((string)r.Obj["name"])) return Fail("NoteNameIsMissing", "Name"); var (s, b) = Replace(col, Note(r)); return (s, s == 200 ? new JObject { ["result"] = b } : b); });
                 On("DELETE", p + "/grouproutines/notes/{id}", r => Remove(col, r.Id(0)) ? (200, new JObject()) : (404, Error("No such note")));
             }
             On("GET", "/grouproutines/events", r => r.Q("projection") == "metadata"
@@ -488,6 +488,14 @@ namespace FarmServer
             On("POST", "/grouproutines/events", r => { Add("routineEvents", r.Obj); return Ok(new JObject()); });
             On("PUT", "/grouproutines/events/{id}", r => { r.Obj["id"] = r.Id(0); var (s, b) = Replace("routineEvents", r.Obj); return (s, s == 200 ? new JObject { ["result"] = new JObject() } : b); });
             On("DELETE", "/grouproutines/events/{id}", r => Remove("routineEvents", r.Id(0)) ? Ok(new JObject()) : (404, Error("No such event")));
+        }
+
+        // A note keeps its groups' names beside their ids, as the notes list shows them.
+        private JObject Note(Request r)
+        {
+            r.Obj["groups"] = new JArray((r.Obj["groupIds"] as JArray ?? new JArray()).Select(id => Find("groups", (int)id)).Where(g => g != null)
+                .Select(g => new JObject { ["id"] = g["id"], ["number"] = g["groupNumber"], ["name"] = g["groupName"] }));
+            return r.Obj;
         }
 
         // ---- sign-in ----

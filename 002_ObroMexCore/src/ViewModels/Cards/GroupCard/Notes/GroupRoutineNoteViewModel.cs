@@ -188,6 +188,9 @@ namespace ObroMex.Core.ViewModels.Cards.GroupCard.Notes
                     .ToList();
 
                 _isFinishing = NavigationParameter.BooleanValue;
+                // A note handed on from the list is edited; none makes a new one.
+                GroupRoutineNote = NavigationParameter.Paramater;
+                ViewMode = GroupRoutineNote == null ? ViewMode.New : ViewMode.Edit;
                 GroupRoutineNoteMetadata = metadataResult.Data;
                 // The note must be built before the suggestions are wired up, because
                 // InitSuggestionsList resets InfoSearch. In edit mode the text loaded here sits in

@@ -82,11 +82,10 @@ namespace ObroMex.Core.ViewModels.Cards.GroupCard.Notes
                 : await AppServices.DataService.GetNotesList();
             var groupRoutineNotes = result.Data == null ? new List<GroupRoutineNoteModel>() : await result.Data.GetNotesListAsync();
 
-            // On error or an empty result, Notes keeps its old contents. Deleting the last note
-            // therefore leaves the previous list on screen.
+            // On error, Notes keeps its old contents; an empty result empties the list, so deleting
+            // the last note leaves none on screen.
             if (result.HasError == false &&
-                result.Data != null &&
-                groupRoutineNotes.Any())
+                result.Data != null)
             {
                 var tasks = new List<Task<ExpendableListItemWrapper<GroupRoutineNoteModel>>>();
                 groupRoutineNotes.ForEach(r=>tasks.Add(ConvertToNoteWrapper(r)));

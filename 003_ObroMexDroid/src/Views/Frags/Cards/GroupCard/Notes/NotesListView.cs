@@ -56,6 +56,17 @@ namespace ObroMex.Droid.Views.Frags.Cards.GroupCard.Notes
 
             base.OnCreateOptionsMenu(menu, inflater);
         }
+
+        public override bool OnOptionsItemSelected(IMenuItem item)
+        {
+            // The add button made in OnCreateOptionsMenu (item id 1) opens a new note.
+            if (item.ItemId == 1)
+            {
+                ViewModel.AddNoteCommand.Execute(null);
+            }
+
+            return base.OnOptionsItemSelected(item);
+        }
         #endregion
 
         #region Binding
