@@ -66,9 +66,9 @@ namespace ObroMex.Core.Attributes
             {
                 try
                 {
-                    // GetMethod throws on an ambiguous overload; the error is logged and only the
-                    // base URL is returned.
-                    var customAttribute = GetAttributeType(_toDetach.GetMethod(callerName));
+                    // Overloads of one name share its attribute (the first is read); a name the
+                    // interface lacks is logged and only the base URL is returned.
+                    var customAttribute = GetAttributeType(_toDetach.GetMethods().First(m => m.Name == callerName));
                     _attributesDictionary.Value[callerName] = customAttribute;
                     url = GetUrlFrom(customAttribute);
                 }
