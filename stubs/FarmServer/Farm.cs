@@ -484,14 +484,14 @@ namespace FarmServer
                 On("DELETE", p + "/grouproutines/notes/{id}", r => Remove(col, r.Id(0)) ? (200, new JObject()) : (404, Error("No such note")));
             }
             On("GET", "/grouproutines/events", r => r.Q("projection") == "metadata"
-                ? Ok(new JObject { ["groups"] = new JArray(Groups(false).Select(GroupMeta)) })
+                ? Ok(new JObject { ["eventTypes"] = new JArray("Milking", "LockUpTime", "Cooling", "FeedPushUp"), ["groups"] = new JArray(Groups(false).Select(GroupMeta)) })
                 : Collection(Col("routineEvents")));
-            On("POST", "/grouproutines/events", r => { Add("routineEvents", r.Obj); return Ok(new JObject()); });
-            On("PUT", "/grouproutines/events/{id}", r => { r.Obj["id"] = r.Id(0); var (s, b) = Replace("routineEvents", r.Obj); return (s, s == 200 ? new JObject { ["result"] = new JObject() } : b); });
+            On("POST", "/grouproutines/events", r => { Add("routineEvents", Note(r)); return Ok(new JObject()); });
+            On("PUT", "/grouproutines/events/{id}", r => { r.Obj["id"] = r.Id(0); var (s, b) = Replace("routineEvents", Note(r)); return (s, s == 200 ? new JObject { ["result"] = new JObject() } : b); });
             On("DELETE", "/grouproutines/events/{id}", r => Remove("routineEvents", r.Id(0)) ? Ok(new JObject()) : (404, Error("No such event")));
         }
 
-        // A note keeps its groups' names beside their ids, as the notes list shows them.
+        // A note or routine event keeps its groups' names beside their ids, as their lists show them.
         private JObject Note(Request r)
         {
             r.Obj["groups"] = new JArray((r.Obj["groupIds"] as JArray ?? new JArray()).Select(id => Find("groups", (int)id)).Where(g => g != null)
