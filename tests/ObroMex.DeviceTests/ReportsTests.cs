@@ -1,0 +1,91 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using Newtonsoft.Json.Linq;
+using UglyToad.PdfPig;
+using Xunit;
+
+namespace ObroMex.DeviceTests
+{
+    /// <summary>
+    /// The reports browser, a report with its row actions and PDF share, and expected calving.
+    /// </summary>
+    [Collection("phone")]
+    public class ReportsTests
+    {
+        readonly PhoneFixture _phone;
+
+        public ReportsTests(PhoneFixture phone)
+        {
+            _phone = phone;
+        }
+
+        [Fact]
+        public void TheBrowserListsReportsByCategoryAndAFavouriteReachesTheDashboard()
+        {
+            _phone.SignIn("anna", "meadow-7");
+
+            var output = _phone.Open("Menu_Reports");
+
+            Assert.Matches("@txtReportCategory \"Reproduction\"(.|\\n)+\"Open cows\"(.|\\n)+\"Pregnant cows\"(.|\\n)+@txtReportCategory \"Health\"", output);
+            try
+            {
+                output = _phone.Run("swipe reportBrowserRow 1 left", "tap favoritetextView", "wait 11000", "screen");
+                Assert.Contains("fragment ReportsBrowserView", output);
+
+                Assert.Matches("@dashboardReportsList\\s+row 0\\s+TextView \"Open cows\"(.|\\n)+\"Pregnant cows\"", _phone.Open("Menu_Dashboard"));
+            }
+            finally
+            {
+                _phone.Open("Menu_Reports");
+                _phone.Run("swipe reportBrowserRow 1 left", "tap favoritetextView", "wait 11000");
+            }
+            Assert.DoesNotContain("\"Pregnant cows\"", _phone.Open("Menu_Dashboard"));
+        }
+
+        [Fact]
+        public void AReportShowsItsRowsOpensARowActionsScreenAndSharesItsRowsAsAPdf()
+        {
+            _phone.SignIn("anna", "meadow-7");
+            _phone.Open("Menu_Reports");
+
+            var output = _phone.Run("tap reportBrowserRow 0", "screen");
+
+            Assert.Contains("fragment ReportsView", output);
+            Assert.Contains("@report_toolbar_row_count \"1\"", output);
+            Assert.Contains("@reportRowTitle \"1034\"", output);
+            Assert.Contains("@reportActionName \"breeding\"", _phone.Run("swipe ListReportMvxRecyclerView 0 left", "screen"));
+            Assert.Contains("fragment BreedingActionView", _phone.Run("tap reportActionName 0", "screen"));
+            _phone.Run("back");
+
+            output = _phone.Run("menu setup_menu 0");
+
+            var path = Regex.Match(output, "intent: android.intent.action.CHOOSER of android.intent.action.SEND application/pdf file://(.+\\.pdf)").Groups[1].Value;
+            using var pdf = PdfDocument.Open(path);
+            var text = string.Join(" ", pdf.GetPages().Select(p => p.Text));
+            Assert.Contains("Open cows", text);
+            Assert.Contains("1034", text);
+        }
+
+        [Fact]
+        public void ACategoryThePlanLacksShowsItsUpgradeTeaserWhichOpensTheWebPage()
+        {
+            _phone.Server.SetLicence(new JObject { ["BizModeParameters"] = new JObject { ["ApplicationBundle"] = "Premium", ["FinishingApplicationBundle"] = "Finishing" } });
+            try
+            {
+                _phone.SignOut();
+                _phone.SignIn("anna", "meadow-7");
+
+                var output = _phone.Open("Menu_Reports");
+
+                Assert.Contains("@txtReportCategory \"YoungStock\"", output);
+                Assert.Contains("fragment WebPageView", _phone.Run("tap btnTeaserLearnMore", "screen"));
+                _phone.Run("back");
+            }
+            finally
+            {
+                _phone.Server.SetLicence(new JObject { ["BizModeParameters"] = new JObject { ["ApplicationBundle"] = "None", ["FinishingApplicationBundle"] = "None" } });
+                _phone.SignOut();
+            }
+        }
+    }
+}
