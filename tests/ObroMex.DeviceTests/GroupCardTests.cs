@@ -37,5 +37,26 @@ namespace ObroMex.DeviceTests
             Assert.Contains("\"Top yield\"", OpenGroup("Top"));
             _phone.Run("swipe detailsList 0 left", "type txtDetailsEdit High yield", "tap btnSaveDetails");
         }
+
+        [Fact]
+        public void GroupWithoutAnimalsIsDeletedFromTheGroupList()
+        {
+            var farm = _phone.Server.Snapshot();
+            try
+            {
+                _phone.SignIn("anna", "meadow-7");
+                Assert.Contains("\"Spare pen\"", _phone.Open("Menu_GroupList"));
+
+                var output = _phone.Run("swipe reports_list_content_recycler_view 3 left", "tap reportActionName 1", "screen");
+
+                Assert.Contains("@reportRowTitle \"Heifers\"", output);
+                Assert.DoesNotContain("Spare pen", output);
+                Assert.DoesNotContain("\"Spare pen", OpenGroup("Spare"));
+            }
+            finally
+            {
+                _phone.Server.Restore(farm);
+            }
+        }
     }
 }
