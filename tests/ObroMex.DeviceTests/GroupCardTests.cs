@@ -31,11 +31,11 @@ namespace ObroMex.DeviceTests
             Assert.Contains("TextView \"33.333333333333336%\"", output);
             Assert.Contains("TextView \"2\"", output);
 
-            output = _phone.Run("swipe detailsList 0 left", "type txtDetailsEdit Top yield", "tap btnSaveDetails", "screen");
+            output = _phone.Run("swipe detailsRow 0 left", "type txtDetailsEdit Top yield", "tap btnSaveDetails", "screen");
 
             Assert.Contains("@toolbar_title \"Top yield\"", output);
             Assert.Contains("\"Top yield\"", OpenGroup("Top"));
-            _phone.Run("swipe detailsList 0 left", "type txtDetailsEdit High yield", "tap btnSaveDetails");
+            _phone.Run("swipe detailsRow 0 left", "type txtDetailsEdit High yield", "tap btnSaveDetails");
         }
 
         [Fact]
