@@ -252,7 +252,13 @@ namespace Device
             var side = args[args.Length - 1];
             if (side != "left" && side != "right")
                 return "swipe ID [N] left|right";
-            return Touch(view, side == "left" ? -1000 : 1000) ? null : "@" + id + " takes no swipe";
+            // A row's single-child frames (item holders) leave the touch to their content, as a finger's would.
+            for (var v = view; v != null; v = v is ViewGroup g && g.ChildCount == 1 ? g.GetChildAt(0) : null)
+            {
+                if (Touch(v, side == "left" ? -1000 : 1000))
+                    return null;
+            }
+            return "@" + id + " takes no swipe";
         }
 
         string Type(string id, string text)
