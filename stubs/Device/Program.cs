@@ -2,6 +2,7 @@
 // from standard input and prints the result once the app is idle (see "The device" in the design notes).
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -112,9 +113,10 @@ namespace Device
                     "type" when parts.Length >= 2 => Type(parts[1], parts.Length > 2 ? parts[2] : ""),
                     "pick" when parts.Length == 3 => Pick(parts[1], parts[2]),
                     "menu" when parts.Length >= 2 => Menu(parts[1], parts.Length > 2 ? parts[2] : null),
+                    "set" when parts.Length == 2 => Set(parts[1]),
                     "back" => Back(),
                     "wait" when parts.Length == 2 && int.TryParse(parts[1], out var ms) => Wait(ms),
-                    _ => "unknown command: " + line + " (screen, tap ID [N], swipe ID [N] left|right, type ID TEXT, pick ID N, menu ID [N], back, wait MS, quit)"
+                    _ => "unknown command: " + line + " (screen, tap ID [N], swipe ID [N] left|right, type ID TEXT, pick ID N, menu ID [N], set DATE|TIME, back, wait MS, quit)"
                 };
             }
             catch (Exception e)
@@ -276,6 +278,35 @@ namespace Device
             activity.OnMenuItemSelected(0, sub.GetItem(n));
             return null;
         }
+
+        // set yyyy-MM-dd or set HH:mm: the wheels of the open dialog's date or time picker turned to that value.
+        string Set(string value)
+        {
+            var dialog = _phone.TopDialog;
+            var picker = dialog == null ? null : All(dialog.Window.DecorView).FirstOrDefault(v => v is DatePicker || v is TimePicker);
+            if (picker is DatePicker date && DateTime.TryParseExact(value, "yyyy-MM-dd", null, System.Globalization.DateTimeStyles.None, out var d))
+            {
+                date.UpdateDate(d.Year, d.Month - 1, d.Day);
+                return null;
+            }
+            if (picker is TimePicker time && TimeSpan.TryParseExact(value, "hh\\:mm", null, out var t))
+            {
+                var wheels = All(time).OfType<NumberPicker>().ToList();
+                if (wheels.Count == 3)
+                {
+                    wheels[2].Value = t.Hours >= 12 ? 1 : 0;
+                    wheels[0].Value = t.Hours % 12 == 0 ? 12 : t.Hours % 12;
+                }
+                else
+                    wheels[0].Value = t.Hours;
+                wheels[1].Value = t.Minutes;
+                return null;
+            }
+            return picker == null ? "no date or time picker on screen" : "set yyyy-MM-dd or set HH:mm";
+        }
+
+        static IEnumerable<View> All(View view) =>
+            new[] { view }.Concat(view is ViewGroup g ? Enumerable.Range(0, g.ChildCount).SelectMany(i => All(g.GetChildAt(i))) : Enumerable.Empty<View>());
 
         string Back()
         {

@@ -53,6 +53,15 @@ namespace Device
                     _byNameAnyCase[type + "/" + name] = id;
                 }
             }
+            // The platform's own ids (a dialog's buttons: button1 is the positive one, button2 the negative one).
+            foreach (var field in typeof(Android.Resource.Id).GetFields(BindingFlags.Public | BindingFlags.Static))
+            {
+                var id = (int)field.GetValue(null);
+                var name = char.ToLowerInvariant(field.Name[0]) + field.Name.Substring(1);
+                _byId.TryAdd(id, ("id", name));
+                _byName.TryAdd("id/" + name, id);
+                _byNameAnyCase.TryAdd("id/" + name, id);
+            }
             foreach (var file in Directory.GetFiles(Path.Combine(resourceDir, "values"), "*.xml"))
             {
                 foreach (var e in XDocument.Load(file).Root.Elements())

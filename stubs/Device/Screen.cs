@@ -178,6 +178,11 @@ namespace Device
             }
             if (view is Android.Webkit.WebView web && web.Url != null)
                 sb.Append(" url=").Append(web.Url);
+            // A picker's wheels show their value.
+            if (view is NumberPicker wheel)
+                sb.Append(' ').Append(wheel.GetDisplayedValues()?[wheel.Value] ?? wheel.Value.ToString());
+            if (view is DatePicker date)
+                sb.Append(' ').Append($"{date.Year:D4}-{date.Month + 1:D2}-{date.DayOfMonth:D2}");
             if (view is CompoundButton compound && compound.Checked || view is CheckedTextView checkedText && checkedText.Checked)
                 sb.Append(" checked");
             if (!view.Enabled)

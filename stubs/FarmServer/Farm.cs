@@ -292,8 +292,12 @@ namespace FarmServer
             });
             On("GET", "/ledoperation/reports", r => Ok(new JObject { ["reports"] = Led()["reports"] ?? new JArray() }));
             On("GET", "/ledoperation/scheduledtask", r => (200, new JObject { ["result"] = LedCol("tasks") }));
-            On("POST", "/ledoperation/scheduledtask", r => (200, AddTo(LedCol("tasks"), r.Obj, "id")));
-            On("PUT", "/ledoperation/scheduledtask/{id}", r => ReplaceIn(LedCol("tasks"), r.Id(0), r.Obj, "id"));
+            On("POST", "/ledoperation/scheduledtask", r => (200, LedTask(AddTo(LedCol("tasks"), r.Obj, "id"))));
+            On("PUT", "/ledoperation/scheduledtask/{id}", r =>
+            {
+                var (status, task) = ReplaceIn(LedCol("tasks"), r.Id(0), r.Obj, "id");
+                return status == 200 ? (200, LedTask((JObject)task)) : (status, task);
+            });
             On("DELETE", "/ledoperation/scheduledtask/{id}", r => RemoveFrom(LedCol("tasks"), r.Id(0), "id"));
             On("PUT", "/ledoperation/scheduledtask/{id}/enabled", r =>
             {
@@ -434,6 +438,19 @@ namespace FarmServer
         private JObject Led() => _farm["led"] as JObject ?? (JObject)(_farm["led"] = new JObject());
 
         private JArray LedCol(string name) => Led()[name] as JArray ?? (JArray)(Led()[name] = new JArray());
+
+        // A scheduled LED task as the farm keeps it: its groups and animals by name, and the farm's own rights on it.
+        private JObject LedTask(JObject task)
+        {
+            task["groups"] = new JArray((task["groupIds"] as JArray ?? new JArray()).Select(id => Find("groups", (int)id)).Where(g => g != null)
+                .Select(g => new JObject { ["id"] = g["id"], ["number"] = g["groupNumber"], ["name"] = g["groupName"] }));
+            task["animals"] = new JArray((task["animalIds"] as JArray ?? new JArray()).Select(id => Find("animals", (int)id)).Where(a => a != null)
+                .Select(a => new JObject { ["id"] = a["id"], ["animalName"] = a["animalName"] }));
+            task["isEditable"] = task["isDeletable"] = task["isSuspendable"] = true;
+            // The lights blink from the start time for the task's duration (minutes); times are seconds of the day.
+            task["endTime"] = ((int?)task["startTime"] ?? 0) + 60 * ((int?)task["duration"] ?? 0);
+            return task;
+        }
 
         private JObject Sorting() => _farm["sorting"] as JObject ?? (JObject)(_farm["sorting"] = new JObject());
 
