@@ -116,7 +116,8 @@ namespace Device
                     "set" when parts.Length == 2 => Set(parts[1]),
                     "back" => Back(),
                     "wait" when parts.Length == 2 && int.TryParse(parts[1], out var ms) => Wait(ms),
-                    _ => "unknown command: " + line + " (screen, tap ID [N], swipe ID [N] left|right, type ID TEXT, pick ID N, menu ID [N], set DATE|TIME, back, wait MS, quit)"
+                    "wand" when parts.Length == 2 => _phone.Wand.Read(parts[1]),
+                    _ => "unknown command: " + line + " (screen, tap ID [N], swipe ID [N] left|right, type ID TEXT, pick ID N, menu ID [N], set DATE|TIME, back, wait MS, wand TAG, quit)"
                 };
             }
             catch (Exception e)
