@@ -83,11 +83,13 @@ namespace ObroMex.DeviceTests
         public void FarmerGetsNoLedTasks()
         {
             _phone.SignIn("tom", "barn-42");
-            var output = _phone.Run("menu home", "screen");
+            // The working lists have the reader's page only.
+            var output = _phone.Open("Menu_WorkingList");
 
-            Assert.Contains("Menu_LedReport", output);
-            Assert.DoesNotContain("Menu_WorkingList", output);
-            _phone.Run("back");
+            Assert.Contains("fragment MainWorkingListView", output);
+            Assert.DoesNotContain("@btnLedTaskAddFirst", output);
+            Assert.DoesNotContain("@ledTasksList", output);
+            OpenSideMenu();
         }
     }
 }

@@ -388,9 +388,10 @@ namespace Android.Support.V4.Widget
         public void OpenDrawer(int gravity) => OpenDrawer(Drawer(gravity));
         public void CloseDrawer(int gravity) => CloseDrawer(Drawer(gravity));
 
+        // The lock mode stops the user's gestures (the drawer toggle checks it), not the app's own calls.
         public void OpenDrawer(Android.Views.View drawer)
         {
-            if (drawer == null || LockMode == LockModeLockedClosed || !_open.Add(drawer))
+            if (drawer == null || !_open.Add(drawer))
                 return;
             foreach (var listener in _listeners.ToArray())
                 listener.OnDrawerOpened(drawer);
@@ -398,7 +399,7 @@ namespace Android.Support.V4.Widget
 
         public void CloseDrawer(Android.Views.View drawer)
         {
-            if (drawer == null || LockMode == LockModeLockedOpen || !_open.Remove(drawer))
+            if (drawer == null || !_open.Remove(drawer))
                 return;
             foreach (var listener in _listeners.ToArray())
                 listener.OnDrawerClosed(drawer);
