@@ -53,14 +53,15 @@ namespace Device
                     _byNameAnyCase[type + "/" + name] = id;
                 }
             }
-            // The platform's own ids (a dialog's buttons: button1 is the positive one, button2 the negative one).
-            foreach (var field in typeof(Android.Resource.Id).GetFields(BindingFlags.Public | BindingFlags.Static))
+            // The platform's own ids (a dialog's button1 and button2), named as on the phone.
+            foreach (var field in typeof(Android.Resource.Id).GetFields())
             {
-                var id = (int)field.GetValue(null);
                 var name = char.ToLowerInvariant(field.Name[0]) + field.Name.Substring(1);
-                _byId.TryAdd(id, ("id", name));
-                _byName.TryAdd("id/" + name, id);
-                _byNameAnyCase.TryAdd("id/" + name, id);
+                if (_byId.TryAdd((int)field.GetValue(null), ("id", name)))
+                {
+                    _byName.TryAdd("id/" + name, (int)field.GetValue(null));
+                    _byNameAnyCase.TryAdd("id/" + name, (int)field.GetValue(null));
+                }
             }
             foreach (var file in Directory.GetFiles(Path.Combine(resourceDir, "values"), "*.xml"))
             {
