@@ -900,9 +900,17 @@ namespace FarmServer
                     {
                         // The group pickers list the farm's current groups.
                         meta = (JObject)meta.DeepClone();
-                        foreach (var key in new[] { "groups", "cowGroups", "newbornsGroups" }.Where(k => meta[k] != null))
+                        foreach (var key in new[] { "groups", "cowGroups", "newbornsGroups", "cowsGroupsSameLactation", "cowsGroupsNewLactation" }.Where(k => meta[k] != null))
                         {
                             meta[key] = new JArray(Groups(false).Select(GroupMeta));
+                        }
+                        if (meta["sires"] != null)
+                        {
+                            meta["sires"] = Col("sires").DeepClone();
+                        }
+                        if (meta["inseminations"] != null)
+                        {
+                            meta["inseminations"] = new JArray(events.OfType<JObject>().Where(e => ((string)e["type"])?.EndsWith("Breeding") == true).Select(e => e.DeepClone()));
                         }
                     }
                     return Maybe(meta);
@@ -963,7 +971,6 @@ namespace FarmServer
                     a["lactationNumber"] = ((int?)a["lactationNumber"] ?? 0) + 1;
                     a["status"] = "Fresh";
                     a["dim"] = 0;
-                    a["groupId"] = (int?)ev["destinationGroup"] is int calvingGroup && calvingGroup != 0 ? calvingGroup : a["groupId"];
                     // Each live newborn with a number becomes an animal of its group.
                     foreach (var calf in (ev["newborns"] as JArray ?? new JArray()).OfType<JObject>().Where(c => Name<ObroMex.Core.Models.Enums.Condition>(c["Condition"] ?? c["condition"]) == "Alive"))
                     {
@@ -974,7 +981,8 @@ namespace FarmServer
                             Add("animals", new JObject
                             {
                                 ["animalName"] = calfName, ["sex"] = female ? "Female" : "Male", ["status"] = female ? "Heifer" : "BullCalf",
-                                ["groupId"] = calf["DestinationGroup"] ?? calf["destinationGroup"], ["lactationNumber"] = 0, ["isCulled"] = false, ["events"] = new JArray()
+                                ["groupId"] = calf["DestinationGroup"] ?? calf["destinationGroup"], ["lactationNumber"] = 0, ["isCulled"] = false,
+                                ["events"] = new JArray(new JObject { ["type"] = "Birth", ["startDateTime"] = ev["startDateTime"], ["eventId"] = 1, ["animalName"] = calfName, ["deletable"] = false, ["editable"] = false })
                             });
                         }
                     }
@@ -991,6 +999,13 @@ namespace FarmServer
                 case "DryOff":
                     a["status"] = "Dry";
                     break;
+                case "AbortionSameLactation":
+                    a["status"] = "Open";
+                    break;
+                case "AbortionNewLactation":
+                    a["lactationNumber"] = ((int?)a["lactationNumber"] ?? 0) + 1;
+                    a["status"] = "Fresh";
+                    break;
                 case "DoNotBreed":
                     // A do-not-breed event is active until its end date (stop sets it to now).
                     ev["active"] = ev["endDate"] == null || ev["endDate"].Type == JTokenType.Null || (long)ev["endDate"] > Now();
@@ -1004,6 +1019,11 @@ namespace FarmServer
                     a["rfidTag"] = null;
                     Bump(nameof(OutboxKey.RfIdTags));
                     break;
+            }
+            // Calving, dry off, abortion and weaning move the animal to the group chosen on the screen.
+            if ((int?)ev["destinationGroup"] is int group && Find("groups", group) != null)
+            {
+                a["groupId"] = newGroupId = group;
             }
             Bump(nameof(OutboxKey.Search), nameof(OutboxKey.EntityAlerts));
             var reply = (JObject)ev.DeepClone();
