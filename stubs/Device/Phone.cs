@@ -256,6 +256,17 @@ namespace Device
                 _dialogs.Add(dialog);
         }
 
+        // The app's process ends: its activities and dialogs are gone, as on the phone; the device stops with it.
+        public void KillProcess() => Ui.Post(_ =>
+        {
+            foreach (var record in _stack.AsEnumerable().Reverse().ToList())
+                Destroy(record);
+            Killed = true;
+            Note("the app's process ended");
+        }, null);
+
+        public bool Killed { get; private set; }
+
         public void ShowToast(Toast toast) => Note("toast: " + (toast.Text ?? (toast.View == null ? "" : Screen.TextOf(toast.View))));
 
         void Launch(Intent intent)
@@ -263,7 +274,11 @@ namespace Device
             var type = intent.Component?.Type;
             if (type == null)
             {
-                Note("intent: " + intent.Action + (intent.Data == null ? "" : " " + intent.Data) + " (no activity of the app handles it)");
+                // A chooser shows the intent it offers to other apps: its action, type and the file it hands on.
+                var offered = intent.GetParcelableExtra(Intent.ExtraIntent) as Intent;
+                Note("intent: " + intent.Action + (intent.Data == null ? "" : " " + intent.Data)
+                    + (offered == null ? "" : " of " + offered.Action + " " + offered.Type + (offered.GetParcelableExtra(Intent.ExtraStream) is object stream ? " " + stream : ""))
+                    + " (no activity of the app handles it)");
                 return;
             }
             var attribute = type.GetCustomAttribute<ActivityAttribute>();
