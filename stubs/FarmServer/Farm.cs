@@ -278,7 +278,16 @@ namespace FarmServer
                 return Ok(new JObject { ["succeeded"] = true, ["failures"] = new JArray() });
             });
             On("GET", "/dashboardwidgets", r => Maybe(_farm["widgets"]?[r.Q("name") ?? ""]));
-            On("PUT", "/dashboardwidgets/setup", r => { _farm["widgetSetup"] = r.Obj; return (200, new JObject()); });
+            // A widget's setup is kept with the widget, so the next read returns it.
+            On("PUT", "/dashboardwidgets/setup", r =>
+            {
+                if (_farm["widgets"]?[(string)r.Obj["widgetName"] ?? ""] is not JObject widget)
+                {
+                    return (404, Error("No such widget"));
+                }
+                widget["setup"] = r.Obj;
+                return (200, new JObject());
+            });
 
             // Lists (reports built from the farm's animals, groups and branches).
             foreach (var fin in new[] { false, true })

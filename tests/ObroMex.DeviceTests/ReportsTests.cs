@@ -67,6 +67,20 @@ namespace ObroMex.DeviceTests
         }
 
         [Fact]
+        public void ExpectedCalvingShowsItsChartFromTheFarmsWidgetAndItsReport()
+        {
+            _phone.SignIn("anna", "meadow-7");
+            _phone.Open("Menu_Reports");
+
+            var output = _phone.Run("tap reportBrowserRow 2", "tap tab_graph", "screen");
+
+            Assert.Contains("fragment ExpectedCalvingView", output);
+            Assert.Matches("@chartPager\\s+\\* page 0\\s+SfChart", output);
+            Assert.DoesNotContain("error_dialog", output);
+            Assert.Matches("@report_toolbar_title \"Expected calving\"(.|\\n)+@reportRowTitle \"1021\"", output);
+        }
+
+        [Fact]
         public void ACategoryThePlanLacksShowsItsUpgradeTeaserWhichOpensTheWebPage()
         {
             _phone.Server.SetLicence(new JObject { ["BizModeParameters"] = new JObject { ["ApplicationBundle"] = "Premium", ["FinishingApplicationBundle"] = "Finishing" } });
