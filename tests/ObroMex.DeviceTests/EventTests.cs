@@ -55,7 +55,8 @@ namespace ObroMex.DeviceTests
             OpenEvent("7001", "EventType_Breeding");
             Assert.Contains("\"EventActionView_ManageSireList\"", _phone.Run("tap btn_setup", "screen"));
 
-            _phone.Run("tap txtSetupMenuTitle 0", "type txtSireNumber AN-77", "type txtSireName Angus", "tap btnSaveEvent", "wait 1000");
+            // The farm's sync (every 5 s) reloads the sire list; the new sire stays chosen.
+            _phone.Run("tap txtSetupMenuTitle 0", "type txtSireNumber AN-77", "type txtSireName Angus", "tap btnSaveEvent", "wait 6000");
             Assert.Contains("@_breeding_sire_id \"Angus - AN-77\"", _phone.Run("screen"));
             _phone.Run("tap btnSaveEvent");
 
