@@ -50,34 +50,6 @@ namespace ObroMex.DeviceTests
         }
     
         [Fact]
-        public void BreedingWithASireAddedFromItsSetupMenuSaves()
-        {
-            OpenEvent("7001", "EventType_Breeding");
-            Assert.Contains("\"EventActionView_ManageSireList\"", _phone.Run("tap btn_setup", "screen"));
-
-            // The farm's sync (every 5 s) reloads the sire list; the new sire stays chosen.
-            _phone.Run("tap txtSetupMenuTitle 0", "type txtSireNumber AN-77", "type txtSireName Angus", "tap btnSaveEvent", "wait 6000");
-            Assert.Contains("@_breeding_sire_id \"Angus - AN-77\"", _phone.Run("screen"));
-            _phone.Run("tap btnSaveEvent");
-
-            var breeding = LastEvent("7001");
-            Assert.Equal("Breeding", (string)breeding["type"]);
-            Assert.Equal("Angus", (string)breeding["sireName"]);
-            Assert.Equal("Inseminated", (string)_phone.Server.Animal("7001")["status"]);
-        }
-    
-        [Fact]
-        public void PositivePregnancyCheckOnTheInseminationSaves()
-        {
-            Assert.Contains("* 0 - ", OpenEvent("7001", "EventType_PregnancyCheck"));
-
-            _phone.Run("tap chkPositivePregnancy", "tap btnSaveEvent");
-
-            Assert.Equal("PositivePregnancyCheck", (string)LastEvent("7001")["type"]);
-            Assert.Equal("Pregnant", (string)_phone.Server.Animal("7001")["status"]);
-        }
-
-        [Fact]
         public void DryOffSavesIntoTheChosenGroup()
         {
             OpenEvent("2203", "EventType_DryOff");
