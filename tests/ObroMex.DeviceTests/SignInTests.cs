@@ -72,6 +72,11 @@ namespace ObroMex.DeviceTests
         [Fact]
         public void SignInAcceptsTheLicenceTermsAndReachesTheDashboard()
         {
+            // As on a new phone: anna has not accepted the terms yet, whichever class signed her in before.
+            var farm = _phone.Server.Snapshot();
+            farm["users"][0]["eulaApproved"] = false;
+            _phone.Server.Restore(farm);
+
             _phone.Run("type txtPassword meadow-7", "tap loginButton");
             Assert.Equal("EulaView", _phone.Top);
 
