@@ -112,6 +112,7 @@ namespace Device
                     "screen" => _screen.Render().TrimEnd('\n'),
                     "tap" when parts.Length >= 2 => Tap(parts[1], parts.Length > 2 ? parts[2] : null),
                     "swipe" when parts.Length == 3 => Swipe(parts[1], parts[2]),
+                    "refresh" when parts.Length == 2 => Pull(parts[1]),
                     "type" when parts.Length >= 2 => Type(parts[1], parts.Length > 2 ? parts[2] : ""),
                     "pick" when parts.Length == 3 => Pick(parts[1], parts[2]),
                     "menu" when parts.Length >= 2 => Menu(parts[1], parts.Length > 2 ? parts[2] : null),
@@ -124,7 +125,7 @@ namespace Device
                     "wand" when parts.Length == 2 && (parts[1] == "off" || parts[1] == "on") => _phone.Wand.Switch(parts[1] == "on"),
                     "wand" when parts.Length == 2 => _phone.Wand.Read(parts[1]),
                     "launch" => _phone.Launch(),
-                    _ => "unknown command: " + line + " (screen, tap ID [N], swipe ID [N] left|right, type ID TEXT, pick ID N, menu ID [N], back, wait MS, wand TAG|off|on, launch, quit)"
+                    _ => "unknown command: " + line + " (screen, tap ID [N], swipe ID [N] left|right, refresh ID, type ID TEXT, pick ID N, menu ID [N], back, wait MS, wand TAG|off|on, launch, quit)"
                 };
             }
             catch (Exception e)
@@ -261,6 +262,24 @@ namespace Device
                     return null;
             }
             return "@" + id + " takes no swipe";
+        }
+
+        // refresh ID: a finger pulls the view (a list) down; the refresh layout holding it refreshes.
+        string Pull(string id)
+        {
+            var view = _screen.Find(id);
+            if (view == null)
+                return NotShown(id);
+            for (var v = view; v != null; v = v.Parent as View)
+            {
+                if (v is Android.Support.V4.Widget.SwipeRefreshLayout layout)
+                {
+                    layout.DispatchTouchEvent(MotionEvent.Obtain(0, 0, MotionEventActions.Down, 500, 100, 0));
+                    layout.DispatchTouchEvent(MotionEvent.Obtain(0, 100, MotionEventActions.Up, 500, 600, 0));
+                    return null;
+                }
+            }
+            return "@" + id + " takes no pull";
         }
 
         string Type(string id, string text)

@@ -1,4 +1,4 @@
-// Stand-in for MvvmCross's Android bindable views (lists, spinners, templated controls): only the members ObroMex calls.
+// Stand-in for MvvmCross's Android bindable views (lists, spinners, templated controls, the swipe-refresh layout): only the members ObroMex calls.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -403,5 +403,23 @@ namespace MvvmCross.Platforms.Android.Binding.Views
 
             base.Dispose(disposing);
         }
+    }
+}
+
+namespace MvvmCross.Droid.Support.V4
+{
+    // A pull runs the bound RefreshCommand.
+    public class MvxSwipeRefreshLayout : global::Android.Support.V4.Widget.SwipeRefreshLayout
+    {
+        public MvxSwipeRefreshLayout(Context context, IAttributeSet attrs) : base(context, attrs)
+        {
+            Refresh += (sender, e) =>
+            {
+                if (RefreshCommand?.CanExecute(null) == true)
+                    RefreshCommand.Execute(null);
+            };
+        }
+
+        public ICommand RefreshCommand { get; set; }
     }
 }

@@ -1,6 +1,4 @@
-using System;
 using System.Net.Http;
-using System.Text;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -92,11 +90,11 @@ namespace ObroMex.DeviceTests
 
                 Assert.Matches("\"High yield\"(.|\n)+\"Heifers\"(.|\n)+\"Dry cows\"", output);
                 // The farm keeps the saved sort: a list asked for without one comes back in that order.
-                Assert.Matches("High yield.+Heifers.+Dry cows", Farm(HttpMethod.Get, "animals?type=Long&limit=10", null));
+                Assert.Matches("High yield.+Heifers.+Dry cows", _phone.Farm(HttpMethod.Get, "animals?type=Long&limit=10", null));
             }
             finally
             {
-                Farm(HttpMethod.Put, "animals/changesort", "{\"newSortBy\":null}");
+                _phone.Farm(HttpMethod.Put, "animals/changesort", "{\"newSortBy\":null}");
             }
         }
 
@@ -140,20 +138,6 @@ namespace ObroMex.DeviceTests
 
         // Puts the farm back as it was: the animal culled again, as the farm server's own endpoint does it.
         void SetCulled(int animalId, bool culled) =>
-            Farm(HttpMethod.Put, "animals/" + animalId + "/isculled", "{\"cowId\":" + animalId + ",\"newState\":" + (culled ? "true" : "false") + "}");
-
-        // A call to the farm server as anna, as the app makes it.
-        string Farm(HttpMethod method, string path, string body)
-        {
-            using var http = new HttpClient();
-            var request = new HttpRequestMessage(method, _phone.Server.BaseUrl + path);
-            if (body != null)
-                request.Content = new StringContent(body, Encoding.UTF8, "application/json");
-            request.Headers.Add("Authorization", "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes("anna_demo17_IL01:meadow-7")));
-            request.Headers.Add("FarmId", "demo17");
-            var response = http.Send(request);
-            response.EnsureSuccessStatusCode();
-            return response.Content.ReadAsStringAsync().Result;
-        }
+            _phone.Farm(HttpMethod.Put, "animals/" + animalId + "/isculled", "{\"cowId\":" + animalId + ",\"newState\":" + (culled ? "true" : "false") + "}");
     }
 }

@@ -98,6 +98,20 @@ namespace ObroMex.DeviceTests
 
         public string User { get; private set; }
 
+        // A call to the farm server as anna, as the app makes it.
+        public string Farm(System.Net.Http.HttpMethod method, string path, string body)
+        {
+            using var http = new System.Net.Http.HttpClient();
+            var request = new System.Net.Http.HttpRequestMessage(method, Server.BaseUrl + path);
+            if (body != null)
+                request.Content = new System.Net.Http.StringContent(body, System.Text.Encoding.UTF8, "application/json");
+            request.Headers.Add("Authorization", "Basic " + Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes("anna_demo17_IL01:meadow-7")));
+            request.Headers.Add("FarmId", "demo17");
+            var response = http.Send(request);
+            response.EnsureSuccessStatusCode();
+            return response.Content.ReadAsStringAsync().Result;
+        }
+
         public void Dispose()
         {
             _route.Dispose();

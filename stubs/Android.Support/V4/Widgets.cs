@@ -1,5 +1,5 @@
-// Stand-in for the Android support library's pager, drawer, cursor adapter and compat helpers
-// (Android.Support.V4.View, .Widget, .App, .Content): state is held, page and drawer changes raise their callbacks.
+// Stand-in for the Android support library's pager, drawer, swipe-refresh layout, cursor adapter and compat helpers
+// (Android.Support.V4.View, .Widget, .App, .Content): state is held, page and drawer changes and a pull to refresh raise their callbacks.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -426,6 +426,25 @@ namespace Android.Support.V4.Widget
 
         protected SwipeRefreshLayout(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
         {
+        }
+
+        float _downY;
+
+        // The spinner shows while true.
+        public bool Refreshing { get; set; }
+
+        public event EventHandler Refresh;
+
+        // A finger that pulls the content down shows the spinner and tells the listener.
+        public override bool OnInterceptTouchEvent(MotionEvent ev)
+        {
+            if (ev.Action == MotionEventActions.Down)
+                _downY = ev.Y;
+            if (ev.Action != MotionEventActions.Up || ev.Y - _downY < 100)
+                return false;
+            Refreshing = true;
+            Refresh?.Invoke(this, EventArgs.Empty);
+            return true;
         }
     }
 
