@@ -58,5 +58,20 @@ namespace ObroMex.DeviceTests
                 _phone.Farm(HttpMethod.Post, "ledoperation/turnledoff", "{\"animalIds\":[3]}");
             }
         }
+
+        [Fact]
+        public void ADateRangeFilterNarrowsTheAnimalListToTheAnimalsBornInIt()
+        {
+            _phone.SignIn("anna", "meadow-7");
+            _phone.Open("Menu_AnimalList");
+
+            // The birth date filter, between 1 June 2019 and 31 December 2020: of the six animals only 1034 (born 3 January 2020).
+            var output = _phone.Run("tap report_toolbar_sort_filter", "tap btnReportFilter", "tap filterList 3", "pick filter_dialog_condition 4",
+                "tap txtDisplayDateView 0", "set 2019-06-01", "tap button1", "tap txtDisplayDateView 1", "set 2020-12-31", "tap button1",
+                "tap filter_dialog_save_button", "tap btnSetupApply", "screen");
+
+            Assert.Contains("@report_toolbar_row_count \"1/6\"", output);
+            Assert.Contains("@reportRowTitle \"1034\"", output);
+        }
     }
 }
