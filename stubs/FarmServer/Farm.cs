@@ -755,7 +755,9 @@ namespace FarmServer
                 {
                     ["reportId"] = def["id"] ?? 0, ["reportUid"] = def["id"] ?? 0, ["reportKeyType"] = keyType, ["reportName"] = def["name"],
                     ["lastUpdated"] = Now(), ["reportTime"] = Now(), ["rowCount"] = rows.Count, ["rowTotal"] = total, ["rowTotalAfterFilter"] = afterFilter,
-                    ["isAllowOverrideSorting"] = true, ["filterValues"] = filterValues
+                    ["isAllowOverrideSorting"] = true, ["filterValues"] = filterValues,
+                    // The report's own on-off filter (the insemination window), sent back as filterColumnName.
+                    ["filter"] = def["filter"]
                 },
                 ["columns"] = cols,
                 ["rows"] = new JArray(rows),

@@ -73,5 +73,39 @@ namespace ObroMex.DeviceTests
             Assert.Contains("@report_toolbar_row_count \"1/6\"", output);
             Assert.Contains("@reportRowTitle \"1034\"", output);
         }
+
+        [Fact]
+        public void TheInseminationFilterNarrowsTheReportAndARowsBreedingWindowOpensItsDialog()
+        {
+            _phone.SignIn("anna", "meadow-7");
+            _phone.Open("Menu_Reports");
+
+            // Animals in heat: 1034 (12 hours, in the insemination window) and 1047 (3 hours).
+            var output = _phone.Run("tap reportBrowserRow 3", "tap report_toolbar_secondary_sort", "screen");
+
+            Assert.Contains("@report_toolbar_row_count \"1/2\"", output);
+            Assert.DoesNotContain("\"1047\"", output);
+            output = _phone.Run("tap sfLinearGauge 0", "screen");
+            Assert.Contains("fragment BreedingWindowDialogView", output);
+            Assert.Contains("@txtBreedingWindowAnimal \"1034\"", output);
+            Assert.Contains("@txtBreedingWindowValue \"12 Hours\"", output);
+            _phone.Run("tap close_dialog_button");
+        }
+
+        [Fact]
+        public void AReportRowOpensTheCowCardAndItsActionsOpenTheirScreens()
+        {
+            _phone.SignIn("anna", "meadow-7");
+            _phone.Open("Menu_Reports");
+            _phone.Run("tap reportBrowserRow 0");
+
+            Assert.Contains("fragment CowCardView", _phone.Run("tap ListReportMvxRecyclerView 0", "screen"));
+            _phone.Run("back");
+            Assert.Matches("@reportActionName \"sorting\"(.|\n)+@reportActionName \"tag_assign\"", _phone.Run("swipe ListReportMvxRecyclerView 0 left", "screen"));
+            Assert.Contains("fragment SortAnimalActionView", _phone.Run("tap reportActionName 2", "screen"));
+            _phone.Run("back");
+            Assert.Contains("fragment AssignRenrevelTagActionView", _phone.Run("swipe ListReportMvxRecyclerView 0 left", "tap reportActionName 5", "screen"));
+            _phone.Run("back");
+        }
     }
 }
