@@ -346,7 +346,7 @@ namespace FarmServer
             // Branches (finishing).
             On("GET", "/finishing/groupbranches", r => Ok(Report(List("branches"), "Branch", Col("branches").OfType<JObject>(), r, "/finishing/groupbranches")));
             On("PUT", "/finishing/groupbranches/changesort", r => SaveSort("/finishing/groupbranches", r));
-            On("GET", "/finishing/groupbranches/{id}", r => Maybe(Find("branches", r.Id(0))));
+            On("GET", "/finishing/groupbranches/{id}", r => Maybe(BranchInfo(Find("branches", r.Id(0)))));
             On("GET", "/finishing/groupbranches/{id}/groups", r => Ok(Report(List("groups"), "Group", Groups(true).Where(g => (int?)g["branchId"] == r.Id(0)), r, "branch")));
             On("GET", "/finishing/groupbranches/{id}/graphs/{g}", r => Graph("branch", r));
             On("POST", "/finishing/groupbranches", r => { Add("branches", r.Obj); Bump(nameof(OutboxKey.Search)); return Ok(new JObject { ["failures"] = new JArray() }); });
@@ -562,6 +562,12 @@ namespace FarmServer
 
         private string GroupName(JObject animal) => (string)Find("groups", (int?)animal["groupId"] ?? -1)?["groupName"];
 
+        // A branch as its card reads it: the name the farm keeps (as written) is shown as is.
+        private JObject BranchInfo(JObject b) => b == null ? null : new JObject
+        {
+            ["id"] = b["id"], ["groupBranchName"] = new JObject { ["value"] = Value(b, "groupBranchName"), ["isLocalization"] = false }, ["groupBranchNumber"] = Value(b, "groupBranchNumber")
+        };
+
         private JObject GroupMeta(JObject g) => new JObject { ["id"] = g["id"], ["number"] = g["groupNumber"], ["name"] = g["groupName"], ["branch"] = g["branch"], ["isDefault"] = g["isDefaultGroup"] ?? false };
 
         private JObject Add(string col, JObject item) => AddTo(Col(col), item, "id");
@@ -643,7 +649,7 @@ namespace FarmServer
             }
             foreach (var b in Col("branches").OfType<JObject>())
             {
-                yield return new JObject { ["entityType"] = "Branch", ["entityId"] = b["id"], ["entityName"] = b["name"], ["operationType"] = "BeefFinishing" };
+                yield return new JObject { ["entityType"] = "Branch", ["entityId"] = b["id"], ["entityName"] = Value(b, "groupBranchName"), ["operationType"] = "BeefFinishing" };
             }
         }
 

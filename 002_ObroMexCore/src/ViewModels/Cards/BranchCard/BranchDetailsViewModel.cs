@@ -147,13 +147,13 @@ namespace ObroMex.Core.ViewModels.Cards.BranchCard
 				var branchNewData = new BranchFinishingModel
 				{
 					Id = BranchDetails.Id,
-					GroupBranchName = _parentBranchCard?.EntityName,
+					GroupBranchName = BranchDetails.GroupBranchName.Value,
 					GroupBranchNumber = BranchDetails.GroupBranchNumber
 				};
 				AppServices.AnalyticBizModelProvider.TrackEvent("group_edit_details", property.Key, _parentBranchCard?.IsFinishingEntity);
 
-				// The payload carries the name as shown and the number from BranchDetails, which
-				// the number setter has already updated.
+				// The payload carries the name and the number from BranchDetails, which the
+				// properties' setters have already updated.
 				var result = await AppServices.DataService.EditBranchFinishing(branchNewData);
 
 				// If there are data error retain old property(BranchDetails don't refresh yet)
