@@ -3,7 +3,7 @@ using Xunit;
 namespace ObroMex.DeviceTests
 {
     /// <summary>
-    /// The group card: its details with the averages, a rename saved on the farm, its members.
+    /// The group card: its details with the averages, a rename saved on the farm, its members sorted and filtered.
     /// </summary>
     [Collection("phone")]
     public class GroupCardTests
@@ -36,6 +36,25 @@ namespace ObroMex.DeviceTests
             Assert.Contains("@toolbar_title \"Top yield\"", output);
             Assert.Contains("\"Top yield\"", OpenGroup("Top"));
             _phone.Run("swipe detailsRow 0 left", "type txtDetailsEdit High yield", "tap btnSaveDetails");
+        }
+
+        [Fact]
+        public void MembersAreSortedAndFilteredAndARowOpensTheCowCard()
+        {
+            _phone.SignIn("anna", "meadow-7");
+            OpenGroup("High");
+
+            var output = _phone.Run("tap tab_item_gomembers", "tap txtCardToolbarLeft", "tap btnReportSort", "tap sortList 2", "tap btnSortDescending", "tap btnSetupApply", "screen");
+            Assert.Matches("\\* page 2(.|\n)+\"1021\"(.|\n)+\"1047\"(.|\n)+\"1034\"", output);
+
+            output = _phone.Run("tap txtCardToolbarLeft", "tap btnReportFilter", "tap filterList 0", "type filter_dialog_search_box 1047",
+                "tap filter_dialog_save_button", "tap btnSetupApply", "screen");
+            Assert.Matches("\\* page 2(.|\n)+\"1047\"", output);
+            Assert.DoesNotContain("\"1021\"", output);
+
+            output = _phone.Run("tap ListReportMvxRecyclerView 0", "wait 500", "screen");
+            Assert.Contains("fragment CowCardView", output);
+            Assert.Contains("@toolbar_title \"1047\"", output);
         }
 
         [Fact]
