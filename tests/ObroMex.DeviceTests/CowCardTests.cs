@@ -109,5 +109,36 @@ namespace ObroMex.DeviceTests
 
             _phone.Run("swipe detailsRow left", "type txtDetailsSearch 1102", "tap btnSaveDetails");
         }
+
+        [Fact]
+        public void NumberDateAndListEditsAreSavedAndCancelRestoresTheValue()
+        {
+            var farm = _phone.Server.Snapshot();
+            try
+            {
+                _phone.SignIn("anna", "meadow-7");
+                OpenCard("1102");
+
+                // Rows: number, tag, group, lactation number, birth date.
+                var output = _phone.Run("tap tab_item_details", "swipe detailsRow 3 left", "type txtDetailsEdit 5", "tap btnSaveDetails",
+                    "swipe detailsRow 3 left", "type txtDetailsEdit 9", "screen");
+                Assert.Matches("DetailsView_LactationNumber\"\\s+TextView \"9\"", output);
+                output = _phone.Run("tap btnCloseLayout", "screen");
+                Assert.Matches("DetailsView_LactationNumber\"\\s+TextView \"5\"", output);
+
+                _phone.Run("swipe detailsRow 4 left", "tap txtDisplayDateView", "set 2018-02-05", "tap button1", "tap btnSaveDetails");
+                _phone.Run("swipe detailsRow 2 left", "pick spinnerDetailsEdit 2", "tap btnSaveDetails");
+
+                // The farm's details, read again.
+                output = _phone.Run("tap tab_item_events", "tap tab_item_details", "screen");
+                Assert.Matches("DetailsView_LactationNumber\"\\s+TextView \"5\"", output);
+                Assert.Matches("DetailsView_BirthDate\"\\s+TextView \"2/5/2018\"", output);
+                Assert.Matches("DetailsView_Group\"\\s+TextView \"Heifers\"", output);
+            }
+            finally
+            {
+                _phone.Server.Restore(farm);
+            }
+        }
     }
 }
