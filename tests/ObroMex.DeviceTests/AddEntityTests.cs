@@ -1,3 +1,4 @@
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace ObroMex.DeviceTests
@@ -48,6 +49,47 @@ namespace ObroMex.DeviceTests
         }
 
         [Fact]
+        public void AddMaleWithTheYoungStockBundlePostsItAndSearchFindsIt() => WithBundle("YoungStockApplicationBundle", "YoungStock", () =>
+        {
+            _phone.Open("Menu_AnimalList");
+
+            var output = _phone.Run("tap FabButton", "tap actionListview 0", "type txtCowId 3301", "pick txtGropuComobox 3", "tap txtDisplayDate",
+                "tap button1", "tap btnNext", "tap btnSave", "wait 300", "screen");
+
+            Assert.Contains("toast: General_DoneToast", output);
+            Assert.Contains("@reportRowTitle \"3301\"", output);
+            Assert.Equal("Male", (string)_phone.Server.Animal("3301")["sex"]);
+            Assert.Contains("@custom_search_item_name_text \"3301\"", _phone.Run("wait 12000", "menu additional_search_item", "type search_src_text 330", "screen"));
+        });
+
+        [Fact]
+        public void WithTheFinishingBundleTheFinishingTabAddsAFinishingAnimal() => WithBundle("FinishingApplicationBundle", "Finishing", () =>
+        {
+            _phone.Server.AddOnFarm("groups", new JObject { ["groupNumber"] = 9, ["groupName"] = "Finishing pen", ["finishing"] = true }, "Search");
+            _phone.Open("Menu_AnimalList");
+
+            var output = _phone.Run("swipe report_toolbar_portrait left", "tap FabButton", "type txtCowId 3302", "pick txtGropuComobox 1",
+                "tap txtDisplayDate", "tap button1", "tap btnNext", "tap btnSave", "wait 300", "screen");
+
+            Assert.Contains("toast: General_DoneToast", output);
+            Assert.Contains("@toolbar_title \"ApplicationPackage_Finishing Animals\"", output);
+            Assert.Contains("@reportRowTitle \"3302\"", output);
+            Assert.True((bool)_phone.Server.Animal("3302")["finishing"]);
+        });
+
+        [Fact]
+        public void WithTheFinishingBundleABranchIsAddedToTheBranchList() => WithBundle("FinishingApplicationBundle", "Finishing", () =>
+        {
+            _phone.Open("Menu_BranchList");
+
+            var output = _phone.Run("tap FabButton", "type txtDialogInput South barn", "type txtDialogInputNumber 2", "tap btnSave", "wait 300", "screen");
+
+            Assert.Contains("toast: General_DoneToast", output);
+            Assert.Contains("@reportRowTitle \"South barn\"", output);
+            Assert.Contains("\"number\": 2", _phone.Server.Snapshot()["branches"].ToString());
+        });
+
+        [Fact]
         public void CreateGroupFromTheGroupListPostsItAndTheListShowsIt()
         {
             _phone.SignIn("anna", "meadow-7");
@@ -86,6 +128,31 @@ namespace ObroMex.DeviceTests
             Assert.Contains("fragment CreateGroupView", output);
             Assert.DoesNotContain("\"groupNumber\": 8", _phone.Server.Snapshot()["groups"].ToString());
             _phone.Run("tap btnClose");
+        }
+
+        // The farm gets that bundle (the finishing one beside a breeding plan) for the test, anna signs in again, and
+        // afterwards the farm and its plan are put back.
+        void WithBundle(string bundle, string plan, System.Action test)
+        {
+            var on = new JObject { [bundle] = plan };
+            if (plan == "Finishing")
+                on["ApplicationBundle"] = "Premium";
+            _phone.Server.SetLicence(new JObject { ["BizModeParameters"] = on });
+            var farm = _phone.Server.Snapshot();
+            try
+            {
+                _phone.SignOut();
+                _phone.SignIn("anna", "meadow-7");
+                test();
+            }
+            finally
+            {
+                _phone.Server.Restore(farm);
+                foreach (var p in on.Properties())
+                    p.Value = "None";
+                _phone.Server.SetLicence(new JObject { ["BizModeParameters"] = on });
+                _phone.SignOut();
+            }
         }
     }
 }
