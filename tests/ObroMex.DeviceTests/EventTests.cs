@@ -50,6 +50,48 @@ namespace ObroMex.DeviceTests
         }
     
         [Fact]
+        public void BreedingWithASireAddedFromItsSetupMenuSaves()
+        {
+            OpenEvent("7001", "EventType_Breeding");
+            Assert.Contains("\"EventActionView_ManageSireList\"", _phone.Run("tap btn_setup", "screen"));
+
+            // The added sire stays chosen when the farm's sync reloads the sire list.
+            _phone.Run("tap txtSetupMenuTitle 0", "type txtSireNumber AN-77", "type txtSireName Angus", "tap btnSaveEvent");
+            Assert.Contains("@_breeding_sire_id \"Angus - AN-77\"", _phone.Run("screen"));
+            _phone.Run("tap btnSaveEvent");
+
+            var breeding = LastEvent("7001");
+            Assert.Equal("Breeding", (string)breeding["type"]);
+            Assert.Equal("Angus", (string)breeding["sireName"]);
+            Assert.Equal("Inseminated", (string)_phone.Server.Animal("7001")["status"]);
+        }
+
+        [Fact]
+        public void AutomaticNaturalBreedingWithoutASireSaves()
+        {
+            OpenEvent("7002", "EventType_AutomaticNaturalBreeding");
+
+            _phone.Run("tap btnSaveEvent");
+
+            Assert.Equal("AutomaticNaturalBreeding", (string)LastEvent("7002")["type"]);
+        }
+
+        [Fact]
+        public void PregnancyChecksSaveEachResult()
+        {
+            // The insemination saved above is the one chosen.
+            var breeding = (int)_phone.Server.Animal("7001")["events"].Last(e => (string)e["type"] == "Breeding")["eventId"];
+            foreach (var (box, type) in new[] { ("Positive", "PositivePregnancyCheck"), ("Negative", "NegativePregnancyCheck"), ("Uncertain", "UncertainPregnancyCheck") })
+            {
+                Assert.Contains("* 0 - ", OpenEvent("7001", "EventType_PregnancyCheck"));
+                _phone.Run("tap chk" + box + "Pregnancy", "tap btnSaveEvent");
+                Assert.Equal(type, (string)LastEvent("7001")["type"]);
+                Assert.Equal(breeding, (int)LastEvent("7001")["effectiveInsemination"]);
+            }
+            Assert.Equal("Open", (string)_phone.Server.Animal("7001")["status"]);
+        }
+
+        [Fact]
         public void DryOffSavesIntoTheChosenGroup()
         {
             OpenEvent("2203", "EventType_DryOff");

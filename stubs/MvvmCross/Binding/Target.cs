@@ -82,12 +82,31 @@ namespace MvvmCross.Binding.Bindings.Target
         {
         }
 
+        private bool _isUpdatingTarget;
+
+        // As in MvvmCross, a change the binding itself makes on the target is not sent back to the source.
         public override void SetValue(object value)
         {
             var target = Target;
             if (target != null)
             {
-                SetValueImpl(target, value);
+                _isUpdatingTarget = true;
+                try
+                {
+                    SetValueImpl(target, value);
+                }
+                finally
+                {
+                    _isUpdatingTarget = false;
+                }
+            }
+        }
+
+        protected override void FireValueChanged(object newValue)
+        {
+            if (!_isUpdatingTarget)
+            {
+                base.FireValueChanged(newValue);
             }
         }
 
