@@ -902,7 +902,9 @@ namespace FarmServer
             switch (r.Q("projection"))
             {
                 case "availableEvents":
-                    return Collection(_farm["availableEvents"] as JArray ?? new JArray());
+                    // The finishing events come only with the farm's finishing bundle.
+                    var finishing = (string)_licence["BizModeParameters"]?["FinishingApplicationBundle"] is string bundle && bundle != "None";
+                    return Collection(new JArray((_farm["availableEvents"] as JArray ?? new JArray()).Where(e => finishing || e["finishingBundle"]?.Value<bool>() != true)));
                 case "metadata":
                     var meta = _farm["eventMetadata"]?[r.Q("type") ?? ""] as JObject;
                     if (meta != null)

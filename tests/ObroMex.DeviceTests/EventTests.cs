@@ -21,12 +21,17 @@ namespace ObroMex.DeviceTests
         // Opens the animal's card from the toolbar search and chooses that event (the nth of that name) from its new-event action.
         string OpenEvent(string animal, string eventKey, int nth = 0)
         {
-            _phone.SignIn("anna", "meadow-7");
-            _phone.Run("menu additional_search_item", "type search_src_text " + animal, "tap search_src_text 0", "tap btnActionList");
-            var screen = _phone.Run("screen");
+            var screen = NewEventActions(animal);
             var rows = Regex.Matches(screen, "row (\\d+)\\n\\s+TextView @txtEventActionName \"#?" + eventKey + "\"");
             Assert.True(rows.Count > nth, "no new-event action " + eventKey + " in\n" + screen);
             return _phone.Run("tap eventActionList " + rows[nth].Groups[1].Value, "screen");
+        }
+
+        // The animal's card with its new-event actions open.
+        string NewEventActions(string animal)
+        {
+            _phone.SignIn("anna", "meadow-7");
+            return _phone.Run("menu additional_search_item", "type search_src_text " + animal, "tap search_src_text 0", "tap btnActionList", "screen");
         }
 
         JObject LastEvent(string animal) => (JObject)_phone.Server.Animal(animal)["events"].Last();
@@ -163,6 +168,52 @@ namespace ObroMex.DeviceTests
             _phone.Run("type general_event_descrption Hoof trimming", "tap btnSaveEvent");
 
             Assert.Equal("Hoof trimming", (string)LastEvent("7001")["description"]["Value"]);
+        }
+
+        [Fact]
+        public void UnsortUntilAPickedDateAndTimeSaves()
+        {
+            OpenEvent("7001", "EventType_Unsort");
+
+            // The second date-time picker on the screen is the end.
+            _phone.Run("tap txtDisplayDateView 1", "set 2030-01-20", "tap button1", "tap txtDisplayTimeView 1", "set 08:30", "tap button1", "tap btnSaveEvent");
+
+            var unsort = LastEvent("7001");
+            Assert.Equal("Unsort", (string)unsort["type"]);
+            Assert.Equal(new System.DateTime(2030, 1, 20, 8, 30, 0), System.DateTimeOffset.FromUnixTimeSeconds((long)unsort["expirationDate"]).LocalDateTime);
+        }
+
+        [Fact]
+        public void WeaningMovesTheAnimalToThePickedGroup()
+        {
+            Assert.Contains("@btnSaveEvent enabled=false", OpenEvent("7001", "EventType_Weaning"));
+
+            _phone.Run("pick weaning_combobox 4", "tap btnSaveEvent");
+
+            Assert.Equal("Weaning", (string)LastEvent("7001")["type"]);
+            Assert.Equal(4, (int)_phone.Server.Animal("7001")["groupId"]);
+        }
+
+        [Fact]
+        public void WithTheFinishingBundleCastrationAndStartOfBackgroundingAndFinishingSave()
+        {
+            Assert.DoesNotContain("EventType_Castration", NewEventActions("7001"));
+            _phone.Server.SetLicence(new JObject { ["BizModeParameters"] = new JObject { ["FinishingApplicationBundle"] = "Finishing" } });
+            try
+            {
+                foreach (var type in new[] { "Castration", "StartBackground", "StartFinishing" })
+                {
+                    OpenEvent("7001", "EventType_" + type);
+                    _phone.Run("tap btnSaveEvent");
+                    Assert.Equal(type, (string)LastEvent("7001")["type"]);
+                }
+            }
+            finally
+            {
+                _phone.Server.SetLicence(new JObject { ["BizModeParameters"] = null });
+                // The app signs in again at its next sync with the farm.
+                _phone.Run("wait 12000");
+            }
         }
 
         [Fact]
