@@ -206,8 +206,10 @@ namespace Device
         public View Find(string idName)
         {
             var id = _phone.Resources.GetIdentifier(idName, "id");
-            if (id == 0 || Root == null)
+            if (Root == null)
                 return null;
+            if (id == 0)
+                return FindAll(idName).FirstOrDefault();
             var found = Find(Root, id);
             // An expanded action view (a search field) stands in the activity's toolbar.
             var menu = _phone.TopDialog == null ? new Instrumentation().GetOptionsMenu(_phone.Top) : null;
@@ -224,8 +226,9 @@ namespace Device
         {
             var all = new List<View>();
             var id = _phone.Resources.GetIdentifier(idName, "id");
-            if (id != 0 && Root != null)
-                Collect(Root, id, all);
+            // A view that the app makes in code has no id: it is named by its type.
+            if (Root != null)
+                Collect(Root, v => id != 0 ? v.Id == id : v.Id == -1 && v.GetType().Name == idName, all);
             return all;
         }
 
@@ -234,19 +237,18 @@ namespace Device
         {
             var all = new List<View>();
             if (Root != null)
-                Collect(Root, 0, all);
+                Collect(Root, v => v is Button, all);
             return all;
         }
 
-        // With id 0, collects the buttons.
-        static void Collect(View view, int id, List<View> into)
+        static void Collect(View view, System.Func<View, bool> match, List<View> into)
         {
             if (view.Visibility != ViewStates.Visible || ClosedDrawer(view))
                 return;
-            if (id == 0 ? view is Button : view.Id == id)
+            if (match(view))
                 into.Add(view);
             for (var n = 0; view is ViewGroup g && n < g.ChildCount; n++)
-                Collect(g.GetChildAt(n), id, into);
+                Collect(g.GetChildAt(n), match, into);
         }
 
         static View Find(View view, int id)

@@ -1,7 +1,8 @@
 // Stand-in for the Android scheduler control (Com.Syncfusion.Schedule): it holds its settings and appointments and
 // draws nothing. Like the control, it asks for each appointment's view (AppointmentLoaded) when appointments are set,
 // shows those views as its children and reports a tap on one as CellTapped; moving to a date reports the new week
-// (VisibleDatesChanged). Only the members ObroMex calls.
+// (VisibleDatesChanged), as a swipe across it does. Each appointment is shown in a cell labelled with its day and slot.
+// Only the members ObroMex calls.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -48,11 +49,38 @@ namespace Com.Syncfusion.Schedule
                 {
                     var args = new AppointmentLoadedEventArgs(appointment);
                     AppointmentLoaded?.Invoke(this, args);
-                    var view = args.View ?? new TextView(Context) { Text = appointment.Subject };
-                    view.Click += (s, e) => CellTapped?.Invoke(this, new CellTappedEventArgs(appointment));
-                    AddView(view);
+                    // The cell where the control draws the appointment: its day's column and its time slot's row.
+                    var start = DateTimeOffset.FromUnixTimeMilliseconds(appointment.StartTime?.TimeInMillis ?? 0).ToLocalTime();
+                    var cell = new ScheduleCell(Context);
+                    cell.AddView(new TextView(Context) { Text = start.ToString("ddd dd/MM HH:mm") });
+                    cell.AddView(args.View ?? new TextView(Context) { Text = appointment.Subject });
+                    cell.Click += (s, e) => CellTapped?.Invoke(this, new CellTappedEventArgs(appointment));
+                    AddView(cell);
                 }
             }
+        }
+
+        // Once shown, the control reports the week it shows: the current one, or the one it was moved to.
+        protected override void OnAttachedToWindow()
+        {
+            base.OnAttachedToWindow();
+            MoveToDate = _moveToDate ?? Calendar.Instance;
+        }
+
+        // A finger swiped across the week view moves to the next (leftwards) or previous week.
+        float _downX;
+
+        public override bool OnTouchEvent(MotionEvent e)
+        {
+            if (e.Action == MotionEventActions.Down)
+                _downX = e.X;
+            else if (e.Action == MotionEventActions.Up && Math.Abs(e.X - _downX) > 100 && _moveToDate != null)
+            {
+                var date = Calendar.Instance;
+                date.TimeInMillis = _moveToDate.TimeInMillis + (e.X < _downX ? 7L : -7L) * 24 * 3600 * 1000;
+                MoveToDate = date;
+            }
+            return true;
         }
 
         // The week shown starts on FirstDayOfWeek (1 = Sunday ... 7 = Saturday, as java.util.Calendar counts).
@@ -74,6 +102,14 @@ namespace Com.Syncfusion.Schedule
                 }).ToList();
                 VisibleDatesChanged?.Invoke(this, new VisibleDatesChangedEventArgs(dates));
             }
+        }
+    }
+
+    public class ScheduleCell : LinearLayout
+    {
+        public ScheduleCell(Context context) : base(context)
+        {
+            Orientation = Orientation.Vertical;
         }
     }
 
