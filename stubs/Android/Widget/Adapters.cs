@@ -298,13 +298,14 @@ namespace Android.Widget
         {
         }
 
-        internal override void DataChanged()
+        // As on a phone, the selection follows new data on a posted layout pass, after the code that set the data has run.
+        internal override void DataChanged() => App.Application.Post(() =>
         {
             if (SelectedItemPosition >= Count)
                 SetSelection(Count > 0 ? Count - 1 : InvalidPosition);
             else if (SelectedItemPosition < 0 && Count > 0)
                 SetSelection(0);
-        }
+        });
     }
 
     public class Spinner : AbsSpinner
