@@ -256,16 +256,13 @@ namespace Device
                 _dialogs.Add(dialog);
         }
 
-        // The app's process ends: its activities and dialogs are gone, as on the phone; the device stops with it.
+        // The app's process ends: its activities and dialogs are gone, as on the phone; its icon starts it again (`launch`).
         public void KillProcess() => Ui.Post(_ =>
         {
             foreach (var record in _stack.AsEnumerable().Reverse().ToList())
                 Destroy(record);
-            Killed = true;
             Note("the app's process ended");
         }, null);
-
-        public bool Killed { get; private set; }
 
         public void ShowToast(Toast toast) => Note("toast: " + (toast.Text ?? (toast.View == null ? "" : Screen.TextOf(toast.View))));
 

@@ -72,8 +72,6 @@ namespace Device
                     return 0;
                 device.Run(line);
                 Commands.Out.Flush();
-                if (phone.Killed)
-                    return 0;
             }
         }
     }

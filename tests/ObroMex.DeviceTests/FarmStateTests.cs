@@ -104,22 +104,51 @@ namespace ObroMex.DeviceTests
         }
 
         [Fact]
-        public void ServerBelowTheClientsMinimumAsksTheIdentityServiceForAnUpgrade()
+        public void ServerBelowTheClientsMinimumIsUpgradedThroughTheIdentityService()
         {
+            _phone.SignIn("anna", "meadow-7");
             _phone.SignOut();
             _phone.Server.SetLicence(new JObject { ["displayVersion"] = "4.2.0.0" });
             try
             {
-                var output = _phone.Run("type txtUserName anna", "type txtPassword meadow-7", "type txtFarmId demo17", "tap loginButton", "screen");
-
+                var signIn = new[] { "type txtUserName anna", "type txtPassword meadow-7", "type txtFarmId demo17", "tap loginButton", "screen" };
+                var output = _phone.Run(signIn);
                 Assert.Contains("@tvBody \"General_CompatibilityAlertUpdateVersionRequiredMessage\"", output);
                 Assert.Contains(_phone.Server.SoftwareBatchRequests, b => (string)b["version"] == "4.2.0.0");
-                // Its other action ends the app's process (the device stops with it), which would end this test run.
                 Assert.Contains("activity LoginView", _phone.Run("button Menu_LogOut", "screen"));
+
+                // The batch has reached the farm server: the next sign-in offers to install it, which ends the app's process.
+                Assert.Contains("@tvBody \"General_CompatibilityAlertInstallVersionRequiredMessage\"", _phone.Run(signIn));
+                Assert.Contains("the app's process ended", _phone.Run("button General_CompatibilityAlertInstallVersionInstallActionText"));
+                Assert.Empty(_phone.Server.SoftwareBatchRequests);
+
+                // Started again from its icon, the app signs in to the upgraded farm server.
+                Assert.Contains("fragment DashboardView", _phone.Run("launch", "screen"));
             }
             finally
             {
                 _phone.Server.SetLicence(new JObject { ["displayVersion"] = null });
+            }
+        }
+
+        [Fact]
+        public void ClientBelowTheFarmsMinimumIsSentToTheStore()
+        {
+            _phone.SignIn("anna", "meadow-7");
+            _phone.SignOut();
+            _phone.Server.SetLicence(new JObject { ["supportedVersions"] = new JObject { ["minAndroid"] = "99.0.0.0" } });
+            try
+            {
+                var output = _phone.Run("type txtUserName anna", "type txtPassword meadow-7", "type txtFarmId demo17", "tap loginButton", "screen");
+                Assert.Contains("General_CompatibilityErrorMessage", output);
+
+                output = _phone.Run("button General_Update");
+                Assert.Contains("intent: android.intent.action.VIEW https://play.google.com/", output);
+                Assert.Contains("the app's process ended", output);
+            }
+            finally
+            {
+                _phone.Server.SetLicence(new JObject { ["supportedVersions"] = null });
             }
         }
     }

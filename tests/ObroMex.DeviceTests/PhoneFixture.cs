@@ -72,6 +72,7 @@ namespace ObroMex.DeviceTests
         // Brings the phone to the dashboard signed in as that user: leaves any screen, logs another user out, signs in.
         public string SignIn(string user, string password)
         {
+            Relaunch();
             for (var i = 0; i < 10 && Top != "MainView" && Top != "LoginView"; i++)
                 Run("back");
             if (Top == "MainView" && User != user)
@@ -90,6 +91,7 @@ namespace ObroMex.DeviceTests
 
         public void SignOut()
         {
+            Relaunch();
             if (Top == "MainView")
                 Open("Menu_LogOut");
             User = null;
@@ -97,6 +99,13 @@ namespace ObroMex.DeviceTests
         }
 
         public string User { get; private set; }
+
+        // An app whose process ended is started again from its icon, as the user would.
+        void Relaunch()
+        {
+            if (Phone.Top == null)
+                Run("launch");
+        }
 
         public void Dispose()
         {
