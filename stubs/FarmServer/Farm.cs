@@ -349,7 +349,7 @@ namespace FarmServer
             On("GET", "/finishing/groupbranches/{id}", r => Maybe(BranchInfo(Find("branches", r.Id(0)))));
             On("GET", "/finishing/groupbranches/{id}/groups", r => Ok(Report(List("groups"), "Group", Groups(true).Where(g => (int?)g["branchId"] == r.Id(0)), r, "branch")));
             On("GET", "/finishing/groupbranches/{id}/graphs/{g}", r => Graph("branch", r));
-            On("POST", "/finishing/groupbranches", r => { Add("branches", new JObject { ["name"] = r.Obj["groupBranchName"], ["number"] = r.Obj["groupBranchNumber"] }); Bump(nameof(OutboxKey.Search)); return Ok(new JObject { ["failures"] = new JArray() }); });
+            On("POST", "/finishing/groupbranches", r => { Add("branches", r.Obj); Bump(nameof(OutboxKey.Search)); return Ok(new JObject { ["failures"] = new JArray() }); });
             On("PUT", "/finishing/groupbranches", r => { var (st, b) = Replace("branches", r.Obj, nameof(OutboxKey.Search)); return st == 200 ? (200, b) : (st, b); });
             On("DELETE", "/finishing/groupbranches/{id}", r => Remove("branches", r.Id(0), nameof(OutboxKey.Search)) ? Ok(new JObject { ["failures"] = new JArray() }) : (404, Error("No such branch")));
 

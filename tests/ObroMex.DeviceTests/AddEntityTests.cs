@@ -86,7 +86,7 @@ namespace ObroMex.DeviceTests
 
             Assert.Contains("toast: General_DoneToast", output);
             Assert.Contains("@reportRowTitle \"South barn\"", output);
-            Assert.Contains("\"number\": 2", _phone.Server.Snapshot()["branches"].ToString());
+            Assert.Contains("\"groupBranchNumber\": 2", _phone.Server.Snapshot()["branches"].ToString());
         });
 
         [Fact]
