@@ -354,7 +354,15 @@ namespace FarmServer
             On("DELETE", "/finishing/groupbranches/{id}", r => Remove("branches", r.Id(0), nameof(OutboxKey.Search)) ? Ok(new JObject { ["failures"] = new JArray() }) : (404, Error("No such branch")));
 
             // Graph setups.
-            On("GET", "/graphs/{type}", r => Maybe(r.Q("projection") == "resetsetup" ? _farm["graphSetupDefaults"]?[r.Args[0]] : (_farm["graphSetups"]?[r.Args[0]] ?? _farm["graphSetupDefaults"]?[r.Args[0]])));
+            On("GET", "/graphs/{type}", r =>
+            {
+                // A reset puts the farm's default setup back in place of the saved one.
+                if (r.Q("projection") == "resetsetup")
+                {
+                    (_farm["graphSetups"] as JObject)?.Remove(r.Args[0]);
+                }
+                return Maybe(_farm["graphSetups"]?[r.Args[0]] ?? _farm["graphSetupDefaults"]?[r.Args[0]]);
+            });
             On("PUT", "/graphs/{type}", r =>
             {
                 var setups = _farm["graphSetups"] as JObject ?? (JObject)(_farm["graphSetups"] = new JObject());
@@ -559,6 +567,9 @@ namespace FarmServer
         private IEnumerable<JObject> Animals(bool finishing) => Col("animals").OfType<JObject>().Where(a => (a["finishing"]?.Value<bool>() ?? false) == finishing);
 
         private IEnumerable<JObject> Groups(bool finishing) => Col("groups").OfType<JObject>().Where(a => (a["finishing"]?.Value<bool>() ?? false) == finishing);
+
+        // An animal's or group's plan: the licence's bundle for its operation (none unless a test sets one).
+        private JToken Plan(JObject entity) => _licence["BizModeParameters"]?[entity["finishing"]?.Value<bool>() == true ? "FinishingApplicationBundle" : "ApplicationBundle"] ?? "None";
 
         private string GroupName(JObject animal) => (string)Find("groups", (int?)animal["groupId"] ?? -1)?["groupName"];
 
@@ -824,7 +835,7 @@ namespace FarmServer
                     return Ok(new JObject
                     {
                         ["animalId"] = a["animalName"], ["animalName"] = a["animalName"], ["sex"] = a["sex"], ["status"] = a["status"],
-                        ["groupId"] = a["groupId"], ["groupName"] = GroupName(a), ["isCulled"] = a["isCulled"] ?? false
+                        ["groupId"] = a["groupId"], ["groupName"] = GroupName(a), ["isCulled"] = a["isCulled"] ?? false, ["plan"] = Plan(a)
                     });
                 case "eventsTimeline":
                     // The lactation status and numbers follow the animal, which events change.
@@ -1143,7 +1154,24 @@ namespace FarmServer
             return Ok(new JObject { ["failures"] = new JArray() });
         }
 
-        private (int, JToken) Graph(string kind, Request r) => Maybe(_farm["graphs"]?[kind]?[r.Args[0]]?[r.Args[1]]);
+        // An entity's graph: the series the request names (every one when it names none), its events only when asked for.
+        private (int, JToken) Graph(string kind, Request r)
+        {
+            if (_farm["graphs"]?[kind]?[r.Args[0]]?[r.Args[1]]?.DeepClone() is not JObject graph)
+            {
+                return (404, Error("No data"));
+            }
+            var names = r.Q("Series")?.Split(',', StringSplitOptions.RemoveEmptyEntries);
+            if (names != null && graph["series"] is JArray series)
+            {
+                graph["series"] = new JArray(series.Where(s => names.Contains((string)s["seriesName"])));
+            }
+            if ((r.Q("ShowEvents") ?? r.Q("Events")) != "True")
+            {
+                graph.Remove("eventsSeries");
+            }
+            return Ok(graph);
+        }
 
         // ---- helpers ----
 

@@ -192,7 +192,8 @@ namespace FarmServer
             var (user, pass) = BasicCredentials(request.Headers["Authorization"]);
             var req = new Request(request.HttpMethod.ToUpperInvariant(), path, query, body);
             var result = _farm.Handle(req, user, pass, request.Headers["FarmId"]);
-            if (_saveFile != null && req.Method != "GET" && result.Item1 < 400)
+            // A write, or a read that resets what was written (a chart setup's reset).
+            if (_saveFile != null && (req.Method != "GET" || req.Q("projection") == "resetsetup") && result.Item1 < 400)
             {
                 _farm.SaveTo(_saveFile);
             }

@@ -114,8 +114,10 @@ namespace MvvmCross.Droid.Support.V7.AppCompat
                 return Task.FromResult(true);
             }
 
-            // Pages inside a fragment may share its view model: the fragment that shows them is the one to close.
-            var fragment = MvxFragmentViews.Live.LastOrDefault(f => ((IMvxView)f).ViewModel == viewModel && (f.ParentFragment as IMvxView)?.ViewModel != viewModel);
+            // Pages inside a fragment, or a dialog it opens, may share its view model: the fragment that shows them
+            // (the view presented for that view model, where it is shown) is the one to close.
+            var shown = MvxFragmentViews.Live.Where(f => ((IMvxView)f).ViewModel == viewModel && (f.ParentFragment as IMvxView)?.ViewModel != viewModel).ToList();
+            var fragment = shown.LastOrDefault(f => f.GetType() == ViewTypeFor(viewModel.GetType())) ?? shown.LastOrDefault();
             if (fragment is global::Android.Support.V4.App.DialogFragment dialog)
             {
                 dialog.Dismiss();

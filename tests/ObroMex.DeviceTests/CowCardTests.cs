@@ -36,7 +36,7 @@ namespace ObroMex.DeviceTests
 
             output = _phone.Run("tap tab_item_details", "screen");
 
-            Assert.Matches("TextView \"#?AnimalCard_Details\"", output);
+            Assert.Matches("TextView @txtCardToolbarLeft \"#?AnimalCard_Details\"", output);
             Assert.Contains("* page 2", output);
         }
     

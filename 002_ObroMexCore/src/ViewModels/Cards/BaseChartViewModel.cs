@@ -536,7 +536,7 @@ namespace ObroMex.Core.ViewModels.Cards
                 where ViewModel : ChartSettingViewModel<Model>, new()
         {
             var vm = new ViewModel();
-            var result = await ((ICardsApiService)AppServices.DataService).GetSetup<Model>(SelectedGraph.GraphType);
+            var result = await AppServices.DataService.GetSetup<Model>(SelectedGraph.GraphType);
 
             if (!result.HasError)
             {

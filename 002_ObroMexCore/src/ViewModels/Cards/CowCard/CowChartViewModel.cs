@@ -185,9 +185,7 @@ namespace ObroMex.Core.ViewModels.Cards.CowCard
         }
 
         /// <summary>
-        /// The cast to ICowCardApiService means DataService must implement it, or this throws
-        /// InvalidCastException. Finishing entities use the finishing endpoint and all others use
-        /// the breeding one.
+        /// Finishing entities use the finishing endpoint and all others use the breeding one.
         /// </summary>
         public async override Task<WebResult<GraphResultModel>> GetGraphResult(int cowId, int graphId, string series = null, string events = null, string days = null)
         {
@@ -195,11 +193,11 @@ namespace ObroMex.Core.ViewModels.Cards.CowCard
 
             if (_parentCard.IsFinishingEntity)
             {
-                result = await ((ICowCardApiService)AppServices.DataService).GetCowGraphDataFinishing(cowId, graphId, series, events, days);
+                result = await AppServices.DataService.GetCowGraphDataFinishing(cowId, graphId, series, events, days);
             }
             else
             {
-                result = await ((ICowCardApiService)AppServices.DataService).GetCowGraphDataBreeding(cowId, graphId, series, events, days);
+                result = await AppServices.DataService.GetCowGraphDataBreeding(cowId, graphId, series, events, days);
             }
 
             return new WebResult<GraphResultModel>

@@ -81,10 +81,10 @@ namespace ObroMex.Core.ViewModels.Cards.GroupCard
             // finishing consistency graph, always sends false.
             var addHealthAndDim = SelectedGraph.GraphType == GraphType.GroupConsistencyGraph && !AddHealthAndDimChecked;
             if (_parentCard.IsFinishingEntity)
-                webResult = await ((IGroupCardApiService)AppServices.DataService)
+                webResult = await AppServices.DataService
                     .GetGroupGraphDataFinishing(cowId, graphId, series, events, addHealthAndDim);
             else
-                webResult = await ((IGroupCardApiService)AppServices.DataService)
+                webResult = await AppServices.DataService
                     .GetGroupGraphDataBreeding(cowId, graphId, series, events, addHealthAndDim);
 
 

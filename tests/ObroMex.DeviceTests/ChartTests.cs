@@ -1,0 +1,61 @@
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace ObroMex.DeviceTests
+{
+    /// <summary>
+    /// The cards' charts and their setup.
+    /// </summary>
+    [Collection("phone")]
+    public class ChartTests
+    {
+        readonly PhoneFixture _phone;
+
+        public ChartTests(PhoneFixture phone)
+        {
+            _phone = phone;
+        }
+
+        // The chart tab of cow 1047's card, opened from the toolbar search.
+        static readonly string[] OpenCowChart = { "menu additional_search_item", "type search_src_text 1047", "tap search_src_text 0", "wait 500", "tap tab_item_graph", "screen" };
+
+        [Fact]
+        public void ThePlansGraphsOfACowAreDrawnFromTheFarm()
+        {
+            _phone.Server.SetLicence(new JObject { ["BizModeParameters"] = new JObject { ["ApplicationBundle"] = "Premium" } });
+            try
+            {
+                _phone.SignIn("anna", "meadow-7");
+
+                var output = _phone.Run(OpenCowChart);
+                Assert.Contains("series CustomRangeAreaSeries 3 points", output);
+                Assert.Contains("series HealthThreshold 3 points", output);
+                Assert.Contains("series ActivityTrend 3 points", output);
+
+                output = _phone.Run("tap txtCardToolbarLeft", "tap graphTypesList 1", "screen");
+                Assert.Matches("SfChart\\s+series HeatTrend 3 points\\s+series DailyRumination 3 points\\s+page 2", output);
+            }
+            finally
+            {
+                _phone.Server.SetLicence(new JObject { ["BizModeParameters"] = new JObject { ["ApplicationBundle"] = "None" } });
+            }
+        }
+
+        [Fact]
+        public void TheChartSetupIsSavedOnTheFarmAndResetAndTheChartFollows()
+        {
+            _phone.SignIn("anna", "meadow-7");
+            Assert.DoesNotContain("series DailyEating", _phone.Run(OpenCowChart));
+
+            // Daily eating is added and saved.
+            var output = _phone.Run("tap chartSetupImgPortrait", "tap setupSeriesList 2", "tap setupImg", "tap setupMenuList 0", "screen");
+            Assert.Contains("series DailyEating 3 points", output);
+            Assert.True((bool)_phone.Server.Snapshot()["graphSetups"]["1"]["series"]["DailyEating"]["IsSelected"]);
+
+            // The default setup comes back.
+            output = _phone.Run("tap chartSetupImgPortrait", "tap setupImg", "tap setupMenuList 1", "screen");
+            Assert.Matches("series HeatTrend 3 points\\s+series DailyRumination 3 points\\s+page 2", output);
+            Assert.Null(_phone.Server.Snapshot()["graphSetups"]["1"]);
+        }
+    }
+}
