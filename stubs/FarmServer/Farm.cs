@@ -1061,7 +1061,7 @@ namespace FarmServer
             var members = Col("animals").OfType<JObject>().Where(a => (int?)a["groupId"] == (int?)g["id"] && a["isCulled"]?.Value<bool>() != true).ToList();
             if (r.Q("projection") == "groupInfo")
             {
-                return Ok(new JObject { ["groupId"] = g["id"], ["groupName"] = g["groupName"], ["animalId"] = g["groupNumber"]?.ToString() });
+                return Ok(new JObject { ["groupId"] = g["id"], ["groupName"] = g["groupName"], ["animalId"] = g["groupNumber"]?.ToString(), ["plan"] = Plan(g) });
             }
             var bullIds = (g["bullIds"] as JArray ?? new JArray()).Select(x => (int)x).ToList();
             var card = new JObject
@@ -1160,6 +1160,13 @@ namespace FarmServer
             if (_farm["graphs"]?[kind]?[r.Args[0]]?[r.Args[1]]?.DeepClone() is not JObject graph)
             {
                 return (404, Error("No data"));
+            }
+            // The group's values without its sick and early-lactation animals, where the farm has them.
+            var filtered = graph["healthAndDim"];
+            graph.Remove("healthAndDim");
+            if (r.Q("filter") == "healthAndDim" && filtered is JObject)
+            {
+                graph = (JObject)filtered;
             }
             var names = r.Q("Series")?.Split(',', StringSplitOptions.RemoveEmptyEntries);
             if (names != null && graph["series"] is JArray series)

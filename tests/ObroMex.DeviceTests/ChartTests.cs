@@ -57,5 +57,38 @@ namespace ObroMex.DeviceTests
             Assert.Matches("series HeatTrend 3 points\\s+series DailyRumination 3 points\\s+page 2", output);
             Assert.Null(_phone.Server.Snapshot()["graphSetups"]["1"]);
         }
+
+        [Fact]
+        public void APremiumGroupsChartsAndTheFinishingBranchsHeatStressChartAreDrawn()
+        {
+            _phone.Server.SetLicence(new JObject { ["BizModeParameters"] = new JObject { ["ApplicationBundle"] = "Premium", ["FinishingApplicationBundle"] = "Finishing" } });
+            try
+            {
+                _phone.SignOut();
+                _phone.SignIn("anna", "meadow-7");
+
+                var output = _phone.Run("menu additional_search_item", "type search_src_text High", "tap search_src_text 0", "tap tab_item_graph", "tap txtCardToolbarLeft", "screen");
+                Assert.Contains("series CurrentRumination 3 points", output);
+                Assert.Matches("@graphTypesList(\\s+row \\d\\s+TextView \"GroupChartView_\\w+\")+\\s+row 4\\s+TextView \"GroupChartView_RuminationConsistency\"", output);
+
+                // The consistency graph leaves out sick and early-lactation animals until the filter adds them.
+                output = _phone.Run("tap graphTypesList 4", "screen");
+                Assert.Matches("TextView \"518\"\\s+TextView \"17\"\\s+FrameLayout @chart_layout\\s+SfChart\\s+series", output);
+                output = _phone.Run("tap imgCardToolbarFilter", "tap chkHealthAndDim", "screen");
+                Assert.Matches("TextView \"488\"\\s+TextView \"26\"", output);
+
+                output = _phone.Run("tap txtCardToolbarLeft", "tap graphTypesList 3", "screen");
+                Assert.Matches("SfChart(\\s+series AverageDaily(Rumination|Panting) 3 points){2}\\s+page 4", output);
+
+                _phone.Open("Menu_BranchList");
+                output = _phone.Run("tap reports_list_content_recycler_view 0", "tap itemGraph", "screen");
+                Assert.Matches("@chartViewPager\\s+\\* page 0\\s+SfChart(\\s+series AverageDaily(Eating|Rumination) 3 points){2}", output);
+            }
+            finally
+            {
+                _phone.Server.SetLicence(new JObject { ["BizModeParameters"] = new JObject { ["ApplicationBundle"] = "None", ["FinishingApplicationBundle"] = "None" } });
+                _phone.SignOut();
+            }
+        }
     }
 }
