@@ -391,7 +391,8 @@ namespace MvvmCross.Platforms.Android.Binding.Views
         protected override void OnTextChanged(ICharSequence text, int start, int lengthBefore, int lengthAfter)
         {
             base.OnTextChanged(text, start, lengthBefore, lengthAfter);
-            PartialText = text?.ToString();
+            if (!IsCompletionBlocked)
+                PartialText = text?.ToString();
         }
 
         protected override void Dispose(bool disposing)

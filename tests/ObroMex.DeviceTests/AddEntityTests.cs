@@ -49,7 +49,7 @@ namespace ObroMex.DeviceTests
         }
 
         [Fact]
-        public void AddMaleWithTheYoungStockBundlePostsItAndSearchFindsIt() => WithBundle("YoungStockApplicationBundle", "YoungStock", () =>
+        public void AddMaleWithTheYoungStockBundlePostsItAndSearchFindsIt() => WithLicence(Bundle("YoungStockApplicationBundle", "YoungStock"), NoBundle("YoungStockApplicationBundle"), () =>
         {
             _phone.Open("Menu_AnimalList");
 
@@ -63,7 +63,7 @@ namespace ObroMex.DeviceTests
         });
 
         [Fact]
-        public void WithTheFinishingBundleTheFinishingTabAddsAFinishingAnimal() => WithBundle("FinishingApplicationBundle", "Finishing", () =>
+        public void WithTheFinishingBundleTheFinishingTabAddsAFinishingAnimal() => WithLicence(Bundle("FinishingApplicationBundle", "Finishing"), NoBundle("FinishingApplicationBundle"), () =>
         {
             _phone.Server.AddOnFarm("groups", new JObject { ["groupNumber"] = 9, ["groupName"] = "Finishing pen", ["finishing"] = true }, "Search");
             _phone.Open("Menu_AnimalList");
@@ -78,7 +78,7 @@ namespace ObroMex.DeviceTests
         });
 
         [Fact]
-        public void WithTheFinishingBundleABranchIsAddedToTheBranchList() => WithBundle("FinishingApplicationBundle", "Finishing", () =>
+        public void WithTheFinishingBundleABranchIsAddedToTheBranchList() => WithLicence(Bundle("FinishingApplicationBundle", "Finishing"), NoBundle("FinishingApplicationBundle"), () =>
         {
             _phone.Open("Menu_BranchList");
 
@@ -87,6 +87,22 @@ namespace ObroMex.DeviceTests
             Assert.Contains("toast: General_DoneToast", output);
             Assert.Contains("@reportRowTitle \"South barn\"", output);
             Assert.Contains("\"number\": 2", _phone.Server.Snapshot()["branches"].ToString());
+        });
+
+        [Fact]
+        public void OnABeefFarmAGroupGetsABullFromTheSireListAndItsCardShowsIt() => WithLicence(new JObject { ["farmMode"] = "Beef" }, new JObject { ["farmMode"] = "Dairy" }, () =>
+        {
+            _phone.Open("Menu_GroupList");
+
+            var output = _phone.Run("swipe reports_list_content_recycler_view 3 left", "tap reportActionName 0", "type txtHeatIndex 50", "tap btnAddBull",
+                "type txtBullSire 310", "tap txtBullSire 0", "tap yes_no_dialog_yes_button", "tap btnRestore", "screen");
+
+            Assert.Contains("@txtBullSire \"Copper - JE-310\"", output);
+            Assert.Contains("@txtHeatIndex \"70\"", output);
+            Assert.Contains("toast: General_DoneToast", _phone.Run("tap btnSave", "wait 300"));
+            Assert.Equal("[2]", _phone.Server.Snapshot()["groups"][3]["bullIds"].ToString(Newtonsoft.Json.Formatting.None));
+            Assert.Matches("TextView \"Bull\"\\s+TextView \"Copper - JE-310\"",
+                _phone.Run("menu additional_search_item", "type search_src_text Spare", "tap search_src_text 0", "tap tab_item_details", "screen"));
         });
 
         [Fact]
@@ -130,14 +146,16 @@ namespace ObroMex.DeviceTests
             _phone.Run("tap btnClose");
         }
 
-        // The farm gets that bundle (the finishing one beside a breeding plan) for the test, anna signs in again, and
-        // afterwards the farm and its plan are put back.
-        void WithBundle(string bundle, string plan, System.Action test)
+        static JObject Bundle(string bundle, string plan) => new JObject { ["BizModeParameters"] = plan == "Finishing"
+            ? new JObject { ["ApplicationBundle"] = "Premium", [bundle] = plan } : new JObject { [bundle] = plan } };
+
+        static JObject NoBundle(string bundle) => new JObject { ["BizModeParameters"] = new JObject { ["ApplicationBundle"] = "None", [bundle] = "None" } };
+
+        // The farm gets that licence (a bundle, the finishing one beside a breeding plan; or a farm mode) for the test,
+        // anna signs in again, and afterwards the farm and its licence are put back.
+        void WithLicence(JObject on, JObject off, System.Action test)
         {
-            var on = new JObject { [bundle] = plan };
-            if (plan == "Finishing")
-                on["ApplicationBundle"] = "Premium";
-            _phone.Server.SetLicence(new JObject { ["BizModeParameters"] = on });
+            _phone.Server.SetLicence(on);
             var farm = _phone.Server.Snapshot();
             try
             {
@@ -148,9 +166,7 @@ namespace ObroMex.DeviceTests
             finally
             {
                 _phone.Server.Restore(farm);
-                foreach (var p in on.Properties())
-                    p.Value = "None";
-                _phone.Server.SetLicence(new JObject { ["BizModeParameters"] = on });
+                _phone.Server.SetLicence(off);
                 _phone.SignOut();
             }
         }

@@ -89,6 +89,11 @@ namespace Android.Support.V7.Widget
             protected SearchAutoComplete(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer)
             {
             }
+
+            // The search box keeps what was typed when a suggestion is chosen.
+            protected override void ReplaceText(Java.Lang.ICharSequence text)
+            {
+            }
         }
 
         public interface IOnSuggestionListener

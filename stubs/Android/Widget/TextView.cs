@@ -169,11 +169,20 @@ namespace Android.Widget
 
         public void ShowDropDown() => IsPopupShowing = true;
 
+        // As on the phone: the chosen suggestion's text replaces the typed text, the click is reported, the list closes.
         public void PerformCompletion(int position)
         {
-            IsPopupShowing = false;
+            // The replaced text starts no filtering (the phone's completion is blocked meanwhile).
+            IsCompletionBlocked = true;
+            ReplaceText(new Java.Lang.String(Adapter?.GetItem(position)?.ToString() ?? string.Empty));
+            IsCompletionBlocked = false;
             ItemClick?.Invoke(this, new AdapterView.ItemClickEventArgs(null, null, position, Adapter?.GetItemId(position) ?? position));
+            IsPopupShowing = false;
         }
+
+        protected virtual void ReplaceText(ICharSequence text) => TextFormatted = text;
+
+        protected bool IsCompletionBlocked { get; private set; }
     }
 
     public class Button : TextView
