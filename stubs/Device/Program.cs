@@ -123,8 +123,9 @@ namespace Device
                     "notification" when parts.Length == 2 && int.TryParse(parts[1], out var k) => OpenNotification(k),
                     "wand" when parts.Length == 2 && (parts[1] == "off" || parts[1] == "on") => _phone.Wand.Switch(parts[1] == "on"),
                     "wand" when parts.Length == 2 => _phone.Wand.Read(parts[1]),
+                    "nfc" when parts.Length >= 2 => Android.Nfc.NfcAdapter.TagInRange(line.Substring(4)) ? null : "nfc: no screen is reading tags",
                     "launch" => _phone.Launch(),
-                    _ => "unknown command: " + line + " (screen, tap ID [N], swipe ID [N] left|right, type ID TEXT, pick ID N, menu ID [N], back, wait MS, wand TAG|off|on, launch, quit)"
+                    _ => "unknown command: " + line + " (screen, tap ID [N], swipe ID [N] left|right, type ID TEXT, pick ID N, menu ID [N], back, wait MS, wand TAG|off|on, nfc TEXT, launch, quit)"
                 };
             }
             catch (Exception e)

@@ -919,6 +919,14 @@ namespace FarmServer
                         {
                             meta["sires"] = Col("sires").DeepClone();
                         }
+                        if (meta.ContainsKey("animalTag"))
+                        {
+                            // The tag screens: the animal's own tag of that kind and the farm's free ones.
+                            var kind = r.Q("type").Contains("RfId") ? "RfId" : "Renrevel";
+                            var number = Find("animals", r.Id(0))[kind == "RfId" ? "rfidTag" : "renrevelTag"];
+                            meta["animalTag"] = number == null || number.Type == JTokenType.Null ? null : new JObject { ["tagType"] = kind, ["tagNumber"] = number };
+                            meta["unassignedTags"] = new JArray(Col("freeTags").OfType<JObject>().Where(t => (string)t["tagType"] == kind));
+                        }
                         if (meta["inseminations"] != null)
                         {
                             meta["inseminations"] = new JArray(events.OfType<JObject>().Where(e => ((string)e["type"])?.EndsWith("Breeding") == true).Select(e => e.DeepClone()));
@@ -1023,12 +1031,19 @@ namespace FarmServer
                     break;
                 case "AssignRfIdTag":
                 case "ChangeRfIdTag":
-                    a["rfidTag"] = ev["newTag"]?["number"] ?? ev["tag"]?["number"] ?? a["rfidTag"];
+                    a["rfidTag"] = ev["tag"]?["TagNumber"] ?? a["rfidTag"];
                     Bump(nameof(OutboxKey.RfIdTags));
                     break;
                 case "RemoveRfIdTag":
                     a["rfidTag"] = null;
                     Bump(nameof(OutboxKey.RfIdTags));
+                    break;
+                case "AssignRenrevelTag":
+                case "ChangeRenrevelTag":
+                    a["renrevelTag"] = ev["tag"]?["TagNumber"] ?? a["renrevelTag"];
+                    break;
+                case "RemoveRenrevelTag":
+                    a["renrevelTag"] = null;
                     break;
             }
             // Calving, dry off, abortion and weaning move the animal to the group chosen on the screen.

@@ -217,6 +217,39 @@ namespace ObroMex.DeviceTests
         }
 
         [Fact]
+        public void FlexTagIsAssignedThenChangedByAnNfcReadThenRemoved()
+        {
+            // The scan takes the tag held to the phone: its text record's digits fill the field.
+            AssignChangeAndRemoveTag("RenrevelTag", "renrevelTag", "SelectTagAutoComplete 4455", "4466",
+                "tap btnNfcScan", "nfc 4466", "screen");
+        }
+
+        [Fact]
+        public void EidTagIsAssignedChangedAndRemoved()
+        {
+            AssignChangeAndRemoveTag("RfIdTag", "rfidTag", "assign_tag_number 982000000007001", "982000000007011",
+                "type change_tag_number 982000000007011", "screen");
+        }
+
+        // Assigns a tag of that kind by typing it, changes it to the new one with the commands, removes it; the farm's animal follows.
+        void AssignChangeAndRemoveTag(string kind, string field, string typed, string changed, params string[] change)
+        {
+            OpenEvent("7001", "EventType_Assign" + kind);
+            _phone.Run("type " + typed, "tap btnSaveEvent");
+            Assert.Equal(typed.Split(' ')[1], (string)_phone.Server.Animal("7001")[field]);
+
+            OpenEvent("7001", "EventType_Change" + kind);
+            Assert.Contains("\"" + changed + "\"", _phone.Run(change));
+            _phone.Run("tap btnSaveEvent");
+            Assert.Equal(changed, (string)_phone.Server.Animal("7001")[field]);
+
+            Assert.Contains("@txtAnimalTag \"" + changed + "\"", OpenEvent("7001", "EventType_Remove" + kind));
+            _phone.Run("tap btnSaveEvent");
+            Assert.Equal("Remove" + kind, (string)LastEvent("7001")["type"]);
+            Assert.Equal(JTokenType.Null, _phone.Server.Animal("7001")[field].Type);
+        }
+
+        [Fact]
         public void AViewOnlyUserGetsNoNewEventAction()
         {
             _phone.SignIn("guest", "view-only");

@@ -144,7 +144,8 @@ namespace Android.Content.PM
         public const string FeatureNfc = "android.hardware.nfc";
         internal static PackageManager Instance { get; } = new PackageManager();
 
-        public bool HasSystemFeature(string name) => false;
+        // The phone has an NFC reader.
+        public bool HasSystemFeature(string name) => name == FeatureNfc;
         public PackageInfo GetPackageInfo(string packageName, int flags) => new PackageInfo { PackageName = packageName, VersionName = Application.Host?.VersionName ?? "1.0" };
     }
 

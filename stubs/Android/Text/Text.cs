@@ -1,5 +1,5 @@
 // Stand-in for the Android platform's styled text and cursors (Android.Text, Android.Text.Style,
-// Android.Text.Format, Android.Database, Android.Nfc): spans are recorded with their ranges.
+// Android.Text.Format, Android.Database, Android.Nfc): spans are recorded with their ranges; the NFC reader hands on the tags the device brings.
 using System;
 using System.Collections.Generic;
 using Android.Content;
@@ -141,31 +141,54 @@ namespace Android.Database
 
 namespace Android.Nfc
 {
-    // The phone stand-in has no NFC hardware: PackageManager reports no FeatureNfc and there is no default adapter.
+    // The phone's NFC reader, switched on. The activity whose foreground dispatch is on gets the tags brought into range.
     public class NfcAdapter : Java.Lang.Object
     {
         public const string ActionNdefDiscovered = "android.nfc.action.NDEF_DISCOVERED";
         public const string ExtraTag = "android.nfc.extra.TAG";
         public const string ExtraNdefMessages = "android.nfc.extra.NDEF_MESSAGES";
 
+        static readonly NfcAdapter Default = new NfcAdapter();
+        App.PendingIntent _dispatch;
+
         NfcAdapter() { }
 
-        public bool IsEnabled => false;
+        public bool IsEnabled => true;
 
-        public static NfcAdapter GetDefaultAdapter(Context context) => null;
+        public static NfcAdapter GetDefaultAdapter(Context context) => Default;
 
         public void EnableForegroundDispatch(App.Activity activity, App.PendingIntent intent, IntentFilter[] filters, string[][] techLists)
         {
+            _dispatch = intent;
         }
 
         public void DisableForegroundDispatch(App.Activity activity)
         {
+            _dispatch = null;
+        }
+
+        // For the device: a tag whose NDEF message is one text record comes into range. As Android's tag dispatch does, the
+        // foreground dispatch's pending intent is sent with the tag and its message; false when no activity reads tags.
+        public static bool TagInRange(string text)
+        {
+            var pending = Default._dispatch;
+            if (pending == null)
+                return false;
+            // A text record's payload: the status byte (UTF-8, a language code of 2 letters), the language code, the text.
+            var payload = new List<byte> { 2 };
+            payload.AddRange(System.Text.Encoding.UTF8.GetBytes("en" + text));
+            var record = new NdefRecord(NdefRecord.TnfWellKnown, new[] { (byte)'T' }, new byte[0], payload.ToArray());
+            var intent = new Intent { Component = pending.Intent.Component, Flags = pending.Intent.Flags, Action = ActionNdefDiscovered, Type = "text/plain" };
+            intent.PutExtra(ExtraTag, new Tag());
+            intent.Extras.Put(ExtraNdefMessages, new OS.IParcelable[] { new NdefMessage(new[] { record }) });
+            App.Application.Host.StartActivity(pending.Context, intent);
+            return true;
         }
     }
 
     public sealed class Tag : Java.Lang.Object, OS.IParcelable
     {
-        Tag() { }
+        internal Tag() { }
     }
 
     public class NdefMessage : Java.Lang.Object, OS.IParcelable
