@@ -22,7 +22,7 @@ namespace FarmServer
                 return Maybe(conf, false);
             });
             On("GET", "/sorting/scheduler", r => Scheduler(int.TryParse(r.Q("relativeWeek"), out var w) ? w : 0));
-            On("POST", "/sorting/quick", r => { SortCol("quick").Add(r.Obj); Bump(nameof(OutboxKey.ShiftUpdated)); return (200, new JObject()); });
+            On("POST", "/sorting/quick", r => { QuickSort((string)r.Obj["animalid"]); Bump(nameof(OutboxKey.ShiftUpdated)); return (200, new JObject()); });
             On("GET", "/sorting/tasks", r =>
             {
                 var ids = (r.Q("ids") ?? "").Split(',').ToList();
@@ -64,6 +64,19 @@ namespace FarmServer
                     ["rows"] = new JArray(rows)
                 });
             });
+        }
+
+        // A quick sort puts the animal in the current shift's quick-sort task, which its first animal makes, sorting to the first pen.
+        private void QuickSort(string animal)
+        {
+            var (day, shift) = CurrentShift();
+            var task = SortCol("tasks").OfType<JObject>().FirstOrDefault(t => t["quickSort"]?.Value<bool>() == true && OnShift(t, day, shift))
+                ?? AddTo(SortCol("tasks"), new JObject
+                {
+                    ["type"] = "animals", ["quickSort"] = true, ["date"] = Epoch(day), ["comment"] = "Quick sort", ["animals"] = new JArray(), ["groups"] = new JArray(),
+                    ["penId"] = Sorting()["configuration"]?["pens"]?.First?["penId"], ["schedule"] = new JObject { ["type"] = "single", ["shiftId"] = shift }
+                }, "taskId");
+            ((JArray)task["animals"]).Add(animal);
         }
 
         // The farm's clock: the configuration's UTC offset is in minutes.
