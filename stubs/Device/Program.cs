@@ -377,7 +377,7 @@ namespace Device
                 return "the app has no messaging service";
             var service = (Firebase.Messaging.FirebaseMessagingService)Activator.CreateInstance(type);
             service.OnMessageReceived(new Firebase.Messaging.RemoteMessage(Newtonsoft.Json.JsonConvert.DeserializeObject<System.Collections.Generic.Dictionary<string, string>>(json)));
-            var posted = ((NotificationManager)service.GetSystemService(Android.Content.Context.NotificationService)).Posted.Values;
+            var posted = ((NotificationManager)service.GetSystemService(Android.Content.Context.NotificationService)).Posted.Values.Except(_notifications).ToList();
             _notifications.AddRange(posted);
             return posted.Count == 0 ? "no notification" : string.Join("\n", posted.Select(n => "notification " + _notifications.IndexOf(n) + " \"" + n.Title + "\" \"" + n.Text + "\""));
         }

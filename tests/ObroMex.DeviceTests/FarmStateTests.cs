@@ -104,6 +104,21 @@ namespace ObroMex.DeviceTests
         }
 
         [Fact]
+        public void PushNotificationTappedWhileTheAppIsNotRunningOpensTheGroupCardAfterTheSplash()
+        {
+            _phone.SignIn("anna", "meadow-7");
+            for (var i = 0; i < 5 && _phone.Top != null; i++)
+                _phone.Run("back");
+
+            var output = _phone.Run("push {\"MessageType\":\"Nathification\",\"AlertType\":\"GroupRoutine\",\"GroupId\":\"1\",\"Title\":\"Group routine\",\"Message\":\"High yield ruminates less\"}");
+            output = _phone.Run("notification " + System.Text.RegularExpressions.Regex.Match(output, "notification (\\d+)").Groups[1].Value, "screen");
+
+            Assert.Contains("shows SplashView", output);
+            Assert.Contains("fragment GroupCardView", output);
+            Assert.Contains("@toolbar_title \"High yield\"", output);
+        }
+
+        [Fact]
         public void ServerBelowTheClientsMinimumIsUpgradedThroughTheIdentityService()
         {
             _phone.SignIn("anna", "meadow-7");
