@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace ObroMex.DeviceTests
@@ -94,8 +95,18 @@ namespace ObroMex.DeviceTests
                 _phone.Open("Menu_Settings");
                 var output = _phone.Run("tap settingsItemsList 4", "screen");
                 Assert.Contains("fragment DialogTesterRunnerView", output);
-                Assert.Matches("dialog \\w+", _phone.Run("tap dialogTesterList 0", "screen"));
-                Assert.DoesNotMatch("dialog \\w+", _phone.Run("back", "screen"));
+                var rows = Regex.Matches(output, "@txtDialogTesterName").Count;
+                for (var i = 0; i < rows; i++)
+                {
+                    // Each sample shows its dialog (the done one a toast); Back closes it, else its last button, else its own delay.
+                    var shown = _phone.Run("tap dialogTesterList " + i, "screen");
+                    Assert.True(shown.Contains("\ndialog ") || shown.Contains("toast: "), "sample " + i + " shows nothing:\n" + shown);
+                    var left = shown.Contains("\ndialog ") ? _phone.Run("back", "screen") : shown;
+                    var buttons = Regex.Matches(left.Substring(left.IndexOf("\ndialog ") + 1), "Button (?:@\\w+ )?\"([^\"]+)\"");
+                    if (left.Contains("\ndialog "))
+                        left = _phone.Run(buttons.Count > 0 ? "button " + buttons[buttons.Count - 1].Groups[1].Value : "wait 5500", "screen");
+                    Assert.False(left.Contains("\ndialog "), "sample " + i + " stays:\n" + left);
+                }
             }
             finally
             {

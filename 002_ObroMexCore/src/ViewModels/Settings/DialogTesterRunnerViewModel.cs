@@ -348,13 +348,12 @@ namespace ObroMex.Core.ViewModels.Settings
       // wait and hide sequence within one command run.
       Func<Task> networkDialog = async () =>
       {
-        // The argument is false here and true after the delay. This sample therefore ends with the
-        // network error state set rather than cleared.
+        // The argument is false here and true after the delay, so the network error shows and goes again.
         AppServices.NotifyUserProvider.ShowHideNetWorkError(false);
 
         await Task.Delay(_millisecondsDelay);
 
-        AppServices.NotifyUserProvider.ShowHideNetWorkError(hide: false);
+        AppServices.NotifyUserProvider.ShowHideNetWorkError(hide: true);
       };
       DialogList.Add(new DialogTesterModel(networkDialog, "Network Dialog"));
     }
