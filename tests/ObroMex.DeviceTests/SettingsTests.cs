@@ -91,6 +91,11 @@ namespace ObroMex.DeviceTests
 
                 Assert.Contains("@txtAnalyticOutput", _phone.Open("Analytics Presenter"));
                 Assert.Contains("@chkPsuedoLocalization", _phone.Open("Psuedo Localization"));
+                // Saved on, it puts the texts through the pseudo-localisation (the dashboard's "Alarts_Ago"); saved off, back.
+                var texts = _phone.Run("tap chkPsuedoLocalization", "tap settingsToolbarRightIcon", "screen");
+                _phone.Open("Psuedo Localization");
+                Assert.Contains("Alarts_Ago", _phone.Run("tap chkPsuedoLocalization", "tap settingsToolbarRightIcon", "screen"));
+                Assert.Contains("[Âℓářƭƨ_Âϱô ℓôř]", texts);
 
                 _phone.Open("Menu_Settings");
                 var output = _phone.Run("tap settingsItemsList 4", "screen");
