@@ -30,7 +30,7 @@ namespace ObroMex.DeviceTests
                 _phone.SignIn("anna", "meadow-7");
                 _phone.Open("Menu_BranchList");
 
-                var output = _phone.Run("tap reports_list_content_recycler_view 0", "screen");
+                var output = _phone.Run("tap reports_list_content_recycler_view 0", "tap itemCowDetails", "screen");
                 Assert.Contains("@toolbar_title \"North barn\"", output);
                 Assert.Matches("BranchDetailsView_BranchNumber\"\\s+TextView \"1\"", output);
 
