@@ -20,6 +20,8 @@ namespace ObroMex.DeviceTests
         [Fact]
         public void BranchCardSavesANewNameAndNumberListsItsGroupsAndTheBranchIsDeleted()
         {
+            // Taken once signed in: the farm keeps the user's accepted licence terms.
+            _phone.SignIn("anna", "meadow-7");
             var farm = _phone.Server.Snapshot();
             _phone.Server.SetLicence(new JObject { ["BizModeParameters"] = new JObject { ["ApplicationBundle"] = "Premium", ["FinishingApplicationBundle"] = "Finishing" } });
             try

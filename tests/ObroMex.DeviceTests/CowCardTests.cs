@@ -113,10 +113,11 @@ namespace ObroMex.DeviceTests
         [Fact]
         public void NumberDateAndListEditsAreSavedAndCancelRestoresTheValue()
         {
+            // Taken once signed in: the farm keeps the user's accepted licence terms.
+            _phone.SignIn("anna", "meadow-7");
             var farm = _phone.Server.Snapshot();
             try
             {
-                _phone.SignIn("anna", "meadow-7");
                 OpenCard("1102");
 
                 // Rows: number, tag, group, lactation number, birth date.
@@ -134,6 +135,32 @@ namespace ObroMex.DeviceTests
                 Assert.Matches("DetailsView_LactationNumber\"\\s+TextView \"5\"", output);
                 Assert.Matches("DetailsView_BirthDate\"\\s+TextView \"2/5/2018\"", output);
                 Assert.Matches("DetailsView_Group\"\\s+TextView \"Heifers\"", output);
+            }
+            finally
+            {
+                _phone.Server.Restore(farm);
+            }
+        }
+
+        [Fact]
+        public void AnEditedDetailAndADeletedEventAreStillSoAfterTheAppIsStartedAgain()
+        {
+            // Taken once signed in: the farm keeps the user's accepted licence terms.
+            _phone.SignIn("anna", "meadow-7");
+            var farm = _phone.Server.Snapshot();
+            try
+            {
+                // The dry-off is the older of the card's events (the do-not-breed one may be gone already).
+                var card = OpenCard("1102");
+                Assert.Contains("EventType_DryOff", card);
+                var dryOff = card.Contains("EventType_DoNotBreed") ? 1 : 0;
+                _phone.Run("tap card_event_control " + dryOff, "tap btnEventDelete", "tap yes_no_dialog_yes_button",
+                    "tap tab_item_details", "swipe detailsRow 3 left", "type txtDetailsEdit 6", "tap btnSaveDetails");
+
+                _phone.Restart();
+
+                Assert.DoesNotContain("EventType_DryOff", OpenCard("1102"));
+                Assert.Matches("DetailsView_LactationNumber\"\\s+TextView \"6\"", _phone.Run("tap tab_item_details", "screen"));
             }
             finally
             {

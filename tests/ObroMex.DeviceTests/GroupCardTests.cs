@@ -60,10 +60,11 @@ namespace ObroMex.DeviceTests
         [Fact]
         public void GroupWithoutAnimalsIsDeletedFromTheGroupList()
         {
+            // Taken once signed in: the farm keeps the user's accepted licence terms.
+            _phone.SignIn("anna", "meadow-7");
             var farm = _phone.Server.Snapshot();
             try
             {
-                _phone.SignIn("anna", "meadow-7");
                 Assert.Contains("\"Spare pen\"", _phone.Open("Menu_GroupList"));
 
                 var output = _phone.Run("swipe reports_list_content_recycler_view 3 left", "tap reportActionName 1", "screen");
@@ -71,6 +72,37 @@ namespace ObroMex.DeviceTests
                 Assert.Contains("@reportRowTitle \"Heifers\"", output);
                 Assert.DoesNotContain("Spare pen", output);
                 Assert.DoesNotContain("\"Spare pen", OpenGroup("Spare"));
+            }
+            finally
+            {
+                _phone.Server.Restore(farm);
+            }
+        }
+
+        [Fact]
+        public void ADeletedGroupANoteAndANewNameAreStillSoAfterTheAppIsStartedAgain()
+        {
+            // Taken once signed in: the farm keeps the user's accepted licence terms.
+            _phone.SignIn("anna", "meadow-7");
+            var farm = _phone.Server.Snapshot();
+            try
+            {
+                _phone.Open("Menu_GroupList");
+                _phone.Run("swipe reports_list_content_recycler_view 3 left", "tap reportActionName 1",
+                    "menu 1", "menu 1", "type txtNoteName Hoof check", "type groupsAutoComplete Hi", "tap groupsAutoComplete 0", "tap btnNoteApply");
+                OpenGroup("High");
+                _phone.Run("swipe detailsRow 0 left", "type txtDetailsEdit Top yield", "tap btnSaveDetails");
+
+                _phone.Restart();
+
+                var output = _phone.Open("Menu_GroupList");
+                Assert.Matches("row 0\\s+[^\"]+@reportRowTitle \"Top yield\"", output);
+                Assert.DoesNotContain("Spare pen", output);
+                Assert.Matches("row 0\\s+TextView \"Hoof check\"", _phone.Run("menu 1", "screen"));
+                _phone.Run("back");
+                Assert.Contains("@toolbar_title \"Top yield\"", _phone.Run("tap reports_list_content_recycler_view 0", "screen"));
+
+                _phone.Run("swipe detailsRow 0 left", "type txtDetailsEdit High yield", "tap btnSaveDetails");
             }
             finally
             {

@@ -98,6 +98,15 @@ namespace ObroMex.DeviceTests
 
         public string User { get; private set; }
 
+        // The user leaves the app with Back and starts it again from its icon.
+        public void Restart()
+        {
+            for (var i = 0; i < 10 && Top != null; i++)
+                Run("back");
+            var shown = Run("launch", "screen");
+            Assert.True(Top == "MainView", shown);
+        }
+
         public void Dispose()
         {
             _route.Dispose();
