@@ -64,9 +64,14 @@ namespace FarmServer
         {
             lock (_lock)
             {
+                var siresChanged = !JToken.DeepEquals(_farm["sires"], snapshot["sires"]);
                 _farm.RemoveAll();
                 _farm.Merge(snapshot.DeepClone());
                 Bump(nameof(OutboxKey.Search));
+                if (siresChanged)
+                {
+                    Bump(nameof(OutboxKey.SireList));
+                }
             }
         }
 

@@ -106,6 +106,33 @@ namespace ObroMex.DeviceTests
         });
 
         [Fact]
+        public void TheSireListGetsANewSireEditsAndDeletesItAndTheBullPickerFollowsTheFarm() => WithLicence(new JObject { ["farmMode"] = "Beef" }, new JObject { ["farmMode"] = "Dairy" }, () =>
+        {
+            _phone.Open("Menu_GroupList");
+
+            var output = _phone.Run("swipe reports_list_content_recycler_view 3 left", "tap reportActionName 0", "tap btnAddBull", "tap btnBullMenu",
+                "tap txtSetupMenuTitle 0", "type txtSireNumber AN-77", "type txtSireName Angus", "tap btnSaveEvent", "wait 300", "screen");
+
+            Assert.Contains("@txtBullSire \"Angus - AN-77\"", output);
+            Assert.Contains("\"Angus\"", _phone.Server.Snapshot()["sires"].ToString());
+            // A sire the farm gets elsewhere: the outbox reports the sire list, and the group's bull picker offers it (below).
+            _phone.Server.AddOnFarm("sires", new JObject { ["number"] = "HE-12", ["name"] = "Hereford" }, "SireList");
+
+            output = _phone.Run("tap btnBullMenu", "tap txtSetupMenuTitle 1", "swipe sire_list_recycler_view 2 left", "tap reportActionName 1",
+                "type txtSireName Angus Red", "tap btnSaveEvent", "wait 300", "screen");
+
+            Assert.Contains("@reportRowTitle \"Angus Red\"", output);
+            Assert.Contains("\"Angus Red\"", _phone.Server.Snapshot()["sires"].ToString());
+
+            output = _phone.Run("swipe sire_list_recycler_view 2 left", "tap reportActionName 0", "screen");
+
+            Assert.DoesNotContain("Angus", output);
+            Assert.DoesNotContain("Angus", _phone.Server.Snapshot()["sires"].ToString());
+
+            Assert.Contains("TextView \"Hereford - HE-12\"", _phone.Run("back", "wait 11000", "type txtBullSire HE-12", "screen"));
+        });
+
+        [Fact]
         public void CreateGroupFromTheGroupListPostsItAndTheListShowsIt()
         {
             _phone.SignIn("anna", "meadow-7");
