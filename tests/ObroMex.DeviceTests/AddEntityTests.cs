@@ -173,6 +173,34 @@ namespace ObroMex.DeviceTests
             _phone.Run("tap btnClose");
         }
 
+        [Fact]
+        public void WhatIsAddedIsStillThereAfterQuittingAndStartingAgain()
+        {
+            _phone.SignIn("anna", "meadow-7");
+            var farm = _phone.Server.Snapshot();
+            try
+            {
+                _phone.Open("Menu_AnimalList");
+                _phone.Run("tap FabButton", "type txtCowId 2002", "pick txtGropuComobox 3", "tap txtDisplayDate", "tap button1",
+                    "type txtLactation 0", "tap btnNext", "tap btnSave", "wait 300");
+                _phone.Open("Menu_GroupList");
+                _phone.Run("tap FabButton", "type txtGroupName Calves pen", "type txtGroupNumber 7", "type txtHeatIndex 55", "pick cbBranchGroup 2",
+                    "tap btnSave", "wait 300");
+
+                for (var i = 0; i < 10 && _phone.Top != null; i++)
+                    _phone.Run("back");
+                Assert.Null(_phone.Top);
+                _phone.Run("launch");
+
+                Assert.Contains("@reportRowTitle \"2002\"", _phone.Open("Menu_AnimalList"));
+                Assert.Contains("@reportRowTitle \"Calves pen\"", _phone.Open("Menu_GroupList"));
+            }
+            finally
+            {
+                _phone.Server.Restore(farm);
+            }
+        }
+
         static JObject Bundle(string bundle, string plan) => new JObject { ["BizModeParameters"] = plan == "Finishing"
             ? new JObject { ["ApplicationBundle"] = "Premium", [bundle] = plan } : new JObject { [bundle] = plan } };
 
