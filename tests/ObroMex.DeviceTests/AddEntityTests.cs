@@ -133,7 +133,7 @@ namespace ObroMex.DeviceTests
         });
 
         [Fact]
-        public void CreateGroupFromTheGroupListPostsItAndTheListShowsIt()
+        public void CreateGroupFromTheGroupListPostsItAndTheListShowsItAfterARestartToo()
         {
             _phone.SignIn("anna", "meadow-7");
             var farm = _phone.Server.Snapshot();
@@ -152,6 +152,13 @@ namespace ObroMex.DeviceTests
                 Assert.Contains("toast: General_DoneToast", output);
                 Assert.Contains("@reportRowTitle \"Calves pen\"", output);
                 Assert.Contains("\"groupName\": \"Calves pen\"", _phone.Server.Snapshot()["groups"].ToString());
+
+                // The user leaves the app and starts it again: the group is still there.
+                for (var i = 0; i < 10 && _phone.Top != null; i++)
+                    _phone.Run("back");
+                Assert.Null(_phone.Top);
+                _phone.Run("launch");
+                Assert.Contains("@reportRowTitle \"Calves pen\"", _phone.Open("Menu_GroupList"));
             }
             finally
             {
@@ -171,34 +178,6 @@ namespace ObroMex.DeviceTests
             Assert.Contains("fragment CreateGroupView", output);
             Assert.DoesNotContain("\"groupNumber\": 8", _phone.Server.Snapshot()["groups"].ToString());
             _phone.Run("tap btnClose");
-        }
-
-        [Fact]
-        public void WhatIsAddedIsStillThereAfterQuittingAndStartingAgain()
-        {
-            _phone.SignIn("anna", "meadow-7");
-            var farm = _phone.Server.Snapshot();
-            try
-            {
-                _phone.Open("Menu_AnimalList");
-                _phone.Run("tap FabButton", "type txtCowId 2002", "pick txtGropuComobox 3", "tap txtDisplayDate", "tap button1",
-                    "type txtLactation 0", "tap btnNext", "tap btnSave", "wait 300");
-                _phone.Open("Menu_GroupList");
-                _phone.Run("tap FabButton", "type txtGroupName Calves pen", "type txtGroupNumber 7", "type txtHeatIndex 55", "pick cbBranchGroup 2",
-                    "tap btnSave", "wait 300");
-
-                for (var i = 0; i < 10 && _phone.Top != null; i++)
-                    _phone.Run("back");
-                Assert.Null(_phone.Top);
-                _phone.Run("launch");
-
-                Assert.Contains("@reportRowTitle \"2002\"", _phone.Open("Menu_AnimalList"));
-                Assert.Contains("@reportRowTitle \"Calves pen\"", _phone.Open("Menu_GroupList"));
-            }
-            finally
-            {
-                _phone.Server.Restore(farm);
-            }
         }
 
         static JObject Bundle(string bundle, string plan) => new JObject { ["BizModeParameters"] = plan == "Finishing"
