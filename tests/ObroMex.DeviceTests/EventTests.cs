@@ -250,6 +250,21 @@ namespace ObroMex.DeviceTests
         }
 
         [Fact]
+        public void AnAnimalWithLactationsIsNotSavedWithItsCalvingDateLeftEmpty()
+        {
+            _phone.SignIn("anna", "meadow-7");
+            _phone.Open("Menu_AnimalList");
+            _phone.Run("tap FabButton", "type txtCowId 2002", "pick txtGropuComobox 3", "type txtLactation 2", "tap btnNext");
+
+            // Stage 2's scan fills the Flex tag too; the calving date stays empty.
+            var output = _phone.Run("tap btnAddTag", "tap btnNfcScan", "nfc 7799", "tap btnSave", "screen");
+
+            Assert.Contains("@txtRenrevelTag \"7799\"", output);
+            Assert.Contains("@btnSave is disabled", output);
+            Assert.Null(_phone.Server.Animal("2002"));
+        }
+
+        [Fact]
         public void AViewOnlyUserGetsNoNewEventAction()
         {
             _phone.SignIn("guest", "view-only");
