@@ -90,5 +90,25 @@ namespace ObroMex.DeviceTests
                 _phone.SignOut();
             }
         }
+
+        [Fact]
+        public void TheExpectedCalvingChartSetupIsSavedOnTheFarmAndReadBack()
+        {
+            _phone.SignIn("anna", "meadow-7");
+            _phone.Open("Menu_Reports");
+            Assert.Contains("series Pregnant 3 points", _phone.Run("tap reportBrowserRow 2", "tap tab_graph", "screen"));
+
+            // Pregnant cows are taken off the chart.
+            var output = _phone.Run("tap chartSetupImgPortrait", "tap setupSeriesList 0", "tap btnSetupApply", "screen");
+            Assert.Matches("SfChart\\s+series Bred 3 points\\s+page 1", output);
+            Assert.False((bool)_phone.Server.Snapshot()["widgets"]["ExpectedCalving"]["setup"]["pregnant"]);
+
+            _phone.Open("Menu_Reports");
+            output = _phone.Run("tap reportBrowserRow 2", "tap tab_graph", "screen");
+            Assert.Matches("SfChart\\s+series Bred 3 points\\s+page 1", output);
+
+            // And put back.
+            Assert.Contains("series Pregnant 3 points", _phone.Run("tap chartSetupImgPortrait", "tap setupSeriesList 0", "tap btnSetupApply", "screen"));
+        }
     }
 }
