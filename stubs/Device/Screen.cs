@@ -123,6 +123,8 @@ namespace Device
             // A chart's series, by label (else kind) and number of points.
             foreach (var series in (view as Com.Syncfusion.Charts.SfChart)?.Series.ToList() ?? new List<Com.Syncfusion.Charts.ChartSeries>())
                 sb.Append(' ', depth * 2).Append("series ").Append(series.Label ?? series.GetType().Name).Append(' ').Append(series.ItemsSource?.Cast<object>().Count() ?? 0).Append(" points\n");
+            if ((view as Com.Syncfusion.Charts.SfChart)?.Annotations.Count > 0)
+                sb.Append(' ', depth * 2).Append("annotations ").Append(((Com.Syncfusion.Charts.SfChart)view).Annotations.Count).Append('\n');
             if (view is ViewGroup group)
             {
                 var rows = view is AbsListView || view is RecyclerView;

@@ -33,7 +33,7 @@ namespace ObroMex.DeviceTests
                 Assert.Contains("series ActivityTrend 3 points", output);
 
                 output = _phone.Run("tap txtCardToolbarLeft", "tap graphTypesList 1", "screen");
-                Assert.Matches("SfChart\\s+series HeatTrend 3 points\\s+series DailyRumination 3 points\\s+page 2", output);
+                Assert.Matches("SfChart\\s+series HeatTrend 3 points\\s+series DailyRumination 3 points\\s+annotations 1\\s+page 2", output);
             }
             finally
             {
@@ -45,16 +45,19 @@ namespace ObroMex.DeviceTests
         public void TheChartSetupIsSavedOnTheFarmAndResetAndTheChartFollows()
         {
             _phone.SignIn("anna", "meadow-7");
-            Assert.DoesNotContain("series DailyEating", _phone.Run(OpenCowChart));
+            var output = _phone.Run(OpenCowChart);
+            Assert.DoesNotContain("series DailyEating", output);
+            Assert.Contains("annotations 1", output);
 
-            // Daily eating is added and saved.
-            var output = _phone.Run("tap chartSetupImgPortrait", "tap setupSeriesList 2", "tap setupImg", "tap setupMenuList 0", "screen");
+            // Daily eating is added, the events are taken off, and the setup is saved.
+            output = _phone.Run("tap chartSetupImgPortrait", "tap setupSeriesList 2", "tap setupSeriesList 4", "tap setupImg", "tap setupMenuList 0", "screen");
             Assert.Contains("series DailyEating 3 points", output);
+            Assert.DoesNotContain("annotations", output);
             Assert.True((bool)_phone.Server.Snapshot()["graphSetups"]["1"]["series"]["DailyEating"]["IsSelected"]);
 
             // The default setup comes back.
             output = _phone.Run("tap chartSetupImgPortrait", "tap setupImg", "tap setupMenuList 1", "screen");
-            Assert.Matches("series HeatTrend 3 points\\s+series DailyRumination 3 points\\s+page 2", output);
+            Assert.Matches("series HeatTrend 3 points\\s+series DailyRumination 3 points\\s+annotations 1\\s+page 2", output);
             Assert.Null(_phone.Server.Snapshot()["graphSetups"]["1"]);
         }
 
