@@ -38,6 +38,7 @@ namespace ObroMex.DeviceTests
             finally
             {
                 _phone.Server.SetLicence(new JObject { ["BizModeParameters"] = new JObject { ["ApplicationBundle"] = "None" } });
+                _phone.SignOut();
             }
         }
 
