@@ -33,11 +33,12 @@ namespace ObroMex.DeviceTests
                 Assert.Contains("series ActivityTrend 3 points", output);
 
                 output = _phone.Run("tap txtCardToolbarLeft", "tap graphTypesList 1", "screen");
-                Assert.Matches("SfChart\\s+series HeatTrend 3 points\\s+series DailyRumination 3 points\\s+page 2", output);
+                Assert.Matches("SfChart\\s+series HeatTrend 3 points\\s+series DailyRumination 3 points\\s+annotations 1\\s+page 2", output);
             }
             finally
             {
                 _phone.Server.SetLicence(new JObject { ["BizModeParameters"] = new JObject { ["ApplicationBundle"] = "None" } });
+                _phone.SignOut();
             }
         }
 
@@ -45,16 +46,19 @@ namespace ObroMex.DeviceTests
         public void TheChartSetupIsSavedOnTheFarmAndResetAndTheChartFollows()
         {
             _phone.SignIn("anna", "meadow-7");
-            Assert.DoesNotContain("series DailyEating", _phone.Run(OpenCowChart));
+            var output = _phone.Run(OpenCowChart);
+            Assert.DoesNotContain("series DailyEating", output);
+            Assert.Contains("annotations 1", output);
 
-            // Daily eating is added and saved.
-            var output = _phone.Run("tap chartSetupImgPortrait", "tap setupSeriesList 2", "tap setupImg", "tap setupMenuList 0", "screen");
+            // Daily eating is added, the events are taken off, and the setup is saved.
+            output = _phone.Run("tap chartSetupImgPortrait", "tap setupSeriesList 2", "tap setupSeriesList 4", "tap setupImg", "tap setupMenuList 0", "screen");
             Assert.Contains("series DailyEating 3 points", output);
+            Assert.DoesNotContain("annotations", output);
             Assert.True((bool)_phone.Server.Snapshot()["graphSetups"]["1"]["series"]["DailyEating"]["IsSelected"]);
 
             // The default setup comes back.
             output = _phone.Run("tap chartSetupImgPortrait", "tap setupImg", "tap setupMenuList 1", "screen");
-            Assert.Matches("series HeatTrend 3 points\\s+series DailyRumination 3 points\\s+page 2", output);
+            Assert.Matches("series HeatTrend 3 points\\s+series DailyRumination 3 points\\s+annotations 1\\s+page 2", output);
             Assert.Null(_phone.Server.Snapshot()["graphSetups"]["1"]);
         }
 
@@ -89,6 +93,26 @@ namespace ObroMex.DeviceTests
                 _phone.Server.SetLicence(new JObject { ["BizModeParameters"] = new JObject { ["ApplicationBundle"] = "None", ["FinishingApplicationBundle"] = "None" } });
                 _phone.SignOut();
             }
+        }
+
+        [Fact]
+        public void TheExpectedCalvingChartSetupIsSavedOnTheFarmAndReadBack()
+        {
+            _phone.SignIn("anna", "meadow-7");
+            _phone.Open("Menu_Reports");
+            Assert.Contains("series Pregnant 3 points", _phone.Run("tap reportBrowserRow 2", "tap tab_graph", "screen"));
+
+            // Pregnant cows are taken off the chart.
+            var output = _phone.Run("tap chartSetupImgPortrait", "tap setupSeriesList 0", "tap btnSetupApply", "screen");
+            Assert.Matches("SfChart\\s+series Bred 3 points\\s+page 1", output);
+            Assert.False((bool)_phone.Server.Snapshot()["widgets"]["ExpectedCalving"]["setup"]["pregnant"]);
+
+            _phone.Open("Menu_Reports");
+            output = _phone.Run("tap reportBrowserRow 2", "tap tab_graph", "screen");
+            Assert.Matches("SfChart\\s+series Bred 3 points\\s+page 1", output);
+
+            // And put back.
+            Assert.Contains("series Pregnant 3 points", _phone.Run("tap chartSetupImgPortrait", "tap setupSeriesList 0", "tap btnSetupApply", "screen"));
         }
     }
 }
