@@ -29,7 +29,8 @@ namespace ObroMex.DeviceTests
             Assert.Matches("@txtReportCategory \"Reproduction\"(.|\\n)+\"Open cows\"(.|\\n)+\"Pregnant cows\"(.|\\n)+@txtReportCategory \"Health\"", output);
             try
             {
-                output = _phone.Run("swipe reportBrowserRow 1 left", "tap favoritetextView", "wait 11000", "screen");
+                // A farm change made before (another test's) reaches the app at the next sync and rebuilds the rows: wait it out.
+                output = _phone.Run("wait 11000", "swipe reportBrowserRow 1 left", "tap favoritetextView", "wait 11000", "screen");
                 Assert.Contains("fragment ReportsBrowserView", output);
 
                 Assert.Matches("@dashboardReportsList\\s+row 0\\s+TextView \"Open cows\"(.|\\n)+\"Pregnant cows\"", _phone.Open("Menu_Dashboard"));
