@@ -118,7 +118,8 @@ namespace ObroMex.DeviceTests
             // A sire the farm gets elsewhere: the outbox reports the sire list, and the group's bull picker offers it (below).
             _phone.Server.AddOnFarm("sires", new JObject { ["number"] = "HE-12", ["name"] = "Hereford" }, "SireList");
 
-            output = _phone.Run("tap btnBullMenu", "tap txtSetupMenuTitle 1", "swipe sire_list_recycler_view 2 left", "tap reportActionName 1",
+            // The sync that brings it reloads the sire list: the rows are chosen after it.
+            output = _phone.Run("wait 11000", "tap btnBullMenu", "tap txtSetupMenuTitle 1", "swipe sire_list_recycler_view 2 left", "tap reportActionName 1",
                 "type txtSireName Angus Red", "tap btnSaveEvent", "wait 300", "screen");
 
             Assert.Contains("@reportRowTitle \"Angus Red\"", output);
@@ -154,10 +155,7 @@ namespace ObroMex.DeviceTests
                 Assert.Contains("\"groupName\": \"Calves pen\"", _phone.Server.Snapshot()["groups"].ToString());
 
                 // The user leaves the app and starts it again: the group is still there.
-                for (var i = 0; i < 10 && _phone.Top != null; i++)
-                    _phone.Run("back");
-                Assert.Null(_phone.Top);
-                _phone.Run("launch");
+                _phone.Restart();
                 Assert.Contains("@reportRowTitle \"Calves pen\"", _phone.Open("Menu_GroupList"));
             }
             finally

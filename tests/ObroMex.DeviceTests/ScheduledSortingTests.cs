@@ -72,9 +72,7 @@ namespace ObroMex.DeviceTests
                     "type sortingTaskGroupSearch Hi", "tap sortingTaskGroupSearch 0", "tap sortingTaskSave");
 
                 // The user leaves the app and starts it again.
-                for (var i = 0; i < 5 && _phone.Top != null; i++)
-                    _phone.Run("back");
-                _phone.Run("launch");
+                _phone.Restart();
                 output = OpenNextWeeksCell();
                 Assert.Matches("@shiftTaskName \"Lame cows\"\\s+\\S+ @shiftTaskSubtitle \"\\S+\"\\s+\\S+ @shiftTaskAnimals \"High yield\\(1\\)\"", output);
 

@@ -30,10 +30,7 @@ namespace ObroMex.DeviceTests
 
             _phone.Run("tap working_list_apply");
             // The app has no way back from the lists but Back; the user leaves it and starts it again.
-            for (var i = 0; i < 5 && _phone.Top != null; i++)
-                _phone.Run("back");
-            _phone.Run("launch");
-            Assert.Equal("MainView", _phone.Top);
+            _phone.Restart();
             _phone.Open("Menu_Wand");
 
             output = _phone.Run("tap wand_actions 4", "wand 982000000001047", "screen");
@@ -47,9 +44,7 @@ namespace ObroMex.DeviceTests
 
             Assert.Matches("TextView \"#?DeleteWorkingListHeader\"", _phone.Run("tap working_list_delete 1", "screen"));
             Assert.DoesNotContain("Morning check", _phone.Run("tap delete_dialog_yes_button", "screen"));
-            for (var i = 0; i < 5 && _phone.Top != null; i++)
-                _phone.Run("back");
-            _phone.Run("launch");
+            _phone.Restart();
         }
     }
 }
