@@ -57,18 +57,29 @@ namespace ObroMex.DeviceTests
         [Fact]
         public void BreedingWithASireAddedFromItsSetupMenuSaves()
         {
-            OpenEvent("7001", "EventType_Breeding");
-            Assert.Contains("\"EventActionView_ManageSireList\"", _phone.Run("tap btn_setup", "screen"));
+            var sires = _phone.Server.Snapshot()["sires"];
+            try
+            {
+                OpenEvent("7001", "EventType_Breeding");
+                Assert.Contains("\"EventActionView_ManageSireList\"", _phone.Run("tap btn_setup", "screen"));
 
-            // The added sire stays chosen when the farm's sync reloads the sire list.
-            _phone.Run("tap txtSetupMenuTitle 0", "type txtSireNumber AN-77", "type txtSireName Angus", "tap btnSaveEvent");
-            Assert.Contains("@_breeding_sire_id \"Angus - AN-77\"", _phone.Run("screen"));
-            _phone.Run("tap btnSaveEvent");
+                // The added sire stays chosen when the farm's sync reloads the sire list.
+                _phone.Run("tap txtSetupMenuTitle 0", "type txtSireNumber AN-77", "type txtSireName Angus", "tap btnSaveEvent");
+                Assert.Contains("@_breeding_sire_id \"Angus - AN-77\"", _phone.Run("screen"));
+                _phone.Run("tap btnSaveEvent");
 
-            var breeding = LastEvent("7001");
-            Assert.Equal("Breeding", (string)breeding["type"]);
-            Assert.Equal("Angus", (string)breeding["sireName"]);
-            Assert.Equal("Inseminated", (string)_phone.Server.Animal("7001")["status"]);
+                var breeding = LastEvent("7001");
+                Assert.Equal("Breeding", (string)breeding["type"]);
+                Assert.Equal("Angus", (string)breeding["sireName"]);
+                Assert.Equal("Inseminated", (string)_phone.Server.Animal("7001")["status"]);
+            }
+            finally
+            {
+                // The farm's sire list as it was, for the other classes.
+                var farm = _phone.Server.Snapshot();
+                farm["sires"] = sires;
+                _phone.Server.Restore(farm);
+            }
         }
 
         [Fact]
