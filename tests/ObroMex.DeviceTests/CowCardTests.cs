@@ -60,6 +60,20 @@ namespace ObroMex.DeviceTests
             Assert.DoesNotContain("EventType_DoNotBreed", output);
             Assert.Contains("EventType_DryOff", output);
         }
+
+        [Fact]
+        public void ABreedingEventsEditOpensItsScreenWithTheEventsDateAndSire()
+        {
+            _phone.SignIn("anna", "meadow-7");
+            OpenCard("1047");
+
+            var output = _phone.Run("tap tab_item_events", "tap card_event_control 0", "tap btnEventEdit", "screen");
+
+            Assert.Contains("fragment BreedingActionView", output);
+            Assert.Matches("@_breeding_date enabled=false[\\s\\S]+@txtDisplayDate \"12/22/2024\"", output);
+            Assert.Contains("@_breeding_sire_id \"Blackstone - HO-551\"", output);
+            _phone.Run("back");
+        }
     
         [Fact]
         public void SwipingTheCardMovesThroughTheAnimalsOfTheList()
