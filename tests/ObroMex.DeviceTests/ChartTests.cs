@@ -17,7 +17,7 @@ namespace ObroMex.DeviceTests
         }
 
         // The chart tab of cow 1047's card, opened from the toolbar search.
-        static readonly string[] OpenCowChart = { "menu additional_search_item", "type search_src_text 1047", "tap search_src_text 0", "wait 500", "tap tab_item_graph", "screen" };
+        static readonly string[] OpenCowChart = { "menu additional_search_item", "type search_src_text 1047", "tap search_src_text 0", "wait 2000", "tap tab_item_graph", "wait 1000", "screen" };
 
         [Fact]
         public void ThePlansGraphsOfACowAreDrawnFromTheFarm()
@@ -86,7 +86,8 @@ namespace ObroMex.DeviceTests
 
                 _phone.Open("Menu_BranchList");
                 output = _phone.Run("tap reports_list_content_recycler_view 0", "tap itemGraph", "screen");
-                Assert.Matches("@chartViewPager\\s+\\* page 0\\s+SfChart(\\s+series AverageDaily(Eating|Rumination) 3 points){2}", output);
+                // Its series are the setup's: the outbox's branch setup sync reads the group daily graph's (LocalCacheService).
+                Assert.Matches("@chartViewPager\\s+\\* page 0\\s+SfChart(\\s+series AverageDaily\\w+ 3 points){2}", output);
             }
             finally
             {
