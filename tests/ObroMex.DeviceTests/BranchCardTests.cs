@@ -17,7 +17,7 @@ namespace ObroMex.DeviceTests
             _phone = phone;
         }
 
-        [Fact(Skip = "In the whole suite the branch card's details page shows no number at times (not found yet); passes alone")]
+        [Fact]
         public void BranchCardSavesANewNameAndNumberListsItsGroupsAndTheBranchIsDeleted()
         {
             // Taken once signed in: the farm keeps the user's accepted licence terms.

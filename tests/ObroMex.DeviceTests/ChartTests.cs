@@ -63,7 +63,7 @@ namespace ObroMex.DeviceTests
         }
 
         [Fact]
-        public void APremiumGroupsChartsAreDrawnWithTheHealthAndDimFilter()
+        public void APremiumGroupsChartsAndTheFinishingBranchsHeatStressChartAreDrawn()
         {
             _phone.Server.SetLicence(new JObject { ["BizModeParameters"] = new JObject { ["ApplicationBundle"] = "Premium", ["FinishingApplicationBundle"] = "Finishing" } });
             try
@@ -83,6 +83,11 @@ namespace ObroMex.DeviceTests
 
                 output = _phone.Run("tap txtCardToolbarLeft", "tap graphTypesList 3", "screen");
                 Assert.Matches("SfChart(\\s+series AverageDaily(Rumination|Panting) 3 points){2}\\s+page 4", output);
+
+                _phone.Open("Menu_BranchList");
+                output = _phone.Run("tap reports_list_content_recycler_view 0", "tap itemGraph", "screen");
+                // Its series are the setup's: the outbox's branch setup sync reads the group daily graph's (LocalCacheService).
+                Assert.Matches("@chartViewPager\\s+\\* page 0\\s+SfChart(\\s+series AverageDaily\\w+ 3 points){2}", output);
             }
             finally
             {

@@ -103,8 +103,9 @@ namespace ObroMex.Core.ViewModels.Cards.BranchCard
 		public override Task InitTabs()
 		{
 			// Creates all three tab view models before CreateEntityCard calls the base, so none of
-			// them is null when InitCurrentTab switches on SelectedTab.
-			return Task.Run(() =>
+			// them is null when InitCurrentTab switches on SelectedTab. They are made at once, not on
+			// a pool thread: the card's view, made right after navigation, builds its pages from them.
+			var init = new Task(() =>
 			{
 				SelectedTab = CardTabs.Details;
 				Tabs = new System.Collections.Generic.Dictionary<CardTabs, MvvmCross.ViewModels.IMvxViewModel>();
@@ -120,6 +121,8 @@ namespace ObroMex.Core.ViewModels.Cards.BranchCard
 				BranchMembersVm = new BranchMembersViewModel(this);
 				Tabs.AddOrUpdate(CardTabs.Members, BranchMembersVm);
 			});
+			init.RunSynchronously();
+			return init;
 		}
 
 
