@@ -276,6 +276,29 @@ namespace ObroMex.DeviceTests
         }
 
         [Fact]
+        public void TheFirstEventOfAnAnimalWithNoEventsIsRecordedFromItsCard()
+        {
+            _phone.SignIn("anna", "meadow-7");
+            var farm = _phone.Server.Snapshot();
+            try
+            {
+                // The app's search learns the new animal at its next sync with the farm.
+                _phone.Server.AddOnFarm("animals", new JObject { ["animalName"] = "2005", ["sex"] = "Female", ["status"] = "Heifer", ["groupId"] = 3, ["isCulled"] = false }, "Search");
+                _phone.Run("wait 12000");
+                OpenEvent("2005", "EventType_Weight");
+
+                var output = _phone.Run("type value_weight 180", "tap btnSaveEvent", "screen");
+
+                Assert.Matches("@event_list\\s+row 0\\s+LinearLayout @card_event_control\\s+LinearLayout\\s+LinearLayout\\s+TextView \"#?EventType_Weight\"", output);
+                Assert.Equal(180.0, (double)LastEvent("2005")["weightValueLBS"]);
+            }
+            finally
+            {
+                _phone.Server.Restore(farm);
+            }
+        }
+
+        [Fact]
         public void AViewOnlyUserGetsNoNewEventAction()
         {
             _phone.SignIn("guest", "view-only");

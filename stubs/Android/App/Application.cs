@@ -5,7 +5,8 @@
 //    resource values; Application.Context and Application.SynchronizationContext (the UI thread; View.Post,
 //    RunOnUiThread and timers post there, and run inline while it is null).
 //  - Instrumentation.CallActivityOnXxx drives an activity's lifecycle; the first resume attaches its window.
-//  - LayoutInflater.Resolver builds layouts; ViewTreeObserver.DispatchOnGlobalLayout runs layout listeners.
+//  - LayoutInflater.Resolver builds layouts; a change to a shown view tree posts a layout pass that runs its
+//    ViewTreeObserver's global-layout listeners.
 using System;
 using System.Threading;
 using System.Threading.Tasks;

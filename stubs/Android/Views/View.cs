@@ -61,6 +61,7 @@ namespace Android.Views
         List<Action> _pending;
         Token _token;
         bool _inflated;
+        bool _layoutPosted;
 
         public View(Context context)
         {
@@ -102,6 +103,7 @@ namespace Android.Views
                     return;
                 _visibility = value;
                 OnVisibilityChanged(this, value);
+                ScheduleLayout();
             }
         }
 
@@ -296,7 +298,23 @@ namespace Android.Views
         {
         }
 
-        public virtual void RequestLayout() => Parent?.RequestLayout();
+        public virtual void RequestLayout() => ScheduleLayout();
+
+        // As a window's view root does: a change to a shown tree posts one layout pass for the next frame, which calls
+        // the tree's global-layout listeners (nothing is measured).
+        internal void ScheduleLayout()
+        {
+            var root = RootView;
+            if (!root.IsAttachedToWindow || root._layoutPosted)
+                return;
+            root._layoutPosted = true;
+            Application.Post(() =>
+            {
+                root._layoutPosted = false;
+                if (root.IsAttachedToWindow)
+                    root.ViewTreeObserver.DispatchOnGlobalLayout();
+            });
+        }
 
         public bool Post(Action action)
         {
@@ -398,6 +416,7 @@ namespace Android.Views
                 return;
             IsAttachedToWindow = true;
             OnAttachedToWindow();
+            ScheduleLayout();
             if (_pending != null)
             {
                 var pending = _pending;

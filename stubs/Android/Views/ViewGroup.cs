@@ -77,6 +77,7 @@ namespace Android.Views
                 child.ClearFocus();
             child.DispatchDetached();
             child.Parent = null;
+            ScheduleLayout();
         }
 
         public virtual void RemoveAllViews()

@@ -323,13 +323,12 @@ namespace ObroMex.Core.ViewModels.Cards.CowCard
                 if (resCowEventTask.Result.HasData && !resCowEventTask.Result.HasError && timelineData.IsNotNull())
                 {
                     List<BaseEventModel> list = await resCowEventTask.Result.Data.GetEventsAsync();
+                    // Set once the allowed events have loaded, also for an animal with no events, so the
+                    // view decides its new-event button. Once any event is Culling, IsCulled stays true;
+                    // it is never reset to false here, even on reload.
+                    IsCulled = IsCulled || list.Any(item => item.Type == EventType.Culling);
                     foreach (var item in list)
                     {
-                        // Once any event is Culling, IsCulled stays true for the rest of the loop.
-                        // It is never reset to false here, even on reload.
-                        if (!IsCulled) {
-                            IsCulled = item.Type == EventType.Culling;
-                        }
                         // RefreshAction lets a row's delete, stop or edit reload the whole list
                         // through RefreshEvents.
                         var eventWrapper = new EventWrapperViewModel(item,this)
