@@ -26,14 +26,16 @@ namespace ObroMex.DeviceTests
             Assert.Contains("fragment NotesListView", output);
             Assert.Matches("row 0\\s+TextView \"Hoof check\"[^\\n]*\\n[^\\n]*\\n\\s+TextView \"High yield\"", output);
 
-            output = _phone.Run("tap notesList 0", "tap btnRemoveNoteGroup", "type txtNoteName Hoof trim", "tap btnNoteApply", "screen");
+            // The note opens with its name, so its group is removed and saved without retyping it.
+            Assert.Contains("@txtNoteName \"Hoof check\"", _phone.Run("tap notesList 0", "screen"));
+            output = _phone.Run("tap btnRemoveNoteGroup", "tap btnNoteApply", "screen");
 
-            Assert.Matches("row 0\\s+TextView \"Hoof trim\"[^\\n]*\\n[^\\n]*\\n\\s+TextView \"Group_Notes\"", output);
+            Assert.Matches("row 0\\s+TextView \"Hoof check\"[^\\n]*\\n[^\\n]*\\n\\s+TextView \"Group_Notes\"", output);
 
             output = _phone.Run("tap notesList 0", "tap btnNoteDelete", "tap delete_dialog_yes_button", "screen");
 
             Assert.Contains("fragment NotesListView", output);
-            Assert.DoesNotContain("Hoof trim", output);
+            Assert.DoesNotContain("Hoof check", output);
         }
 
         [Fact]

@@ -192,11 +192,11 @@ namespace ObroMex.Core.ViewModels.Cards.GroupCard.Notes
                 GroupRoutineNote = NavigationParameter.Paramater;
                 ViewMode = GroupRoutineNote == null ? ViewMode.New : ViewMode.Edit;
                 GroupRoutineNoteMetadata = metadataResult.Data;
-                // The note must be built before the suggestions are wired up, because
-                // InitSuggestionsList resets InfoSearch. In edit mode the text loaded here sits in
-                // InfoSearch while that reset runs.
-                await InitNote(groupsMetadata, GroupRoutineNoteMetadata.Groups);
+                // The suggestions are wired up before the note is built, because
+                // InitSuggestionsList resets InfoSearch; in edit mode the note's name is then
+                // loaded into it.
                 InitSuggestionsList(GroupRoutineNoteMetadata.Names);
+                await InitNote(groupsMetadata, GroupRoutineNoteMetadata.Groups);
             }
             catch (Exception e)
             {
