@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Net.Http;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -43,6 +44,24 @@ namespace ObroMex.DeviceTests
             output = _phone.Run("tap animalDialogCardButton", "screen");
             Assert.Contains("fragment CowCardView", output);
             Assert.Contains("@toolbar_title \"1102\"", output);
+        }
+
+        [Fact]
+        public void SortingReportShowsATaskChangedOnTheFarmAfterAPull()
+        {
+            _phone.SignIn("anna", "meadow-7");
+            var farm = _phone.Server.Snapshot();
+            try
+            {
+                Assert.Contains("@sortingGroupName \"Hoof trimming\"", _phone.Open("Menu_SortingReport"));
+                _phone.Farm(HttpMethod.Put, "v2/sorting/task/1", "{\"comment\":\"Hoof care\"}");
+
+                Assert.Contains("@sortingGroupName \"Hoof care\"", _phone.Run("refresh pensGroupsListView", "screen"));
+            }
+            finally
+            {
+                _phone.Server.Restore(farm);
+            }
         }
 
         // The shift dialog of next week's second shift on its second day, a cell that is never in the past.
