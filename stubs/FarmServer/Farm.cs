@@ -866,10 +866,11 @@ namespace FarmServer
             var details = a["details"] as JArray ?? new JArray();
             foreach (var d in details.OfType<JObject>())
             {
-                // Name and group follow the animal record, which events and edits change.
-                if ((string)d["name"] == "AnimalName")
+                // Name, tags and group follow the animal record, which events and edits change.
+                var field = (string)d["name"] switch { "AnimalName" => "animalName", "RfidTag" => "rfidTag", "RenrevelTag" => "renrevelTag", _ => null };
+                if (field != null)
                 {
-                    d["value"] = a["animalName"];
+                    d["value"] = a[field];
                 }
                 else if ((string)d["name"] == "Group" && Find("groups", (int?)a["groupId"] ?? -1) is JObject g)
                 {
@@ -1053,8 +1054,11 @@ namespace FarmServer
                     // A do-not-breed event is active until its end date (stop sets it to now).
                     ev["active"] = ev["endDate"] == null || ev["endDate"].Type == JTokenType.Null || (long)ev["endDate"] > Now();
                     break;
+                // The wand's assignments and pairings set the tag they carry, as the tag events do.
                 case "AssignRfIdTag":
                 case "ChangeRfIdTag":
+                case "NFC_UPDATE_RFID":
+                case "NFC_REPLACE_RFID":
                     a["rfidTag"] = ev["tag"]?["TagNumber"] ?? a["rfidTag"];
                     Bump(nameof(OutboxKey.RfIdTags));
                     break;
@@ -1064,6 +1068,10 @@ namespace FarmServer
                     break;
                 case "AssignRenrevelTag":
                 case "ChangeRenrevelTag":
+                case "NFC_UPDATE_COW_ID":
+                case "NFC_REPLACE_COW_ID":
+                case "RFidTag":
+                case "RenrevelTag":
                     a["renrevelTag"] = ev["tag"]?["TagNumber"] ?? a["renrevelTag"];
                     break;
                 case "RemoveRenrevelTag":

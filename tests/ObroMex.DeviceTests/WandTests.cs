@@ -58,5 +58,31 @@ namespace ObroMex.DeviceTests
             Assert.Contains("@wand_results_count \"0/1\"", output);
             _phone.Run("tap cancelIcon");
         }
+
+        [Fact]
+        public void AnAssignedEidIsFoundByTheNextReadAndShownOnTheCard()
+        {
+            _phone.SignIn("tom", "barn-42");
+            var farm = _phone.Server.Snapshot();
+            try
+            {
+                _phone.Open("Menu_Wand");
+                _phone.Run("tap wand_actions 2", "wand 982000000004444", "type animal_searchbox 3001", "tap assign_button");
+
+                // Once the outbox has reported the tag, the EID-and-Flex read finds 3001 by it and pairs the Flex tag.
+                var output = _phone.Run("wait 12000", "tap wand_action", "tap wand_actions 0", "wand 982000000004444,7001", "screen");
+
+                Assert.Contains("@wand_results_count \"1/1\"", output);
+                Assert.Equal("7001", (string)_phone.Server.Animal("3001")["renrevelTag"]);
+                output = _phone.Run("tap cancelIcon", "menu additional_search_item", "type search_src_text 3001", "tap search_src_text 0", "tap tab_item_details", "screen");
+                Assert.Matches("\"DetailsView_RfidTag\"\\s+TextView \"982000000004444\"", output);
+                // Back on the wand's screen, its last result shows again.
+                _phone.Run("back", "tap cancelIcon");
+            }
+            finally
+            {
+                _phone.Server.Restore(farm);
+            }
+        }
     }
 }
