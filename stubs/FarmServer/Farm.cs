@@ -1183,11 +1183,16 @@ namespace FarmServer
                 ["status"] = sex == "Male" ? "BullCalf" : ((int?)b["lactation"] ?? 0) > 0 ? "Open" : "Heifer",
                 ["lactationNumber"] = b["lactation"] ?? 0,
                 ["rfidTag"] = (b["rfidTag"] as JObject)?["TagNumber"], ["renrevelTag"] = (b["renrevelTag"] as JObject)?["TagNumber"], ["orn"] = b["oRN"],
-                ["events"] = new JArray()
+                ["birthDate"] = (long?)b["birthDate"], ["events"] = new JArray()
             });
-            a["details"] = new JArray(
-                new JObject { ["name"] = "AnimalName", ["category"] = "AnimalId", ["type"] = "String", ["isEditable"] = true, ["value"] = name },
-                new JObject { ["name"] = "Group", ["category"] = "Assignment", ["type"] = "GroupMetaDataModel", ["isEditable"] = true });
+            // The card's details: each field the add form posted, kept as the farm's own animals keep them.
+            a["details"] = new JArray(new (string Name, string Category, string Type, JToken Value)[]
+            {
+                ("AnimalName", "AnimalId", "String", name), ("RfidTag", "AnimalId", "String", a["rfidTag"]), ("RenrevelTag", "AnimalId", "String", a["renrevelTag"]),
+                ("Orn", "AnimalId", "String", a["orn"]), ("Group", "Assignment", "GroupMetaDataModel", null), ("LactationNumber", "Lactation", "Integer", a["lactationNumber"]),
+                ("LastCalvingDate", "Lactation", "Long", (long?)b["calvingDate"]), ("BirthDate", "Pedigree", "Long", a["birthDate"]), ("EntryDate", "Pedigree", "Long", (long?)b["herdEntryDateTime"])
+            }.Where(d => d.Name == "Group" || d.Value?.Type is not (null or JTokenType.Null))
+                .Select(d => new JObject { ["name"] = d.Name, ["category"] = d.Category, ["type"] = d.Type, ["isEditable"] = d.Name is "AnimalName" or "Group", ["value"] = d.Value }));
             Bump(nameof(OutboxKey.Search));
             return Ok(new JObject { ["failures"] = new JArray() });
         }

@@ -1,3 +1,4 @@
+using System.Linq;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -38,6 +39,7 @@ namespace ObroMex.DeviceTests
                 var animal = _phone.Server.Animal("2001");
                 Assert.Equal(3, (int)animal["groupId"]);
                 Assert.Equal("7788", (string)animal["renrevelTag"]);
+                Assert.Equal((long)animal["birthDate"], (long)animal["details"].Single(d => (string)d["name"] == "BirthDate")["value"]);
                 // The search list, read when the search opens, follows the farm's outbox, which the app polls every 5 s
                 // (first 10 s after signing in).
                 Assert.Contains("@custom_search_item_name_text \"2001\"", _phone.Run("wait 12000", "menu additional_search_item", "type search_src_text 200", "screen"));
