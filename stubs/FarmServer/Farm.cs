@@ -181,7 +181,7 @@ namespace FarmServer
             On("GET", "/system/herdmanagement", r => Maybe(_farm["herdManagement"]));
             On("GET", "/system/herdmanagement/herds", r => Ok(new JObject { ["herds"] = _farm["herds"] ?? new JArray() }));
             On("GET", "/server/sync", r => (200, new JObject { ["polls"] = JObject.FromObject(_outbox.ToDictionary(k => k.Key, k => k.Value.ToString())) }));
-            On("GET", "/v2/system/about", r => Ok(new JObject { ["farmId"] = FarmId, ["farmName"] = _farm["farmName"], ["version"] = _farm["displayVersion"] }));
+            On("GET", "/v2/system/about", r => Ok(About()));
             On("GET", "/v2/auth/network/configuration", r => Maybe(_farm["network"]));
             On("GET", "/auth/premiumtrial", r => Maybe(_licence["premiumTrial"]));
             On("PUT", "/v2/auth/premiumtrial", r =>
@@ -534,6 +534,21 @@ namespace FarmServer
                 conf[p.Name] = p.Value.DeepClone();
             }
             return conf;
+        }
+
+        // About: the farm, its server state and business model, its third party and each population's plan, from the licence
+        // (no state and no plans unless a test sets them).
+        private JObject About()
+        {
+            var bundles = _licence["BizModeParameters"];
+            var thirdParty = (string)_farm["configuration"]?["thirdPartyName"] ?? "None";
+            return new JObject
+            {
+                ["farmId"] = FarmId, ["farmName"] = _farm["farmName"], ["version"] = _farm["displayVersion"], ["state"] = _licence["ServerStatus"],
+                ["bizModel"] = Eula()["bizModel"] ?? "Undefined", ["linked"] = thirdParty != "None", ["thirdParty"] = thirdParty == "None" ? null : new JObject { ["name"] = thirdParty },
+                ["populationPlan"] = new JObject(new[] { ("Cows", "ApplicationBundle"), ("YoungStock", "YoungStockApplicationBundle"), ("Finishing", "FinishingApplicationBundle") }
+                    .Where(p => bundles?[p.Item2] != null).Select(p => new JProperty(p.Item1, bundles[p.Item2])))
+            };
         }
 
         private JObject Eula() => _farm["eula"] as JObject ?? (JObject)(_farm["eula"] = new JObject { ["version"] = "1" });

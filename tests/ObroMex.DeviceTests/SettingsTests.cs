@@ -1,4 +1,5 @@
 using System.Text.RegularExpressions;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace ObroMex.DeviceTests
@@ -56,6 +57,24 @@ namespace ObroMex.DeviceTests
             Assert.Contains("@txtAboutServerVersion \"4.6.0.0\"", output);
             Assert.Contains("intent: android.intent.action.VIEW", _phone.Run("tap linkAboutTerms"));
             Assert.Contains("fragment DashboardView", _phone.Run("tap btnAboutClose", "screen"));
+        }
+
+        [Fact]
+        public void AboutNamesThePlanOfTheFarmsLicence()
+        {
+            _phone.SignIn("anna", "meadow-7");
+            _phone.Server.SetLicence(new JObject { ["BizModeParameters"] = new JObject { ["ApplicationBundle"] = "Premium" } });
+            try
+            {
+                var output = _phone.Open("Menu_About");
+
+                Assert.Matches("@about_top_layout\\s+MvxListItemView\\s+TextView \"#?Enum_ApplicationPlan_Premium\"", output);
+                _phone.Run("tap btnAboutClose");
+            }
+            finally
+            {
+                _phone.Server.SetLicence(new JObject { ["BizModeParameters"] = null });
+            }
         }
 
         [Fact]

@@ -325,8 +325,8 @@ namespace ObroMex.Core.ViewModels.About
         }
 
         /// <summary>
-        /// This runs on a worker thread and sets bound properties from there, then raises a change
-        /// for the list once it is filled.
+        /// This runs on a worker thread and sets bound properties from there, then sets the list
+        /// again once it is filled.
         /// </summary>
         private Task FillPopulationPlansAsync()
         {
@@ -423,7 +423,8 @@ namespace ObroMex.Core.ViewModels.About
                 // The list is laid out vertically only when more than one line was produced.
                 IsAppPlansListVertical = ApplicationPlans.Count > 1;
 
-                RaisePropertyChanged(() => ApplicationPlans);
+                // A new list: the bound layout reloads for another list, not for the same one filled.
+                ApplicationPlans = ApplicationPlans.ToList();
             });
         }
 
