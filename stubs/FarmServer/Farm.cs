@@ -1212,13 +1212,15 @@ namespace FarmServer
             return Ok(new JObject { ["failures"] = new JArray() });
         }
 
-        // An entity's graph: the series the request names (every one when it names none), its events only when asked for.
+        // An entity's graph: the series the request names (every one when it names none), its events only when asked for;
+        // a known entity with no readings has empty series.
         private (int, JToken) Graph(string kind, Request r)
         {
-            if (_farm["graphs"]?[kind]?[r.Args[0]]?[r.Args[1]]?.DeepClone() is not JObject graph)
+            if (Find(kind == "branch" ? "branches" : kind + "s", r.Id(0)) == null)
             {
                 return (404, Error("No data"));
             }
+            var graph = _farm["graphs"]?[kind]?[r.Args[0]]?[r.Args[1]]?.DeepClone() as JObject ?? new JObject { ["series"] = new JArray(), ["eventsSeries"] = new JArray() };
             // The group's values without its sick and early-lactation animals, where the farm has them.
             var filtered = graph["healthAndDim"];
             graph.Remove("healthAndDim");
