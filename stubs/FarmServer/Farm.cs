@@ -181,7 +181,7 @@ namespace FarmServer
             On("GET", "/system/herdmanagement", r => Maybe(_farm["herdManagement"]));
             On("GET", "/system/herdmanagement/herds", r => Ok(new JObject { ["herds"] = _farm["herds"] ?? new JArray() }));
             On("GET", "/server/sync", r => (200, new JObject { ["polls"] = JObject.FromObject(_outbox.ToDictionary(k => k.Key, k => k.Value.ToString())) }));
-            On("GET", "/v2/system/about", r => Ok(new JObject { ["farmId"] = FarmId, ["farmName"] = _farm["farmName"], ["version"] = _farm["displayVersion"] }));
+            On("GET", "/v2/system/about", r => Ok(About()));
             On("GET", "/v2/auth/network/configuration", r => Maybe(_farm["network"]));
             On("GET", "/auth/premiumtrial", r => Maybe(_licence["premiumTrial"]));
             On("PUT", "/v2/auth/premiumtrial", r =>
@@ -536,6 +536,21 @@ namespace FarmServer
             return conf;
         }
 
+        // About: the farm, its server state and business model, its third party and each population's plan, from the licence
+        // (no state and no plans unless a test sets them).
+        private JObject About()
+        {
+            var bundles = _licence["BizModeParameters"];
+            var thirdParty = (string)_farm["configuration"]?["thirdPartyName"] ?? "None";
+            return new JObject
+            {
+                ["farmId"] = FarmId, ["farmName"] = _farm["farmName"], ["version"] = _farm["displayVersion"], ["state"] = _licence["ServerStatus"],
+                ["bizModel"] = Eula()["bizModel"] ?? "Undefined", ["linked"] = thirdParty != "None", ["thirdParty"] = thirdParty == "None" ? null : new JObject { ["name"] = thirdParty },
+                ["populationPlan"] = new JObject(new[] { ("Cows", "ApplicationBundle"), ("YoungStock", "YoungStockApplicationBundle"), ("Finishing", "FinishingApplicationBundle") }
+                    .Where(p => bundles?[p.Item2] != null).Select(p => new JProperty(p.Item1, bundles[p.Item2])))
+            };
+        }
+
         private JObject Eula() => _farm["eula"] as JObject ?? (JObject)(_farm["eula"] = new JObject { ["version"] = "1" });
 
         private IEnumerable<JObject> Users() => Col("users").OfType<JObject>();
@@ -866,10 +881,11 @@ namespace FarmServer
             var details = a["details"] as JArray ?? new JArray();
             foreach (var d in details.OfType<JObject>())
             {
-                // Name and group follow the animal record, which events and edits change.
-                if ((string)d["name"] == "AnimalName")
+                // Name, tags and group follow the animal record, which events and edits change.
+                var field = (string)d["name"] switch { "AnimalName" => "animalName", "RfidTag" => "rfidTag", "RenrevelTag" => "renrevelTag", _ => null };
+                if (field != null)
                 {
-                    d["value"] = a["animalName"];
+                    d["value"] = a[field];
                 }
                 else if ((string)d["name"] == "Group" && Find("groups", (int?)a["groupId"] ?? -1) is JObject g)
                 {
@@ -1053,8 +1069,11 @@ namespace FarmServer
                     // A do-not-breed event is active until its end date (stop sets it to now).
                     ev["active"] = ev["endDate"] == null || ev["endDate"].Type == JTokenType.Null || (long)ev["endDate"] > Now();
                     break;
+                // The wand's assignments and pairings set the tag they carry, as the tag events do.
                 case "AssignRfIdTag":
                 case "ChangeRfIdTag":
+                case "NFC_UPDATE_RFID":
+                case "NFC_REPLACE_RFID":
                     a["rfidTag"] = ev["tag"]?["TagNumber"] ?? a["rfidTag"];
                     Bump(nameof(OutboxKey.RfIdTags));
                     break;
@@ -1064,6 +1083,10 @@ namespace FarmServer
                     break;
                 case "AssignRenrevelTag":
                 case "ChangeRenrevelTag":
+                case "NFC_UPDATE_COW_ID":
+                case "NFC_REPLACE_COW_ID":
+                case "RFidTag":
+                case "RenrevelTag":
                     a["renrevelTag"] = ev["tag"]?["TagNumber"] ?? a["renrevelTag"];
                     break;
                 case "RemoveRenrevelTag":
@@ -1175,22 +1198,29 @@ namespace FarmServer
                 ["status"] = sex == "Male" ? "BullCalf" : ((int?)b["lactation"] ?? 0) > 0 ? "Open" : "Heifer",
                 ["lactationNumber"] = b["lactation"] ?? 0,
                 ["rfidTag"] = (b["rfidTag"] as JObject)?["TagNumber"], ["renrevelTag"] = (b["renrevelTag"] as JObject)?["TagNumber"], ["orn"] = b["oRN"],
-                ["events"] = new JArray()
+                ["birthDate"] = (long?)b["birthDate"], ["events"] = new JArray()
             });
-            a["details"] = new JArray(
-                new JObject { ["name"] = "AnimalName", ["category"] = "AnimalId", ["type"] = "String", ["isEditable"] = true, ["value"] = name },
-                new JObject { ["name"] = "Group", ["category"] = "Assignment", ["type"] = "GroupMetaDataModel", ["isEditable"] = true });
+            // The card's details: each field the add form posted, kept as the farm's own animals keep them.
+            a["details"] = new JArray(new (string Name, string Category, string Type, JToken Value)[]
+            {
+                ("AnimalName", "AnimalId", "String", name), ("RfidTag", "AnimalId", "String", a["rfidTag"]), ("RenrevelTag", "AnimalId", "String", a["renrevelTag"]),
+                ("Orn", "AnimalId", "String", a["orn"]), ("Group", "Assignment", "GroupMetaDataModel", null), ("LactationNumber", "Lactation", "Integer", a["lactationNumber"]),
+                ("LastCalvingDate", "Lactation", "Long", (long?)b["calvingDate"]), ("BirthDate", "Pedigree", "Long", a["birthDate"]), ("EntryDate", "Pedigree", "Long", (long?)b["herdEntryDateTime"])
+            }.Where(d => d.Name == "Group" || d.Value?.Type is not (null or JTokenType.Null))
+                .Select(d => new JObject { ["name"] = d.Name, ["category"] = d.Category, ["type"] = d.Type, ["isEditable"] = d.Name is "AnimalName" or "Group", ["value"] = d.Value }));
             Bump(nameof(OutboxKey.Search));
             return Ok(new JObject { ["failures"] = new JArray() });
         }
 
-        // An entity's graph: the series the request names (every one when it names none), its events only when asked for.
+        // An entity's graph: the series the request names (every one when it names none), its events only when asked for;
+        // a known entity with no readings has empty series.
         private (int, JToken) Graph(string kind, Request r)
         {
-            if (_farm["graphs"]?[kind]?[r.Args[0]]?[r.Args[1]]?.DeepClone() is not JObject graph)
+            if (Find(kind == "branch" ? "branches" : kind + "s", r.Id(0)) == null)
             {
                 return (404, Error("No data"));
             }
+            var graph = _farm["graphs"]?[kind]?[r.Args[0]]?[r.Args[1]]?.DeepClone() as JObject ?? new JObject { ["series"] = new JArray(), ["eventsSeries"] = new JArray() };
             // The group's values without its sick and early-lactation animals, where the farm has them.
             var filtered = graph["healthAndDim"];
             graph.Remove("healthAndDim");
