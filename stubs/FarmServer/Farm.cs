@@ -20,9 +20,12 @@ namespace FarmServer
         public Farm(JObject farm)
         {
             _farm = farm;
+            // A saved farm keeps its outbox versions; the seed has none, so every key starts at 1.
+            var saved = farm["outbox"] as JObject;
+            farm.Remove("outbox");
             foreach (var key in Enum.GetNames(typeof(OutboxKey)))
             {
-                _outbox[key] = 1;
+                _outbox[key] = (int?)saved?[key] ?? 1;
             }
             Routes();
         }
@@ -99,7 +102,9 @@ namespace FarmServer
         {
             lock (_lock)
             {
-                System.IO.File.WriteAllText(file, _farm.ToString());
+                var saved = (JObject)_farm.DeepClone();
+                saved["outbox"] = JObject.FromObject(_outbox);
+                System.IO.File.WriteAllText(file, saved.ToString());
             }
         }
 
