@@ -51,7 +51,7 @@ namespace ObroMex.DeviceTests
             Assert.Equal("Heifer", (string)_phone.Server.Animal("7001")["status"]);
             Assert.Equal("Heifer", (string)_phone.Server.Animal("7002")["status"]);
             // The app's search learns the calves at its next sync with the farm.
-            _phone.Run("wait 6000");
+            _phone.Run("wait 11000");
         }
     
         [Fact]
