@@ -21,8 +21,7 @@ namespace ObroMex.DeviceTests
         public void AddFemaleFromTheAnimalListPostsItAndSearchFindsIt()
         {
             _phone.SignIn("anna", "meadow-7");
-            var farm = _phone.Server.Snapshot();
-            try
+            _phone.KeepingTheFarm(() =>
             {
                 _phone.Open("Menu_AnimalList");
 
@@ -43,11 +42,7 @@ namespace ObroMex.DeviceTests
                 // The search list, read when the search opens, follows the farm's outbox, which the app polls every 5 s
                 // (first 10 s after signing in).
                 Assert.Contains("@custom_search_item_name_text \"2001\"", _phone.Run("wait 12000", "menu additional_search_item", "type search_src_text 200", "screen"));
-            }
-            finally
-            {
-                _phone.Server.Restore(farm);
-            }
+            });
         }
 
         [Fact]
@@ -139,8 +134,7 @@ namespace ObroMex.DeviceTests
         public void CreateGroupFromTheGroupListPostsItAndTheListShowsItAfterARestartToo()
         {
             _phone.SignIn("anna", "meadow-7");
-            var farm = _phone.Server.Snapshot();
-            try
+            _phone.KeepingTheFarm(() =>
             {
                 _phone.Open("Menu_GroupList");
 
@@ -159,11 +153,7 @@ namespace ObroMex.DeviceTests
                 // The user leaves the app and starts it again: the group is still there.
                 _phone.Restart();
                 Assert.Contains("@reportRowTitle \"Calves pen\"", _phone.Open("Menu_GroupList"));
-            }
-            finally
-            {
-                _phone.Server.Restore(farm);
-            }
+            });
         }
 
         [Fact]

@@ -129,8 +129,7 @@ namespace ObroMex.DeviceTests
         {
             // Taken once signed in: the farm keeps the user's accepted licence terms.
             _phone.SignIn("anna", "meadow-7");
-            var farm = _phone.Server.Snapshot();
-            try
+            _phone.KeepingTheFarm(() =>
             {
                 OpenCard("1102");
 
@@ -149,11 +148,7 @@ namespace ObroMex.DeviceTests
                 Assert.Matches("DetailsView_LactationNumber\"\\s+TextView \"5\"", output);
                 Assert.Matches("DetailsView_BirthDate\"\\s+TextView \"2/5/2018\"", output);
                 Assert.Matches("DetailsView_Group\"\\s+TextView \"Heifers\"", output);
-            }
-            finally
-            {
-                _phone.Server.Restore(farm);
-            }
+            });
         }
 
         [Fact]
@@ -161,8 +156,7 @@ namespace ObroMex.DeviceTests
         {
             // Taken once signed in: the farm keeps the user's accepted licence terms.
             _phone.SignIn("anna", "meadow-7");
-            var farm = _phone.Server.Snapshot();
-            try
+            _phone.KeepingTheFarm(() =>
             {
                 // The dry-off is the older of the card's events (the do-not-breed one may be gone already).
                 var card = OpenCard("1102");
@@ -175,11 +169,7 @@ namespace ObroMex.DeviceTests
 
                 Assert.DoesNotContain("EventType_DryOff", OpenCard("1102"));
                 Assert.Matches("DetailsView_LactationNumber\"\\s+TextView \"6\"", _phone.Run("tap tab_item_details", "screen"));
-            }
-            finally
-            {
-                _phone.Server.Restore(farm);
-            }
+            });
         }
     }
 }

@@ -279,8 +279,7 @@ namespace ObroMex.DeviceTests
         public void TheFirstEventOfAnAnimalWithNoEventsIsRecordedFromItsCard()
         {
             _phone.SignIn("anna", "meadow-7");
-            var farm = _phone.Server.Snapshot();
-            try
+            _phone.KeepingTheFarm(() =>
             {
                 // The app's search learns the new animal at its next sync with the farm.
                 _phone.Server.AddOnFarm("animals", new JObject { ["animalName"] = "2005", ["sex"] = "Female", ["status"] = "Heifer", ["groupId"] = 3, ["isCulled"] = false }, "Search");
@@ -291,11 +290,7 @@ namespace ObroMex.DeviceTests
 
                 Assert.Matches("@event_list\\s+row 0\\s+LinearLayout @card_event_control\\s+LinearLayout\\s+LinearLayout\\s+TextView \"#?EventType_Weight\"", output);
                 Assert.Equal(180.0, (double)LastEvent("2005")["weightValueLBS"]);
-            }
-            finally
-            {
-                _phone.Server.Restore(farm);
-            }
+            });
         }
 
         [Fact]

@@ -62,8 +62,7 @@ namespace ObroMex.DeviceTests
         {
             // Taken once signed in: the farm keeps the user's accepted licence terms.
             _phone.SignIn("anna", "meadow-7");
-            var farm = _phone.Server.Snapshot();
-            try
+            _phone.KeepingTheFarm(() =>
             {
                 Assert.Contains("\"Spare pen\"", _phone.Open("Menu_GroupList"));
 
@@ -72,11 +71,7 @@ namespace ObroMex.DeviceTests
                 Assert.Contains("@reportRowTitle \"Heifers\"", output);
                 Assert.DoesNotContain("Spare pen", output);
                 Assert.DoesNotContain("\"Spare pen", OpenGroup("Spare"));
-            }
-            finally
-            {
-                _phone.Server.Restore(farm);
-            }
+            });
         }
 
         [Fact]
@@ -84,8 +79,7 @@ namespace ObroMex.DeviceTests
         {
             // Taken once signed in: the farm keeps the user's accepted licence terms.
             _phone.SignIn("anna", "meadow-7");
-            var farm = _phone.Server.Snapshot();
-            try
+            _phone.KeepingTheFarm(() =>
             {
                 _phone.Open("Menu_GroupList");
                 _phone.Run("swipe reports_list_content_recycler_view 3 left", "tap reportActionName 1",
@@ -103,11 +97,7 @@ namespace ObroMex.DeviceTests
                 Assert.Contains("@toolbar_title \"Top yield\"", _phone.Run("tap reports_list_content_recycler_view 0", "screen"));
 
                 _phone.Run("swipe detailsRow 0 left", "type txtDetailsEdit High yield", "tap btnSaveDetails");
-            }
-            finally
-            {
-                _phone.Server.Restore(farm);
-            }
+            });
         }
     }
 }

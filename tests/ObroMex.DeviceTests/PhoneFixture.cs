@@ -89,6 +89,20 @@ namespace ObroMex.DeviceTests
             return Open("Menu_Dashboard");
         }
 
+        // Runs a test that changes the farm, then puts the farm back as the test found it.
+        public void KeepingTheFarm(Action test)
+        {
+            var farm = Server.Snapshot();
+            try
+            {
+                test();
+            }
+            finally
+            {
+                Server.Restore(farm);
+            }
+        }
+
         public void SignOut()
         {
             Relaunch();

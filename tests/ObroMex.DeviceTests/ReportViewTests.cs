@@ -24,8 +24,7 @@ namespace ObroMex.DeviceTests
             _phone.SignIn("anna", "meadow-7");
             _phone.Open("Menu_Reports");
             _phone.Run("tap reportBrowserRow 0");
-            var farm = _phone.Server.Snapshot();
-            try
+            _phone.KeepingTheFarm(() =>
             {
                 _phone.Server.AddOnFarm("animals", new JObject { ["animalName"] = "1099", ["sex"] = "Female", ["status"] = "Open", ["groupId"] = 1, ["dim"] = 20, ["isCulled"] = false }, nameof(OutboxKey.Search));
 
@@ -33,11 +32,7 @@ namespace ObroMex.DeviceTests
 
                 Assert.Contains("@report_toolbar_row_count \"2\"", output);
                 Assert.Contains("@reportRowTitle \"1099\"", output);
-            }
-            finally
-            {
-                _phone.Server.Restore(farm);
-            }
+            });
         }
 
         [Fact]

@@ -50,18 +50,13 @@ namespace ObroMex.DeviceTests
         public void SortingReportShowsATaskChangedOnTheFarmAfterAPull()
         {
             _phone.SignIn("anna", "meadow-7");
-            var farm = _phone.Server.Snapshot();
-            try
+            _phone.KeepingTheFarm(() =>
             {
                 Assert.Contains("@sortingGroupName \"Hoof trimming\"", _phone.Open("Menu_SortingReport"));
                 _phone.Farm(HttpMethod.Put, "v2/sorting/task/1", "{\"comment\":\"Hoof care\"}");
 
                 Assert.Contains("@sortingGroupName \"Hoof care\"", _phone.Run("refresh pensGroupsListView", "screen"));
-            }
-            finally
-            {
-                _phone.Server.Restore(farm);
-            }
+            });
         }
 
         // The shift dialog of next week's second shift on its second day, a cell that is never in the past.
@@ -75,8 +70,7 @@ namespace ObroMex.DeviceTests
         public void NewGroupsTaskIsInTheSchedulerAfterARestartAndIsEditedAndDeleted()
         {
             _phone.SignIn("anna", "meadow-7");
-            var farm = _phone.Server.Snapshot();
-            try
+            _phone.KeepingTheFarm(() =>
             {
                 var output = _phone.Open("Menu_SortingScheduler");
                 var week = Regex.Match(output, "ScheduleCell\\s+TextView \"([^\"]+)\"").Groups[1].Value;
@@ -103,19 +97,14 @@ namespace ObroMex.DeviceTests
                 _phone.Run("tap shiftDialogTasks 1", "tap sortingTaskDelete");
                 Assert.DoesNotContain("Lame cows", _phone.Run("tap ScheduleCell 8", "screen"));
                 Assert.DoesNotContain("Lame cows", _phone.Server.Snapshot()["sorting"]["tasks"].ToString());
-            }
-            finally
-            {
-                _phone.Server.Restore(farm);
-            }
+            });
         }
 
         [Fact]
         public void AnimalsTaskWithNoPenIsNotSentAndWithAPenIsSaved()
         {
             _phone.SignIn("anna", "meadow-7");
-            var farm = _phone.Server.Snapshot();
-            try
+            _phone.KeepingTheFarm(() =>
             {
                 OpenNextWeeksCell();
                 var output = _phone.Run("tap shiftDialogNewTask", "pick sortingTaskType 1", "type sortingCommentTxt Vet check",
@@ -127,11 +116,7 @@ namespace ObroMex.DeviceTests
                 output = _phone.Run("pick sortingTaskPen 2", "tap sortingTaskSave", "tap ScheduleCell 8", "screen");
                 Assert.Matches("@shiftTaskName \"Vet check\"\\s+\\S+ @shiftTaskSubtitle \"\\S+\"\\s+\\S+ @shiftTaskAnimals \"1102\"", output);
                 Assert.Contains("fragment AnimalsSortingTaskView", _phone.Run("tap shiftDialogTasks 1", "screen"));
-            }
-            finally
-            {
-                _phone.Server.Restore(farm);
-            }
+            });
         }
 
         [Fact]
@@ -143,8 +128,7 @@ namespace ObroMex.DeviceTests
             Assert.DoesNotContain("Menu_Sorting", menu);
 
             _phone.SignIn("anna", "meadow-7");
-            var farm = _phone.Server.Snapshot();
-            try
+            _phone.KeepingTheFarm(() =>
             {
                 _phone.Run("menu additional_search_item", "type search_src_text 1047", "tap search_src_text 0", "wait 500", "menu actionMore 1",
                     "tap txtDisplayDateView", "set " + System.DateTime.Today.AddDays(2).ToString("yyyy-MM-dd"), "tap button1");
@@ -153,11 +137,7 @@ namespace ObroMex.DeviceTests
 
                 var task = _phone.Server.Snapshot()["sorting"]["tasks"].OfType<JObject>().Single(t => (string)t["comment"] == "Lame");
                 Assert.Equal("1047", (string)task["animals"].Single());
-            }
-            finally
-            {
-                _phone.Server.Restore(farm);
-            }
+            });
         }
     }
 }

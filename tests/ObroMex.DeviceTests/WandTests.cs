@@ -63,8 +63,7 @@ namespace ObroMex.DeviceTests
         public void AnAssignedEidIsFoundByTheNextReadAndShownOnTheCard()
         {
             _phone.SignIn("tom", "barn-42");
-            var farm = _phone.Server.Snapshot();
-            try
+            _phone.KeepingTheFarm(() =>
             {
                 _phone.Open("Menu_Wand");
                 _phone.Run("tap wand_actions 2", "wand 982000000004444", "type animal_searchbox 3001", "tap assign_button");
@@ -78,11 +77,7 @@ namespace ObroMex.DeviceTests
                 Assert.Matches("\"DetailsView_RfidTag\"\\s+TextView \"982000000004444\"", output);
                 // Back on the wand's screen, its last result shows again.
                 _phone.Run("back", "tap cancelIcon");
-            }
-            finally
-            {
-                _phone.Server.Restore(farm);
-            }
+            });
         }
     }
 }
