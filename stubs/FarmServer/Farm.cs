@@ -68,9 +68,13 @@ namespace FarmServer
             lock (_lock)
             {
                 var siresChanged = !JToken.DeepEquals(_farm["sires"], snapshot["sires"]);
+                var search = new JArray(Search());
                 _farm.RemoveAll();
                 _farm.Merge(snapshot.DeepClone());
-                Bump(nameof(OutboxKey.Search));
+                if (!JToken.DeepEquals(search, new JArray(Search())))
+                {
+                    Bump(nameof(OutboxKey.Search));
+                }
                 if (siresChanged)
                 {
                     Bump(nameof(OutboxKey.SireList));
