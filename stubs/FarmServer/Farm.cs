@@ -1107,6 +1107,7 @@ namespace FarmServer
             {
                 a["groupId"] = newGroupId = group;
             }
+            TakeFreeTags(a);
             Bump(nameof(OutboxKey.Search), nameof(OutboxKey.EntityAlerts));
             var reply = (JObject)ev.DeepClone();
             reply["result"] = new JObject { ["newGroupId"] = newGroupId, ["isFinishing"] = a["finishing"] ?? false, ["isChangeOperation"] = false };
@@ -1217,6 +1218,7 @@ namespace FarmServer
                 ("LastCalvingDate", "Lactation", "Long", (long?)b["calvingDate"]), ("BirthDate", "Pedigree", "Long", a["birthDate"]), ("EntryDate", "Pedigree", "Long", (long?)b["herdEntryDateTime"])
             }.Where(d => d.Name == "Group" || d.Value?.Type is not (null or JTokenType.Null))
                 .Select(d => new JObject { ["name"] = d.Name, ["category"] = d.Category, ["type"] = d.Type, ["isEditable"] = d.Name is "AnimalName" or "Group", ["value"] = d.Value }));
+            TakeFreeTags(a);
             Bump(nameof(OutboxKey.Search));
             return Ok(new JObject { ["failures"] = new JArray() });
         }
@@ -1250,6 +1252,15 @@ namespace FarmServer
         }
 
         // ---- helpers ----
+
+        // A free tag that is now on the animal is no longer offered.
+        private void TakeFreeTags(JObject a)
+        {
+            foreach (var t in Col("freeTags").OfType<JObject>().Where(t => Same((string)t["tagNumber"], (string)a[(string)t["tagType"] == "RfId" ? "rfidTag" : "renrevelTag"])).ToList())
+            {
+                t.Remove();
+            }
+        }
 
         private void Bump(params string[] keys)
         {

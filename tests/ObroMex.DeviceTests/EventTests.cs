@@ -176,7 +176,10 @@ namespace ObroMex.DeviceTests
         {
             OpenEvent("7001", "EventType_General");
 
-            _phone.Run("type general_event_descrption Hoof trimming", "tap btnSaveEvent");
+            // Of the farm's descriptions only Hoof trimming is offered for "Ho".
+            var output = _phone.Run("type general_event_descrption Ho", "screen");
+            Assert.DoesNotContain("\"Vaccination\"", output);
+            _phone.Run("tap general_event_descrption 0", "tap btnSaveEvent");
 
             Assert.Equal("Hoof trimming", (string)LastEvent("7001")["description"]["Value"]);
         }
@@ -231,23 +234,24 @@ namespace ObroMex.DeviceTests
         public void FlexTagIsAssignedThenChangedByAnNfcReadThenRemoved()
         {
             // The scan takes the tag held to the phone: its text record's digits fill the field.
-            AssignChangeAndRemoveTag("RenrevelTag", "renrevelTag", "SelectTagAutoComplete 4455", "4466",
+            AssignChangeAndRemoveTag("RenrevelTag", "renrevelTag", new[] { "type SelectTagAutoComplete 4455" }, "4455", "4466",
                 "tap btnNfcScan", "nfc 4466", "screen");
         }
 
         [Fact]
         public void EidTagIsAssignedChangedAndRemoved()
         {
-            AssignChangeAndRemoveTag("RfIdTag", "rfidTag", "assign_tag_number 982000000007001", "982000000007011",
+            // The farm's first free EID, picked from the suggestions once its first digits are typed.
+            AssignChangeAndRemoveTag("RfIdTag", "rfidTag", new[] { "type assign_tag_number 98200", "tap assign_tag_number 0" }, "982000000004001", "982000000007011",
                 "type change_tag_number 982000000007011", "screen");
         }
 
-        // Assigns a tag of that kind by typing it, changes it to the new one with the commands, removes it; the farm's animal follows.
-        void AssignChangeAndRemoveTag(string kind, string field, string typed, string changed, params string[] change)
+        // Assigns a tag of that kind with the assign commands, changes it to the new one with the change commands, removes it; the farm's animal follows.
+        void AssignChangeAndRemoveTag(string kind, string field, string[] assign, string assigned, string changed, params string[] change)
         {
             OpenEvent("7001", "EventType_Assign" + kind);
-            _phone.Run("type " + typed, "tap btnSaveEvent");
-            Assert.Equal(typed.Split(' ')[1], (string)_phone.Server.Animal("7001")[field]);
+            _phone.Run(assign.Append("tap btnSaveEvent").ToArray());
+            Assert.Equal(assigned, (string)_phone.Server.Animal("7001")[field]);
 
             OpenEvent("7001", "EventType_Change" + kind);
             Assert.Contains("\"" + changed + "\"", _phone.Run(change));
