@@ -4,8 +4,8 @@ using Newtonsoft.Json;
 namespace ObroMex.Core.Converters
 {
     /// <summary>
-    /// Reads a millisecond count as a TimeSpan, for example 1500 gives 1.5 seconds. It is
-    /// read-only, and WriteJson writes nothing.
+    /// Reads a millisecond count as a TimeSpan, for example 1500 gives 1.5 seconds, and writes a
+    /// TimeSpan back as its millisecond count.
     /// </summary>
     public class MillisecondsToTimeSpanConverter : JsonConverter
     {
@@ -21,6 +21,7 @@ namespace ObroMex.Core.Converters
 
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
         {
+            writer.WriteValue(Convert.ToInt64(((TimeSpan)value).TotalMilliseconds));
         }
 
         public override bool CanConvert(Type objectType) => true;
