@@ -107,7 +107,7 @@ namespace ObroMex.Core.Helpers
                     var strValue = JsonHelper.TryGetObject<DetailString>(jsonObject);
                     // A localized string is translated here, before InitStringProperty runs, so
                     // the editor shows the translated text and the model's Value now holds it too.
-                    if (strValue.IsLocalization)
+                    if (strValue != null && strValue.IsLocalization)
                     {
                         strValue.Value = TextSourceValueConverter.Instance.GetTranslation($"Enum_{strValue.Name}_{strValue.Value}");
                     }
