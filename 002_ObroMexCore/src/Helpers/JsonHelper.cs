@@ -51,7 +51,7 @@ namespace ObroMex.Core.Helpers
                         var token = JObject.Parse(sReader).SelectToken(path);
                         // If the path matches nothing, token is null and this throws. The catch
                         // below then logs the error and the method returns default(T).
-                        sReader = token.ToString();
+                        sReader = token.ToString(Formatting.Indented);
                     }
 
                     if (!string.IsNullOrWhiteSpace(sReader))
