@@ -34,8 +34,8 @@ namespace ObroMex.Core.Helpers
                 return;
 
             _appServices = appServices;
-            // LastResultParams is null when nothing is cached, so the result-item methods below
-            // then fail until SetNewAction creates it.
+            // LastResultParams is null when nothing is cached, until SetNewAction or one of the
+            // result-item methods below creates it.
             await FetchLastActionParams();
         }
 
@@ -44,18 +44,24 @@ namespace ObroMex.Core.Helpers
         /// </summary>
         public static async Task AddResultItem(WandResultReportItem reportItem)
         {
+            if (LastResultParams == null)
+                LastResultParams = new WandLastResultReportParams();
             LastResultParams.ResultItems.Add(reportItem);
             await CacheHelper.InsertObject("LastWandSession",
                     LastResultParams, CacheType.UserAccount);
         }
         public static async Task RemoveResultItem(WandResultReportItem reportItem)
         {
+            if (LastResultParams == null)
+                LastResultParams = new WandLastResultReportParams();
             LastResultParams.ResultItems.Remove(reportItem);
             await CacheHelper.InsertObject("LastWandSession",
                     LastResultParams, CacheType.UserAccount);
         }
         public static async Task ClearResultItems()
         {
+            if (LastResultParams == null)
+                LastResultParams = new WandLastResultReportParams();
             LastResultParams.ResultItems.Clear();
             await CacheHelper.InsertObject("LastWandSession",
                     LastResultParams, CacheType.UserAccount);
