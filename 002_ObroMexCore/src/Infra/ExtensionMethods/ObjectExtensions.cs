@@ -53,7 +53,7 @@ namespace ObroMex.Core.Infra.ExtensionMethods
                     {
                         f.Add(pi.Name + ": " + ListPropertyToString(list, ignoredPropertiesList));
                     }
-                    else if (pi.PropertyType.GetTypeInfo().IsClass && !(value is string))
+                    else if (value.GetType().GetTypeInfo().IsClass && !(value is string))
                     {
                         // Recurses with the runtime type through reflection. An object graph with
                         // a cycle recurses without end, and nested objects always use ", " as
