@@ -33,10 +33,9 @@ namespace ObroMex.Core.Models.Chart
         }
 
         /// <summary>
-        /// Throws on an empty list, because the null-conditional operator only guards against a
-        /// null list.
+        /// Returns the first annotation, or null when the list is null or empty.
         /// </summary>
-        public AnnotationModel MainAnnotation => AnnotationList?[0];
+        public AnnotationModel MainAnnotation => AnnotationList?.Count > 0 ? AnnotationList[0] : null;
 
         #endregion Properties
     }
