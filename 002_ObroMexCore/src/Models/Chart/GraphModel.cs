@@ -9,7 +9,6 @@ namespace ObroMex.Core.Models.Chart
     public class GraphModel
     {
         public int CowId { get; set; }
-        [JsonConverter(typeof(GraphType))]
         public GraphType GraphId { get; set; }
     }
 }
