@@ -289,8 +289,8 @@ namespace ObroMex.Core.Models.Reports
             if (!int.TryParse(value, out var milliseconds)) return value;
             var time = new TimeSpan(0, milliseconds, 0);
 
-            // The hh part wraps at 24, so 1500 minutes shows as "01:00".
-            return time.ToString("hh':'mm");
+            // The hours part does not wrap at 24, so 1500 minutes shows as "25:00".
+            return ((long)Math.Abs(time.TotalHours)).ToString("00") + time.ToString("':'mm");
         }
 
         private string GetTranslation(string key)
