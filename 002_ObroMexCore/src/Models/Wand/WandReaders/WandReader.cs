@@ -162,9 +162,12 @@ namespace ObroMex.Core.Models.Wand.WandReaders
             {
                 errorMessage = SetErrorMessage(eventResponse.ErrorMessage);
             }
+            if (eventResponse.HasError && string.IsNullOrEmpty(errorMessage))
+            {
+                errorMessage = Converters.StaticConverters.TextSourceConverter.GetTranslation("Enum_ErrorTypes_Null");
+            }
 
-            // The assignment is tracked only when no error text came back, which includes an error
-            // response with an empty message.
+            // The assignment is tracked only when the response carries no error.
             if (string.IsNullOrEmpty(errorMessage))
             {
                 AppServices.AnalyticBizModelProvider.TrackEvent("wand", "tag_assigned", "tag_assigned");
