@@ -124,6 +124,7 @@ namespace ObroMex.Core.Models.Wand.WandReaders
                     animalData = new WorkingListAnimalData
                     {
                         Unassigned = true,
+                        RfIdTagNumber = eidTagNumber,
                         ManualData = true
                     };
                 }
