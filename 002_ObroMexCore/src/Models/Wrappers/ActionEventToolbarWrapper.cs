@@ -69,6 +69,6 @@ namespace ObroMex.Core.Models.Wrappers
         /// <summary>
         /// פקודת שמירת שמירת הגדרות
         /// </summary>
-        public ICommand SavePreferencesAsyncCommand => _savePreferencesAsyncCommand ?? (_savePreferencesAsyncCommand = new MvxAsyncCommand(SavePreferencesCommand));
+        public ICommand SavePreferencesAsyncCommand => _savePreferencesAsyncCommand ?? (_savePreferencesAsyncCommand = new MvxAsyncCommand(SavePreferencesCommand ?? (() => Task.CompletedTask)));
     }
 }
