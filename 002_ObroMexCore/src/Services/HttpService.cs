@@ -71,6 +71,7 @@ namespace ObroMex.Core.Services
             Stopwatch stopWatch = Stopwatch.StartNew();
             try
             {
+                url = Uri.EscapeUriString(url);
                 var argsString = ArgsToString(args);
                 if (!string.IsNullOrEmpty(argsString))
                 {
@@ -355,10 +356,8 @@ namespace ObroMex.Core.Services
                 {
                     return;
                 }
-                // The query string is escaped only after it is appended, so argument keys and
-                // values go in raw and characters such as spaces are escaped here; "&", "=" and
-                // "?" are left as is, so values containing them change the query.
-                finalRequestUrl = Uri.EscapeUriString(finalRequestUrl);
+                // The base URL is escaped in GetAsync before the arguments are appended, and
+                // argument keys and values are data-escaped in ArgsToString.
                 string currentRequestCorrelationId = GetHeaderValue(httpClient.DefaultRequestHeaders, CorrelationIdHeader);
                 
                 using (var httpResponse = await httpClient.GetAsync(finalRequestUrl) .ConfigureAwait(false))
@@ -453,7 +452,7 @@ namespace ObroMex.Core.Services
                         result += "?";
                     }
 
-                    result += keyValuePair.Key + "=" + keyValuePair.Value;
+                    result += Uri.EscapeDataString(keyValuePair.Key) + "=" + Uri.EscapeDataString(keyValuePair.Value ?? string.Empty);
                     if (counter < args.Count - 1)
                     {
                         result += "&";
