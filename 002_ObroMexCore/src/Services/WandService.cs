@@ -153,9 +153,9 @@ namespace ObroMex.Core.Services
                 var (receivedData, bluetoothError) = await ReadDataAsync();
 
                 var trimmedData = receivedData?.TrimEnd('\n', '\r');
-                // Polls every 10 ms until a line arrives that is not the wand echoing the "v"
-                // command; there is no timeout, so this waits as long as the wand stays silent.
-                while (string.IsNullOrEmpty(trimmedData) || trimmedData == "v\r\n".TrimEnd('\n', '\r'))
+                // Polls every 10 ms until a read fails or a line arrives that is not the wand echoing
+                // the "v" command; there is no timeout, so this waits as long as the wand stays silent.
+                while (bluetoothError == BluetoothError.None && (string.IsNullOrEmpty(trimmedData) || trimmedData == "v\r\n".TrimEnd('\n', '\r')))
                 {
                     await Task.Delay(10);
                     (receivedData, bluetoothError) = await ReadDataAsync();
