@@ -112,10 +112,10 @@ namespace ObroMex.Core.ViewModels.Cards.CowCard
                 if (CurrentChartSetting?.ProtectedSetupModel?.Events?.IsSelected is true)
                 {
                     await AddEventGraph(cowEventGraphModels, AnnotationWrappers.Value);
-                    // This assumes the first series has at least one value. An empty Values list
-                    // throws here.
-                    PointModel startPoint = CowGraphResult?.Series[0]?.Values[0];
-                    PointModel endPoint = CowGraphResult?.Series[0]?.Values[CowGraphResult.Series[0].Values.Count - 1];
+                    // The edges come from the first series. A missing or empty first series gives
+                    // no start or end point.
+                    PointModel startPoint = CowGraphResult?.Series?.FirstOrDefault()?.Values?.FirstOrDefault();
+                    PointModel endPoint = CowGraphResult?.Series?.FirstOrDefault()?.Values?.LastOrDefault();
                     // Pins within three days of either chart edge are aligned inward so they are
                     // not clipped. The start edge is checked first, and a pin near both edges gets
                     // End.
