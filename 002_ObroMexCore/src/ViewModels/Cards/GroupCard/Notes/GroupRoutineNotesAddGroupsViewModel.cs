@@ -168,9 +168,11 @@ namespace ObroMex.Core.ViewModels.Cards.GroupCard.Notes
         {
             NeedToRefreshAnimalItems = false;
             GroupsItems.Clear();
-            // Throws if GroupRoutineNote is null. Unlike removal, clearing does not rebuild
-            // suggestions or call ValidateSave.
+            // Throws if GroupRoutineNote is null. Unlike removal, clearing does not call
+            // ValidateSave.
             _groupRoutineNoteViewModel.GroupRoutineNote.Groups.Clear();
+            SearchEntitiesChanged();
+            HasAnimalItems = GroupsItems.Any();
             NeedToRefreshAnimalItems = true;
         }
 
