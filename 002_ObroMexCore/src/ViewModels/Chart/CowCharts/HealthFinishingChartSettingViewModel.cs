@@ -65,10 +65,10 @@ namespace ObroMex.Core.ViewModels.Chart.CowCharts
                 buffer += GetStringBySetup(ProtectedSetupModel.Series.RawEating, $"{SeriesNames.RawEating},");
                 buffer += GetStringBySetup(ProtectedSetupModel.Series.RawRumination, $"{SeriesNames.RawRumination},");
                 // Selecting a health index also requests the HealthThreshold series. It is
-                // appended after a comma and a space, so the entry reads "YoungStockHealthIndex,
+                // appended after a comma, so the entry reads "YoungStockHealthIndex,
                 // HealthThreshold,".
-                buffer += GetStringBySetup(ProtectedSetupModel.Series.YoungStockHealthIndex, $"{SeriesNames.YoungStockHealthIndex}, {SeriesNames.HealthThreshold},");
-                buffer += GetStringBySetup(ProtectedSetupModel.Series.FinishingHealthIndex, $"{SeriesNames.FinishingHealthIndex}, {SeriesNames.HealthThreshold},");
+                buffer += GetStringBySetup(ProtectedSetupModel.Series.YoungStockHealthIndex, $"{SeriesNames.YoungStockHealthIndex},{SeriesNames.HealthThreshold},");
+                buffer += GetStringBySetup(ProtectedSetupModel.Series.FinishingHealthIndex, $"{SeriesNames.FinishingHealthIndex},{SeriesNames.HealthThreshold},");
                 buffer += GetStringBySetup(ProtectedSetupModel.Series.RawSuckling, $"{SeriesNames.RawSuckling},");
                 // Events lives on the setup model itself, not under Series, but it is reported in
                 // the same list.
