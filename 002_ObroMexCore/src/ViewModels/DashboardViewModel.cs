@@ -167,8 +167,9 @@ namespace ObroMex.Core.ViewModels
             base.OnDestroy();
 
             AppServices.CacheService.PremiumTrialChanged -= OnCheckIfPremiumTrialChanged;
-            // The indicator handlers are also dropped here because the viewmodel may be destroyed
+            // The reports and indicator handlers are also dropped here because the viewmodel may be destroyed
             // while still navigated to, without OnNavigateFrom having run.
+            AppServices.CacheService.ReportsChanged -= ReportsChanged;
             AppServices.CacheService.FavoriteKpiChanged -= OnKpiChanged;
             AppServices.CacheService.DashboardKpiChanged -= OnKpiChanged;
         }
