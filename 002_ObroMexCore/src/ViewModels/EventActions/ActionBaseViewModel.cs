@@ -212,11 +212,11 @@ namespace ObroMex.Core.ViewModels.EventActions
                 StartTime = DateTime.Now.TimeOfDay;
             }
 
-            // A StartDate later than MaxDate is clamped to MaxDate with its time of day kept.
+            // A StartDate later than MaxDate is clamped to the date of MaxDate, without its time of day.
             // MinDate is not used to clamp anything here.
             if (MaxDate != null && DateTime.Today.Date > MaxDate)
             {
-                StartDate = MaxDate.Value;
+                StartDate = MaxDate.Value.Date;
             }
             else
             {
