@@ -91,11 +91,18 @@ namespace ObroMex.Core.ViewModels.EventActions
         }
 
         /// <summary>
-        /// async void event handler; a failure in RefreshData here is not caught.
+        /// async void event handler; a failure in RefreshData here is caught and logged.
         /// </summary>
         private async void CacheService_SireListChanged()
         {
-            await RefreshData();
+            try
+            {
+                await RefreshData();
+            }
+            catch (Exception ex)
+            {
+                AppServices.LogService.HandleException(ex);
+            }
         }
 
         private async Task RefreshData()
