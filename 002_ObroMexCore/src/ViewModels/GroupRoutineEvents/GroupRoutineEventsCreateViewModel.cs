@@ -302,12 +302,12 @@ namespace ObroMex.Core.ViewModels.GroupRoutineEvents
         #region Not Public
 
         /// <summary>
-        /// Apply is valid only with a real event type chosen and a time set; a null selection still
-        /// passes the type check.
+        /// Apply is valid only with a real event type chosen and a time set; a null selection fails
+        /// the type check.
         /// </summary>
         private bool ValidOnApplyCommand()
         {
-            if (EventTypeSelectedItem?.Model == GroupRoutineEventType.None)
+            if (EventTypeSelectedItem == null || EventTypeSelectedItem.Model == GroupRoutineEventType.None)
             {
                 return false;
             }
