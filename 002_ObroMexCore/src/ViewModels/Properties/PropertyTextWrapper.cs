@@ -30,8 +30,8 @@ namespace ObroMex.Core.ViewModels.Properties
             set
             {
                 // Too-long input is dropped; the change is still raised so the view shows the kept
-                // text again. A null value throws.
-                if (MaxLength == null || value.Length <= MaxLength)
+                // text again. A null value is kept as is.
+                if (MaxLength == null || value == null || value.Length <= MaxLength)
                 {
                     _text = value;
                 }
