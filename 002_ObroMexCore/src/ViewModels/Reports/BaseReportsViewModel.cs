@@ -372,8 +372,8 @@ namespace ObroMex.Core.ViewModels.Reports
                     // including the property changes raised below.
                     var apiCall = await ApiCall().ConfigureAwait(false);
 
-                    // On a failed call the previous ReportResponse is kept and rebuilt, but its
-                    // Rows were set to null after the last build, so the list comes out empty.
+                    // On a failed call the previous rows are kept and the flag stays set, so the
+                    // next navigation back calls the server again.
                     if (apiCall.SucessWithData)
                     {
                         ReportResponse = apiCall.Data;
@@ -382,14 +382,11 @@ namespace ObroMex.Core.ViewModels.Reports
                         {
                             UseDefualtFilter = false;
                         }
+
+                        await InitReportItems();
+                        NeedToRefesh = false;
                     }
-
-                    await InitReportItems();
                 }
-
-                // Cleared even when the call failed, so the next navigation back will not retry
-                // unless a refresh message or the refresh command sets it again.
-                NeedToRefesh = false;
 
                 SetTitle(null);
                 InitSpecialAction();
@@ -720,10 +717,12 @@ namespace ObroMex.Core.ViewModels.Reports
                             switch (column.Type)
                             {
                                 case ReportColumnType.String:
-                                    // For string badges value is not null-checked, so a null badge
-                                    // value throws here.
-                                    TextHelper.GetEnumFromString(value.ToString(), out BadgeType result);
-                                    badgeType = result;
+                                    // A null string badge value leaves BadgeType.None.
+                                    if (value != null)
+                                    {
+                                        TextHelper.GetEnumFromString(value.ToString(), out BadgeType result);
+                                        badgeType = result;
+                                    }
                                     break;
                                 case ReportColumnType.Boolean:
                                     // A true boolean badge column always means DNB. False or
@@ -1295,7 +1294,7 @@ namespace ObroMex.Core.ViewModels.Reports
                     EntityId = row.NavigationId.Value,
                     KeyType = ReportResponse.Meta.ReportType,
                     ReportName = ReportResponse.Meta.ReportName,
-                    Entitys = ReportItems.Select(item => new NavigationAnimalModel
+                    Entitys = ReportItems.Where(item => item.NavigationId.HasValue).Select(item => new NavigationAnimalModel
                     {
                         EntityId = item.NavigationId.Value,
                         EntityName = item.DisplayTitle
