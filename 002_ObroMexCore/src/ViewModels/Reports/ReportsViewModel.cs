@@ -287,11 +287,8 @@ namespace ObroMex.Core.ViewModels.Reports
                 columns = singleReportRow.DisplayCells.Values.Select(c => c.DisplayTitle).ToList();
                 var reportKeyColumn = ReportResponse.Columns.FirstOrDefault(c => c.MobileMetaType == MobileColumnMetaType.ReportKey);
                 // The key column title goes first to match the DisplayTitle at the start of each
-                // row; without a key column the headers shift one place against the cells.
-                if (reportKeyColumn != null)
-                {
-                    columns.Insert(0, TextSource[reportKeyColumn?.Name]);
-                }
+                // row; without a key column an empty title keeps the headers in line with the cells.
+                columns.Insert(0, reportKeyColumn != null ? TextSource[reportKeyColumn.Name] : string.Empty);
             }
             //Add column
             foreach (string columnName in columns)
