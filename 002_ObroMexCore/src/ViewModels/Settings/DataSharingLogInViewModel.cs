@@ -175,6 +175,11 @@ namespace ObroMex.Core.ViewModels.Settings
 
             var result = await AppServices.DataService.GetSignInToDataSharingStatus(_correlationId);
 
+            if (_fetchDataTimer == null)
+            {
+                return;
+            }
+
             if (!result.SucessWithData)
             {
                 _fetchDataTimer.Cancel();
@@ -214,6 +219,14 @@ namespace ObroMex.Core.ViewModels.Settings
 
         private async Task OnClose()
         {
+            _correlationId = null;
+            if (_fetchDataTimer != null)
+            {
+                _fetchDataTimer.Cancel();
+                _fetchDataTimer.Dispose();
+                _fetchDataTimer = null;
+            }
+
             await AppServices.NavigationService.CloseViewModel(this);
         }
     }
