@@ -362,8 +362,9 @@ namespace ObroMex.Core.ViewModels.Setup
         {
             // The singleton is replaced, so only code that resolves ILocalizationService after
             // this point sees the new service.
+            double.TryParse(BloatingPercentage, out var bloatingPercentage);
             Mvx.IoCProvider.RegisterSingleton<ILocalizationService>(isLocalizationEnabled
-                ? new PseudoLocalizationService(Convert.ToDouble(BloatingPercentage))
+                ? new PseudoLocalizationService(bloatingPercentage)
                 : new LocalizationService());
         }
     }
