@@ -255,7 +255,7 @@ namespace ObroMex.Core.ViewModels.SortingGate.SortingScheduler
         {
             // Taps on Guids from an earlier load, or made before any load, are ignored. Before a
             // load the dictionary may be null.
-            if (!SortingSchedulerCustomAppointments.ContainsKey(index))
+            if (SortingSchedulerCustomAppointments == null || !SortingSchedulerCustomAppointments.ContainsKey(index))
             {
                 AppServices.LogService.Warn("ALERT", $"Missing dictionary key {index}");
                 return;
