@@ -207,7 +207,7 @@ namespace ObroMex.Core.ViewModels.SortingGate.SortingTask
             try
             {
                 IsLoading = true;
-                var result = await AppServices.DataService.SaveSortingTask(SortingTaskModel);
+                var result = await AppServices.DataService.SaveSortingTask(GetSortingTaskModelForSaveOrCreate());
                 if (!result.HasError)
                 {
                     AppServices.ApplicationProvider.HideKeyBoard();
