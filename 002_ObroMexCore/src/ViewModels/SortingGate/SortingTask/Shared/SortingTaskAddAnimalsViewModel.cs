@@ -207,14 +207,17 @@ namespace ObroMex.Core.ViewModels.SortingGate.SortingTask.Shared
 
 
         /// <summary>
-        /// Empties both lists but does not update HasAnimalItems or ask the parent to revalidate.
+        /// Empties both lists, updates HasAnimalItems and asks the parent to revalidate.
         /// </summary>
         public void Clear()
         {
             NeedToRefreshAnimalItems = false;
             AnimalIdsItems.Clear();
             _sortingTaskViewModel.SortingTaskModel.Animals.Clear();
+            HasAnimalItems = AnimalIdsItems.Count > 0;
             NeedToRefreshAnimalItems = true;
+
+            _sortingTaskViewModel.ValidateSave();
         }
 
         private ICommand _removeAnimalCommand;
