@@ -328,9 +328,10 @@ namespace ObroMex.Core.ViewModels.SortingGate.SortingTask.Shared
                         {
                             ShiftsList.ForEach(i => { i.Item.IsSelected = true; });
                             _sortingTaskViewModel.SortingTaskModel.Schedule.ShiftIds.Clear();
-                            // Every id in ShiftsList is copied, ALL_SHIFTS_BUTTON_ID included.
-                            // SelectAllShifts is not set on this path.
-                            _sortingTaskViewModel.SortingTaskModel.Schedule.ShiftIds.AddRange(ShiftsList.Select(i => i.Item.ShiftId).ToList());
+                            // Every id in ShiftsList is copied, except ALL_SHIFTS_BUTTON_ID.
+                            // SelectAllShifts is set on this path.
+                            _sortingTaskViewModel.SortingTaskModel.Schedule.ShiftIds.AddRange(ShiftsList.Select(i => i.Item.ShiftId).Where(id => id != ALL_SHIFTS_BUTTON_ID).ToList());
+                            _sortingTaskViewModel.SortingTaskModel.Schedule.SelectAllShifts = true;
                         }
                         else
                         {
@@ -347,6 +348,7 @@ namespace ObroMex.Core.ViewModels.SortingGate.SortingTask.Shared
                         {
                             ShiftsList.ForEach(i => { i.Item.IsSelected = false; });
                             _sortingTaskViewModel.SortingTaskModel.Schedule.ShiftIds.Clear();
+                            _sortingTaskViewModel.SortingTaskModel.Schedule.SelectAllShifts = false;
                         }
                         else
                         {
