@@ -64,15 +64,17 @@ namespace ObroMex.Core.ViewModels.SortingGate.SortingTask.Shared
                 return;
             }
 
-            // For today, only the current shift and later ones are offered. First throws if no
-            // shift is flagged IsCurrent.
+            // For today, only the current shift and later ones are offered. If no
+            // shift is flagged IsCurrent, none are offered.
             if (SchedulerHelper.GetServerNowTime().Date == selectedDate.Value.Date)
             {
                 _isCurrendDayShift = true;
-                var currentShift = _originalShifts.First(s => s.IsCurrent);
+                var currentShift = _originalShifts.FirstOrDefault(s => s.IsCurrent);
                 // This relies on shift ids rising with time of day, e.g. current id 2 keeps ids 2
                 // and 3 and drops 1.
-                InitializeShiftsListSource(_originalShifts.Where(s => s.ShiftId >= currentShift.ShiftId).ToList());
+                InitializeShiftsListSource(currentShift == null
+                    ? new List<SortingShiftModel>()
+                    : _originalShifts.Where(s => s.ShiftId >= currentShift.ShiftId).ToList());
             }
             else
             {
