@@ -152,7 +152,8 @@ namespace ObroMex.Core.ViewModels.Wand
         public override async void OnDestroy()
         {
             base.OnDestroy();
-            Results.CollectionChanged -= Results_CollectionChanged;
+            if (Results != null)
+                Results.CollectionChanged -= Results_CollectionChanged;
             WandActionHelper.OnNewActionSelected -= WandActionHelper_OnNewActionSelected;
             _wandReadsTimer.Elapsed -= WandReadsTimer_Elapsed;
             await StopWandReads();
