@@ -117,8 +117,11 @@ namespace ObroMex.Core.ViewModels.WorkingList.Dialogs
             base.OnDestroy();
             // Both handlers are attached only when loading succeeded; otherwise
             // AnimalIdAutoCompleteSearchModel is still null here.
-            AnimalIdAutoCompleteSearchModel.TextChanged -= AnimalIdAutoCompleteSearchModel_TextChanged;
-            AnimalIdAutoCompleteSearchModel.SelectedItemChanged -= AnimalIdAutoCompleteSearchModel_SelectedItemChanged;
+            if (AnimalIdAutoCompleteSearchModel != null)
+            {
+                AnimalIdAutoCompleteSearchModel.TextChanged -= AnimalIdAutoCompleteSearchModel_TextChanged;
+                AnimalIdAutoCompleteSearchModel.SelectedItemChanged -= AnimalIdAutoCompleteSearchModel_SelectedItemChanged;
+            }
         }
         public override void ViewAppeared()
         {
@@ -195,7 +198,7 @@ namespace ObroMex.Core.ViewModels.WorkingList.Dialogs
         /// </summary>
         private void TrySelectAnimal(string text)
         {
-            var searchEntity = _animalsSource.FirstOrDefault(searchEntity => searchEntity.EntityName == text);
+            var searchEntity = _animalsSource?.FirstOrDefault(searchEntity => searchEntity.EntityName == text);
             if (searchEntity != null)
             {
                 AnimalIdAutoCompleteSearchModel.TextChanged -= AnimalIdAutoCompleteSearchModel_TextChanged;
@@ -210,7 +213,7 @@ namespace ObroMex.Core.ViewModels.WorkingList.Dialogs
         /// </summary>
         private void OnApply()
         {
-            if (string.IsNullOrEmpty(AnimalIdAutoCompleteSearchModel.Text))
+            if (string.IsNullOrEmpty(AnimalIdAutoCompleteSearchModel?.Text))
             {
                 return;
             }
