@@ -107,7 +107,14 @@ namespace ObroMex.Core.ViewModels.WorkingList
 
 	        if (_viewInitialized)
 	        {
-	            await FetchWorkingLists();
+	            try
+	            {
+	                await FetchWorkingLists();
+	            }
+	            catch (Exception e)
+	            {
+	                AppServices.LogService.HandleException(e);
+	            }
 	        }
         }
 		/// <summary>
@@ -353,8 +360,14 @@ namespace ObroMex.Core.ViewModels.WorkingList
 		/// </summary>
 		private async Task OnRefresh() 
 		{
-			await FetchWorkingLists();
-			IsRefreshing = false;
+			try
+			{
+				await FetchWorkingLists();
+			}
+			finally
+			{
+				IsRefreshing = false;
+			}
 		}
 		/// <summary>
 		/// Items without an Id cannot be deleted, so no dialog is opened for them.
