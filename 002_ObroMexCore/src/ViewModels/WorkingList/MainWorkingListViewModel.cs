@@ -130,9 +130,9 @@ namespace ObroMex.Core.ViewModels.WorkingList
             await Task.WhenAll(wandTask, ledTask);
 
             ShowTabsControl = Tabs.Count > 1;
-            // First throws if neither tab was added, because Tabs would be empty. The light tab,
+            // The title stays empty if neither tab was added, because Tabs would be empty. The light tab,
             // when present, is always added first and so gives the title.
-            if (Tabs.First().Value is IWorkingListViewModel firstTab)
+            if (Tabs.FirstOrDefault().Value is IWorkingListViewModel firstTab)
             {
                 Title = firstTab.ViewTitle;
             }
