@@ -245,7 +245,7 @@ namespace ObroMex.Core.ViewModels.WorkingList
                                 }
                                 else
                                 {
-                                    workingListItem.ReportName = _workingListMetaData.Reports?.FirstOrDefault(report => report.Id == workingListItem.ReportId)?.Name;
+                                    workingListItem.ReportName = _workingListMetaData?.Reports?.FirstOrDefault(report => report.Id == workingListItem.ReportId)?.Name;
                                 }
                             }
                         }
