@@ -156,11 +156,13 @@ namespace ObroMex.Droid.CustomControls
                 foreach (var term in boldTerms)
                 {
                     IEnumerable<int> indexes;
-                    // In dev mode the first character of each term is dropped when searching, but
-                    // the span still covers the full term length.
+                    var searchTerm = term;
+                    // In dev mode the first character of each term is dropped when searching, and
+                    // the span covers the searched part.
                     if (AppConsts.IsDevMode())
                     {
-                        indexes = Text.AllIndexesOf(term.Substring(1));
+                        searchTerm = term.Substring(Math.Min(1, term.Length));
+                        indexes = Text.AllIndexesOf(searchTerm);
                     }
                     else
                     {
@@ -169,7 +171,7 @@ namespace ObroMex.Droid.CustomControls
 
                     foreach (var index in indexes)
                     {
-                        styledString.SetSpan(new StyleSpan(TypefaceStyle.Bold), index, index + term.Length, SpanTypes.ExclusiveExclusive);
+                        styledString.SetSpan(new StyleSpan(TypefaceStyle.Bold), index, index + searchTerm.Length, SpanTypes.ExclusiveExclusive);
                     }
                 }
 
