@@ -109,7 +109,7 @@ namespace ObroMex.Droid.CustomControls.DateTime
             if (minTimeRestrication)
             {
                 if (!is24Hours && minHoures < 12)
-                    SetAmPm(AmPm.Pm);
+                    SetAmPm(AmPm.Am);
 
                 minute = minMinutes;
                 hourOfDay = minHoures;
