@@ -317,6 +317,7 @@ namespace ObroMex.Droid.CustomControls.Details
             _detailsImageList = null;
             _actionControlPlaceHolder = null;
             _swipeDetailsLayout = null;
+            _isActionLayoutOpen = false;
 
             Content = null;
         }
