@@ -36,8 +36,8 @@ namespace ObroMex.Droid.CustomControls
         }
 
         /// <summary>
-        /// Paint data is built only in the constructor, so a new list here triggers a redraw but
-        /// the bands still use the positions from construction.
+        /// Paint data is rebuilt from a new list here before the redraw, so the bands use the new
+        /// positions.
         /// </summary>
         public List<double> Positions
         {
@@ -45,6 +45,7 @@ namespace ObroMex.Droid.CustomControls
             set
             {
                 _positions = value;
+                SetPaintData();
                 Invalidate();
             }
         }
