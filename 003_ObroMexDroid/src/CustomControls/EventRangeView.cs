@@ -71,6 +71,7 @@ namespace ObroMex.Droid.CustomControls
             }
 
             ((LayoutParams)_triangle.LayoutParameters).LeftMargin = TrianglePosition;
+            _triangle.RequestLayout();
         }
 
         protected override void OnSizeChanged(int w, int h, int oldw, int oldh)
