@@ -161,11 +161,12 @@ namespace ObroMex.Droid.Provaiders
 
         public DateTime GetDateTimeFromCalender(Calendar CalendarTime)
         {
-            // Java months are zero-based, hence the +1. Minutes and seconds are dropped, so 14:45
-            // becomes 14:00, and the resulting Kind is Unspecified.
+            // Java months are zero-based, hence the +1. Milliseconds are dropped, and the
+            // resulting Kind is Unspecified.
             return new DateTime(CalendarTime.Get(CalendarField.Year),
                 CalendarTime.Get(CalendarField.Month) + 1, CalendarTime.Get(CalendarField.Date),
-                CalendarTime.Get(CalendarField.HourOfDay), 0, 0);
+                CalendarTime.Get(CalendarField.HourOfDay), CalendarTime.Get(CalendarField.Minute),
+                CalendarTime.Get(CalendarField.Second));
         }
     }
 }

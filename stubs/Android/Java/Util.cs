@@ -127,7 +127,8 @@ namespace Java.Util
         Month = 2,
         Date = 5,
         HourOfDay = 11,
-        Minute = 12
+        Minute = 12,
+        Second = 13
     }
 
     public class Calendar : Java.Lang.Object
@@ -160,6 +161,7 @@ namespace Java.Util
                 CalendarField.Date => local.Day,
                 CalendarField.HourOfDay => local.Hour,
                 CalendarField.Minute => local.Minute,
+                CalendarField.Second => local.Second,
                 _ => throw new ArgumentOutOfRangeException(nameof(field))
             };
         }
