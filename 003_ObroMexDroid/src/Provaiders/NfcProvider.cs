@@ -103,12 +103,16 @@ namespace ObroMex.Droid.Provaiders
             // Nfc active, but other app in screen foreground
             if ((intent.Action != NfcAdapter.ActionNdefDiscovered) || (!intent.Type.Contains("text/plain")))
             {
+                _cts?.Cancel();
+                _nfcAdapter?.DisableForegroundDispatch(_top?.Activity);
                 NfcProvider_TagRead(transInfo);
+                return;
             }
             // Nfc active, right app in foreground
             if (intent.GetParcelableExtra(NfcAdapter.ExtraTag) is Tag)
             {
                 _cts?.Cancel();
+                _nfcAdapter?.DisableForegroundDispatch(_top?.Activity);
 
                 var parcelables = intent.GetParcelableArrayExtra(NfcAdapter.ExtraNdefMessages);
                 if (parcelables.IsNotNullOrEmpty())
@@ -136,7 +140,12 @@ namespace ObroMex.Droid.Provaiders
             _nfcAdapter.EnableForegroundDispatch(_top.Activity, pendingIntent, null, null);
             DidStartScan?.Invoke(true);
 
-            await Task.Delay(NfcTimeOut, _cts.Token).ContinueWith(task => CancelScan(_cts.Token), _cts.Token);
+            var token = _cts.Token;
+            await Task.Delay(NfcTimeOut, token).ContinueWith(task =>
+            {
+                if (!task.IsCanceled)
+                    CancelScan(token);
+            });
         }
 
         private Task GoToSettings()
