@@ -56,8 +56,8 @@ namespace ObroMex.Droid.PushNotification
                 var setup = MvxAndroidSetupSingleton.EnsureSingletonAvailable(ApplicationContext);
                 setup.EnsureInitialized();
 
-                // Acquire sits inside the try; if setup throws first, the finally still calls
-                // Release on a lock that was never acquired.
+                // Acquire sits inside the try; if setup throws first, the finally skips Release
+                // because the lock is not held.
                 wakeLock.Acquire();
 
                 base.OnMessageReceived(p0);
@@ -144,7 +144,8 @@ namespace ObroMex.Droid.PushNotification
             }
             finally
             {
-                wakeLock.Release();
+                if (wakeLock.IsHeld)
+                    wakeLock.Release();
             }
         }
 
@@ -196,7 +197,7 @@ namespace ObroMex.Droid.PushNotification
                     .SetAutoCancel(true)
                     .SetSound(RingtoneManager.GetDefaultUri(RingtoneType.Notification))
                     .SetStyle(new NotificationCompat.BigTextStyle().BigText(pushNotification.Message))
-                    .SetContentIntent(PendingIntent.GetActivity(context, 0, resultIntent, PendingIntentFlags.UpdateCurrent))
+                    .SetContentIntent(PendingIntent.GetActivity(context, NotificationID, resultIntent, PendingIntentFlags.UpdateCurrent))
                     .SetSmallIcon(Resource.Drawable.Icon)
                     .SetColor(Color.Rgb(240, 76, 57));
 
