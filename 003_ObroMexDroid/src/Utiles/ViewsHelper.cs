@@ -71,7 +71,7 @@ namespace ObroMex.Droid.Utiles
             paramsListView = listView.LayoutParameters;
             // Dividers appear only between rows: 3 rows of 50 px with a 2 px divider give 150 + 4
             // = 154.
-            paramsListView.Height = totalHeight + (listView.DividerHeight * (listAdapter.Count - 1));
+            paramsListView.Height = totalHeight + (listView.DividerHeight * (listAdapter.Count > 0 ? listAdapter.Count - 1 : 0));
             listView.LayoutParameters = paramsListView;
             listView.RequestLayout();
         }
