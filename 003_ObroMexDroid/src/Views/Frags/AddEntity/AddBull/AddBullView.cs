@@ -132,7 +132,7 @@ namespace ObroMex.Droid.Views.Frags.AddEntity.AddBull
 
         /// <summary>
         /// Handlers are removed here to match the subscriptions in OnCreateView; the lazy fields
-        /// still point to the old views.
+        /// are cleared so the next view is looked up again.
         /// </summary>
         public override void OnDestroyView()
         {
@@ -142,6 +142,11 @@ namespace ObroMex.Droid.Views.Frags.AddEntity.AddBull
             TxtGroupName.FocusChange -= OnFocusChange;
             TxtHeatIndex.FocusChange -= OnFocusChange;
             BrunchGroupComobox.FocusChange -= OnFocusChange;
+
+            _txtGroupName = null;
+            _txtGroupNumber = null;
+            _txtHeatIndex = null;
+            _brunchGroupComobox = null;
         }
 
         private void OnFocusChange(object sender, EventArgs e)
@@ -180,8 +185,8 @@ namespace ObroMex.Droid.Views.Frags.AddEntity.AddBull
             TagForView.Add("heatIndexThreshold", TxtHeatIndex);
 
             ErrorsAction.Add(ErrorTypes.RequiredGroupName, () => { return TxtGroupName; });
-            // RequiredGroupNumber marks the group name field, not the group number field.
-            ErrorsAction.Add(ErrorTypes.RequiredGroupNumber, () => { return TxtGroupName; });
+            // RequiredGroupNumber marks the group number field.
+            ErrorsAction.Add(ErrorTypes.RequiredGroupNumber, () => { return TxtGroupNumber; });
             ErrorsAction.Add(ErrorTypes.GroupNameExist, () => { return TxtGroupName; });
             ErrorsAction.Add(ErrorTypes.InvalidGroupName, () => { return TxtGroupName; });
 
