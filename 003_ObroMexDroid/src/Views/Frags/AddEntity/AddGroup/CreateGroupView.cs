@@ -42,6 +42,10 @@ namespace ObroMex.Droid.Views.Frags.AddEntity.AddGroup
         {
             // The base call inflates the layout into RootView, so this override returns that view
             // instead of inflating its own.
+            _txtGroupName = null;
+            _txtGroupNumber = null;
+            _txtHeatIndex = null;
+            _brunchGroupComobox = null;
             base.OnCreateView(inflater, container, savedInstanceState);
             return RootView;
         }
