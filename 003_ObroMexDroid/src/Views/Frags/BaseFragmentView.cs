@@ -87,6 +87,7 @@ namespace ObroMex.Droid.Views.Frags
         public override void OnDestroyView()
         {
             base.OnDestroyView();
+            _viewBlocker = null;
             _debugTrace.LogViewState(typeof(T), "Android --> On Destroy View");
         }
 
@@ -119,7 +120,8 @@ namespace ObroMex.Droid.Views.Frags
 
         /// <summary>
         /// Lays a clickable empty view over the content so it catches every touch. The first call
-        /// adds the view and later calls only resize it, so there is one blocker per fragment.
+        /// after the view is created adds the blocker and later calls only resize it, so there is
+        /// one blocker per fragment view.
         /// Context must be an MvxAppCompatActivity.
         /// </summary>
         protected void AddBlocker(ViewGroup parentView, Context context)
