@@ -128,10 +128,10 @@ namespace ObroMex.Droid.Views.Frags
             ParentActivity.SearchOpen -= SearchOpen;
             RemoveSwipeTouchListener(CurrentToolbar.ToolbarPortraitLayout, _toolbarPortraitTouchListener);
             RemoveSwipeTouchListener(CurrentToolbar.ToolbarLandscapeLayout, _toolbarLandscapeTouchListener);
-            // The listeners are made in OnResume, so this assumes the view reached OnResume before
-            // being destroyed.
-            _toolbarLandscapeTouchListener.Dispose();
-            _toolbarPortraitTouchListener.Dispose();
+            // The listeners are made in OnResume, so they are null if the view never reached
+            // OnResume before being destroyed.
+            _toolbarLandscapeTouchListener?.Dispose();
+            _toolbarPortraitTouchListener?.Dispose();
 
             base.OnDestroyView();
         }
