@@ -43,7 +43,7 @@ namespace ObroMex.Droid.Views.Frags.Cards.BranchCard
         {
             base.OnCreateView(inflater, container, savedInstanceState);
             _rootView = this.BindingInflate(Resource.Layout.fragment_branch_details, null);
-            // Subscribed on every view creation and never removed here.
+            // Subscribed on every view creation and removed in OnDestroyView.
             ParentActivity.SearchOpen += ParentActivityOnSearchOpen;
 
             _swipeList = _rootView.FindViewById<SwipeLinearLayout>(Resource.Id.swipeList);
@@ -53,6 +53,12 @@ namespace ObroMex.Droid.Views.Frags.Cards.BranchCard
             BindViewModel();
 
             return _rootView;
+        }
+
+        public override void OnDestroyView()
+        {
+            ParentActivity.SearchOpen -= ParentActivityOnSearchOpen;
+            base.OnDestroyView();
         }
 
         public void Close()
