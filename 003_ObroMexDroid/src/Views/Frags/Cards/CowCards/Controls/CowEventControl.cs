@@ -98,6 +98,7 @@ namespace ObroMex.Droid.Views.Frags.Cards.CowCards.Controls
             }
             else
             {
+                _mainLayout.Click -= MainLayout_Click;
                 _extendDetailsImage.Visibility = ViewStates.Invisible;
             }
         }
@@ -130,13 +131,15 @@ namespace ObroMex.Droid.Views.Frags.Cards.CowCards.Controls
 
             var calvingeventmodel = EventWrapperViewVm.EventModel as CalvingEventModel;
             // With no newborns the footer still shows for the calving event, but the extra details
-            // layout stays as it was and gets no frame.
+            // layout is emptied and hidden and gets no frame.
+            _extraDetailsLayout.RemoveAllViews();
+            _extraDetailsLayout.Visibility = ViewStates.Gone;
             if (calvingeventmodel?.Newborns != null && calvingeventmodel.Newborns.Count > 0)
             {
                 _extraDetailsLayout.Visibility = ViewStates.Visible;
 
-                // A new frame is added on each attach, so the extra details layout fills again
-                // only after the non-calving branch has emptied it.
+                // A new frame is added on each attach, after the extra details layout has been
+                // emptied above.
                 var newbornframe = new NewBornDetailsFrame(Context, null);
                 newbornframe.DataContext = EventWrapperViewVm.EventModel;
 
@@ -175,6 +178,10 @@ namespace ObroMex.Droid.Views.Frags.Cards.CowCards.Controls
             // Calving details are set on attach, not on bind, so the DataContext of a reused row
             // is already current.
             SetCalvingMode();
+            if (_mainLayout != null)
+            {
+                SetCanExpendMode();
+            }
         }
 
         protected override void OnDetachedFromWindow()
@@ -183,7 +190,7 @@ namespace ObroMex.Droid.Views.Frags.Cards.CowCards.Controls
             if (_mainLayout != null)
             {
                 // Releases the click handler the Java view would otherwise keep on this control;
-                // SetCanExpendMode adds it back if CanExpend is set again.
+                // OnAttachedToWindow adds it back through SetCanExpendMode.
                 _mainLayout.Click -= MainLayout_Click;
             }
         }
