@@ -32,7 +32,7 @@ namespace ObroMex.Droid.Views.Frags.Cards.CowCards
 
                 _disabledView = value;
 
-                // A value set before the view exists is stored only; it is not applied when the
+                // A value set before the view exists is stored only; it is applied when the
                 // view is later created.
                 if (_rootView == null)
                 {
@@ -55,6 +55,11 @@ namespace ObroMex.Droid.Views.Frags.Cards.CowCards
             ParentActivity.SearchOpen += ParentActivityOnSearchOpen;
 
             BindViewModel();
+
+            if (DisabledView)
+            {
+                TreeHelper.EnableDisableViewGroup(_rootView as ViewGroup, !DisabledView);
+            }
 
             return _rootView;
         }
