@@ -77,9 +77,9 @@ namespace ObroMex.Droid.Views.Frags.Cards.CowCards
                 _openActionList = value;
                 if (_openActionList)
                 {
-                    // Opening the action list closes the search bar. The search-open handler then
-                    // forces IsActionListOpen back to false, which the equality check above turns
-                    // into a no-op.
+                    // Opening the action list closes the search bar. The search-open handler only
+                    // forces IsActionListOpen back to false when search opens, so closing it here
+                    // leaves the list open.
                     ParentActivity.CloseSearchBar();
                 }
                 UpDateActionListState();
@@ -225,7 +225,7 @@ namespace ObroMex.Droid.Views.Frags.Cards.CowCards
         private void UpDateActionListState()
         {
             // A culled screen has no button, and _fab may be null here, so no animation runs.
-            if (IsCulled)
+            if (IsCulled || _fab == null)
             {
                 return;
             }
@@ -351,7 +351,10 @@ namespace ObroMex.Droid.Views.Frags.Cards.CowCards
                 // not show. Opening search also closes the action list.
                 _fab.Visibility = isOpen || !ViewModel.ActionListButtonVisible ? ViewStates.Gone : ViewStates.Visible;
             }
-            ViewModel.IsActionListOpen = false;
+            if (isOpen)
+            {
+                ViewModel.IsActionListOpen = false;
+            }
         }
 
         private void SetCullingMode()
