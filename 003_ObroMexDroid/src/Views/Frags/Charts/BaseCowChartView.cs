@@ -223,6 +223,8 @@ namespace ObroMex.Droid.Views.Frags.Charts
                     {
                         result.Result.ForEach(a =>
                         {
+                            if (token.IsCancellationRequested)
+                                return;
                             // Day offset for the coordinate keys, taken from the alignment's
                             // numeric value minus one.
                             var aligment = (int)a.MainAnnotation.Alignment - 1;
@@ -241,7 +243,11 @@ namespace ObroMex.Droid.Views.Frags.Charts
 
                             var viewAnnotation = GenerateViewAnnotation((CowAnnotationModel)a.MainAnnotation, a.AnnotationList.Count > 1);
                                                                 if (viewAnnotation.View != null)
-                                    Chart?.Post(() => Chart?.Annotations.Add(viewAnnotation));
+                                    Chart?.Post(() =>
+                                    {
+                                        if (!token.IsCancellationRequested)
+                                            Chart?.Annotations.Add(viewAnnotation);
+                                    });
                         });
                     }, token);
                 tasks.Add(task);
