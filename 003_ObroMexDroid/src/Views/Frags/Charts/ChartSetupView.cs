@@ -59,7 +59,7 @@ namespace ObroMex.Droid.Views.Frags.Charts
             setupImageBtn = _rootView.FindViewById<ImageView>(Resource.Id.setupImg);
             setupImageBtn.Click += ShowMenuEvent;
 
-            // Hidden on entry and shown again in OnDestroy; the two must stay paired.
+            // Hidden on entry and shown again in OnDestroyView; the two must stay paired.
             ParentActivity.SupportActionBar.Hide();
             ParentActivity.SetDrawerLockMode(1);
 
@@ -90,6 +90,13 @@ namespace ObroMex.Droid.Views.Frags.Charts
             _setupMenu.Show(trx, "stupMenu");
             // Reset so the view model setting CloseMenu to true again reaches this setter.
             CloseMenu = false;
+        }
+
+        public override void OnDestroyView()
+        {
+            base.OnDestroyView();
+            ParentActivity.SupportActionBar.Show();
+            ParentActivity.SetDrawerLockMode(Android.Support.V4.Widget.DrawerLayout.LockModeUnlocked);
         }
 
         public override void OnDestroy()
