@@ -171,9 +171,9 @@ namespace ObroMex.Droid.Views.Frags.Dashboard
 
         public override void DestroyItem(ViewGroup container, int position, Java.Lang.Object obj)
         {
-            // Looks up the child by index, which can differ from the adapter position once pages
-            // are recycled. In that case the handler may stay attached.
-            View view = container.GetChildAt(position);
+            // Uses the page object returned by InstantiateItem, so the handler is removed from
+            // the page being destroyed.
+            View view = obj as View;
             if(view != null)
             {
                 view.Click -= View_Click;
