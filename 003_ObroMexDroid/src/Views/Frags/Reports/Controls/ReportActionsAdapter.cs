@@ -4,6 +4,7 @@ using Android.Content;
 using Android.Views;
 using Android.Widget;
 using ObroMex.Core.Models.Reports.Client;
+using MvvmCross.Binding.BindingContext;
 using MvvmCross.Platforms.Android.Binding.Views;
 
 namespace ObroMex.Droid.Views.Frags.Reports.Controls
@@ -42,6 +43,10 @@ namespace ObroMex.Droid.Views.Frags.Reports.Controls
             {
                 holder = _views[_position];
                 cell = holder.Cell;
+                if (cell is IMvxBindingContextOwner owner)
+                {
+                    owner.BindingContext.DataContext = dataContext;
+                }
             }
             else
             {
