@@ -259,13 +259,23 @@ namespace ObroMex.Droid.Views.Frags.Reports.Controls
         {
             base.OnAttachedToWindow();
             GetParent();
+            if (Content != null && _swipeTouchListener == null && ReportHeaderVm != null)
+            {
+                if (ReportHeaderVm.HasFavoriteAction)
+                {
+                    AddSwipeTouchListener();
+                }
+                else if (FindViewById<Android.Support.V7.Widget.AppCompatImageView>(Resource.Id.favoritesImageView) != null)
+                {
+                    AddSwipeTouchNoActionListener();
+                }
+            }
         }
 
 
         protected override void OnDetachedFromWindow()
         {
-            // The row only detaches its listener here; CreateView does not run again on reattach,
-            // so a detached and reattached row no longer responds to touch.
+            // The row only detaches its listener here; OnAttachedToWindow creates it again on reattach.
             RemoveSwipeTouchListener();
             _parentLayout = null;
 
