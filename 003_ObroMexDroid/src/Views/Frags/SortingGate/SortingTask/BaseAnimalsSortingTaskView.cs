@@ -41,10 +41,15 @@ namespace ObroMex.Droid.Views.Frags.SortingGate.SortingTask
         {
             var view = base.OnCreateView(inflater, container, savedInstanceState);
             ParentActivity.HideActionBar(true);
-            // The binding is applied here, before a subclass inflates its root view. A true flag
+            // The binding is not applied here, before a subclass inflates its root view. A true flag
             // pushed at once would call SetAnimalsLayout while the subclass root is still null.
-            BindViewModel();
             return view;
+        }
+
+        public override void OnViewCreated(View view, Bundle savedInstanceState)
+        {
+            base.OnViewCreated(view, savedInstanceState);
+            BindViewModel();
         }
 
         private void BindViewModel()
