@@ -52,8 +52,8 @@ namespace ObroMex.Droid.Views.Frags.Wand
 
         #region PROPERTIES
         /// <summary>
-        /// Setting this from the binding rebuilds the device submenu, so it relies on
-        /// OnCreateOptionsMenu having already set _subMenu. The loop reads
+        /// Setting this from the binding rebuilds the device submenu once OnCreateOptionsMenu
+        /// has set _subMenu; before that, OnCreateOptionsMenu builds it. The loop reads
         /// ViewModel.PairedWandDevicesList, not the value just stored.
         /// </summary>
         public List<BluetoothDeviceModel> PairedWandDevicesList
@@ -161,16 +161,19 @@ namespace ObroMex.Droid.Views.Frags.Wand
             menu.FindItem(Resource.Id.F1_WAND_More_Action_Menu_Search).SetVisible(false);
             _moreActionsItem = menu.FindItem(Resource.Id.F1_WAND_More_Action_Menu_Switch_Device);
             _subMenu = _moreActionsItem.SubMenu;
+            if (_pairedWandDevicesList != null) InitWandDevicesList();
             base.OnCreateOptionsMenu(menu, inflater);
         }
 
         /// <summary>
         /// Submenu item ids and order are the list index. OnOptionsItemSelected relies on
-        /// item.Order to find the device again. Items are added without clearing, so each call
-        /// appends another full set.
+        /// item.Order to find the device again. The submenu is cleared first, so each call leaves
+        /// one full set.
         /// </summary>
         private void InitWandDevicesList()
         {
+            if (_subMenu == null) return;
+            _subMenu.Clear();
             for (var i = 0; i < ViewModel.PairedWandDevicesList.Count; i++)
             {
                 _subMenu.Add(0, i, i, ViewModel.PairedWandDevicesList[i].Name);
