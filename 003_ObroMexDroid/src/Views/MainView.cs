@@ -282,6 +282,8 @@ namespace ObroMex.Droid.Views
             {
                 Mvx.IoCProvider.Resolve<IAnalyticService>().TrackEvent("search", "");
                 WebResult<CollectionResult<Core.Models.Search.SearchEntity>> webResult = await Mvx.IoCProvider.Resolve<IDataService>().GetSearchEntities();
+                if (!IsSearchOpen)
+                    return;
                 if (webResult.HasData)
                     _searchItems = webResult.Data.Result;
 
