@@ -21,15 +21,15 @@ namespace ObroMex.Core.Models.Events.System
         [DispalyEvent("EventList_DaysInPregnancy")]
         public int? DaysInPregnancy { get; set; }
         /// <summary>
-        /// 90 minutes becomes "01:30"; zero or negative leaves the text empty. The format has no
-        /// days part, so 1500 minutes shows as "01:00".
+        /// 90 minutes becomes "01:30"; zero or negative leaves the text empty. The hours part does
+        /// not wrap at 24, so 1500 minutes shows as "25:00".
         /// </summary>
         public void SetDisplayTexts()
         {
             if (Duration > 0)
             {
                 var durationTime = TimeSpan.FromMinutes(Duration);
-                DurationText = durationTime.ToString(@"hh\:mm");
+                DurationText = ((long)durationTime.TotalHours).ToString("00") + durationTime.ToString(@"\:mm");
             }
             else
             {
