@@ -212,11 +212,10 @@ namespace ObroMex.Core.ViewModels.Cards
                 }
 
                 // Any series whose points all have a null Y gets its first point set to 0, so
-                // every series keeps at least one value. This assumes Values is not empty; an
-                // empty list would throw here and be caught below.
+                // every series keeps at least one value. A series with no points is left empty.
                 foreach (var item in GraphResult?.Series)
                 {
-                    if (item.Values.All(point => !point.Y.HasValue))
+                    if (item.Values.Count > 0 && item.Values.All(point => !point.Y.HasValue))
                         item.Values[0].Y = 0;
                 }
 
