@@ -199,6 +199,8 @@ namespace ObroMex.Core.ViewModels.SortingGate.SortingTask.Shared
             NeedToRefreshGroupItems = false;
             GroupItems.Clear();
             _sortingTaskViewModel.SortingTaskModel.Groups.Clear();
+            SearchEntitiesChanged();
+            HasGroupItems = GroupItems.Count > 0;
             NeedToRefreshGroupItems = true;
         }
 
