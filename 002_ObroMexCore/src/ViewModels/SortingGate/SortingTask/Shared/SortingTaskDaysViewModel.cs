@@ -231,6 +231,7 @@ namespace ObroMex.Core.ViewModels.SortingGate.SortingTask.Shared
                             // Every id in the list is copied, including ALL_SHIFTS_BUTTON_ID
                             // itself, so ShiftIds then holds -1 as well as the real shift ids.
                             _sortingTaskViewModel.SortingTaskModel.Schedule.ShiftIds.AddRange(ShiftsList.Select(i => i.Item.ShiftId).ToList());
+                            _sortingTaskViewModel.SortingTaskModel.Schedule.SelectAllShifts = true;
                         }
                         else
                         {
@@ -250,6 +251,7 @@ namespace ObroMex.Core.ViewModels.SortingGate.SortingTask.Shared
                         {
                             ShiftsList.ForEach(i => i.Item.IsSelected = false);
                             _sortingTaskViewModel.SortingTaskModel.Schedule.ShiftIds.Clear();
+                            _sortingTaskViewModel.SortingTaskModel.Schedule.SelectAllShifts = false;
                         }
                         else
                         {
