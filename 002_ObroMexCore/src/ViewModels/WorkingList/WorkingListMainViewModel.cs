@@ -131,7 +131,14 @@ namespace ObroMex.Core.ViewModels.WorkingList
             if (_viewInitialized)
             {
                 // On page entrance, data is (re)fetched from web, and bound to UI
-                await FetchWorkingLists();
+                try
+                {
+                    await FetchWorkingLists();
+                }
+                catch (Exception e)
+                {
+                    AppServices.LogService.HandleException(e);
+                }
             }
         }
 
@@ -271,11 +278,16 @@ namespace ObroMex.Core.ViewModels.WorkingList
 
         private async Task OnRefresh()
         {
-            await FetchWorkingLists();
-
-            // Cleared after the fetch so the pull-to-refresh indicator stays until data is in; not
-            // cleared if the fetch throws.
-            IsRefreshing = false;
+            try
+            {
+                await FetchWorkingLists();
+            }
+            finally
+            {
+                // Cleared after the fetch so the pull-to-refresh indicator stays until data is in,
+                // also when the fetch throws.
+                IsRefreshing = false;
+            }
         }
 
         #endregion
