@@ -152,7 +152,11 @@ namespace ObroMex.Droid.Views.Frags.Charts
                             // Runs on a worker thread, so the build function adds coordinates to
                             // the shared dictionary from several tasks at once; chart changes are
                             // posted to the UI thread in AddAnnotationsToChart.
-                            result.Result.ToList().ForEach(a => _annotationBuildFunction.Invoke(a, calculatedZoomIntervals));
+                            result.Result.ToList().ForEach(a =>
+                            {
+                                if (!token.IsCancellationRequested)
+                                    _annotationBuildFunction.Invoke(a, calculatedZoomIntervals);
+                            });
                         }, token);
 
                     tasksList.Add(t);
@@ -160,7 +164,7 @@ namespace ObroMex.Droid.Views.Frags.Charts
                 
                 // Returns once every wrapper has been processed or the token is cancelled,
                 // whichever comes first; a cancelled rebuild does not wait for its Task.Run work,
-                // which may still finish and add icons.
+                // which stops adding icons once it sees the cancellation.
                 await Task.WhenAny(Task.WhenAll(tasksList), token.AsTask());
             }
             else
