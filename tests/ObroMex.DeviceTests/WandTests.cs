@@ -26,9 +26,12 @@ namespace ObroMex.DeviceTests
         public async Task ScannedEidIsAssignedToTheAnimalChosenAndShowsInTheResults()
         {
             _phone.SignIn("tom", "barn-42");
-            Assert.Contains("fragment WandActionSelectDialog", _phone.Open("Menu_Wand"));
+            var output = _phone.Open("Menu_Wand");
+            Assert.Contains("fragment WandActionSelectDialog", output);
+            // The wand the phone is paired with is offered once under "switch device".
+            Assert.Matches("menu @F1_WAND_More_Action_Menu_Switch_Device \"\"\\s+item 0 \"RS420 wand\"\\s+dialog", output);
 
-            var output = _phone.Run("tap wand_actions 2", "wand 982000000003001", "screen");
+            output = _phone.Run("tap wand_actions 2", "wand 982000000003001", "screen");
 
             Assert.Contains("fragment WandAssignEidTagDialog", output);
             Assert.Contains("TextView \"982000000003001\"", output);
