@@ -61,7 +61,7 @@ namespace ObroMex.Droid.Views.Frags.Charts
 
             // Hidden on entry and shown again in OnDestroyView; the two must stay paired.
             ParentActivity.SupportActionBar.Hide();
-            ParentActivity.SetDrawerLockMode(1);
+            ParentActivity.SetDrawerLockMode(Android.Support.V4.Widget.DrawerLayout.LockModeLockedClosed);
 
             BindViewModel();
 
