@@ -1,5 +1,5 @@
 // Stand-in for the Java side of the logging SDK's feedback screen (com.bradarix.sdk.internal.ui), which the managed
-// binding in 001_ComBradarixSdkInternalUI reaches through JNI: the classes are played by handlers in the Android
+// binding in Com.Bradarix.Sdk.Internal.UI reaches through JNI: the classes are played by handlers in the Android
 // stand-in's JNIEnv.JavaClasses. FeedbackStyle keeps the colours it is given; FeedbackActivity.getIntent returns an
 // intent for the feedback activity that carries the texts and the style as extras.
 using System;
