@@ -27,6 +27,7 @@ namespace ObroMex.DeviceTests
             var output = _phone.Run("type txtUserName anna", "type txtPassword meadow-7", "type txtFarmId", "tap loginButton", "screen");
 
             Assert.Matches("@txtValidationMessage \"#?Login_FarmIDValidation\"", output);
+            Assert.DoesNotContain("@loginButton enabled=false", output);
             Assert.Equal("LoginView", _phone.Top);
         }
 

@@ -144,8 +144,9 @@ namespace ObroMex.Droid.Views
 
         private void LoginButton_Click(object sender, EventArgs e)
         {
-            // Disabled on tap to prevent repeated taps; OnResume enables it again.
-            _loginBtn.Enabled = false;
+            // Follows the view model's lock, as the layout's binding does: disabled while a sign-in
+            // runs, enabled again when the tap has already ended, for example on an empty field.
+            _loginBtn.Enabled = !ViewModel.ViewDisEnabled;
         }
 
         private void _iconLayout_LongClick(object sender, View.LongClickEventArgs e)
