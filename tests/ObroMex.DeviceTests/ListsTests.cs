@@ -53,6 +53,9 @@ namespace ObroMex.DeviceTests
         public void UnCullingMovesTheAnimalFromTheCulledListToTheAnimalList()
         {
             _phone.SignIn("anna", "meadow-7");
+            // A culled animal's card offers no actions.
+            _phone.Open("CulledAnimalList");
+            Assert.DoesNotContain("menu @actionMore", _phone.Run("tap reports_list_content_recycler_view 0", "screen"));
             Assert.Contains("@reportRowTitle \"1260\"", _phone.Open("CulledAnimalList"));
 
             try

@@ -82,6 +82,7 @@ namespace ObroMex.Droid.Views.Frags.Cards.CowCards
 
             _moreActionsItem = menu.FindItem(Resource.Id.actionMore);
             _subMenu = _moreActionsItem.SubMenu;
+            CheckIfCardHasOptionMenuAndRemoveIfNecessary();
 
             base.OnCreateOptionsMenu(menu, inflater);
         }
@@ -113,10 +114,11 @@ namespace ObroMex.Droid.Views.Frags.Cards.CowCards
         public void CheckIfCardHasOptionMenuAndRemoveIfNecessary()
         {
             // Culled animals get no actions menu. This runs once the view model is initialized,
-            // and only ever hides the item.
+            // which can be before the menu exists, and again when the menu is created; it only
+            // ever hides the item.
             if (ViewModel?.EntityInfo != null && ViewModel.EntityInfo.IsCulled)
             {
-                _moreActionsItem.SetVisible(false);
+                _moreActionsItem?.SetVisible(false);
             }
         }
 
