@@ -71,7 +71,9 @@ namespace ObroMex.DeviceTests
             Assert.Contains("\"General_Disabled\"", output);
             Assert.DoesNotContain("Menu_LedReport", output);
 
-            output = _phone.Run("tap settingsItemsList 1", "tap switchLedEnable", "tap settingsToolbarRightIcon", "wait 12000", "tap settingsToolbarLeftIcon", "screen");
+            // The header's menu button closes the side menu again before the LED setting is opened.
+            output = _phone.Run("tap settingsToolbarLeftIcon", "tap settingsItemsList 1", "tap switchLedEnable", "tap settingsToolbarRightIcon", "wait 12000",
+                "tap settingsToolbarLeftIcon", "screen");
 
             Assert.Contains("\"General_Enabled\"", output);
             Assert.Contains("Menu_LedReport", output);

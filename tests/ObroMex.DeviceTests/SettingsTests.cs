@@ -28,6 +28,10 @@ namespace ObroMex.DeviceTests
             Assert.Contains("@txtSettingsItemTitle \"Language\"", output);
             Assert.Contains("@txtSettingsItemTitle \"DataSharing_Title\"", output);
             Assert.Matches("intent: android.intent.action.VIEW \\S+", _phone.Run("tap settingsItemsList 2"));
+
+            // The header's menu button opens the side menu and closes it again.
+            Assert.Contains("@left_sidebar_menu\n", _phone.Run("tap settingsToolbarLeftIcon", "screen"));
+            Assert.Contains("@left_sidebar_menu (drawer closed)", _phone.Run("tap settingsToolbarLeftIcon", "screen"));
         }
 
         [Fact]

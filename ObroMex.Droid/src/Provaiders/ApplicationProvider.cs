@@ -91,7 +91,7 @@ namespace ObroMex.Droid.Provaiders
         public void ToggleSideBarMenu()
         {
             var topActivity = Mvx.IoCProvider.Resolve<IMvxAndroidCurrentTopActivity>().Activity as MainView;
-            topActivity?.OpenSideBarMenu();
+            topActivity?.ToggleSideBarMenu();
         }
     }
 }
