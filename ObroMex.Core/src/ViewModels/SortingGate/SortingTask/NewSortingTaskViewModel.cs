@@ -53,9 +53,8 @@ namespace ObroMex.Core.ViewModels.SortingGate.SortingTask
                     // disabled.
                     SortingTaskValidator = SortingTaskBaseValidator.CreateValidator(taskType);
                     SortingTaskAddGroupsViewModel?.SetTexts(taskType);
-                    ValidateSave();
                 }
-                
+                ValidateSave();
             }
         }
 
