@@ -70,10 +70,9 @@ namespace ObroMex.Core.ViewModels.Chart.BranchCharts
 
             if (ProtectedSetupModel != null && ProtectedSetupModel.Series != null)
             {
-                // Both rows use the same label key, icon and colour, so in the picker they differ
-                // only by their setup object.
+                // Both rows use the same icon and colour; each is named by its series' label.
                 GetSetupInfoWrapper(resultList, ProtectedSetupModel.Series.AverageDailyRumination, GetTextSource("CowChartSetupView_SeriesAverageDailyRumination"), "graph_series_area", "#D9BDD7");
-                GetSetupInfoWrapper(resultList, ProtectedSetupModel.Series.VariabilityOfDailyRumination, GetTextSource("CowChartSetupView_SeriesAverageDailyRumination"), "graph_series_area", "#D9BDD7");
+                GetSetupInfoWrapper(resultList, ProtectedSetupModel.Series.VariabilityOfDailyRumination, GetTextSource("GroupChartView_LegendRuminationVariability"), "graph_series_area", "#D9BDD7");
             }
 
             return resultList;
