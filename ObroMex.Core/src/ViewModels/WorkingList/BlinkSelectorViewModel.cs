@@ -44,10 +44,10 @@ namespace ObroMex.Core.ViewModels.WorkingList
             get => _isBlinkFast;
             set
             {
-                // Turning fast on clears slow first; that setter raises BlinkTypeChanged, so one
-                // change event fires per switch.
-                if (value) IsBlinkSlow = false;
+                // Turning fast on stores fast, then clears slow; that setter raises
+                // BlinkTypeChanged, so one change event fires per switch, with BlinkType already Fast.
                 this.SetProperty(ref _isBlinkFast, value);
+                if (value) IsBlinkSlow = false;
             }
         }
 
