@@ -191,10 +191,9 @@ namespace ObroMex.Droid.Views.Frags.SortingGate.SortingScheduler
         /// Splits the schedule's measured height, minus the day header, evenly across the shift
         /// rows, converts it from pixels to density units and takes 2 off for the border strokes.
         /// For example, 1260 px of height, a 60 header, 4 rows and density 3 give (1200 / 4) / 3 -
-        /// 2 = 98. The height is an integer, so the division by _rows truncates. With zero shifts,
-        /// _rows is 0 and that integer division throws.
+        /// 2 = 98. A week with no shifts splits it as for one row, so the height stays finite.
         /// </summary>
-        private void UpdateTimeInterValHeight(double density) => _schedule.TimeIntervalHeight = ((_schedule.MeasuredHeight - _schedule.ViewHeaderHeight) / _rows) / density - 2;
+        private void UpdateTimeInterValHeight(double density) => _schedule.TimeIntervalHeight = ((_schedule.MeasuredHeight - _schedule.ViewHeaderHeight) / Math.Max(_rows, 1)) / density - 2;
         private void AddShiftsTimeLayout(double density)
         {
             var headerHeight = (int)Resources.GetDimension(Resource.Dimension.schedular_header_height);
