@@ -186,7 +186,8 @@ namespace ObroMex.Core.Models.Timeline.Wrappers
             if (data.DryOffDate != null)
                 Events.Add(new TimelineDryOffEvent { EventDate = data.DryOffDate.Value.Date, ImagePath = "dry_off" });
 
-            // Pinned to the end of the arc whatever its date.
+            // Starts at the end of the arc; BuildCircles then places it by its date, like every
+            // other event.
             if (data.ExpectedCalvingDate != null)
                 Events.Add(new TimelineExpectedCalvingEvent { EventDate = data.ExpectedCalvingDate.Value.Date, AbsolutePositionAngle = MaxValue });
 
