@@ -1,5 +1,5 @@
 using System;
-using System.Collections.Generic;
+using System.Collections.Concurrent;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
@@ -19,11 +19,12 @@ namespace ObroMex.Core.Attributes
         private static AttributeDettacher<T> _instance;
 
         /// <summary>
-        /// Cache key is the caller name alone, so overloaded methods share one entry.
+        /// Cache key is the caller name alone, so overloaded methods share one entry. Parallel API
+        /// calls read and fill it from worker threads, so it is a concurrent dictionary.
         /// </summary>
         private readonly Type _toDetach;
         private readonly Func<string> _baseUrl;
-        private readonly Lazy<Dictionary<string, Attribute>> _attributesDictionary = new Lazy<Dictionary<string, Attribute>>(() => new Dictionary<string, Attribute>());
+        private readonly Lazy<ConcurrentDictionary<string, Attribute>> _attributesDictionary = new Lazy<ConcurrentDictionary<string, Attribute>>(() => new ConcurrentDictionary<string, Attribute>());
         #endregion
 
         #region Constructor
