@@ -106,10 +106,10 @@ namespace ObroMex.DeviceTests
         public void SignOut()
         {
             Relaunch();
-            if (Top == "MainView")
-                Open("Menu_LogOut");
+            // What the tap on Log Out showed, so a failure shows the screen it left.
+            var shown = Top == "MainView" ? Open("Menu_LogOut") : "";
             User = null;
-            Assert.Equal("LoginView", Top);
+            Assert.True(Top == "LoginView", shown);
         }
 
         public string User { get; private set; }
