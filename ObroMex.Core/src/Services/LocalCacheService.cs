@@ -187,7 +187,9 @@ namespace ObroMex.Core.Services
             // leave two pollers running.
             _customTimer?.Dispose();
             _customTimer = new CustomTimer();
-            await _customTimer.StartAsync(o =>
+            // The polling loop runs until StopListening, so it is not awaited: a caller goes on
+            // once the search list is loaded and the timer has started.
+            _customTimer.StartAsync(o =>
                     {
                         // Each tick starts a cycle without awaiting it, so a slow cycle can
                         // overlap the next tick.
@@ -197,7 +199,7 @@ namespace ObroMex.Core.Services
                     10000,
                     5000,
                     -1,
-                    e => { Mvx.IoCProvider.Resolve<IDebugTraceProvider>().Info("LocalCacheService", "Local cache Finish Timer"); });
+                    e => { Mvx.IoCProvider.Resolve<IDebugTraceProvider>().Info("LocalCacheService", "Local cache Finish Timer"); }).SafeFireAndForget();
         }
 
         public void StopListening()
